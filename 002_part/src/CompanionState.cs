@@ -1,0 +1,29 @@
+using System;
+
+/// <summary>
+/// Zero is START, so any unassigned state field begins at the start state.
+/// </summary>
+[Serializable]
+public enum CompanionState
+{
+	START = 0,
+	WAIT = 1,
+	CLOSE_TO_PLAYER_GROUP_WAIT = 2,
+	CLOSE_TO_PLAYER_GROUP = 3,
+	CLOSE_TO_PLAYER_WANDERING_OFF = 4,
+	CLOSE_TO_PLAYER_WANDERING_ON = 5,
+	CLOSE_TO_PLAYER_FROM_FAR_WAIT = 6,
+	FOLLOW_PLAYER = 7,
+	GO_TO_ENEMY_TARGET = 8,
+	ATTACK_ENEMY_TARGET = 9,
+	ATTACK_FRUSTRATION = 10,
+	DYING = 11,
+	DEAD_WAITING_TO_DISSAPEAR = 12,
+	DISSAPEAR_WAITING_TO_RESPAWN = 13,
+	FREE_IDLE = 14,
+	FREE_GOTO_PLACE = 15,
+	FREE_ATTACK = 16,
+	FALL = 17,
+	CHEER = 18,
+	DANCE = 19,
+}

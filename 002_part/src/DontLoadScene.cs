@@ -1,0 +1,10 @@
+using UnityEngine;
+
+//------------------------------------
+[System.Serializable]
+public class DontLoadScene : MonoBehaviour {
+	public void Start() {
+		if (QuestSystem.QS == null)
+			Debug.Break();
+	}
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+[System.Serializable]
+public class EntityCompanionsGroupAreaCheck : MonoBehaviour{
+	
+	public float radius;
+	private float radiusDouble;
+	
+	/// <summary>
+	/// Same one-time scaling: radius times the larger of X and Z scale.
+	/// </summary>
+	public virtual void Start(){
+		Vector3 scale;
+		scale=transform.lossyScale;
+		
+		radius=radius*((scale.x<=scale.z)?scale.z:scale.x);
+	
+		radiusDouble=radius*2;
+	}
+	
+	
+	public virtual float GetRadius(){
+		return(radius);
+	}
+	
+	
+	public virtual float GetRadiusDouble(){
+		return(radiusDouble);
+	}
+}

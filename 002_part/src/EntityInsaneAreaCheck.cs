@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to EntityAreaCheck; the type alone tells the areas apart.
+/// </summary>
+[System.Serializable]
+	public class EntityInsaneAreaCheck : EntityAreaCheck {
+		
+
+		public EntityInsaneAreaCheck() {
+
+		}
+		
+	}

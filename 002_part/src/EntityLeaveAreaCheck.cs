@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to EntityAreaCheck; the type alone tells the areas apart.
+/// </summary>
+[System.Serializable]
+	public class EntityLeaveAreaCheck : EntityAreaCheck {
+		
+
+
+		public EntityLeaveAreaCheck() {
+
+		}
+
+	}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to EntityAreaCheck; the type alone tells the areas apart.
+/// </summary>
+[System.Serializable]
+	public class EntityPatrolAreaCheck : EntityAreaCheck {
+		
+		public EntityPatrolAreaCheck() {
+
+		}
+
+	}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+[System.Serializable]
+public class EntityReferenceIcon : MonoBehaviour {
+
+	public virtual void Awake (){
+		Destroy (this.gameObject);
+	}
+	
+}

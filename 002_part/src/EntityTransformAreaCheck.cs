@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to EntityAreaCheck; the type alone tells the areas apart.
+/// </summary>
+[System.Serializable]
+	public class EntityTransformAreaCheck : EntityAreaCheck {
+		
+		public EntityTransformAreaCheck() {
+
+		}
+	}

@@ -1,0 +1,343 @@
+using System;
+using UnityEngine;
+using Boo.Lang.Runtime;
+
+[Serializable]
+public class KeyPerNPC : Interactuable
+{
+    private string[] enemiesNames = new string[] {"Brain", "Door", "Flamin", "Ghost", "Gnome", "Iron", "Mimic", "Ogre", "Penny", "Pig", "Squirrel", "Tree", "Wolf"};
+    public QuestObjectiveType questObjective = 0;
+    public QuestObjectiveSubType objectiveTypeOfEnemies = 0;
+    public int objectiveAmmount = 0;
+    public string questBeginDialog = string.Empty;
+    public string questProgressText = string.Empty;
+    public TreasureDrop[] treasureReward = (TreasureDrop[])null;
+    public UnityEngine.GameObject[] pagesReward = (UnityEngine.GameObject[])null;
+    public int experienceReward = 0;
+    public bool MELLETIX_IGNORA_DE_ACA_PARA_ABAJO = true;
+    public int[] enemiesTotalOf = (int[])null;
+    public int[] enemiesKilledOf = (int[])null;
+    public int[] actions = (int[])null;
+    public QuestState questState;
+    private UnityEngine.GameObject[] scrollTraveling = (UnityEngine.GameObject[])null;
+    private UnityEngine.Vector3[] scrollTravelingPosition = (UnityEngine.Vector3[])null;
+    [NonSerialized]
+    private static KeyPerNPC self = (KeyPerNPC)null;
+    private float autoInteractIn = 0.5f;
+    public SoundLibrary soundOnQuestGive = (SoundLibrary)null;
+    public SoundLibrary soundOnQuestComplete = (SoundLibrary)null;
+    public SoundLibrary Finn_voiceOnQuestComplete = (SoundLibrary)null;
+    public SoundLibrary Jake_voiceOnQuestComplete = (SoundLibrary)null;
+    public bool shouldAssignQuest = true;
+    private float cooldownPopUp = 1f;
+    private float cooldownPopUpCurrent = 1f;
+
+    public static KeyPerNPC Get()
+    {
+        if ((UnityEngine.Object)KeyPerNPC.self == (UnityEngine.Object)null)
+            return (KeyPerNPC)null;
+        return (UnityEngine.Object)((Component)KeyPerNPC.self).gameObject != (UnityEngine.Object)null ? KeyPerNPC.self : (KeyPerNPC)null;
+    }
+
+    public override void Start()
+    {
+        base.Start();
+        // Sound references are copied from the prefab this object was made from, so each instance
+        // plays that prefab's sounds rather than its own serialized ones.
+        GameObject proto = PrefabSndSet.Get().GetProto(((Component)this).gameObject);
+        if ((bool)(UnityEngine.Object)proto)
+        {
+            KeyPerNPC component = (KeyPerNPC)proto.GetComponent(typeof(KeyPerNPC));
+            this.soundOnQuestGive = component.soundOnQuestGive;
+            this.soundOnQuestComplete = component.soundOnQuestComplete;
+            this.Finn_voiceOnQuestComplete = component.Finn_voiceOnQuestComplete;
+            this.Jake_voiceOnQuestComplete = component.Jake_voiceOnQuestComplete;
+        }
+        // Only the most recently started instance is returned by Get().
+        KeyPerNPC.self = this;
+        if (Boo.Lang.Runtime.RuntimeServices.op_Equality((System.Array)this.enemiesKilledOf, (System.Array)null) || this.enemiesTotalOf.Length == 0)
+        {
+            // These arrays are indexed by enum value. Named enemies occupy slots 2 to 14: thirteen
+            // names plus an offset of 2 gives a length of 15.
+            this.enemiesTotalOf = (int[])Array.CreateInstance(typeof(int), 0 + 15);
+            this.enemiesKilledOf = (int[])Array.CreateInstance(typeof(int), 0 + 15);
+            this.actions = (int[])Array.CreateInstance(typeof(int), 6);
+            this.questState = QuestState.NOT_STARTED;
+        }
+        // Adds a collider at runtime, with its center raised to 0.46 on y.
+        CapsuleCollider component1 = (CapsuleCollider)((Component)this).gameObject.AddComponent(typeof(CapsuleCollider));
+        float num = 0.46f;
+        Vector3 center = component1.center;
+        center.y = num;
+        component1.center = center;
+    }
+
+    public override void Update()
+    {
+        base.Update();
+        // Nothing runs while the loader screen is enabled or before the GUI exists, so the popup
+        // cannot open over loading.
+        if ((UnityEngine.Object)ULoaderScreen.Get() != (UnityEngine.Object)null && ((Behaviour)ULoaderScreen.Get()).enabled || (UnityEngine.Object)GUIRefresh.Get() == (UnityEngine.Object)null)
+            return;
+        // The cooldown keeps the offer from popping up again at once. QuestAccepted resets it to
+        // zero, so about one second must pass before the next popup.
+        this.cooldownPopUpCurrent += Time.deltaTime;
+        // The offer opens by itself only before the quest starts, only within 2 units of the
+        // player, and only when no other choice popup is showing.
+        if (this.questState == QuestState.NOT_STARTED && EntityManager.getManager().PlayerIsInRange3D(((Component)this).transform.position, 2f) && !UPopChoice.Get().IsActive() && this.cooldownPopUpCurrent > this.cooldownPopUp)
+            this.Interacting();
+        if (this.scrollTraveling == null)
+            return;
+        for (int index = 0; index < this.scrollTraveling.Length; ++index)
+        {
+            GameObject gameObject = this.scrollTraveling[index];
+            if ((UnityEngine.Object)gameObject != (UnityEngine.Object)null)
+            {
+                // Lerping by deltaTime*6 each frame closes a fixed fraction of the remaining gap,
+                // so pages ease toward their targets and slow as they arrive.
+                gameObject.transform.position = UnityEngine.Vector3.Lerp(gameObject.transform.position, this.scrollTravelingPosition[index], Time.deltaTime * 6f);
+                // Only horizontal distance is checked. A page becomes pickable once it is within
+                // 0.1 on x and z, whatever its height.
+                if ((new Vector2(gameObject.transform.position.x, gameObject.transform.position.z) - new Vector2(this.scrollTravelingPosition[index].x, this.scrollTravelingPosition[index].z)).magnitude < 0.1f)
+                    ((WorldItem)gameObject.GetComponent<WorldItem>()).pickUpDisabled = false;
+            }
+        }
+    }
+
+    public override string GetQuestText()
+    {
+        // Returns a single space, not an empty string, whenever the quest is not in progress.
+        return this.questState != QuestState.STARTED ? " " : this.questProgressText + this.GetQuestProgress();
+    }
+
+    public override string GetQuestProgress()
+    {
+        string str;
+        if (this.questObjective == QuestObjectiveType.ENEMIES)
+        {
+            if (this.objectiveTypeOfEnemies == QuestObjectiveSubType.ALL)
+            {
+                int num1 = 0;
+                int num2 = 0;
+                // The ALL objective sums every named enemy slot (2 to 14) and compares kills
+                // against the totals reported for the level, not against objectiveAmmount.
+                for (int index = 2; index < 15; ++index)
+                {
+                    num2 += this.enemiesKilledOf[index];
+                    num1 += this.enemiesTotalOf[index];
+                }
+                str = "(" + (object)num2 + "/" + (object)num1 + ")";
+            }
+            else
+                str = "(" + (object)this.enemiesKilledOf[0 + (int)this.objectiveTypeOfEnemies] + "/" + (object)this.objectiveAmmount + ")";
+        }
+        else
+            str = "(" + (object)this.actions[0 + (int)this.questObjective] + "/" + (object)this.objectiveAmmount + ")";
+        return str;
+    }
+
+    public override void ResetStats()
+    {
+        int index1 = 0;
+        while (index1 < 15)
+        {
+            this.enemiesKilledOf[index1] = 0;
+            this.enemiesTotalOf[index1] = 0;
+            ++index1;
+        }
+        int index2 = 0;
+        while (index2 < 6)
+        {
+            this.actions[index2] = 0;
+            ++index2;
+        }
+    }
+
+    public override void Interacting()
+    {
+        base.Interacting();
+        // For a quest in progress, CheckObjective may finish it: it calls QuestCompleted, which
+        // re-enters this method in the COMPLETE state. In that case it returns true and the offer
+        // dialog is not shown again.
+        if (this.questState == QuestState.NOT_STARTED || this.questState == QuestState.STARTED || this.questState == QuestState.DIALOG)
+        {
+            if (this.CheckObjective())
+                return;
+            UPopChoice.Get().Show(this.questBeginDialog, (Boo.Lang.ICallable)new CallableAction(this.QuestAccepted), true);
+        }
+        else
+        {
+            if (this.questState != QuestState.COMPLETE)
+                return;
+            // The state is set to ENDED before rewards are handed out, so any further Interacting
+            // call does nothing.
+            this.questState = QuestState.ENDED;
+            this.interactionEnabled = false;
+            GUIRefresh.Get().ShowScrollTitle("Quest complete!");
+            PlayerController.GetPlayerEntity().DropLevelUpFeedback();
+            PlayerController.GetPlayerEntity().AddExperience(this.experienceReward);
+            this.dropItems();
+            this.dropTreasure();
+        }
+    }
+
+    public override void dropTreasure()
+    {
+        for (int index = 0; index < ((System.Array)this.treasureReward).Length; ++index)
+        {
+            // Unity's integer Random.Range excludes the maximum. With ammountMin 2 and ammountMax
+            // 5, the count is 2, 3 or 4.
+            int num = UnityEngine.Random.Range(this.treasureReward[index].ammountMin, this.treasureReward[index].ammountMax);
+            for (int i = 0; i < num; ++i)
+                UnityEngine.Object.Instantiate((UnityEngine.Object)EntityManager.getManager().treasurePrefabs[0 + (int)this.treasureReward[index].treasureType], ((Component)PlayerController.GetPlayerEntity()).transform.position, Quaternion.identity);
+        }
+    }
+
+    public override void dropItems()
+    {
+        // Both arrays are rebuilt with one slot per reward page. Update then reads them in
+        // parallel by index.
+        this.scrollTraveling = (GameObject[])Array.CreateInstance(typeof(GameObject), ((System.Array)this.pagesReward).Length);
+        this.scrollTravelingPosition = (Vector3[])Array.CreateInstance(typeof(Vector3), ((System.Array)this.pagesReward).Length);
+        for (int index = 0; index < UnityScript.Lang.Extensions.get_length((System.Array)this.pagesReward); ++index)
+        {
+            // Pages fan out in 25-degree steps, starting 130 degrees offset and turned against the
+            // player's yaw. With yaw 0, page 0 sits at -130 degrees and page 1 at -105 degrees,
+            // each on a unit circle.
+            Vector3 rhs = new Vector3(Mathf.Cos((float)((double)index * 25.0 - 130.0 - (double)((Component)PlayerController.GetPlayerEntity()).transform.eulerAngles.y) * (Mathf.PI / 180f)), (float)0, Mathf.Sin((float)((double)index * 25.0 - 130.0 - (double)PlayerController.GetPlayerEntity().transform.eulerAngles.y) * (Mathf.PI / 180f)));
+            this.scrollTraveling[index] = (GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)this.pagesReward[index], ((Component)PlayerController.GetPlayerEntity()).transform.position, Quaternion.identity);
+            ((WorldItem)this.scrollTraveling[index].GetComponent<WorldItem>()).item = ((WorldItem)this.pagesReward[index].GetComponent<WorldItem>()).item;
+            Transform transform1 = this.scrollTraveling[index].transform;
+            Vector3 position1 = this.scrollTraveling[index].transform.position;
+            int num2;
+            float num3 = (float)(num2 = 1);
+            // Each page spawns at the player's x and z, lifted to a height of 1.
+            position1.y = num3;
+            Vector3 vector3;
+            Vector3 vector = transform1.position = vector3 = position1;
+            Vector3[] local = this.scrollTravelingPosition;
+            int index1 = index;
+            Vector3 position2 = ((Component)PlayerController.GetPlayerEntity()).transform.position;
+            Vector3 vector3_1 = rhs * (float)(num2 = 1);
+            Vector3 vector1 = position2 + vector3_1;
+            // The target point is one unit from the player at the page's angle, at the player's
+            // own height.
+            local[index1] = vector1;
+        }
+    }
+
+    public override void QuestAccepted()
+    {
+        AudioManager.Get().playSound3D(PlayerController.getPlayer(), this.soundOnQuestGive);
+        // When shouldAssignQuest is false, the state becomes DIALOG, which CheckObjective never
+        // completes. The NPC then just talks and can be spoken to again.
+        this.questState = !this.shouldAssignQuest ? QuestState.DIALOG : QuestState.STARTED;
+        this.cooldownPopUpCurrent = 0.0f;
+    }
+
+    public override void QuestCompleted()
+    {
+        AudioManager.Get().playSound3D(PlayerController.getPlayer(), this.soundOnQuestComplete);
+        AudioManager.Get().playSound3D(PlayerController.getPlayer(), !PlayerController.GetPlayerRef().IsFinn() ? this.Jake_voiceOnQuestComplete : this.Finn_voiceOnQuestComplete);
+        this.questState = QuestState.COMPLETE;
+        this.interactionEnabled = true;
+        // Re-entering Interacting in the COMPLETE state grants the experience, pages and treasure.
+        this.Interacting();
+    }
+
+    public override bool CheckObjective()
+    {
+        bool flag = false;
+        // Progress is only judged while the quest is STARTED. Counts recorded earlier still apply
+        // once it starts.
+        if (this.questState == QuestState.STARTED)
+        {
+            if (this.questObjective == QuestObjectiveType.ENEMIES)
+            {
+                if (this.objectiveTypeOfEnemies == QuestObjectiveSubType.ALL)
+                {
+                    bool allKilled = true;
+                    for (int index = 2; index < 15; ++index)
+                    {
+                        if (this.enemiesKilledOf[index] < this.enemiesTotalOf[index])
+                        {
+                            allKilled = false;
+                            break;
+                        }
+                    }
+                    if (allKilled)
+                    {
+                        this.QuestCompleted();
+                        return true;
+                    }
+                }
+                else if (this.enemiesKilledOf[0 + (int)this.objectiveTypeOfEnemies] >= this.objectiveAmmount)
+                {
+                    this.QuestCompleted();
+                    return true;
+                }
+            }
+            else if (this.actions[0 + (int)this.questObjective] >= this.objectiveAmmount)
+            {
+                this.QuestCompleted();
+                return true;
+            }
+        }
+        return flag;
+    }
+
+    public override void DidSomething(QuestObjectiveType what)
+    {
+        // The action counter is indexed directly by the objective's enum value, so the enum must
+        // stay within the 6 slots.
+        this.actions[0 + (int)what] = this.actions[0 + (int)what] + 1;
+        this.CheckObjective();
+    }
+
+    public override QuestObjectiveSubType GetEnemySubType(string enemyName)
+    {
+        for (int index = 0; index < ((System.Array)this.enemiesNames).Length; ++index)
+        {
+            // This is a substring match taken in list order, so the first listed name contained in
+            // enemyName decides the type.
+            if (enemyName.Contains(this.enemiesNames[index]))
+                return (QuestObjectiveSubType)(index + 2);
+        }
+        return QuestObjectiveSubType.NONE;
+    }
+
+    public override void DidEnemy(string enemyName)
+    {
+        QuestObjectiveSubType subType = this.GetEnemySubType(enemyName);
+        this.enemiesKilledOf[0 + (int)subType] = this.enemiesKilledOf[0 + (int)subType] + 1;
+        this.CheckObjective();
+    }
+
+    public override void ReportEnemy(string enemyName)
+    {
+        QuestObjectiveSubType subType = this.GetEnemySubType(enemyName);
+        // Unrecognized enemies are not counted toward the level totals used by the ALL objective.
+        if (subType == QuestObjectiveSubType.NONE)
+            return;
+        int[] local = this.enemiesTotalOf;
+        int index = 0 + (int)subType;
+        int num = (int)local[index] + 1;
+        local[index] = num;
+    }
+
+    private sealed class CallableAction : Boo.Lang.ICallable
+    {
+        private readonly Action action;
+
+        public CallableAction(Action action)
+        {
+            this.action = action;
+        }
+
+        public object Call(object[] args)
+        {
+            this.action();
+            return null;
+        }
+    }
+}
