@@ -39,6 +39,10 @@ public class AchievementController : UnityEngine.MonoBehaviour
     {
         CreateInstance(this);
     }
+    public virtual void Update()
+    {
+        UpdateSpeedyMcSpeeder();
+    }
     /// <summary>
     /// Whichever controller ran Start last becomes the shared instance, so a second controller in a
     /// scene replaces the first.

@@ -28,7 +28,7 @@ public class AnimationMachine : CharacterAnimator {
 	/// Parses the sequence into rows of up to three words: action, target, sub-target. Missing
 	/// words stay null.
 	/// </summary>
-	public override void ExecuteAnimation(eComplexAnimation animation, EntityMain target) {
+	public virtual void ExecuteAnimation(eComplexAnimation animation, EntityMain target) {
 
 		currentAnimation = animation;
 		targetEntity = target;
@@ -49,7 +49,7 @@ public class AnimationMachine : CharacterAnimator {
 		targetController = (CharacterController) targetEntity.GetComponent(typeof(CharacterController));
 	}
 
-	public override void NextStep() {
+	public virtual void NextStep() {
 		currentStep++;
 	}
 	
@@ -138,20 +138,20 @@ public class AnimationMachine : CharacterAnimator {
 				
 			case "free":
 				// Soltar o no al companion
-				((PlayerController)((EntityMain)targetEntity.GetComponent(typeof(PlayerController)))).directCompanion.freedomMode = (target == "on");
+				((PlayerController)targetEntity.GetComponent(typeof(PlayerController))).directCompanion.freedomMode = (target == "on");
 
 				// En caso de soltarlo que comienze a atacar al player principal
 				if(target == "on") {
-					((PlayerController)((EntityMain)targetEntity.GetComponent(typeof(PlayerController)))).directCompanion.SetTargetEnemy(ownerEntity.gameObject);
+					((PlayerController)targetEntity.GetComponent(typeof(PlayerController))).directCompanion.SetTargetEnemy(ownerEntity.gameObject);
 
 					// Detectar invisibilidad en caso de que el companion atrape al player principal
-					((PlayerController)((EntityMain)targetEntity.GetComponent(typeof(PlayerController)))).invisible = true;
+					((PlayerController)targetEntity.GetComponent(typeof(PlayerController))).invisible = true;
 				}
 
 				// En caso de recuperarlo regresar a su state original de seguimiento
 				if(target == "off") { 
-					((PlayerController)((EntityMain)targetEntity.GetComponent(typeof(PlayerController)))).directCompanion.SetState(CompanionState.FOLLOW_PLAYER);
-					((PlayerController)((EntityMain)targetEntity.GetComponent(typeof(PlayerController)))).invisible = false;
+					((PlayerController)targetEntity.GetComponent(typeof(PlayerController))).directCompanion.SetState(CompanionState.FOLLOW_PLAYER);
+					((PlayerController)targetEntity.GetComponent(typeof(PlayerController))).invisible = false;
 				}
 				break;
 
@@ -176,7 +176,7 @@ public class AnimationMachine : CharacterAnimator {
 	/// Both characters walk toward each other; closer than 0.75 they back away. Returns true only
 	/// between 0.75 and 1.25, after stopping both.
 	/// </summary>
-	public override bool Meet() {
+	public virtual bool Meet() {
 		
 		Vector3 dir = WayFinder.WayTo(ownerEntity.gameObject, targetEntity.gameObject);
 

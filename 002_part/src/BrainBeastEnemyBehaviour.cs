@@ -197,7 +197,7 @@ public class BrainBeastEnemyBehaviour : EnemyBehaviour
 		effect.SetOwner(this.gameObject);
 		effect.SetCriticalChances(chancesToDoCriticalDamage);
 		if (currentHitAnimIndex == 2)
-			entityMain.SendEffect(effect, null, false, Scrumble);
+			entityMain.SendEffect(effect, null, false, new DelegateCallable(Scrumble));
 		else
 			entityMain.SendEffect(effect, knockBackFactor > 0);
 		attacksDone++;

@@ -8,7 +8,7 @@ public class CameraMatrix : UnityEngine.MonoBehaviour
     private UnityEngine.GameObject m_player;
     public float offx = 0.0f;
 
-    public override void Start()
+    public virtual void Start()
     {
         m_player = PlayerController.getPlayer();
         m_camera = ((PlayerController) PlayerController.getPlayer().GetComponent(typeof (PlayerController))).GetCamera();
@@ -18,7 +18,7 @@ public class CameraMatrix : UnityEngine.MonoBehaviour
     /// Rebuilds the projection every frame, shifting it sideways in proportion to the
     /// camera-to-player depth.
     /// </summary>
-    public override void Update()
+    public virtual void Update()
     {
         // Example: a depth gap of 10 and offx 0.05 gives a shift of 0.5 units in the projection's
         // x.

@@ -25,7 +25,7 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
     private bool initialized;
     private UnityScript.Lang.Array scripts = new UnityScript.Lang.Array();
 
-    public override UnityEngine.Transform getAnimator()
+    public virtual UnityEngine.Transform getAnimator()
     {
         return animator;
     }
@@ -34,7 +34,7 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
     /// Disables every other enabled behaviour in the children until the animation is found; they
     /// are enabled again in CreateAnimations.
     /// </summary>
-    public override void Awake()
+    public virtual void Awake()
     {
         // Pickup and potion prefabs skip this, so their scripts are never disabled.
         if ((bool) prefab)
@@ -66,7 +66,7 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
     /// <summary>
     /// Keeps polling each frame until exactly one Animation component exists under animator.
     /// </summary>
-    public override void Update()
+    public virtual void Update()
     {
         if (!initialized)
         {
@@ -76,7 +76,7 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
         }
     }
 
-    public override void CreateAnimations()
+    public virtual void CreateAnimations()
     {
         UnityEngine.Component[] animationComponents = ((UnityEngine.Component)animator).gameObject.GetComponentsInChildren(typeof (UnityEngine.Animation));
         // Zero or several Animation components both leave things uninitialised, so the disabled
@@ -87,11 +87,11 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
         animations = (UnityEngine.Animation)(object) animationComponents[0];
 
         // Dirty to not having a better rounded fix for the scale at import! Overriding the scale to the desired value.
-        if (((UnityEngine.Component) ((UnityEngine.Component) ((UnityEngine.Component)animations).transform.parent).gameObject).name.Contains("@base"))
+        if ((((UnityEngine.Component) ((UnityEngine.Component)animations).transform.parent).gameObject).name.Contains("@base"))
             ((UnityEngine.Component)animations).transform.parent.localScale = UnityEngine.Vector3.one;
-        else if (((UnityEngine.Component) ((UnityEngine.Component) ((UnityEngine.Component)animations).transform.parent.parent).gameObject).name.Contains("@base"))
+        else if ((((UnityEngine.Component) ((UnityEngine.Component)animations).transform.parent.parent).gameObject).name.Contains("@base"))
             ((UnityEngine.Component)animations).transform.parent.parent.localScale = UnityEngine.Vector3.one;
-        else if (((UnityEngine.Component) ((UnityEngine.Component) ((UnityEngine.Component)animations).transform.parent.parent.parent).gameObject).name.Contains("@base"))
+        else if ((((UnityEngine.Component) ((UnityEngine.Component)animations).transform.parent.parent.parent).gameObject).name.Contains("@base"))
             ((UnityEngine.Component)animations).transform.parent.parent.parent.localScale = UnityEngine.Vector3.one;
 
         // Scripts are enabled again only once, then the list is emptied so ActivateAnimator cannot
@@ -111,7 +111,7 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
         }
     }
 
-    public override void Start()
+    public virtual void Start()
     {
         CharacterAnimator self_ = this;
         // Without a prefab, animator has to be set in the inspector, otherwise CreateAnimations
@@ -151,18 +151,18 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
         Update();
     }
 
-    public override void ReceiveImpact()
+    public virtual void ReceiveImpact()
     {
         pelvisImpactTimeCurrent = 0;
         receivingImpact = true;
     }
 
-    public override UnityEngine.Transform GetAnimator()
+    public virtual UnityEngine.Transform GetAnimator()
     {
         return animator;
     }
 
-    public override UnityEngine.Animation GetAnimations()
+    public virtual UnityEngine.Animation GetAnimations()
     {
         if (animations == null && animator != null)
             animations = (UnityEngine.Animation) ((UnityEngine.Component)animator).gameObject.GetComponentInChildren(typeof(UnityEngine.Animation));
@@ -173,7 +173,7 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
     /// Shock animations start only when the shock kind changes; the per-frame part below then sets
     /// the playback speed.
     /// </summary>
-    public override void LateUpdate()
+    public virtual void LateUpdate()
     {
         CharacterAnimator self_ = this;
         Character character = ((EntityMain) ((UnityEngine.Component)this).GetComponent(typeof (EntityMain))).GetCharacter();
@@ -319,7 +319,7 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
         self_.UpdateAnimSpeed();
     }
 
-    public override void PlayAnimBasic(string newAnim)
+    public virtual void PlayAnimBasic(string newAnim)
     {
         CharacterAnimator self_ = this;
 
@@ -330,7 +330,7 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
         self_.UpdateAnimSpeed();
     }
 
-    public override void PlayAnimFadeDefault(string newAnim)
+    public virtual void PlayAnimFadeDefault(string newAnim)
     {
         CharacterAnimator self_ = this;
 
@@ -341,13 +341,13 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
         self_.UpdateAnimSpeed();
     }
 
-    public override void PayTempAnimBasic(string newTempAnim)
+    public virtual void PayTempAnimBasic(string newTempAnim)
     {
         GetAnimations().Play(newTempAnim);
         tempAnim = newTempAnim;
     }
 
-    public override void PayTempAnimFadeDefault(string newTempAnim)
+    public virtual void PayTempAnimFadeDefault(string newTempAnim)
     {
         GetAnimations().CrossFade(newTempAnim);
         tempAnim = newTempAnim;
@@ -357,12 +357,12 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
     /// The factor is applied only when the speed is set, so changing it takes effect at the next
     /// SetSpeed.
     /// </summary>
-    public override void SetSpeed(float newSpeed)
+    public virtual void SetSpeed(float newSpeed)
     {
         speed = newSpeed * adventureTimeAnimSpeedFactorHack;
     }
 
-    public override void SetSpeedFactor(float factor)
+    public virtual void SetSpeedFactor(float factor)
     {
         adventureTimeAnimSpeedFactorHack = factor;
     }
@@ -379,32 +379,32 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
             anims[anim].speed = speed;
     }
 
-    public override void SetAnimCurrentTime(float animTime)
+    public virtual void SetAnimCurrentTime(float animTime)
     {
         GetAnimations()[anim].time = animTime;
     }
 
-    public override void ActivateAnimator()
+    public virtual void ActivateAnimator()
     {
         ((UnityEngine.Component)animator).gameObject.SetActiveRecursively(true);
         CreateAnimations();
     }
 
-    public override void DeactivateAnimator()
+    public virtual void DeactivateAnimator()
     {
         ((UnityEngine.Component)animator).gameObject.SetActiveRecursively(false);
     }
 
-    public override void SetDefaultAnimator()
+    public virtual void SetDefaultAnimator()
     {
     }
 
-    public override bool AnimatorIsOn()
+    public virtual bool AnimatorIsOn()
     {
         return ((UnityEngine.Component)animator).gameObject.active;
     }
 
-    public override void StopEmittingAllParticleSystems()
+    public virtual void StopEmittingAllParticleSystems()
     {
         UnityEngine.Component[] found = GetComponentsInChildren(typeof (UnityEngine.ParticleEmitter));
         UnityEngine.Component[] components = ((UnityEngine.Component[]) (found));
@@ -417,22 +417,22 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
         }
     }
 
-    public override string GetAnim()
+    public virtual string GetAnim()
     {
         return anim;
     }
 
-    public override float GetAnimDuration()
+    public virtual float GetAnimDuration()
     {
         return GetAnimations()[anim].length;
     }
 
-    public override bool AnimIsPlaying()
+    public virtual bool AnimIsPlaying()
     {
         return GetAnimations().IsPlaying(anim);
     }
 
-    public override bool AnimEnded()
+    public virtual bool AnimEnded()
     {
         // With no clip, a clip at its end or a clip that is not playing, the result counts as
         // ended.
@@ -440,12 +440,12 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
         return ret;
     }
 
-    public override float GetAnimCurrTime()
+    public virtual float GetAnimCurrTime()
     {
         return GetAnimations()[anim].time;
     }
 
-    public override void StopAnim()
+    public virtual void StopAnim()
     {
         GetAnimations().Stop();
     }

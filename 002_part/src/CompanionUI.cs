@@ -2,7 +2,7 @@ using UnityEngine;
 
 [System.Serializable]
 public class CompanionUI : USprite {
-	public bo companion;
+	public Symeria companion;
 	public USprite healthBar;
 	public USprite portrait;
 	[System.NonSerialized] static public UnityScript.Lang.Array pickedCompanions;
@@ -11,7 +11,7 @@ public class CompanionUI : USprite {
 		base.initialize ();
 	}
 
-	public virtual void setCompanion (bo @ref) {
+	public virtual void setCompanion (Symeria @ref) {
 		companion = @ref;
 		portrait.sprite.texture = companion.portraitImage;
 	}

@@ -27,11 +27,11 @@ public class CompanionsRefresher : UGUIObject {
 			}
 			else {
 				for (var i=0; i < companionUIs.Length; i++) {
-					if (ReferenceEquals(cc,null) || i>=cc.length || !(cc[i] as bo).IsWorkingWithPlayer ()){
+					if (ReferenceEquals(cc,null) || i>=cc.length || !(cc[i] as Symeria).IsWorkingWithPlayer ()){
 						companionUIs[i].enabled = false;
 					} else {
 						companionUIs[i].enabled = true;
-						companionUIs[i].setCompanion (cc[i] as bo);
+						companionUIs[i].setCompanion (cc[i] as Symeria);
 					}
 				}
 			}

@@ -217,7 +217,7 @@ public class DeathBossBehaviour : EnemyBehaviour
 		}
 	}
 	
-	public override IEnumerator TimedEffect()
+	public virtual IEnumerator TimedEffect()
 	{
 		yield return new WaitForSeconds(0.5f);
 		// The scream is turned 180 degrees around y from the character's facing and is destroyed
@@ -225,7 +225,7 @@ public class DeathBossBehaviour : EnemyBehaviour
 		Destroy(GlobalEffectManager.Get().DropCommonEffect(CommonEffectsEnum.DEATH_SCREAM, Quaternion.Euler(0,deathTransform.rotation.eulerAngles.y + 180,0), new Vector3(0,0,0), deathTransform.position, false), 2);
 	}
 	
-	public override IEnumerator TimedDestroy()
+	public virtual IEnumerator TimedDestroy()
 	{
 		// The fade goes from alpha 1 down in steps of 0.05 every 0.1 s. That is 20 steps, about 2
 		// seconds, before the cage is destroyed and food is dropped.
@@ -244,7 +244,7 @@ public class DeathBossBehaviour : EnemyBehaviour
 		}
 	}
 	
-	public override IEnumerator TimedInstantiate()
+	public virtual IEnumerator TimedInstantiate()
 	{
 		// The cage fades in from alpha 0 in steps of 0.05 every 0.1 s, about 2 seconds in all.
 		cageGO = (GameObject) Instantiate(cagePrefab, cage.position, Quaternion.Euler(90,354.63f,0));
@@ -439,7 +439,7 @@ public class DeathBossBehaviour : EnemyBehaviour
 		}
 	}
 	
-	public override bool IsInCameraView()
+	public virtual bool IsInCameraView()
 	{
 		// With a decoy active the boss always counts as visible, so it never snaps back while off
 		// screen.
@@ -479,13 +479,13 @@ public class DeathBossBehaviour : EnemyBehaviour
 		}
 	}
 	
-	public override IEnumerator TimedShoutEffect()
+	public virtual IEnumerator TimedShoutEffect()
 	{
 		yield return new WaitForSeconds(0.5f);
 		Destroy(GlobalEffectManager.Get().DropCommonEffect(CommonEffectsEnum.DEATH_SCREAM_CONE, Quaternion.Euler(0,deathTransform.rotation.eulerAngles.y,0), new Vector3(0,0.8f,0), shoutTransform.position, false), 2);
 	}
 	
-	public override void AttackUpdate()
+	public virtual void AttackUpdate()
 	{
 		// Eyes, shout and melee end when their animation stops, but only move on if the opponent
 		// can still be checked. Otherwise they wait here.
@@ -679,7 +679,7 @@ public class DeathBossBehaviour : EnemyBehaviour
 		}
 	}
 	
-	public override IEnumerator TimedReturnControl()
+	public virtual IEnumerator TimedReturnControl()
 	{
 		// A short delay leaves the Idle animation and the cage placement under animation control
 		// before the player gets input back.
@@ -716,7 +716,7 @@ public class DeathBossBehaviour : EnemyBehaviour
 		}
 	}
 	
-	public override void EyesAttack()
+	public virtual void EyesAttack()
 	{
 		Destroy(GlobalEffectManager.Get().AttachCommonEffect2(CommonEffectsEnum.DEATH_EYES_ON_FIRE, new Vector3(-0.0036f,-0.02414f,-0.01947f), Quaternion.Euler(283.69f,81.49143f,194.8122f), head), 2);
 		entityMain.SendEffect(effect1);
@@ -724,7 +724,7 @@ public class DeathBossBehaviour : EnemyBehaviour
 		attacksDone += 1;
 	}
 	
-	public override void Summon()
+	public virtual void Summon()
 	{
 		// Summoned skeletons spawn at fixed world points x = 14, 14.5, 15, 15.5, 16 with z = 22.
 		for(int i = 0; i < 5; i++)
@@ -737,7 +737,7 @@ public class DeathBossBehaviour : EnemyBehaviour
 		}
 	}
 	
-	public override bool Below30()
+	public virtual bool Below30()
 	{
 		// This compares the life percentage with 30. For example, 290 life out of 1000 gives 29,
 		// so the boss is in the below-30 set.
@@ -751,7 +751,7 @@ public class DeathBossBehaviour : EnemyBehaviour
 		return below30;
 	}
 	
-	public override void SpawnFood()
+	public virtual void SpawnFood()
 	{
 		bool raycastEnded = false;
 		RaycastHit rayHit = new RaycastHit();
@@ -777,7 +777,7 @@ public class DeathBossBehaviour : EnemyBehaviour
 		StartCoroutine(TimedInstantiate(dropPosition));
 	}
 	
-	public override IEnumerator TimedInstantiate( Vector3 dropPosition )
+	public virtual IEnumerator TimedInstantiate( Vector3 dropPosition )
 	{
 		// The food appears 0.5 s after the pickup effect.
 		yield return new WaitForSeconds(0.5f);

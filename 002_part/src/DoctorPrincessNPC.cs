@@ -1,5 +1,4 @@
 using UnityEngine;
-using PlayerState;
 
 /// <summary>
 /// Healer NPC that offers a full heal for cost gold and speaks with the voice of the selected

@@ -262,7 +262,7 @@ public class DoorLordEnemyBehaviour : EnemyBehaviour
                         // Move in the opposite direction but tries to get itself away from the player
                         // This gets it away from walls for a while
                         SetAngleLookingWT(angleLookingWT + 180 + UnityEngine.Random.Range(-45,45));
-                        entityMain.Turn(angleLookingWT);
+                        entityMain.Turn(angleLookingWT, false);
                         Goto(angleLooking);
 
                         stuckedCheckCurrentTime = 0f;
@@ -276,7 +276,7 @@ public class DoorLordEnemyBehaviour : EnemyBehaviour
         }
     }
 
-    public override bool IsInCameraView()
+    public virtual bool IsInCameraView()
     {
         // Counts as visible while within 10 units of the player on the XZ plane.
         return SymeriaUtils.CheckRange2D(PlayerController.GetPlayerRef().transform.position.x, PlayerController.GetPlayerRef().transform.position.z,

@@ -84,87 +84,87 @@ public class EnemyBehaviour : MonoBehaviour{
 	
 	//"States" vars
 	[System.NonSerialized]
-	public static int ENEMY_STATE_START 				= 0;
+	public const int ENEMY_STATE_START 				= 0;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_WAITING 				= 1;	
+	public const int ENEMY_STATE_WAITING 				= 1;	
 	
 	//Far states
 	[System.NonSerialized]
-	public static int ENEMY_STATE_FAR_SEARCH 			= 2;
+	public const int ENEMY_STATE_FAR_SEARCH 			= 2;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_FAR_IDLE 				= 3;
+	public const int ENEMY_STATE_FAR_IDLE 				= 3;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_FAR_WANDER 			= 4;
+	public const int ENEMY_STATE_FAR_WANDER 			= 4;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_FAR_WANDER_BACK		= 5;
+	public const int ENEMY_STATE_FAR_WANDER_BACK		= 5;
 	
 	
 	//Close States
 	[System.NonSerialized]
-	public static int ENEMY_STATE_CLOSE_ATTACK 			= 6;
+	public const int ENEMY_STATE_CLOSE_ATTACK 			= 6;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_CLOSE_IDLE 			= 7;
+	public const int ENEMY_STATE_CLOSE_IDLE 			= 7;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_CLOSE_WANDER 			= 8;
+	public const int ENEMY_STATE_CLOSE_WANDER 			= 8;
 
 	[System.NonSerialized]
-	public static int ENEMY_STATE_DIE 					= 9;
+	public const int ENEMY_STATE_DIE 					= 9;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_DEATH 				= 10;
+	public const int ENEMY_STATE_DEATH 				= 10;
 	
 	[System.NonSerialized]
-	public static int ENEMY_STATE_FAR_REF_FIRST			= ENEMY_STATE_FAR_SEARCH;
+	public const int ENEMY_STATE_FAR_REF_FIRST			= ENEMY_STATE_FAR_SEARCH;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_FAR_REF_LAST			= ENEMY_STATE_FAR_WANDER;
+	public const int ENEMY_STATE_FAR_REF_LAST			= ENEMY_STATE_FAR_WANDER;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_CLOSE_REF_FIRST		= ENEMY_STATE_CLOSE_ATTACK;
+	public const int ENEMY_STATE_CLOSE_REF_FIRST		= ENEMY_STATE_CLOSE_ATTACK;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_CLOSE_REF_LAST		= ENEMY_STATE_CLOSE_WANDER;
+	public const int ENEMY_STATE_CLOSE_REF_LAST		= ENEMY_STATE_CLOSE_WANDER;
 	
 	[System.NonSerialized]
-	public static int ENEMY_STATE_IDLE					= 11;
+	public const int ENEMY_STATE_IDLE					= 11;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_WANDERING				= 12;
+	public const int ENEMY_STATE_WANDERING				= 12;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_CHASING				= 13;
+	public const int ENEMY_STATE_CHASING				= 13;
 	
 	[System.NonSerialized]
-	public static int ENEMY_STATE_ATTACKING				= 14;
+	public const int ENEMY_STATE_ATTACKING				= 14;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_ATTACKING_IDLE		= 15;
+	public const int ENEMY_STATE_ATTACKING_IDLE		= 15;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_ATTACKING_WANDERING	= 16;
+	public const int ENEMY_STATE_ATTACKING_WANDERING	= 16;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_RETREAT				= 17;
+	public const int ENEMY_STATE_RETREAT				= 17;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_GO_TO_RANGE			= 18;
+	public const int ENEMY_STATE_GO_TO_RANGE			= 18;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_BACK_TO_PATROL_AREA	= 19;
+	public const int ENEMY_STATE_BACK_TO_PATROL_AREA	= 19;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_ATTACKING_COOLDOWN	= 20;
+	public const int ENEMY_STATE_ATTACKING_COOLDOWN	= 20;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_HIDDING				= 21;
+	public const int ENEMY_STATE_HIDDING				= 21;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_LOOKING				= 22;
+	public const int ENEMY_STATE_LOOKING				= 22;
 	
 	[System.NonSerialized]
-	public static int ENEMY_STATE_INSANE				= 23;
+	public const int ENEMY_STATE_INSANE				= 23;
 	
 	[System.NonSerialized]
-	public static int ENEMY_STATE_TELEPORTING_TO_ENEMY	= 24;
+	public const int ENEMY_STATE_TELEPORTING_TO_ENEMY	= 24;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_TELEPORTING_BACK		= 25;
+	public const int ENEMY_STATE_TELEPORTING_BACK		= 25;
 	
 	[System.NonSerialized]
-	public static int ENEMY_STATE_DANCING				= 26;
+	public const int ENEMY_STATE_DANCING				= 26;
 	
 	[System.NonSerialized]
-	public static int ENEMY_STATE_KNOCKBACK				= 27;
+	public const int ENEMY_STATE_KNOCKBACK				= 27;
 	
 	[System.NonSerialized]
-	public static int ENEMY_STATE_HIT				= 28;
+	public const int ENEMY_STATE_HIT				= 28;
 	[System.NonSerialized]
-	public static int ENEMY_STATE_BOSS_ENDING			= 29;
+	public const int ENEMY_STATE_BOSS_ENDING			= 29;
 	// References
 	protected EntityMain 		entityMain;
 	protected AnimationMachine	animator;
@@ -633,8 +633,8 @@ public class EnemyBehaviour : MonoBehaviour{
 		{
 			if(reference == null)
 				return;
-			// Objects carrying a bo component are never chosen as opponents.
-			if((bo)reference.GetComponent(typeof(bo)) == null && reference != currentOponent)
+			// Companions (Symeria) are never chosen as opponents.
+			if((Symeria)reference.GetComponent(typeof(Symeria)) == null && reference != currentOponent)
 				SetCurrentOponent(reference);
 		}
 	}
@@ -1121,7 +1121,7 @@ public class EnemyBehaviour : MonoBehaviour{
 			return;
 				
 		// One AuraState per aura type, indexed by the AuraType enum value.
-		aurasStates = new UnityScript.Lang.Array[entityMain.GetAurasTypes().Length];
+		aurasStates = new UnityScript.Lang.Array(new UnityScript.Lang.Array[entityMain.GetAurasTypes().Length]);
 		
 		for(int a=0; a<aurasStates.length; a++)
 		{

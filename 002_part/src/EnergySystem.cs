@@ -10,7 +10,7 @@ public class EnergySystem : UnityEngine.MonoBehaviour
     private EntityMain entityMain;
     private int energyCurrent;
 
-    public override void Start()
+    public virtual void Start()
     {
         SetEnergy(energy);
     }
@@ -18,7 +18,7 @@ public class EnergySystem : UnityEngine.MonoBehaviour
     /// <summary>
     /// Takes an object; any value that is not an int fails to unbox.
     /// </summary>
-    public override void SetEnergy(object newEnergy)
+    public virtual void SetEnergy(object newEnergy)
     {
         energyCurrent = RuntimeServices.UnboxInt32(newEnergy);
     }
@@ -27,7 +27,7 @@ public class EnergySystem : UnityEngine.MonoBehaviour
     /// Returns true when the energy is at or below zero; the value is not clamped and can go
     /// negative.
     /// </summary>
-    public override bool SustractEnergy(int points)
+    public virtual bool SustractEnergy(int points)
     {
         SetEnergy(energyCurrent - points);
         bool ret = EnergyOff() ? true : false;
@@ -38,7 +38,7 @@ public class EnergySystem : UnityEngine.MonoBehaviour
     /// Returns true when the maximum is reached; the value is clamped only when restrictEnergyMax
     /// is set.
     /// </summary>
-    public override bool AddEnergy(int points)
+    public virtual bool AddEnergy(int points)
     {
         SetEnergy(energyCurrent + points);
         bool ret = false;
@@ -51,17 +51,17 @@ public class EnergySystem : UnityEngine.MonoBehaviour
         return ret;
     }
 
-    public override bool EnergyOn()
+    public virtual bool EnergyOn()
     {
         return energyCurrent > 0 ? true : false;
     }
 
-    public override bool EnergyOff()
+    public virtual bool EnergyOff()
     {
         return !EnergyOn();
     }
 
-    public override bool EnergyAtMax()
+    public virtual bool EnergyAtMax()
     {
         return energyCurrent >= energyMax ? true : false;
     }

@@ -13,7 +13,7 @@ public class EntityHazzardCollisionDetection : MonoBehaviour {
 		entityMain = (EntityMain)GetComponent(typeof(EntityMain));
 
 		// Companions ignore wall triggers, so they never report wall collisions.
-		isCompanion = (bo)GetComponent(typeof(bo)) != null;
+		isCompanion = (Symeria)GetComponent(typeof(Symeria)) != null;
 	}
 	
 	public virtual void OnTriggerEnter(Collider colliderInfo) {

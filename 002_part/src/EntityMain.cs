@@ -13,6 +13,7 @@ public class EntityMain : MonoBehaviour
 	public int entitySubSubType;
 	public int entityTag;
 	public DropGroupIdData[] dropGroups;
+	public DropGroupIdData[] goldGroups;
 	public TreasureDrop[] treasureOnDeath;
 	public float signOffsetX;
 	public float signOffsetY;
@@ -51,7 +52,7 @@ public class EntityMain : MonoBehaviour
 	private EntityAurasSystem scriptAurasSystem;
 	
 	private PlayerController scriptPlayerController;
-	private bo scriptCompanionBehaviour;
+	private Symeria scriptCompanionBehaviour;
 	private EnemyBehaviour scriptEnemyBehaviour;
 	private BossBehaviour scriptBossBehaviour;
 	private NeutralBehaviour scriptNeutralBehaviour;
@@ -142,7 +143,7 @@ public class EntityMain : MonoBehaviour
 		scriptAurasSystem = (EntityAurasSystem) GetComponent(typeof(EntityAurasSystem));
 		
 		scriptPlayerController = (PlayerController) GetComponent(typeof(PlayerController));
-		scriptCompanionBehaviour = (bo) GetComponent(typeof(bo));
+		scriptCompanionBehaviour = (Symeria) GetComponent(typeof(Symeria));
 		scriptEnemyBehaviour = (EnemyBehaviour) GetComponent(typeof(EnemyBehaviour));
 		scriptBossBehaviour = (BossBehaviour) GetComponent(typeof(BossBehaviour));
 		scriptNeutralBehaviour = (NeutralBehaviour) GetComponent(typeof(NeutralBehaviour));
@@ -597,7 +598,7 @@ public class EntityMain : MonoBehaviour
         if (this.IsABoss())
         {
             AudioManager audioManager = AudioManager.Get();
-            audioManager.PlayMusic((MusicLibrary)UnityRuntimeServices.GetProperty(typeof(MusicLibrary), "InGameBoss"), (MusicLibrary)UnityRuntimeServices.GetProperty(typeof(MusicLibrary), "InGameBoss"));
+            audioManager.PlayMusic((MusicLibrary)UnityRuntimeServices.GetProperty(typeof(MusicLibrary), "Boss1_Intro"), (MusicLibrary)UnityRuntimeServices.GetProperty(typeof(MusicLibrary), "Boss1_Loop"));
         }
 	}
 	
@@ -655,7 +656,7 @@ public class EntityMain : MonoBehaviour
         
             // Target depths for the swimming model: offset is the resting depth, offset2 the
             // splash depth and offset3 the depth that counts as swimming. The rubber ring cases
-            // give shallower values, and the values are swapped when this object carries bo.
+            // give shallower values, and the values are swapped when this object carries Symeria.
             float offset = -1.0f;
             float offset2 = -0.8f;
             float offset3 = -0.9f;
@@ -678,7 +679,7 @@ public class EntityMain : MonoBehaviour
                                 offset2 = -0.5f;
                                 offset3 = -0.55f;
 
-                                if(GetComponent(typeof(bo)) != null)
+                                if(GetComponent(typeof(Symeria)) != null)
                                 {
                                     offset = -0.3f;
                                     offset2 = -0.2f;
@@ -689,7 +690,7 @@ public class EntityMain : MonoBehaviour
                                 offset2 = -0.2f;
                                 offset3 = -0.25f;
 
-                                if(GetComponent(typeof(bo)) != null)
+                                if(GetComponent(typeof(Symeria)) != null)
                                 {
                                     offset = -0.6f;
                                     offset2 = -0.5f;
@@ -769,8 +770,8 @@ public class EntityMain : MonoBehaviour
                         GetCharacter().AddOrSustractHP(dmg);
                 
                         // The looping underwater sound is started once and only for objects
-                        // without bo. It is destroyed on leaving the water.
-                        if (this.underWaterSound == null && GetComponent(typeof(bo)) == null)
+                        // without Symeria. It is destroyed on leaving the water.
+                        if (this.underWaterSound == null && GetComponent(typeof(Symeria)) == null)
                         {
                             this.underWaterSound = AudioManager.Get().playSound3D(gameObject, (!PlayerController.GetPlayerRef().IsFinn()) ? PlayerController.GetPlayerRef().jakeUnderWaterSound : PlayerController.GetPlayerRef().finnUnderWaterSound);
                             this.underWaterSound.loop = true;
@@ -785,7 +786,7 @@ public class EntityMain : MonoBehaviour
                     //Damage per second & get touched
                     float dmgLava = -Time.deltaTime * PlayerController.GetPlayerRef().lavaDamage;
 
-			        if (this.onFireSound == null && GetComponent(typeof(bo)) == null)
+			        if (this.onFireSound == null && GetComponent(typeof(Symeria)) == null)
                     {
                         this.onFireSound = AudioManager.Get().playSound3D(gameObject, (!PlayerController.GetPlayerRef().IsFinn()) ? PlayerController.GetPlayerRef().jakeOnFireSound : PlayerController.GetPlayerRef().finnOnFireSound);
                         this.onFireSound.loop = true;
@@ -820,7 +821,7 @@ public class EntityMain : MonoBehaviour
                                 offset2 = -0.5f;
                                 offset3 = -0.55f;
 
-                                if(GetComponent(typeof(bo)) != null)
+                                if(GetComponent(typeof(Symeria)) != null)
                                 {
                                     offset = -0.3f;
                                     offset2 = -0.2f;
@@ -831,7 +832,7 @@ public class EntityMain : MonoBehaviour
                                 offset2 = -0.2f;
                                 offset3 = -0.25f;
 
-                                if(GetComponent(typeof(bo)) != null)
+                                if(GetComponent(typeof(Symeria)) != null)
                                 {
                                     offset = -0.6f;
                                     offset2 = -0.5f;
@@ -916,7 +917,7 @@ public class EntityMain : MonoBehaviour
                     if(this.leavingPool == false)
                     {
                         this.GetCharacter().SetOriginMoveSpeed(preHazzardMovingSpeed);
-                        if (GetComponent(typeof(bo)) == null) PlayerController.GetPlayerRef().SetLifeOverTime(preHazzardLife);
+                        if (GetComponent(typeof(Symeria)) == null) PlayerController.GetPlayerRef().SetLifeOverTime(preHazzardLife);
 
                         this.leavingPool = true;
                         this.isSwimming = false;
@@ -943,10 +944,10 @@ public class EntityMain : MonoBehaviour
                     
                     //Stop udnerwater sounds                
                     Destroy(this.underWaterSound);
-                    // Without the else braces, this else binds to the inner bo check, so the ring
+                    // Without the else braces, this else binds to the inner Symeria check, so the ring
                     // case falls to the outer branch only through that nesting.
                     if (!PlayerController.GetPlayerRef().HasRubberRing())
-                        if(GetComponent(typeof(bo)) == null)
+                        if(GetComponent(typeof(Symeria)) == null)
                             AudioManager.Get().playSound3D(gameObject, (!PlayerController.GetPlayerRef().IsFinn()) ? PlayerController.GetPlayerRef().jakeExitWaterSound : PlayerController.GetPlayerRef().finnExitWaterSound);
 		            else
                             AudioManager.Get().playSound3D(gameObject, (!PlayerController.GetPlayerRef().IsJake()) ? PlayerController.GetPlayerRef().jakeExitWaterSound : PlayerController.GetPlayerRef().finnExitWaterSound);
@@ -965,7 +966,7 @@ public class EntityMain : MonoBehaviour
                     if (this.leavingPool == false)
                     {
                         this.GetCharacter().SetOriginMoveSpeed(preHazzardMovingSpeed);
-                        if (GetComponent(typeof(bo)) == null) PlayerController.GetPlayerRef().SetLifeOverTime(preHazzardLife);
+                        if (GetComponent(typeof(Symeria)) == null) PlayerController.GetPlayerRef().SetLifeOverTime(preHazzardLife);
                         this.scriptAnimator.SetSpeedFactor(1);
 
                         this.leavingPool = true;
@@ -1337,7 +1338,7 @@ public class EntityMain : MonoBehaviour
 					else if(effect.HasModifier(ModifierType.DAMAGE_ICE))
 						effect.collidedType = CollidingType.ICE_01;
 					else if(effect.HasModifier(ModifierType.DAMAGE_ACID))
-						effect.collidedType = (CollidingType)UnityRuntimeServices.GetProperty(typeof(CollidingType), "ACID_01");
+						effect.collidedType = (CollidingType)UnityRuntimeServices.GetProperty(typeof(CollidingType), "ACID_02");
 					else if(effect.HasModifier(ModifierType.DAMAGE_LIGHTNING))
 						effect.collidedType = CollidingType.LIGHTNING_01;
 				}
@@ -1507,7 +1508,7 @@ public class EntityMain : MonoBehaviour
 	{
 		isFalling = false;
 		this.preFallCurrentTime = 0;
-        PlayerController.GetPlayerRef().directCompanion.GetComponent<bo>().ClearMovements();
+        PlayerController.GetPlayerRef().directCompanion.GetComponent<Symeria>().ClearMovements();
 
 		GotoPlace teleportTo = NeutralPortalBehaviour.FactoryGotoPlace();
 		teleportTo.world = QuestSystem.mapType;
@@ -1530,6 +1531,7 @@ public class EntityMain : MonoBehaviour
 		if(manager == null)
 			return;
 		
+		AchievementController.GetInstance().TriggerThisWasATriumph();
 		manager.GotoPlace(((NeutralPortalBehaviour)portal.GetComponent(typeof(NeutralPortalBehaviour))).goToPlace);
 	}
 	
@@ -1593,12 +1595,18 @@ public class EntityMain : MonoBehaviour
 
     public virtual void AddAuraState(AuraType auraType)
     {
-
+        if (this.scriptAurasSystem != null)
+            this.scriptAurasSystem.AddAuraState(auraType);
+        else if (this.scriptEnemyBehaviour != null)
+            this.scriptEnemyBehaviour.AddAuraState(auraType);
     }
 
     public virtual void DecreaseAuraState(AuraType auraType)
     {
-
+        if (this.scriptAurasSystem != null)
+            this.scriptAurasSystem.DecreaseAuraState(auraType);
+        else if (this.scriptEnemyBehaviour != null)
+            this.scriptEnemyBehaviour.DecreaseAuraState(auraType);
     }
 	
 	public virtual void RemoveAura(AuraType auraType)
@@ -1836,7 +1844,7 @@ public class EntityMain : MonoBehaviour
 	
 	public virtual GameObject CollidesWithItems3D()                                     { return (this.manager != null) ? this.manager.CollidesWithItems3D(true, this.gameObject, this.transform.position, this.GetCollisionAreaRadius()) : null; }
 	
-	public virtual bo GetCompanionBehaviour()                                           { return this.scriptCompanionBehaviour; }
+	public virtual Symeria GetCompanionBehaviour()                                           { return this.scriptCompanionBehaviour; }
 	
 	public virtual ItemBehaviour GetItemBehaviour()                                     { return this.scriptItemBehaviour; }
 	
@@ -1968,7 +1976,7 @@ public class EntityMain : MonoBehaviour
 	
 	public virtual string GetEnemyName()                                              { return (this.scriptEnemyBehaviour != null) ? this.scriptEnemyBehaviour.title : (this.scriptBossBehaviour != null) ? this.scriptBossBehaviour.title : string.Empty; }
 	
-	public virtual bool IsABoss()                                                     { return (this.scriptEnemyBehaviour != null && RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(this.scriptEnemyBehaviour, "boss")) || this.scriptBossBehaviour != null && this.scriptBossBehaviour.IsABoss) ? true : false; }
+	public virtual bool IsABoss()                                                     { return (this.scriptEnemyBehaviour != null && RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(this.scriptEnemyBehaviour, "isBoss")) || this.scriptBossBehaviour != null && this.scriptBossBehaviour.IsABoss) ? true : false; }
 	
 	public virtual bool EnemyIsWaiting()                                              { return (this.scriptEnemyBehaviour != null && this.scriptEnemyBehaviour.GetState() == EnemyBehaviour.ENEMY_STATE_WAITING || this.scriptBossBehaviour != null && this.scriptBossBehaviour.GetState() == BossState.WAITING) ? true : false; }
 	

@@ -240,6 +240,19 @@ public class EntityManager : MonoBehaviour
 		base.transform.eulerAngles = Vector3.zero;
 		hasBeenInitialized = 0;
 		Initialize();
+		QuestSystem qs = QuestSystem.getQuestSystem();
+		if (qs != null)
+		{
+			if (MapType.needResetQS)
+			{
+				MapType.needResetQS = false;
+				qs.scripts.Clear();
+				QuestSystem.setSaveQuestData(PlayerController.GetPlayerRef().questDatas != null ? PlayerController.GetPlayerRef().questDatas : new SaveQuestData[0]);
+			}
+			qs.resetLevel();
+			qs.changeLevel();
+			qs.enabled = true;
+		}
 	}
 
 	public virtual void OnLevelWasLoadedFadeFinished()
@@ -250,6 +263,7 @@ public class EntityManager : MonoBehaviour
 			if (playerController != null)
 			{
 				playerController.TurnOffLoadingMap();
+				Persistance.Get().LevelHasLoaded();
 			}
 		}
 	}
@@ -287,16 +301,16 @@ public class EntityManager : MonoBehaviour
 				for (int i = 0; i < length; i++)
 				{
 					object obj = CompanionManager.getCompanions()[i];
-					if (!(obj is bo))
+					if (!(obj is Symeria))
 					{
-						obj = RuntimeServices.Coerce(obj, typeof(bo));
+						obj = RuntimeServices.Coerce(obj, typeof(Symeria));
 					}
-					bo bo = (bo)obj;
+					Symeria bo = (Symeria)obj;
 					if (bo.transform.parent == null)
 					{
 						companions.Push(bo.gameObject);
 					}
-					((bo)((bo)bo.GetComponent(typeof(bo)))).enabled = true;
+					((Symeria)((Symeria)bo.GetComponent(typeof(Symeria)))).enabled = true;
 				}
 			}
 			if (!RuntimeServices.EqualityOperator(enemies, null))
@@ -519,7 +533,7 @@ public class EntityManager : MonoBehaviour
 		{
 			companions = new Array();
 		}
-		((bo)companion.GetComponent(typeof(bo))).SetPlayerReference(player);
+		((Symeria)companion.GetComponent(typeof(Symeria))).SetPlayerReference(player);
 		((EntityMain)companion.GetComponent(typeof(EntityMain))).SetManager(this);
 		companions.Push(companion);
 	}
@@ -1326,6 +1340,7 @@ public class EntityManager : MonoBehaviour
 		{
 			AchievementController.GetInstance().TriggerBossman();
 		}
+		AchievementController.GetInstance().TriggerSpeedyMcSpeeder();
 		int num = enemy.experienceGived;
 		if (killer != null && ((EntityMain)killer.GetComponent(typeof(EntityMain))).entityType == EntityTypes.TYPE_COMPANION)
 		{
@@ -2298,6 +2313,7 @@ public class EntityManager : MonoBehaviour
 
 	public virtual void ShakeCamera()
 	{
+		PlayerController.GetPlayerRef().ShakeCamera();
 	}
 
 	/// <summary>
@@ -2319,6 +2335,8 @@ public class EntityManager : MonoBehaviour
 		UPortalTag.Hide();
 		QuestSystem.getQuestSystem().setPlayerSpawn(place.toRoomId, place.toX, place.toZ, place.toTag, place.fromSky);
 		PlayerInventory.getInventory().ReceiveMessageGotoToMap((eMapType)place.world, place.level);
+		QuestSystem.mapType = place.world;
+		QuestSystem.mapID = place.level;
 		Generator.generated = false;
 		QuestSystem.getQuestSystem().changeLevel();
 		((QuestSystem)QuestSystem.getQuestSystem()).enabled = false;

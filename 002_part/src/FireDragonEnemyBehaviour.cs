@@ -234,7 +234,7 @@ public class FireDragonEnemyBehaviour : EnemyBehaviour
 		}
 	}
 
-    public override bool IsInCameraView()
+    public virtual bool IsInCameraView()
     {
         // With a decoy active it always counts as visible.
         return PlayerController.GetPlayerRef().IsDecoyActive() ? true : ((EntityMain)currentOponent.GetComponent(typeof(EntityMain))).isInViewPort(entityMain.transform.position);

@@ -50,6 +50,7 @@ public class FirstLaunch : MonoBehaviour
 		else
 		{
 			Persistance.hostURL = defaultPersistenceURL;
+			Persistenciator.baseURL = defaultPersistenceURL;
 			DropSystemScript.databaseHost = defaultDataBaseURL;
 			WebAssetsManager.Get().hostUrl = defaultAssetsURL;
 			
@@ -139,6 +140,7 @@ public class FirstLaunch : MonoBehaviour
 		if (!readSomeParams)
 		{
 			Persistance.hostURL = defaultPersistenceURL;
+			Persistenciator.baseURL = defaultPersistenceURL;
 			DropSystemScript.databaseHost = defaultDataBaseURL;
 			WebAssetsManager.Get().hostUrl = defaultAssetsURL;
 		}
@@ -164,6 +166,7 @@ public class FirstLaunch : MonoBehaviour
 		if(keyValue[0]=="PersistencePath")
 		{
 			Persistance.hostURL = value;
+			Persistenciator.baseURL = value;
 			Debug.Log("Set: Persistenciator.baseURL = "+value);
 		}
 		else if(keyValue[0]=="ItemsPath")

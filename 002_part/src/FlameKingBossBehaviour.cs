@@ -309,7 +309,7 @@ public class FlameKingBossBehaviour : EnemyBehaviour {
 	/// <summary>
 	/// A decoy counts as being in view, which rules out the off-screen snap back.
 	/// </summary>
-	override public bool IsInCameraView(){
+	virtual public bool IsInCameraView(){
 		if (PlayerController.GetPlayerRef().IsDecoyActive())
 			return true;
 		return ((EntityMain)this.currentOponent.GetComponent(typeof(EntityMain))).isInViewPort(entityMain.transform.position);
@@ -348,7 +348,7 @@ public class FlameKingBossBehaviour : EnemyBehaviour {
 				break;
 			}
 	}
-	override public void AttackUpdate(){
+	virtual public void AttackUpdate(){
 		// Summons one minion per frame until creaturesCount are out.
 		if (currentAttack == FlameAttackState.FLAME_ATTACK_SUMMON_CREATURES && creaturesCountCurrent < creaturesCount) {
 			creaturesCountCurrent++;
@@ -427,14 +427,14 @@ public class FlameKingBossBehaviour : EnemyBehaviour {
 			}
 		}
 	}
-	override public bool IsInBlazingArea(){
+	virtual public bool IsInBlazingArea(){
 		return EntityManager.getManager().PlayerIsInRange3D (this.transform.position, blazingArea);
 	}
-	override public bool IsInKnockbackArea(){
+	virtual public bool IsInKnockbackArea(){
 		return EntityManager.getManager().PlayerIsInRange3D (this.transform.position, 1.4f);
 	}
 
-	override public void KnockBackHit (){
+	virtual public void KnockBackHit (){
 		effect.SetCurrentRotation(character.rotation);
 		effect.SetCurrentAngle(angleLookingWT);
 		effect.SetTargetsOnlyFromCharacter(components);
@@ -447,7 +447,7 @@ public class FlameKingBossBehaviour : EnemyBehaviour {
 		effect.SetCriticalChances (chancesToDoCriticalDamage);
 		entityMain.SendEffect(effect, knockBackFactor > 0);
 	}
-	override public void Rain(){
+	virtual public void Rain(){
 
 		// Meteor starts 5 units up within 11 units of the boss on X and Z, with a shadow on the
 		// ground below.
@@ -488,7 +488,7 @@ public class FlameKingBossBehaviour : EnemyBehaviour {
 			SetState(EnemyBehaviour.ENEMY_STATE_KNOCKBACK);
 		}
 	}
-	override public bool Below30() {
+	virtual public bool Below30() {
 		// Example: 25 of 100 life gives 25%, which is below 30.
 		float percentage = (components.GetLife () / components.GetMaxHealth ()) * 100;
 		bool previousBelow30 = below30;

@@ -3,7 +3,6 @@ using System.Collections;
 using UnityScript.Lang;
 
 
-public enum FoodType{FISH=0,CHICKEN=1,MEAT=2,PIG=3,BREAD=4};
 
 public class FoodScroll : ScrollBase {
 	public GameObject[] foodPrefabs;

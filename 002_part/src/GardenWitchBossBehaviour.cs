@@ -398,7 +398,7 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 		}
 	}
 
-	public override bool IsInCameraView()
+	public virtual bool IsInCameraView()
 	{
 		if (!PlayerController.GetPlayerRef().IsDecoyActive())
 		{
@@ -446,13 +446,13 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 		PlayerController.GetPlayerRef().ManBoobsOn(false, null, null);
 	}
 
-	public override void ManBoobsHit()
+	public virtual void ManBoobsHit()
 	{
 		PlayerController.GetPlayerRef().ManBoobsOn(true, finnBoobs, jakeBoobs);
 		StartCoroutine(TimedManBoobsOff());
 	}
 
-	public override void AttackUpdate()
+	public virtual void AttackUpdate()
 	{
 		// The range attack ends only when its animation has finished and the opponent is
 		// checkable. Otherwise it stays in ATTACKING.
@@ -735,7 +735,7 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 		}
 	}
 
-	public override void MeleeAttack()
+	public virtual void MeleeAttack()
 	{
 		meleeEffect.SetCurrentRotation(character.rotation);
 		meleeEffect.SetCurrentAngle(angleLookingWT);
@@ -862,7 +862,7 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 	/// <summary>
 	/// Health percentage. 29 of 100 gives 29, which counts as below. Exactly 30 does not.
 	/// </summary>
-	public override bool Below30()
+	public virtual bool Below30()
 	{
 		float num = ((Character)components).GetLife() / ((Character)components).GetMaxHealth() * 100;
 		bool result = below30;
@@ -875,7 +875,7 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 		return below30;
 	}
 
-	public override void FindPlaces()
+	public virtual void FindPlaces()
 	{
 		// Rebuilt from scratch each call, so duplicate positions don't pile up.
 		this.teleportingPlaces = new Array();

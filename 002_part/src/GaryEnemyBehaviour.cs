@@ -180,7 +180,7 @@ public class GaryEnemyBehaviour : EnemyBehaviour {
 		else base.CalculateNextActionFromDistance();
 	}
 	
-	public override bool IsInCameraView(){
+	public virtual bool IsInCameraView(){
 		return ((EntityMain)currentOponent.GetComponent(typeof(EntityMain))).isInViewPort(transform.position);
 	}
 	

@@ -162,7 +162,7 @@ public class GnomeEnemyBehaviour : EnemyBehaviour {
 			base.CalculateNextActionFromDistance ();
 	}
 
-	public override bool IsInCameraView() {
+	public virtual bool IsInCameraView() {
 
 		// While a decoy is active, visibility is tested from the opponent's position rather than
 		// this enemy's.

@@ -276,7 +276,7 @@ public class IronOwlEnemyBehaviour : EnemyBehaviour {
 			return ENEMY_STATE_FAR_IDLE;
 	}
 
-	public override IEnumerator PlaySparks(float time) {
+	public virtual IEnumerator PlaySparks(float time) {
 		((ParticleSystem)animator.transform.GetComponentInChildren(typeof(ParticleSystem))).enableEmission = true;
 		yield return new WaitForSeconds(time);
 		((ParticleSystem)animator.transform.GetComponentInChildren(typeof(ParticleSystem))).enableEmission = false;

@@ -101,7 +101,7 @@ public class ItemBase
 			((RandomizerScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(RandomizerScroll))).Activate(this);
 			break;
 		default:
-			// IDs 26, 27, 29 and 30 are scrolls; any other unlisted ID does nothing but is still
+			// IDs 26 to 30 are scrolls; any other unlisted ID does nothing but is still
 			// removed as used.
 			switch ((int)itemID)
 			{
@@ -110,6 +110,9 @@ public class ItemBase
 				break;
 			case 26:
 				((StillsScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(StillsScroll))).Activate(this);
+				break;
+			case 28:
+				((MapPieceScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(MapPieceScroll))).Activate(this);
 				break;
 			case 29:
 				((WarElephantScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(WarElephantScroll))).Activate(this);
@@ -154,6 +157,7 @@ public class ItemBase
 		}
 		if (flag)
 		{
+			if (QuestSystem.getQuestSystem() != null) QuestSystem.getQuestSystem().useItem((int)itemID);
 			PlayerInventory.getInventory().RemoveItem(this);
 			// IDs 1 to 8 are the food items handled above; they get a two-second heal effect.
 			if ((int)itemID >= 1 && (int)itemID <= 8)

@@ -8,7 +8,7 @@ using Boo.Lang.Runtime;
 [Serializable]
 public class SuicideGameObject : UnityEngine.MonoBehaviour
 {
-    public override void Start()
+    public virtual void Start()
     {
         gameObject.active = false;
     }
@@ -30,30 +30,30 @@ public class WeaponAuras : UnityEngine.MonoBehaviour
     public UnityEngine.GameObject[] lightningParticleSystems;
     private UnityScript.Lang.Array particActivators = new UnityScript.Lang.Array();
 
-    public override void Start()
+    public virtual void Start()
     {
         TurnOffAllParticleSystems();
     }
 
-    public override void TurnOnFireParticleSystems(UnityEngine.GameObject weapon)
+    public virtual void TurnOnFireParticleSystems(UnityEngine.GameObject weapon)
     {
         if ((bool) weapon)
             TurnOnParticleSystems(fireParticleSystems, weapon);
     }
 
-    public override void TurnOnIceParticleSystems(UnityEngine.GameObject weapon)
+    public virtual void TurnOnIceParticleSystems(UnityEngine.GameObject weapon)
     {
         if ((bool) weapon)
             TurnOnParticleSystems(iceParticleSystems, weapon);
     }
 
-    public override void TurnOnAcidParticleSystems(UnityEngine.GameObject weapon)
+    public virtual void TurnOnAcidParticleSystems(UnityEngine.GameObject weapon)
     {
         if ((bool) weapon)
             TurnOnParticleSystems(acidParticleSystems, weapon);
     }
 
-    public override void TurnOnLightningParticleSystems(UnityEngine.GameObject weapon)
+    public virtual void TurnOnLightningParticleSystems(UnityEngine.GameObject weapon)
     {
         if ((bool) weapon)
             TurnOnParticleSystems(lightningParticleSystems, weapon);
@@ -63,7 +63,7 @@ public class WeaponAuras : UnityEngine.MonoBehaviour
     /// Each particle object in the array is given the weapon's mesh and reparented under the
     /// weapon; with several weapons, the last call wins.
     /// </summary>
-    public override void TurnOnParticleSystems(UnityEngine.GameObject[] particleSystems, UnityEngine.GameObject weapon)
+    public virtual void TurnOnParticleSystems(UnityEngine.GameObject[] particleSystems, UnityEngine.GameObject weapon)
     {
         WeaponAuras self_ = this;
         for (int i = 0; i < UnityScript.Lang.Extensions.get_length(particleSystems); i++)
@@ -94,7 +94,7 @@ public class WeaponAuras : UnityEngine.MonoBehaviour
     /// Retries deferred activations once a WebBasedCharacter reports its mesh as already
     /// downloaded.
     /// </summary>
-    public override void Update()
+    public virtual void Update()
     {
         WeaponAuras self_ = this;
         for (int i = 0; i < particActivators.length; i++)
@@ -124,7 +124,7 @@ public class WeaponAuras : UnityEngine.MonoBehaviour
     /// Emission is stopped before the object is deactivated, and every entry must be non-null with
     /// a ParticleEmitter.
     /// </summary>
-    public override void TurnOffParticleSystems(UnityEngine.GameObject[] particleSystems)
+    public virtual void TurnOffParticleSystems(UnityEngine.GameObject[] particleSystems)
     {
         for (int i = 0; i < UnityScript.Lang.Extensions.get_length(particleSystems); i++)
         {
@@ -133,7 +133,7 @@ public class WeaponAuras : UnityEngine.MonoBehaviour
         }
     }
 
-    public override void TurnOffAllParticleSystems()
+    public virtual void TurnOffAllParticleSystems()
     {
         TurnOffParticleSystems(fireParticleSystems);
         TurnOffParticleSystems(iceParticleSystems);

@@ -32,11 +32,11 @@ if (neededArtifacts <= 0)
 }
 else  if (PlayerInventory.getInventory().artifactsTOTAL >= neededArtifacts) GameObject.Destroy(gameObject);
 }
-public override void  NoFunc()
+public virtual void  NoFunc()
 {
 }
 public override void  Interacting()
 {
-if (PlayerInventory.getInventory().artifactsTOTAL < neededArtifacts) UPopChoice.Get().Show("Key-per:\nYou haven\'t got the required artifacts. Go fetch them.", new CompilerGenerated.dd(NoFunc), true);
+if (PlayerInventory.getInventory().artifactsTOTAL < neededArtifacts) UPopChoice.Get().Show("Key-per:\nYou haven\'t got the required artifacts. Go fetch them.", new DelegateCallable(NoFunc), true);
 }
 }

@@ -24,10 +24,10 @@ public class KeyPerNPC : Interactuable
     [NonSerialized]
     private static KeyPerNPC self = (KeyPerNPC)null;
     private float autoInteractIn = 0.5f;
-    public SoundLibrary soundOnQuestGive = (SoundLibrary)null;
-    public SoundLibrary soundOnQuestComplete = (SoundLibrary)null;
-    public SoundLibrary Finn_voiceOnQuestComplete = (SoundLibrary)null;
-    public SoundLibrary Jake_voiceOnQuestComplete = (SoundLibrary)null;
+    public SoundLibrary soundOnQuestGive = SoundLibrary.None;
+    public SoundLibrary soundOnQuestComplete = SoundLibrary.None;
+    public SoundLibrary Finn_voiceOnQuestComplete = SoundLibrary.None;
+    public SoundLibrary Jake_voiceOnQuestComplete = SoundLibrary.None;
     public bool shouldAssignQuest = true;
     private float cooldownPopUp = 1f;
     private float cooldownPopUpCurrent = 1f;
@@ -104,13 +104,13 @@ public class KeyPerNPC : Interactuable
         }
     }
 
-    public override string GetQuestText()
+    public virtual string GetQuestText()
     {
         // Returns a single space, not an empty string, whenever the quest is not in progress.
         return this.questState != QuestState.STARTED ? " " : this.questProgressText + this.GetQuestProgress();
     }
 
-    public override string GetQuestProgress()
+    public virtual string GetQuestProgress()
     {
         string str;
         if (this.questObjective == QuestObjectiveType.ENEMIES)
@@ -136,7 +136,7 @@ public class KeyPerNPC : Interactuable
         return str;
     }
 
-    public override void ResetStats()
+    public virtual void ResetStats()
     {
         int index1 = 0;
         while (index1 < 15)
@@ -181,7 +181,7 @@ public class KeyPerNPC : Interactuable
         }
     }
 
-    public override void dropTreasure()
+    public virtual void dropTreasure()
     {
         for (int index = 0; index < ((System.Array)this.treasureReward).Length; ++index)
         {
@@ -193,7 +193,7 @@ public class KeyPerNPC : Interactuable
         }
     }
 
-    public override void dropItems()
+    public virtual void dropItems()
     {
         // Both arrays are rebuilt with one slot per reward page. Update then reads them in
         // parallel by index.
@@ -226,7 +226,7 @@ public class KeyPerNPC : Interactuable
         }
     }
 
-    public override void QuestAccepted()
+    public virtual void QuestAccepted()
     {
         AudioManager.Get().playSound3D(PlayerController.getPlayer(), this.soundOnQuestGive);
         // When shouldAssignQuest is false, the state becomes DIALOG, which CheckObjective never
@@ -235,7 +235,7 @@ public class KeyPerNPC : Interactuable
         this.cooldownPopUpCurrent = 0.0f;
     }
 
-    public override void QuestCompleted()
+    public virtual void QuestCompleted()
     {
         AudioManager.Get().playSound3D(PlayerController.getPlayer(), this.soundOnQuestComplete);
         AudioManager.Get().playSound3D(PlayerController.getPlayer(), !PlayerController.GetPlayerRef().IsFinn() ? this.Jake_voiceOnQuestComplete : this.Finn_voiceOnQuestComplete);
@@ -245,7 +245,7 @@ public class KeyPerNPC : Interactuable
         this.Interacting();
     }
 
-    public override bool CheckObjective()
+    public virtual bool CheckObjective()
     {
         bool flag = false;
         // Progress is only judged while the quest is STARTED. Counts recorded earlier still apply
@@ -286,7 +286,7 @@ public class KeyPerNPC : Interactuable
         return flag;
     }
 
-    public override void DidSomething(QuestObjectiveType what)
+    public virtual void DidSomething(QuestObjectiveType what)
     {
         // The action counter is indexed directly by the objective's enum value, so the enum must
         // stay within the 6 slots.
@@ -294,7 +294,7 @@ public class KeyPerNPC : Interactuable
         this.CheckObjective();
     }
 
-    public override QuestObjectiveSubType GetEnemySubType(string enemyName)
+    public virtual QuestObjectiveSubType GetEnemySubType(string enemyName)
     {
         for (int index = 0; index < ((System.Array)this.enemiesNames).Length; ++index)
         {
@@ -306,14 +306,14 @@ public class KeyPerNPC : Interactuable
         return QuestObjectiveSubType.NONE;
     }
 
-    public override void DidEnemy(string enemyName)
+    public virtual void DidEnemy(string enemyName)
     {
         QuestObjectiveSubType subType = this.GetEnemySubType(enemyName);
         this.enemiesKilledOf[0 + (int)subType] = this.enemiesKilledOf[0 + (int)subType] + 1;
         this.CheckObjective();
     }
 
-    public override void ReportEnemy(string enemyName)
+    public virtual void ReportEnemy(string enemyName)
     {
         QuestObjectiveSubType subType = this.GetEnemySubType(enemyName);
         // Unrecognized enemies are not counted toward the level totals used by the ALL objective.

@@ -118,6 +118,9 @@ public class LoginChecker : MonoBehaviour
 
 	public virtual void LaunchReady(string _tegId)
 	{
+		tegId = _tegId;
+		Persistenciator.USER_NAME = tegId;
+		readyToLaunch = true;
 	}
 
 	public virtual void RegistrationReady(string _tegId)

@@ -650,7 +650,7 @@ public class MimicMonsterEnemyBehaviour : EnemyBehaviour
 	/// This is the point where the mimic becomes transformed. From then on it takes damage and its
 	/// combat states run.
 	/// </summary>
-	public override void GetAggresive()
+	public virtual void GetAggresive()
 	{
 		this.transformed = true;
 		PlayAnim("IdleCombat");

@@ -191,7 +191,7 @@ public class MiniMap : UAnimatedSprite {
 				
 				var companions = CompanionManager.getManager().getList();
 				for(var i = 0; !ReferenceEquals(companions,null) && i<companions.length; i++) {
-					var c = (companions[i] as bo);
+					var c = (companions[i] as Symeria);
 					if(c) 
 						drawMinimapObjectReference (c.transform.position, clrCompanions);
 				}

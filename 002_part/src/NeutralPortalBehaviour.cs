@@ -80,28 +80,28 @@ public class NeutralPortalBehaviour : Interactuable
         this.SetState(ePortalState.OPENING);
     }
 
-    public override void AddToManager()
+    public virtual void AddToManager()
     {
         ((EntityManager)EntityManager.getManager().gameObject.GetComponent(typeof(EntityManager))).AddNeutral(this.gameObject);
     }
 
-    public override void ResetState() { }
-    public override int GetState() { return 0; }
+    public virtual void ResetState() { }
+    public virtual int GetState() { return 0; }
 
-    public override void SetGotoWorld(int world) { this.goToPlace.world = world; }
+    public virtual void SetGotoWorld(int world) { this.goToPlace.world = world; }
     /// <summary>
     /// Stored one higher so the portal leads to the level after the current one, e.g. level 3 sends
     /// the player to 4.
     /// </summary>
-    public override void SetGotoLevel(int level) { this.goToPlace.level = level + 1; }
+    public virtual void SetGotoLevel(int level) { this.goToPlace.level = level + 1; }
 
-    public override void SetGotoLocation(int world, int level) { this.SetGotoWorld(world); this.SetGotoLevel(level); }
+    public virtual void SetGotoLocation(int world, int level) { this.SetGotoWorld(world); this.SetGotoLevel(level); }
 
     /// <summary>
     /// CLOSING only sets the clip name; LateUpdate plays it, so the IsPlaying check sees it as
     /// stopped at first and starts the teleport.
     /// </summary>
-    public override void SetState(ePortalState nState)
+    public virtual void SetState(ePortalState nState)
     {
         this.state = nState;
         ePortalState currentState = this.state;
@@ -159,16 +159,16 @@ public class NeutralPortalBehaviour : Interactuable
     /// <summary>
     /// The two-second wait lets the closing clip and loading screen show before the player moves.
     /// </summary>
-    public override System.Collections.IEnumerator DelayedGoto()
+    public virtual System.Collections.IEnumerator DelayedGoto()
     {
         yield return new WaitForSeconds(2f);
         PlayerController.GetPlayerEntity().GotoPlaceFromPortal(this.gameObject);
     }
 
-    public override bool IsCheckable() { return true; }
-    public override void PlayAnim(string anim) { this.entityMain.PlayAnim(anim, false); }
+    public virtual bool IsCheckable() { return true; }
+    public virtual void PlayAnim(string anim) { this.entityMain.PlayAnim(anim, false); }
 
-    public override void OnDisable()
+    public virtual void OnDisable()
     {
         if (this == null)
             UPortalTag.Hide();
@@ -177,7 +177,7 @@ public class NeutralPortalBehaviour : Interactuable
     /// <summary>
     /// Only an idle portal accepts entry, so repeated choices cannot start two teleports.
     /// </summary>
-    public override void EnterPortal()
+    public virtual void EnterPortal()
     {
         if (this.state != ePortalState.IDLE)
             return;
@@ -190,12 +190,12 @@ public class NeutralPortalBehaviour : Interactuable
         PlayerController.GetPlayerRef().SetTeleportPosition(this.transform.position - new Vector3(0.8f, 0f, 0.8f));
     }
 
-    public override void NoFunc()
+    public virtual void NoFunc()
     {
         PlayerController.GetPlayerRef().EnableAction(true);
     }
 
-    public override void ForceLogin()
+    public virtual void ForceLogin()
     {
         Application.ExternalCall("LoginModule.showLoginWindow({visible: true}, 'login')");
     }
@@ -230,7 +230,7 @@ public class NeutralPortalBehaviour : Interactuable
                     this.EnterPortal();
     }
 
-    public override void Main() { }
+    public virtual void Main() { }
 
     private delegate void PopChoiceHandler();
 

@@ -231,7 +231,7 @@ public class PennyEnemyBehaviour : EnemyBehaviour {
 			base.LateUpdate();
 	}
 	
-	public override bool IsInCameraView(){
+	public virtual bool IsInCameraView(){
 		return (SymeriaUtils.CheckRange2D(PlayerController.GetPlayerRef().transform.position.x,PlayerController.GetPlayerRef().transform.position.z,transform.position.x,transform.position.z,10));
 	}
 	

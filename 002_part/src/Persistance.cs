@@ -54,6 +54,8 @@ public class Persistance : MonoBehaviour
 	public static bool DEV_MODE;
 	[System.NonSerialized]
 	public static bool CHEATS_ENABLED;
+	[System.NonSerialized]
+	public static bool OPTIMIZE_RENDERING = true;
 
 	public string fakeTeg = string.Empty;
 
@@ -156,8 +158,8 @@ public class Persistance : MonoBehaviour
 
 		experience = 0;
 
-		currentSword = (int)SwordNames.Basic;
-		currentHand = (int)HandNames.None;
+		currentSword = (int)SwordNames.GOLDEN_SWORD_OLD;
+		currentHand = (int)HandNames.NONE;
 
 		movementShown = false;
 		movementShown = false;

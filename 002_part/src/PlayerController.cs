@@ -50,6 +50,9 @@ public class PlayerController : MonoBehaviour
     public static int PLAYER_STATE_DANCE = 21;
 
     public int characterID = -1;
+    public string characterName = "";
+    public int selectedHeight, selectedHair, selectedSkin;
+    public bool portalCrypt, portalLava, portalIce, portalSwamp, portalScoville, portalNewport;
     public bool controllerOn = true;
 
     public int experienceToShowTutorial = 0;
@@ -131,7 +134,7 @@ public class PlayerController : MonoBehaviour
     private bool wasOnEdge = false;
     public Player components;
     public float healthRegenerationTransitionAfterBeingHurt = 1.4f;
-    public BabyBear directCompanion = null;
+    public Symeria directCompanion = null;
     public bool needsRefreshCustomization; //when the character becomes dependant from another body, it is important to have the mesh member data updated, this boolean indicates when to do it.
     public Weapon jakeArmorWeapon = null;
     public SaveQuestData[] questDatas;
@@ -191,7 +194,7 @@ public class PlayerController : MonoBehaviour
     private float scrumbledTime;
     private float scrumbledCurrentTime;
     private int scrumbledType = 1;
-    private List<Scroll> activeScrolls = new List<Scroll>();
+    private List<ScrollBase> activeScrolls = new List<ScrollBase>();
 
     private class DoNormalDeathCallable : Boo.Lang.ICallable
     {
@@ -617,6 +620,8 @@ public class PlayerController : MonoBehaviour
         }else if(newState == PLAYER_STATE_DEATH){
 
             // --- Se recupera la vida y se revive.
+            if (QuestSystem.getQuestSystem() != null) QuestSystem.getQuestSystem().countDead();
+            AchievementController.GetInstance().TriggerPWn3d();
             components.ReplenishLife();
             if (isManBoobsOn) ManBoobsOn(false, null, null);
             if (isArmored) activeScroll.Deactivate();
@@ -1156,8 +1161,6 @@ public class PlayerController : MonoBehaviour
                 return;
             }
 
-            Tile tile = entityMain.GetManager().GetTile(transform.position.x,transform.position.z);
-
             ShockOn currShock = ((Character)components).GetCurrentShock();
 
             // Stun plays its animation except when armored, where the stun is ignored for this
@@ -1528,6 +1531,23 @@ public class PlayerController : MonoBehaviour
 		}
     }
 
+    public virtual void LookFor(float posX, float posZ)
+    {
+        entityMain.TurnFromPos(posX, posZ, false);
+    }
+
+    public virtual void TurnOnEndingShield(int value)
+    {
+        SetState(PLAYER_STATE_SHIELD);
+    }
+
+    public virtual void TurnOffEndingShield(int value)
+    {
+        HandEquipper.Get().ActivateShield(false);
+        damageReduction = previousReduction;
+        SetState(PLAYER_STATE_IDLE);
+    }
+
     public virtual void PlayShieldSound()
     {
         AudioManager.Get().playSound3D(this.gameObject, shieldSound);
@@ -1699,7 +1719,7 @@ public class PlayerController : MonoBehaviour
                 fallingIncrementWings = 0;
                 ((Animation)GetComponentInChildren(typeof(Animation))).animation.Stop();
                 PlayAnim("Fly");
-                ((BabyBear)directCompanion.GetComponent(typeof(BabyBear))).PlayAnim("Fly");
+                ((Symeria)directCompanion.GetComponent(typeof(Symeria))).PlayAnim("Fly");
                 // A single flap source is reused and restarted, so fast tapping does not stack
                 // sounds.
                 if(activeFlapSound == null)
@@ -2207,7 +2227,7 @@ public class PlayerController : MonoBehaviour
             if(PlayerController.GetPlayerRef().activeScroll is NEPTRScroll)
                 ((NEPTRScroll)PlayerController.GetPlayerRef().activeScroll).Spawn();
         }
-        ((BabyBear)PlayerController.GetPlayerRef().directCompanion.GetComponent(typeof(BabyBear))).ClearMovements();
+        ((Symeria)PlayerController.GetPlayerRef().directCompanion.GetComponent(typeof(Symeria))).ClearMovements();
         HandEquipper.Get().SetHand(activeHand);
         EnableAction(true);
 	}
@@ -2367,6 +2387,7 @@ public class PlayerController : MonoBehaviour
     {
         components.gold = components.gold+quantity;
         ((PlayerController)getPlayer().GetComponent(typeof(PlayerController))).gameReport.UpdateGoldMax(components.gold);
+        AchievementController.GetInstance().TriggerGoldMiner(components.gold);
     }
 
     public virtual void CheckLevelUp()
@@ -2385,6 +2406,8 @@ public class PlayerController : MonoBehaviour
     {
         this.haveLevelUp = true;
         GetPlayerRef().EnableAction(false);
+        if (QuestSystem.getQuestSystem() != null) QuestSystem.getQuestSystem().countLevelUp();
+        AchievementController.GetInstance().TriggerLevelUp(components.level);
         // prevLevel is the level before this frame's gain, so lvlsTotal can be more than 1.
         int lvlsTotal = components.level - prevLevel;
 
@@ -2488,7 +2511,7 @@ public class PlayerController : MonoBehaviour
         }
     }
 
-    public virtual void UseScroll(Scroll scroll)
+    public virtual void UseScroll(ScrollBase scroll)
     {
         UnityRuntimeServices.Invoke(scroll, "Activate", new object[0], typeof(MonoBehaviour));
         activeScrolls.Add(scroll);
@@ -2603,7 +2626,7 @@ public class PlayerController : MonoBehaviour
             if(!Physics.Raycast (transform.position + new Vector3(0, 0.5f, 0), -Vector3.up, out hitInfo, 10.0f, 1 << LayerMask.NameToLayer("Terrain")) && !entityMain.IsEnteringPool())
             {
                 GetPlayerRef().SetState(PlayerController.PLAYER_STATE_FALL);
-                ((BabyBear)GetPlayerRef().directCompanion.GetComponent(typeof(BabyBear))).SetState(CompanionState.FALL);
+                ((Symeria)GetPlayerRef().directCompanion.GetComponent(typeof(Symeria))).SetState(CompanionState.FALL);
             }
             SwordEquipper.Get().SetSword(activeWeapon);
             HandEquipper.Get().SetHand(activeHand);
@@ -2633,7 +2656,7 @@ public class PlayerController : MonoBehaviour
             animationMachine.animator = (Transform)UnityEngine.Object.Instantiate(newAnimator);
             animationMachine.animator.parent = previousAnimator.parent;
             // animations is read from the previous animator, not from the new instance.
-            animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousAnimator, "animations"), typeof(Animation));
+            animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousAnimator, "animation"), typeof(Animation));
             animationMachine.animator.transform.localPosition = new Vector3(0,0,0);
             animationMachine.animator.transform.localRotation = Quaternion.EulerAngles(0,0,0);
             previousAnimator.gameObject.SetActiveRecursively(false);
@@ -2647,7 +2670,7 @@ public class PlayerController : MonoBehaviour
             UnityEngine.Object.Destroy(((AnimationMachine)animationMachine).animator.gameObject);
             animationMachine.animator = previousAnimator;
             animationMachine.animator.parent = previousAnimator.parent;
-			animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousAnimator, "animations"), typeof(Animation));
+			animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousAnimator, "animation"), typeof(Animation));
             previousAnimator.gameObject.SetActiveRecursively(true);
             previousAnimator.Find("Mask_1").active = false;
             previousAnimator.Find("LifeGuard").active = false;
@@ -2680,8 +2703,8 @@ public class PlayerController : MonoBehaviour
             UnityEngine.Object.Destroy(soundArmored, 3.0f);
             this.PlayAnim("Idle");
 			this.freeToAction = true;
-            ((BabyBear)directCompanion.GetComponent(typeof(BabyBear))).active = true;
-            ((BabyBear)directCompanion.GetComponent(typeof(BabyBear))).EnableSwap(true,3);
+            ((Symeria)directCompanion.GetComponent(typeof(Symeria))).active = true;
+            ((Symeria)directCompanion.GetComponent(typeof(Symeria))).EnableSwap(true,3);
             entityMain.GetCharacter().SetOriginMoveSpeed(originalSpeed);
         }
     }
@@ -2720,7 +2743,7 @@ public class PlayerController : MonoBehaviour
 
             animationMachine.animator = (Transform)UnityEngine.Object.Instantiate(newAnimator);
             animationMachine.animator.parent = previousAnimator.parent;
-            animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousAnimator, "animations"), typeof(Animation));
+            animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousAnimator, "animation"), typeof(Animation));
             animationMachine.animator.transform.localPosition = new Vector3(0,0,0);
             animationMachine.animator.transform.localRotation = Quaternion.EulerAngles(0,0,0);        
             ((Transform)previousAnimator).gameObject.SetActiveRecursively(false);
@@ -2731,10 +2754,10 @@ public class PlayerController : MonoBehaviour
             UnityEngine.Object.Destroy(((AnimationMachine)animationMachine).animator.gameObject);
             animationMachine.animator = previousAnimator;
             animationMachine.animator.parent = previousAnimator.parent;
-			animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousAnimator, "animations"), typeof(Animation));
+			animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousAnimator, "animation"), typeof(Animation));
             previousAnimator.gameObject.SetActiveRecursively(true);
 
-            ((BabyBear)directCompanion.GetComponent(typeof(BabyBear))).transform.position = this.transform.position;
+            ((Symeria)directCompanion.GetComponent(typeof(Symeria))).transform.position = this.transform.position;
             ((AnimationMachine)directCompanion.GetComponent(typeof(AnimationMachine))).animator.gameObject.SetActiveRecursively(true);
             previousAnimator.Find("Mask_1").active = false;
             previousAnimator.Find("LifeGuard").active = false;
@@ -2755,8 +2778,8 @@ public class PlayerController : MonoBehaviour
             }
 
             this.PlayAnim("Idle");
-            ((BabyBear)directCompanion.GetComponent(typeof(BabyBear))).active = true;
-            ((BabyBear)directCompanion.GetComponent(typeof(BabyBear))).EnableSwap(true,3);
+            ((Symeria)directCompanion.GetComponent(typeof(Symeria))).active = true;
+            ((Symeria)directCompanion.GetComponent(typeof(Symeria))).EnableSwap(true,3);
             // Attacks come back one second after leaving lady mode.
             StartCoroutine(TimedAttack());
         }
@@ -2806,14 +2829,14 @@ public class PlayerController : MonoBehaviour
 
             animationMachineFinn.animator = (Transform)UnityEngine.Object.Instantiate(newFinnAnimator);
             animationMachineFinn.animator.parent = previousFinnAnimator.parent;
-            animationMachineFinn.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousFinnAnimator, "animations"), typeof(Animation));
+            animationMachineFinn.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousFinnAnimator, "animation"), typeof(Animation));
             animationMachineFinn.animator.transform.localPosition = new Vector3(0,0,0);
             animationMachineFinn.animator.transform.localRotation = Quaternion.EulerAngles(0,0,0);
             previousFinnAnimator.gameObject.SetActiveRecursively(false);
 
             animationMachineJake.animator = (Transform)UnityEngine.Object.Instantiate(newJakeAnimator);
             animationMachineJake.animator.parent = previousJakeAnimator.parent;
-            animationMachineJake.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousJakeAnimator, "animations"), typeof(Animation));
+            animationMachineJake.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousJakeAnimator, "animation"), typeof(Animation));
             animationMachineJake.animator.transform.localPosition = new Vector3(0,0,0);
             animationMachineJake.animator.transform.localRotation = Quaternion.EulerAngles(0,0,0);
             previousJakeAnimator.gameObject.SetActiveRecursively(false);
@@ -2825,13 +2848,13 @@ public class PlayerController : MonoBehaviour
             UnityEngine.Object.Destroy(animationMachineFinn.animator.gameObject);
             animationMachineFinn.animator = previousFinnAnimator;
             animationMachineFinn.animator.parent = previousFinnAnimator.parent;
-			animationMachineFinn.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousFinnAnimator, "animations"), typeof(Animation));
+			animationMachineFinn.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousFinnAnimator, "animation"), typeof(Animation));
             
             animationMachineJake.animator.gameObject.SetActiveRecursively(false);
             UnityEngine.Object.Destroy(animationMachineJake.animator.gameObject);
             animationMachineJake.animator = previousJakeAnimator;
             animationMachineJake.animator.parent = previousJakeAnimator.parent;
-			animationMachineJake.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousJakeAnimator, "animations"), typeof(Animation));
+			animationMachineJake.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousJakeAnimator, "animation"), typeof(Animation));
             previousFinnAnimator.gameObject.SetActiveRecursively(true);
             previousJakeAnimator.gameObject.SetActiveRecursively(true);
             
@@ -2855,7 +2878,7 @@ public class PlayerController : MonoBehaviour
 
             UnityEngine.Object.Destroy(soundArmored, 3.0f);
             this.PlayAnim("Idle");
-            ((BabyBear)directCompanion.GetComponent(typeof(BabyBear))).EnableSwap(true,3);
+            ((Symeria)directCompanion.GetComponent(typeof(Symeria))).EnableSwap(true,3);
         
         }
     }
@@ -2888,7 +2911,7 @@ public class PlayerController : MonoBehaviour
             ((CharacterController)directCompanion.GetComponent(typeof(CharacterController))).center = newCenter;
             animationMachine.animator = (Transform)UnityEngine.Object.Instantiate(newAnimator);
             animationMachine.animator.parent = previousAnimator.parent;
-            animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousAnimator, "animations"), typeof(Animation));
+            animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousAnimator, "animation"), typeof(Animation));
             animationMachine.animator.transform.localPosition = new Vector3(0,0,0);
             animationMachine.animator.transform.localRotation = Quaternion.EulerAngles(0,0,0);
             ((Transform)previousAnimator).gameObject.SetActiveRecursively(false);
@@ -2899,12 +2922,12 @@ public class PlayerController : MonoBehaviour
             UnityEngine.Object.Destroy(((AnimationMachine)animationMachine).animator.gameObject);
             animationMachine.animator = previousAnimator;
             animationMachine.animator.parent = previousAnimator.parent;
-			animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousAnimator, "animations"), typeof(Animation));
+			animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousAnimator, "animation"), typeof(Animation));
             previousAnimator.gameObject.SetActiveRecursively(true);
             previousAnimator.Find("Mask_1").active = false;
             previousAnimator.Find("LifeGuard").active = false;
 			
-            ((BabyBear)directCompanion.GetComponent(typeof(BabyBear))).transform.position = this.transform.position;
+            ((Symeria)directCompanion.GetComponent(typeof(Symeria))).transform.position = this.transform.position;
             ((AnimationMachine)directCompanion.GetComponent(typeof(AnimationMachine))).animator.gameObject.SetActiveRecursively(true);
 			
 			SwordEquipper.Get().SetSword(activeWeapon);
@@ -2930,8 +2953,8 @@ public class PlayerController : MonoBehaviour
             UnityEngine.Object.Destroy(soundArmored, 3.0f);
             this.PlayAnim("Idle");
             this.playerCanAttack = true;
-            ((BabyBear)directCompanion.GetComponent(typeof(BabyBear))).active = true;
-            ((BabyBear)directCompanion.GetComponent(typeof(BabyBear))).EnableSwap(true,3);
+            ((Symeria)directCompanion.GetComponent(typeof(Symeria))).active = true;
+            ((Symeria)directCompanion.GetComponent(typeof(Symeria))).EnableSwap(true,3);
         }
     }
 
@@ -2981,14 +3004,14 @@ public class PlayerController : MonoBehaviour
             // prefabs are crossed.
             animationMachineFinn.animator = (Transform)UnityEngine.Object.Instantiate(IsFinn()? newFinnAnimator : newJakeAnimator);
             animationMachineFinn.animator.parent = previousFinnAnimator.parent;
-            animationMachineFinn.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousFinnAnimator, "animations"), typeof(Animation));
+            animationMachineFinn.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousFinnAnimator, "animation"), typeof(Animation));
             animationMachineFinn.animator.transform.localPosition = new Vector3(0,0,0);
             animationMachineFinn.animator.transform.localRotation = Quaternion.EulerAngles(0,0,0);
             previousFinnAnimator.gameObject.SetActiveRecursively(false);
 
             animationMachineJake.animator = (Transform)UnityEngine.Object.Instantiate(IsFinn()? newJakeAnimator : newFinnAnimator);
             animationMachineJake.animator.parent = previousJakeAnimator.parent;
-            animationMachineJake.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousJakeAnimator, "animations"), typeof(Animation));
+            animationMachineJake.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousJakeAnimator, "animation"), typeof(Animation));
             animationMachineJake.animator.transform.localPosition = new Vector3(0,0,0);
             animationMachineJake.animator.transform.localRotation = Quaternion.EulerAngles(0,0,0);
             previousJakeAnimator.gameObject.SetActiveRecursively(false);
@@ -3000,13 +3023,13 @@ public class PlayerController : MonoBehaviour
             UnityEngine.Object.Destroy(animationMachineFinn.animator.gameObject);
             animationMachineFinn.animator = previousFinnAnimator;
             animationMachineFinn.animator.parent = previousFinnAnimator.parent;
-			animationMachineFinn.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousFinnAnimator, "animations"), typeof(Animation));
+			animationMachineFinn.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousFinnAnimator, "animation"), typeof(Animation));
             
             animationMachineJake.animator.gameObject.SetActiveRecursively(false);
             UnityEngine.Object.Destroy(animationMachineJake.animator.gameObject);
             animationMachineJake.animator = previousJakeAnimator;
             animationMachineJake.animator.parent = previousJakeAnimator.parent;
-			animationMachineJake.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousJakeAnimator, "animations"), typeof(Animation));
+			animationMachineJake.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousJakeAnimator, "animation"), typeof(Animation));
             previousFinnAnimator.gameObject.SetActiveRecursively(true);
             previousJakeAnimator.gameObject.SetActiveRecursively(true);
             
@@ -3030,7 +3053,7 @@ public class PlayerController : MonoBehaviour
 
             UnityEngine.Object.Destroy(soundArmored, 3.0f);
             this.PlayAnim("Idle");
-            ((BabyBear)directCompanion.GetComponent(typeof(BabyBear))).EnableSwap(true,3);
+            ((Symeria)directCompanion.GetComponent(typeof(Symeria))).EnableSwap(true,3);
         
         }
         SetState(PLAYER_STATE_IDLE);

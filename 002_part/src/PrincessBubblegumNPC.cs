@@ -64,11 +64,11 @@ public class PrincessBubblegumNPC : Interactuable {
 		if (UPopChoice.Get().IsActive() && !showingNotEnough && !UChest.GetChest().closed && PlayerController.GetPlayerRef().IsIdentifying())
 		{
 			if (PlayerInventory.getInventory().IsEverythingLearned()) {
-				UPopChoice.Get().Show(everythingIdentified, Cancel, true);
+				UPopChoice.Get().Show(everythingIdentified, new DelegateCallable(Cancel), true);
 			} else if (UTabIndexer.currentSelectedItem != null && ScrollIconFactory.Instance.IsScrollLearned(UTabIndexer.currentSelectedItem.itemID)){
-					UPopChoice.Get().Show(alreadyKnownMessage + UTabIndexer.currentSelectedItem.title, Cancel, true);
+					UPopChoice.Get().Show(alreadyKnownMessage + UTabIndexer.currentSelectedItem.title, new DelegateCallable(Cancel), true);
 			} else {
-				UPopChoice.Get().Show(wannaIdentifyMessage, Identify, Cancel);
+				UPopChoice.Get().Show(wannaIdentifyMessage, new DelegateCallable(Identify), new DelegateCallable(Cancel));
 			}
 		}
 	}
@@ -77,21 +77,21 @@ public class PrincessBubblegumNPC : Interactuable {
 		base.Interacting();
 		if (anim.clip.name != "Interact" || !anim.isPlaying)
 			anim.CrossFade("Idle");
-		UPopChoice.Get().Show(wannaIdentifyMessage, Identify, Cancel);
+		UPopChoice.Get().Show(wannaIdentifyMessage, new DelegateCallable(Identify), new DelegateCallable(Cancel));
 		// Cost is shown as text, e.g. 50 becomes "50".
 		UPopChoice.Get().SetGold("" + cost);
 		UChest.GetChest().Open(true);
 		PlayerController.GetPlayerRef().SetIsIdentifying(true, cost);
 	}
 	
-	public override void Identify()
+	public virtual void Identify()
 	{
 		Player player = PlayerController.GetPlayerRef().components;
 		// Not enough gold: shows the warning and sets showingNotEnough so Update stops replacing
 		// it until Cancel clears the flag.
 		if (player.gold < cost)
 		{
-			UPopChoice.Get().Show(insufficientGoldMessage, Cancel, true);
+			UPopChoice.Get().Show(insufficientGoldMessage, new DelegateCallable(Cancel), true);
 			UPopChoice.Get().SetGold("" + cost);
 			
 			AudioManager.Get().playSound3D(PlayerController.getPlayer(),
@@ -109,10 +109,10 @@ public class PrincessBubblegumNPC : Interactuable {
 		lastSelectedItem = null;
 		// Shows the page title straight after identifying, in the same form as the already-known
 		// message.
-		UPopChoice.Get().Show(alreadyKnownMessage + UTabIndexer.currentSelectedItem.title, Cancel, true);
+		UPopChoice.Get().Show(alreadyKnownMessage + UTabIndexer.currentSelectedItem.title, new DelegateCallable(Cancel), true);
 	}
 
-	public override void Cancel()
+	public virtual void Cancel()
 	{
 		// Cancel undoes what Interacting set: identifying mode off, chest closed, popup hidden.
 		PlayerController.GetPlayerRef().SetIsIdentifying(false, 0);

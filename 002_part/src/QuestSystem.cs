@@ -324,7 +324,7 @@ public class QuestSystem : IScriptable
 		for (; i < sd.Length; )
 		{
 			sd[i] = new SaveQuestData();
-			sd[i].scriptId = (int)UnityScript.Lang.UnityRuntimeServices.GetProperty(QuestSystem.QS.scripts[i], "scriptNumer");
+			sd[i].scriptId = (int)UnityScript.Lang.UnityRuntimeServices.GetProperty(QuestSystem.QS.scripts[i], "scriptId");
 			// The level and variable values are read through runtime late binding, so a renamed
 			// member surfaces only as a runtime error.
 			sd[i].lastQuestId = (int)UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(QuestSystem.QS.scripts[i], "scriptMe"), "getLevel", new object[] {  }, typeof(MonoBehaviour));
@@ -479,7 +479,7 @@ public class QuestSystem : IScriptable
 		this.setEntityProperty(((go.GetComponent(typeof(EntityMain))) as EntityMain), args);
 		args = ((int[])(new int[] { (int)(3), (int)(2) }));
 		this.setEntityProperty(((go.GetComponent(typeof(EntityMain))) as EntityMain), args);
-		bo companion = (go.GetComponent(typeof(bo)) as bo);
+		Symeria companion = (go.GetComponent(typeof(Symeria)) as Symeria);
 		companion.workingWithPlayer = true;
 		return;
 	}
@@ -1201,14 +1201,14 @@ public class QuestSystem : IScriptable
 			case 33:
 			{
 				EntityMain earned = this.getEntityByTag(@params[1]);
-				UnityScript.Lang.UnityRuntimeServices.Invoke(earned, "addGoldGroup", new object[] {
+				UnityScript.Lang.UnityRuntimeServices.Invoke(earned, "addDropGroup", new object[] {
 					@params[2]
 				}, typeof(MonoBehaviour));
 				break;
 			}
 			case 34:
 			{
-				UnityScript.Lang.UnityRuntimeServices.Invoke((script.lastSpawnEntity.GetComponent(typeof(EntityMain)) as EntityMain), "addGoldGroup", new object[] {
+				UnityScript.Lang.UnityRuntimeServices.Invoke((script.lastSpawnEntity.GetComponent(typeof(EntityMain)) as EntityMain), "addDropGroup", new object[] {
 					@params[1]
 				}, typeof(MonoBehaviour));
 				break;
@@ -1639,7 +1639,7 @@ public class QuestSystem : IScriptable
 			}
 			case 73:
 			{
-				AudioManager.Get().playSound(SoundLibrary.CharactersApparition);
+				AudioManager.Get().playSound(SoundLibrary.sfx_character_teleport);
 				(PlayerController.getPlayer().GetComponent(typeof(PlayerController)) as PlayerController).GetCameraScript().ShakeCamera(1.25f);
 				break;
 			}
@@ -1682,6 +1682,7 @@ public class QuestSystem : IScriptable
 			{
 				EndingManager.Get().StartCinematicTransition();
 				AchievementController.GetInstance().TriggerGenderNeutral(((PlayerController.getPlayer().GetComponent(typeof(EntityMain))) as EntityMain).entitySubType);
+				AchievementController.GetInstance().TriggerClassAct(((PlayerController.getPlayer().GetComponent(typeof(EntityMain))) as EntityMain).entitySubSubType);
 				break;
 			}
 			case 79:
@@ -2104,9 +2105,10 @@ public class QuestSystem : IScriptable
 	void  realStartLevel()
 	{
 		this.needStart = false;
+		MiniMap.ReadyForThis = true;
 		foreach (GameObject go in this.companions)
 		{
-			((go.GetComponent(typeof(bo)) as bo)).Initialize();
+			((go.GetComponent(typeof(Symeria)) as Symeria)).Initialize();
 		}
 		if (this.questDialog == null)
 		{

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ToA;
 
 //Quickbar slot
 //	[5]
@@ -93,7 +92,7 @@ public class QuickbarSelect : U9Grid
 		}
 	}
 
-	public	override	void	showOptions( UUssableLink ugui )
+	public	virtual	void	showOptions( UUssableLink ugui )
 	{
 		gameObject.active 	= true;
 		// Destroys buttons left from an earlier opening before the lists are refilled.
@@ -206,7 +205,7 @@ public class QuickbarSelect : U9Grid
 	//
 	// Destroy those related options.
 	//
-	public	override	void	hideOptions()
+	public	virtual	void	hideOptions()
 	{
 		// Buttons are destroyed before the lists are cleared so none are left on screen.
 		for(int i = 0; i < this.currentOptions.length; i++)

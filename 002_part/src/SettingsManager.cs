@@ -2,8 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Settings panel object; most handlers are empty, and only the shared-instance setup and
-/// visibility state are implemented.
+/// Settings panel object: volume sliders, full screen, quality and resolution choices.
 /// </summary>
 [Serializable]
 public class SettingsManager : USprite
@@ -72,11 +71,13 @@ public class SettingsManager : USprite
     /// <summary>
     /// Visibility is only the showSettings flag, so hide just clears it.
     /// </summary>
-    public override bool isActive() { return showSettings; }
+    public virtual bool isActive() { return showSettings; }
     public override void hide() { showSettings = false; }
 
     public override void OnChange(UGUIObject ugui)
     {
+        if (ugui == musicSlider) AudioManager.Get().globalMusicVolume = musicSlider.value;
+        else if (ugui == soundSlider) AudioManager.Get().globalSoundVolume = soundSlider.value;
     }
 
     public override void OnKeyAction(UGUIObject ugui)
@@ -85,25 +86,43 @@ public class SettingsManager : USprite
 
     public override void Show()
     {
+        showSettings = true;
+        musicSlider.value = AudioManager.Get().globalMusicVolume;
+        soundSlider.value = AudioManager.Get().globalSoundVolume;
+        refreshFS();
     }
 
-    public override void refreshFS()
+    public virtual void refreshFS()
     {
+        fullScreenLabel.setText(fullScreenTexts[Screen.fullScreen ? 1 : 0]);
     }
-    public override void FullScreenToggle()
+    public virtual void FullScreenToggle()
     {
+        Screen.fullScreen = !Screen.fullScreen;
+        refreshFS();
     }
 
     public override void OnClick(UGUIObject ugui)
     {
+        if (ugui == fullScreenButton) FullScreenToggle();
+        if (ugui == qualityButton) qualityOptionCounter = (qualityOptionCounter + 1) % qualityTexts.Length;
+        if (ugui == resolutionButton) resolutionOptionCounter = (resolutionOptionCounter + 1) % resolutionTexts.Length;
+        if (ugui == qualityButton || ugui == resolutionButton) applySettings();
     }
 
-    public override void applySettings()
+    public virtual void applySettings()
     {
+        qualityLabel.setText(qualityTexts[qualityOptionCounter]);
+        resolutionLabel.setText(resolutionTexts[resolutionOptionCounter]);
+        Resolution r = Screen.resolutions[resolutionOptionCounter % Screen.resolutions.Length];
+        Screen.SetResolution(r.width, r.height, Screen.fullScreen);
     }
 
     public override void update(Vector3 tPosition, Vector3 tScale)
     {
+        base.update(tPosition, tScale);
+        containerofall.color.a = Mathf.MoveTowards(containerofall.color.a, showSettings ? 1 : 0, animateSpeed * Time.deltaTime);
+        containerofall.enabled = containerofall.color.a > 0;
     }
     /// <summary>
     /// Only forwards to the base sprite rendering.

@@ -65,7 +65,7 @@ public class SkeletonFanBehaviour : EnemyBehaviour
 		
 	}
 
-	public override void SetBoss(DeathBossBehaviour assignedDeathBoss)
+	public virtual void SetBoss(DeathBossBehaviour assignedDeathBoss)
 	{
 		this.deathBoss = assignedDeathBoss;
 	}

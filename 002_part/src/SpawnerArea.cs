@@ -14,7 +14,7 @@ public class SpawnerArea : UnityEngine.MonoBehaviour
     /// AreaApparition and AreaTrigger children must exist, otherwise Find returns null and the
     /// scale reads throw.
     /// </summary>
-    public override void Start()
+    public virtual void Start()
     {
         areaApparition = ((UnityEngine.Component)this).transform.Find("AreaApparition");
         // Set spawn volume size. It can be a cube or sphere beacuse the entities are spawned in a circle
@@ -33,11 +33,11 @@ public class SpawnerArea : UnityEngine.MonoBehaviour
         SpawnEntities(entitiesAtStart);
     }
 
-    public override void Update()
+    public virtual void Update()
     {
     }
 
-    public override void SpawnEntities(UnityEngine.GameObject[] entities)
+    public virtual void SpawnEntities(UnityEngine.GameObject[] entities)
     {
         // Only warns on an empty array; a null array would throw in the length check.
         if (UnityScript.Lang.Extensions.get_length(entities) <= 0)

@@ -1,6 +1,5 @@
 /////////////////////////////////////// Vars ///////////////////////////////////////////
 using UnityEngine;
-using ToA;
 
 // Graphical User interface for creating menus in UnityTD.
 // this has all methods for starting every menu, handles clicks and status bar.
@@ -100,7 +99,7 @@ public class ToonGUI : UEventHandler
 		version.enabled = Persistance.CHEATS_ENABLED;
 	}
 	
-	public override	void createCharacter()
+	public virtual	void createCharacter()
 	{
         // The player object is made when the menu starts; StartGame reads its PlayerController.
         player  = ((GameObject)(Instantiate(((GameObject)(playerPrefab)), Vector3.zero, Quaternion.identity)));
@@ -173,7 +172,7 @@ public class ToonGUI : UEventHandler
 				QuestSystem.mapID = 0;
 				Persistance.Get().ResetProgress();
 				Persistance.Get().SetProgress(true);
-				UStory.Get().Show(StartGame);
+				UStory.Get().Show(new DelegateCallable(StartGame));
 			}
 		}
 		else if(obj.getName() == "btnYes")
@@ -186,7 +185,7 @@ public class ToonGUI : UEventHandler
 			Persistance.Get().SetProgress(true);
 			QuestSystem.mapType = 0;
 			QuestSystem.mapID = 0;
-			UStory.Get().Show(StartGame);
+			UStory.Get().Show(new DelegateCallable(StartGame));
 		}
 		else if(obj.getName() == "btnNo")
 			areYouSure.enabled = false;
@@ -214,7 +213,7 @@ public class ToonGUI : UEventHandler
         }
 	}
 	
-	public override	void	StartGame()
+	public virtual	void	StartGame()
 	{
 		PlayerController playerController = ((PlayerController)(player.GetComponent(typeof(PlayerController))));
 		QuestSystem.MUST_SPAWN_COMPANION = true;

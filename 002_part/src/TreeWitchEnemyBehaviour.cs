@@ -404,7 +404,7 @@ public class TreeWitchEnemyBehaviour : EnemyBehaviour
 		
 	}
 	
-	public override void HitToFree()
+	public virtual void HitToFree()
 	{
 		
 		// Example: with hitsToFree at 5, the fifth hit frees the opponent and the count goes back

@@ -30,13 +30,13 @@ public class U9Grid : UGUIObject {
 		flagDrawCenterVertical = true;
 	}
 	
-	public override	void	setGridOffset(float offx, float offy)
+	public virtual	void	setGridOffset(float offx, float offy)
 	{
 		gridOffset.x = offx;
 		gridOffset.y = offy;
 	}
 	
-	public override	void	setGridOffset(Vector2 off)
+	public virtual	void	setGridOffset(Vector2 off)
 	{
 		gridOffset = off;
 	}

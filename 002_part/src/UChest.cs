@@ -1,5 +1,4 @@
 using UnityEngine;
-using PlayerState;
 
 [System.Serializable]
 [UnityEngine.ExecuteInEditMode]

@@ -43,7 +43,7 @@ public class UCommerce : UGUIObject
 	/// Replaces the shown stock with the WorldItem item of each given object and rebuilds the
 	/// slots; every entry needs a WorldItem component.
 	/// </summary>
-	public override  void SetStock(UnityEngine.GameObject[] newStock, Commerce fromMerchant)
+	public virtual  void SetStock(UnityEngine.GameObject[] newStock, Commerce fromMerchant)
 	{
 		this.currentMerchant = fromMerchant;
 		this.stock.Clear();
@@ -57,7 +57,7 @@ public class UCommerce : UGUIObject
 	/// Destroys every existing slot before making new ones, so calling this twice never leaves
 	/// stale slots behind.
 	/// </summary>
-	public override  void RefreshStock()
+	public virtual  void RefreshStock()
 	{
 		for (int i = 0; i < UnityScript.Lang.Extensions.get_length(((System.Array)(this.items))); i++)
 		{
@@ -108,7 +108,7 @@ public class UCommerce : UGUIObject
 		if (this.messageOnNextUpdate)
 		{
 			this.messageOnNextUpdate = false;
-			UPopChoice.Get().Show(Commerce.Get().insufficientGoldMessage, ((Boo.Lang.ICallable)(new CompilerGenerated.dd(this.Done))), true);
+			UPopChoice.Get().Show(Commerce.Get().insufficientGoldMessage, ((Boo.Lang.ICallable)(new DelegateCallable(this.Done))), true);
 		}
 		if (!(UnityEngine.Application.isPlaying) || this.closed)
 		{
@@ -226,7 +226,7 @@ public class UCommerce : UGUIObject
 	/// Charges the player for the selected slot and hands the item over, or plays the
 	/// not-enough-money sounds and queues the message for the next update.
 	/// </summary>
-	public override  void BuyItem()
+	public virtual  void BuyItem()
 	{
 		UnityEngine.GameObject p = PlayerController.getPlayer();
 		PlayerController ctrl = ((PlayerController)(p.GetComponent(typeof(PlayerController))));
@@ -247,9 +247,10 @@ public class UCommerce : UGUIObject
 			// The slot index is passed as the stock position, which holds because slots and stock
 			// share one order.
 			this.currentMerchant.RemoveItemFromStock(currentSlot);
+			AchievementController.GetInstance().TriggerDoWant();
 		}
 	}
-	public override  void Done()
+	public virtual  void Done()
 	{
 		UnityEngine.Debug.Log("Cerro");
 	}
@@ -257,7 +258,7 @@ public class UCommerce : UGUIObject
 	/// Opening resets the cursor to the first slot; both paths open or close the chest panel
 	/// together with the shop.
 	/// </summary>
-	public override  void Open(bool open)
+	public virtual  void Open(bool open)
 	{
 		if (open)
 		{

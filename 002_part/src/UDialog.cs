@@ -40,14 +40,14 @@ public class UDialog : UGUIObject
 			base.render(parentColor);
 		}
 	}
-	public override  void Show(string newText)
+	public virtual  void Show(string newText)
 	{
 		this.text = newText;
 		this.label.setText(this.text);
 		// Resetting the timer restarts the full display time even if a message is already showing.
 		this.currentTime = 0;
 	}
-	public override  bool IsShown()
+	public virtual  bool IsShown()
 	{
 		return this.currentTime < this.timeToShow;
 	}

@@ -69,23 +69,23 @@ public class UPopChoice : USprite
 			}
 		}
 	}
-	public override  bool IsActive()
+	public virtual  bool IsActive()
 	{
 		return !this.shouldHide && this.popUpActive;
 	}
-	public override  void DelayedHide()
+	public virtual  void DelayedHide()
 	{
 		UGUI.root.hasFocus = true;
 		this.shouldHide = true;
 	}
-	public override  void Hide()
+	public virtual  void Hide()
 	{
 		UGUI.root.hasFocus = false;
 		((UnityEngine.Behaviour)(this)).enabled = false;
 		this.shouldHide = false;
 		this.popUpActive = false;
 	}
-	public override  void SetGold(string gold)
+	public virtual  void SetGold(string gold)
 	{
 		this.goldLabel.setText(gold);
 		((UnityEngine.Behaviour)(this.goldSprite)).enabled = !(UnityScript.Lang.Extensions.get_length(gold) == 0);
@@ -94,7 +94,7 @@ public class UPopChoice : USprite
 	/// Saves the player's current invisibility in previousInvisibleState before forcing it on. Also
 	/// clears the gold display and takes GUI focus.
 	/// </summary>
-	public override  void Show(string text, Boo.Lang.ICallable positiveCallback, bool singleChoice)
+	public virtual  void Show(string text, Boo.Lang.ICallable positiveCallback, bool singleChoice)
 	{
 		this.previousInvisibleState = PlayerController.GetPlayerRef().invisible;
 		PlayerController.GetPlayerRef().invisible = true;
@@ -118,21 +118,21 @@ public class UPopChoice : USprite
 			((UnityEngine.Behaviour)(this.buttonCancel)).enabled = true;
 		}
 	}
-	public override  void SetPopUpActive(bool isActive)
+	public virtual  void SetPopUpActive(bool isActive)
 	{
 		this.popUpActive = isActive && !this.shouldHide;
 	}
-	public override  void Show(string text, Boo.Lang.ICallable positiveCallback, Boo.Lang.ICallable pNegativeCallback)
+	public virtual  void Show(string text, Boo.Lang.ICallable positiveCallback, Boo.Lang.ICallable pNegativeCallback)
 	{
 		// The negative callback is set after the shared Show, so the three-argument call keeps it.
 		this.Show(text, positiveCallback, false);
 		this.negativeCallback = pNegativeCallback;
 	}
-	public override  void NoFunc()
+	public virtual  void NoFunc()
 	{
 	}
-	public override  void Show(string text)
+	public virtual  void Show(string text)
 	{
-		this.Show(text, ((Boo.Lang.ICallable)(new CompilerGenerated.dd(this.NoFunc))), false);
+		this.Show(text, ((Boo.Lang.ICallable)(new DelegateCallable(this.NoFunc))), false);
 	}
 }

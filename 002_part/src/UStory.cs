@@ -93,7 +93,7 @@ public class UStory : UGUIObject
 			this.timer = 0.01f;
 		}
 	}
-	public override  void NextDialog()
+	public virtual  void NextDialog()
 	{
 		this.index++;
 		if (this.index < UnityScript.Lang.Extensions.get_length(((System.Array)(this.dialogs))))
@@ -119,7 +119,7 @@ public class UStory : UGUIObject
 			}
 		}
 	}
-	public override  void Show(Boo.Lang.ICallable callback)
+	public virtual  void Show(Boo.Lang.ICallable callback)
 	{
 		if (!Persistance.DEV_MODE)
 		{

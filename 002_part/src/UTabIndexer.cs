@@ -22,11 +22,11 @@ public class UTabIndexer : UGUIObject
 		this.maxVisible = 4;
 		this.released = true;
 	}
-	public override  UButton getObject(int index)
+	public virtual  UButton getObject(int index)
 	{
 		return this.objects[index];
 	}
-	public override  void setObject(int index, UButton obj)
+	public virtual  void setObject(int index, UButton obj)
 	{
 		this.objects[index] = obj;
 	}

@@ -10,12 +10,12 @@ public class UToggleSprite : USprite
 	/// <summary>
 	/// The index is not range checked here.
 	/// </summary>
-	public override  void ShowID(int index)
+	public virtual  void ShowID(int index)
 	{
 		this.currentIndex = index;
 		this.sprite.texture = this.textures[this.currentIndex];
 	}
-	public override  void Toggle()
+	public virtual  void Toggle()
 	{
 		this.currentIndex++;
 		if (this.currentIndex >= UnityScript.Lang.Extensions.get_length(((System.Array)(this.textures))))

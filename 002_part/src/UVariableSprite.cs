@@ -16,11 +16,11 @@ public class UVariableSprite : USprite
 			this.sprite = this.variations[this.currentState];
 		}
 	}
-	public override  int GetState()
+	public virtual  int GetState()
 	{
 		return this.currentState;
 	}
-	public override  void SetState(int stateNumber)
+	public virtual  void SetState(int stateNumber)
 	{
 		// Out-of-range or null cases leave the current state unchanged.
 		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(this.variations, null) && stateNumber >= 0 && stateNumber < UnityScript.Lang.Extensions.get_length(((System.Array)(this.variations))))

@@ -368,8 +368,8 @@ public class WebAssetsManager {
 
 	//------------------------
 	public virtual bool IsDownloading () {
-		// Relies on enum order: every state declared before SCENE_RUN counts as still loading.
-		return (loadSceneState < LoadSceneState.SCENE_RUN);
+		// Every state but SCENE_RUN counts as still loading.
+		return (loadSceneState != LoadSceneState.SCENE_RUN);
 	}
 
 

@@ -26,7 +26,7 @@ public class WishOrbInteractuable : Interactuable
 
 	}
 	
-	override public void FindPlaces()
+	virtual public void FindPlaces()
 	{
 		// Rebuilt on every use, so places tagged TELEPORTING that were added or removed since the
 		// last jump are picked up.
@@ -59,7 +59,7 @@ public class WishOrbInteractuable : Interactuable
 		StartCoroutine(PlayEffectStart());
 	}
 	
-	override public IEnumerator PlayEffectStart()
+	virtual public IEnumerator PlayEffectStart()
 	{
         // Waits 0.8 seconds so the first flash plays before the jump.
         yield return new WaitForSeconds(0.8f);
@@ -83,7 +83,7 @@ public class WishOrbInteractuable : Interactuable
 		StartCoroutine(PlayEffectEnd());
 	}
 	
-	override public IEnumerator PlayEffectEnd()
+	virtual public IEnumerator PlayEffectEnd()
 	{
         yield return new WaitForSeconds(0.6f);
 		PlayerController.GetPlayerRef().GetComponent<AnimationMachine>().animator.gameObject.SetActiveRecursively(true);
@@ -95,7 +95,7 @@ public class WishOrbInteractuable : Interactuable
         PlayerController.GetPlayerRef().GetComponent<AnimationMachine>().animator.transform.Find("LifeGuard").active = false;
         
         PlayerController.GetPlayerRef().directCompanion.GetComponent<AnimationMachine>().animator.gameObject.SetActiveRecursively(true);
-        PlayerController.GetPlayerRef().directCompanion.GetComponent<CompanionFollower>().ClearMovements();
+        PlayerController.GetPlayerRef().directCompanion.GetComponent<Symeria>().ClearMovements();
         PlayerController.GetPlayerRef().directCompanion.GetComponent<AnimationMachine>().animator.transform.Find("Mask_1").active = false;
         PlayerController.GetPlayerRef().directCompanion.GetComponent<AnimationMachine>().animator.transform.Find("LifeGuard").active = false;
 		

@@ -37,7 +37,7 @@ public class WishOrbOnePointInteractuable : Interactuable
 		StartCoroutine(PlayEffectStart());
 	}
 	
-	override public IEnumerator PlayEffectStart()
+	virtual public IEnumerator PlayEffectStart()
 	{
         yield return new WaitForSeconds(0.8f);
 		// The position is read when the jump happens, not at Start, so a moved target is followed.
@@ -49,7 +49,7 @@ public class WishOrbOnePointInteractuable : Interactuable
 		StartCoroutine(PlayEffectEnd());
 	}
 	
-	override public IEnumerator PlayEffectEnd()
+	virtual public IEnumerator PlayEffectEnd()
 	{
         // The second flash gets 0.6 seconds before the models reappear.
         yield return new WaitForSeconds(0.6f);
@@ -68,7 +68,7 @@ public class WishOrbOnePointInteractuable : Interactuable
 		
 		// Clears the companion's queued follow moves, which would otherwise lead from the old
 		// position.
-		PlayerController.GetPlayerRef().directCompanion.GetComponent<CompanionFollower>().ClearMovements();
+		PlayerController.GetPlayerRef().directCompanion.GetComponent<Symeria>().ClearMovements();
         PlayerController.GetPlayerRef().directCompanion.GetComponent<AnimationMachine>().animator.transform.Find("Mask_1").active = false;
         PlayerController.GetPlayerRef().directCompanion.GetComponent<AnimationMachine>().animator.transform.Find("LifeGuard").active = false;
 

@@ -444,7 +444,7 @@ public class WolfEnemyBehaviour : EnemyBehaviour
 		base.CalculateNextActionAfterHit();
 		
 	}
-	public override void HitToEscape()
+	public virtual void HitToEscape()
 	{
 		currentHitsToEscapeFromHug++;
 		// The check uses a strict >, so with 12 required the escape happens on the 13th hit. The

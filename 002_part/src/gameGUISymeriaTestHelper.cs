@@ -9,7 +9,7 @@ public class gameGUISymeriaTestHelper : UnityEngine.MonoBehaviour
     /// Runs in Awake so the player is registered before other Start methods, such as CameraMatrix,
     /// look it up.
     /// </summary>
-    public override void Awake()
+    public virtual void Awake()
     {
         PlayerController.setPlayer(myPlayer);
     }
