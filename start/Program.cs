@@ -11,7 +11,7 @@ using System.Threading;
 using Stubs;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
 	static int Main(string[] args)
 	{
@@ -28,7 +28,7 @@ static class Program
 			"AssetsPath=" + server.AssetsPath + "\n");
 
 		EngineHost.Log += Console.WriteLine;
-		EngineHost.RegisterScene("Startup", BuildStartup, true);
+		EngineHost.RegisterScene("Startup", () => BuildStartup("file://" + dataPath + "/paths.txt"), true);
 		EngineHost.LoadScene("Startup");
 
 		bool menuReady = false;
@@ -59,7 +59,7 @@ static class Program
 
 	// The objects of the first scene with the fields the boot code reads; each object is woken
 	// once its fields are set, as a loaded scene would be.
-	static void BuildStartup()
+	public static FirstLaunch BuildStartup(string configFile)
 	{
 		var loader = Add<SceneLoader>("ScreenLoader");
 		loader.loaderGui = loader.gameObject.AddComponent<UGUI>();
@@ -86,7 +86,7 @@ static class Program
 
 		var first = Add<FirstLaunch>("FirstLaunch");
 		first.isWebVersion = true;
-		first.configFileName = "file://" + Application.dataPath + "/paths.txt";
+		first.configFileName = configFile;
 		first.FirstSceneToLoad = "Menu";
 		first.GuestLandingPage = Add<UGUI>("GuestLandingPage");
 		game.login.FirstLaunch = first.gameObject;
@@ -108,6 +108,7 @@ static class Program
 		sleeping.Remove(loader.gameObject);
 		foreach (GameObject go in sleeping) go.SetActive(true);
 		sleeping.Clear();
+		return first;
 	}
 
 	static T Child<T>(Component parent, string name) where T : Component

@@ -29,14 +29,14 @@ namespace Boo.Lang.Runtime
 
 		public static object GetProperty(object target, string name)
 		{
-			MemberInfo m = FindMember(target, name, out Type type, out object instance);
+			MemberInfo m = FindMember(target, name, out object instance);
 			if (m is PropertyInfo p) return Call(p.GetGetMethod(true), instance, new object[0]);
 			return ((FieldInfo)m).GetValue(instance);
 		}
 
 		public static object SetProperty(object target, string name, object value)
 		{
-			MemberInfo m = FindMember(target, name, out Type type, out object instance);
+			MemberInfo m = FindMember(target, name, out object instance);
 			if (m is PropertyInfo p) Call(p.GetSetMethod(true), instance, new[] { Coerce(value, p.PropertyType) });
 			else ((FieldInfo)m).SetValue(instance, Coerce(value, ((FieldInfo)m).FieldType));
 			return value;
@@ -262,10 +262,10 @@ namespace Boo.Lang.Runtime
 			return FindImplicit(a, p) != null ? 1 : -1;
 		}
 
-		static MemberInfo FindMember(object target, string name, out Type type, out object instance)
+		static MemberInfo FindMember(object target, string name, out object instance)
 		{
 			if (target == null) throw new NullReferenceException("Cannot access '" + name + "' on null");
-			type = target as Type;
+			Type type = target as Type;
 			instance = null;
 			MemberInfo m = type != null ? Search(type, name, true) : null;
 			if (m == null)

@@ -38,7 +38,11 @@ namespace UnityEngine
 		/// Clears the world: every object, coroutine, invoke, scene, input and the clock.
 		public static void Reset()
 		{
-			foreach (GameObject go in GameObject.all) go.destroyed = true;
+			foreach (GameObject go in GameObject.all)
+			{
+				go.destroyed = true;
+				foreach (Component c in go.components) c.destroyed = true;
+			}
 			GameObject.all.Clear();
 			coroutines.Clear();
 			invokes.Clear();

@@ -150,8 +150,16 @@ namespace UnityEngine
 			for (Type t = obj.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!IsSerialized(f) || f.GetValue(obj) != null) continue;
+					if (!IsSerialized(f)) continue;
 					Type ft = f.FieldType;
+					object set = f.GetValue(obj);
+					if (set != null)
+					{
+						// A serialized object the class makes itself still gets its own fields filled.
+						if (depth < 7 && !(set is Object) && !set.GetType().IsArray && !(set is System.Collections.IEnumerable) && set.GetType().IsClass && set.GetType().IsDefined(typeof(SerializableAttribute), false))
+							FillSerialized(set, depth + 1);
+						continue;
+					}
 					if (ft == typeof(string)) f.SetValue(obj, "");
 					else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(obj, System.Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(obj, Activator.CreateInstance(ft));

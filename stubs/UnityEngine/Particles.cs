@@ -65,10 +65,10 @@ namespace UnityEngine
 		bool playing, started;
 		float count;
 
-		public bool isPlaying { get { return playing; } }
+		public bool isPlaying { get { return playing || (!started && playOnAwake); } }
 		public int particleCount { get { return (int)count; } }
 		public void Play() { if (!playing) time = 0; playing = started = true; }
-		public void Stop() { playing = false; }
+		public void Stop() { playing = false; started = true; }
 		public void Clear() { count = 0; }
 
 		protected internal override void EngineTick(float dt)

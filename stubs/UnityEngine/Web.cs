@@ -98,7 +98,12 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (bundle == null && done && err == null) bundle = new AssetBundle(FileName(), data);
+				if (bundle == null && done && err == null)
+				{
+					bundle = new AssetBundle(FileName(), data);
+					// A streamed scene's bundle (the game keeps them under scenes/) makes its scene loadable.
+					if (address.Contains("/scenes/")) EngineHost.MarkSceneLoadable(bundle.name);
+				}
 				return bundle;
 			}
 		}
