@@ -34,6 +34,7 @@ public class CharacterEquiper : MonoBehaviour{
 	
 	
 	public virtual void Start(){
+		init();
 	}
 	
 	/// <summary>

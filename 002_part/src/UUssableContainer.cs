@@ -30,6 +30,13 @@ public class UUssableContainer : UGUIObject
 		button.offset = Vector2.zero;
 		if (scaleContent && button.getWidth() > 0 && button.getHeight() > 0)
 			button.transform.localScale = new Vector3(getWidth() / button.getWidth(), getHeight() / button.getHeight(), 1);
+		// The inventory follows its sheet: a bag slot stores the item at its place, an equipment
+		// slot wears it (Equip reads the slot through the item's UI parent).
+		Item item = button.getReference();
+		if (UInventory.playerInventory == null || item == null) return;
+		int bagIndex = Array.IndexOf(UInventory.getInstance().bag.slots, this);
+		if (bagIndex >= 0) UInventory.playerInventory.addItem(item, bagIndex);
+		else if (item is Equipment) UInventory.playerInventory.Equip((Equipment)item);
 	}
 
 	public virtual void destroyContent()
