@@ -1,0 +1,670 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Issue 4, the combat model: jobs 14-20, 23 and 24.
+public class CombatTests : EngineTest
+{
+	static GameObject Child(GameObject parent, string path)
+	{
+		Transform t = parent.transform;
+		foreach (string part in path.Split('/'))
+		{
+			Transform next = t.Find(part);
+			if (next == null) { next = new GameObject(part).transform; next.parent = t; next.localPosition = Vector3.zero; }
+			t = next;
+		}
+		return t.gameObject;
+	}
+
+	static GameObject Prefab(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		return go;
+	}
+
+	static void Wire(Component owner)
+	{
+		foreach (var f in owner.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+			if (typeof(UGUIObject).IsAssignableFrom(f.FieldType) && f.GetValue(owner) == null)
+				f.SetValue(owner, Child(owner.gameObject, f.Name).AddComponent(f.FieldType));
+	}
+
+	static GameObject Model(string name)
+	{
+		GameObject go = new GameObject(name);
+		Animation anim = go.AddComponent<Animation>();
+		foreach (string clip in new[] { "idle", "run", "Idle", "Run", "Death", "attack", "Attack_01", "Attack_02", "Attack_03", "Roll", "Hit_A", "Hit_B", "Fall_Loop", "Fall_End", "Fly", "LevelUp", "Stunned", "Shield" })
+			anim.AddClip(new AnimationClip(clip, clip == "Roll" ? 1f : clip == "Death" ? 2f : 0.5f), clip);
+		string arm = "b_LeftArm_00/b_LeftArm_01/b_LeftArm_02/b_LeftArm_03/b_LeftArm_04/b_LeftArm_05/b_LeftArm_06/";
+		foreach (string bone in new[] { "Mask_1", "LifeGuard", "Ninja_star", "Jake_Biped_Hand", arm + "Ninja_star" })
+			Child(go, bone);
+		Child(go, arm + "Sword").AddComponent<WeaponEquip>().weapon = new Weapon { effect = Damage(10, 1.5f) };
+		return go;
+	}
+
+	static GameObject Entity(string name, string layer)
+	{
+		GameObject go = Prefab(name);
+		go.layer = LayerMask.NameToLayer(layer);
+		foreach (string r in new[] { "EffectsStart", "FeedbackStart", "Top", "Center", "Bottom" })
+			Child(go, "EntityCommonAtts/Character/References/" + r).transform.localPosition = new Vector3(0, r == "Bottom" ? 0 : 1, 0);
+		CharacterController body = go.AddComponent<CharacterController>();
+		body.radius = 0.3f;
+		body.center = new Vector3(0, 1, 0);
+		Child(go, "EntityCommonAtts/Character/MoveParticles").AddComponent<ParticleEmitter>();
+		foreach (string ps in new[] { "TeleportDesapparition", "TeleportApparition", "DeadDisapparation" })
+			Child(go, "SpecificParticleSystems/" + ps);
+		return go;
+	}
+
+	static Effect Damage(int points, float range)
+	{
+		Effect e = new Effect { targetOponent = true, entsQuant = Effect.ENTS_QUANTITY_ALL, areaRange = range };
+		e.modifiers = new[] { new Modifier { modifierType = ModifierType.DAMAGE_BASE, points = points } };
+		return e;
+	}
+
+	// An effect from the enemies' side aimed at the player, as an enemy's attack sends it.
+	static Effect AtPlayer(PlayerController pc, ModifierType type, int points, float range)
+	{
+		Effect e = new Effect { targetOponent = true, entsQuant = Effect.ENTS_QUANTITY_ALL, areaRange = range };
+		e.modifiers = new[] { new Modifier { modifierType = type, points = points } };
+		e.SetTargetsOnlyFromCharacter(new Enemy());
+		e.SetCurrentPos(pc.transform.position + new Vector3(0, 0, 1));
+		return e;
+	}
+
+	// The level as it holds the player: managers, the GUI panels the player checks each frame, the
+	// player (Finn, sword of 10 damage, on the Player layer, moving in steps as small as his
+	// prefab's EntityGoto allows) on a floor, and Jake beside him; run past the 2 s start lock.
+	static PlayerController Scene()
+	{
+		GameObject sound = Prefab("AudioManager");
+		sound.AddComponent<AudioManager>().soundList = Enumerable.Range(0, Enum.GetValues(typeof(SoundLibrary)).Cast<int>().Max() + 1)
+			.Select(i => AudioClip.Create("Sound" + i, 4410, 1, 44100, true, false)).ToArray();
+		sound.SetActive(true);
+		new GameObject("PrefabSndSet").AddComponent<PrefabSndSet>();
+		new GameObject("LocalAssets").AddComponent<LocalAssets>();
+		new GameObject("ProjectManager").AddComponent<ProjectManager>();
+		new GameObject("Achievements").AddComponent<AchievementController>();
+		new GameObject("Persistance").AddComponent<Persistance>().ResetProgress();
+		QuestSystem.eraseStatics();
+		QuestSystem.mapID = 1;
+		QuestSystem.MUST_SPAWN_COMPANION = false;
+		new GameObject("Tutorial").AddComponent<Tutorial>();
+		GameObject floor = new GameObject("Floor");
+		floor.layer = LayerMask.NameToLayer("Terrain");
+		floor.AddComponent<BoxCollider>().size = new Vector3(40, 1, 40);
+		floor.transform.position = new Vector3(0, -0.5f, 0);
+		GameObject area = Prefab("EntityArea"), mouseArea = Child(area, "MouseCollisionArea");
+		mouseArea.AddComponent<MeshFilter>();
+		mouseArea.AddComponent<MeshRenderer>();
+		GameObject manager = Prefab("EntityManager");
+		EntityManager em = manager.AddComponent<EntityManager>();
+		em.entityAreaPrefab = area;
+		em.auraManager = new GameObject("Auras");
+		em.auraManager.AddComponent<AuraManager>().aurasPrefabs = Enumerable.Range(0, 16).Select(i => Prefab("Aura" + i)).ToArray();
+		manager.SetActive(true);
+		GameObject effects = Prefab("GlobalEffectManager");
+		GlobalEffectManager look = effects.AddComponent<GlobalEffectManager>();
+		look.commonEffectsPrefabs = Enum.GetNames(typeof(CommonEffectsEnum)).Select(n => Prefab(n)).ToArray();
+		look.deathExplosionEffects = Enum.GetNames(typeof(DeathEffects)).Select(n => Prefab(n)).ToArray();
+		GameObject hurt = Prefab("Hurt");
+		hurt.AddComponent<ParticleEmitter>();
+		look.damageBadVisualPSPrefabs = look.damageGoodVisualPSPrefabs = new[] { hurt };
+		effects.SetActive(true);
+		em.globalEffectManager = effects;
+		em.treasurePrefabs = new[] { new GameObject("Coins") };
+		GameObject shot = Prefab("Shot");
+		shot.AddComponent<CollidingObject>();
+		Child(shot, "Areas/CollisionAreaRadial").transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
+		Child(shot, "Resources/AliveParticleSystems");
+		Child(shot, "Resources/ExplodingParticleSystems");
+		em.collidingObjectsManager = new GameObject("CollidingObjects");
+		em.collidingObjectsManager.AddComponent<CollidingObjectsManager>().collidingObjectsTypes = Enumerable.Repeat(shot, 64).ToArray();
+
+		GameObject player = Entity("Player", "Player");
+		Child(player, "Camera").AddComponent<Camera>();
+		Child(player, "Camera").AddComponent<CameraScript>();
+		PlayerController pc = player.AddComponent<PlayerController>();
+		player.AddComponent<EntityHazzardCollisionDetection>();
+		player.GetComponent<EntityGoto>().distanceMin = 0.01f;
+		player.GetComponent<AnimationMachine>().prefab = Model("FinnModel");
+		pc.dumbCameraPrefab = Prefab("DumbCamera");
+		pc.dumbCameraPrefab.AddComponent<Camera>();
+		pc.dumbCameraPrefab.AddComponent<DumbCamera>();
+		pc.animComboDurationFinn = pc.animComboDurationJake = pc.animComboDurationArmor = new[] { 0.5f, 0.5f, 0.5f };
+		pc.finnHitDelay = pc.jakeHitDelay = pc.armorHitDelay = new[] { 0.2f, 0.2f, 0.2f };
+		pc.xpNeededPerLevel = new[] { 0, 100, 300, 600 };
+		GameObject swords = Prefab("Swords"), hands = Prefab("Hands");
+		swords.AddComponent<SwordEquipper>().swordParticles = Child(swords, "Particles").AddComponent<ParticleSystem>();
+		Child(hands, "Jake_Punch_Shield");
+		foreach (string hand in new HandEquipper().handsName)
+		{
+			Child(hands, hand).AddComponent<SkinnedMeshRenderer>();
+			Child(hands, hand).AddComponent<WeaponEquip>();
+		}
+		hands.AddComponent<HandEquipper>();
+		swords.SetActive(true);
+		hands.SetActive(true);
+		pc.components.originStats.main.healthMax = 100;
+		pc.components.originStats.move.speed = 3;
+		pc.components.inventory.weapon = new Weapon[3];
+		pc.components.inventory.bagSlots = new Item[4];
+		pc.components.inventory.spells = new[] { new Spell() };
+		GameObject jake = Entity("Jake", "Companions");
+		jake.AddComponent<Symeria>();
+		jake.GetComponent<EntityMain>().entityType = EntityTypes.TYPE_COMPANION;
+		jake.GetComponent<AnimationMachine>().prefab = Model("JakeModel");
+		pc.directCompanion = jake.GetComponent<Symeria>();
+		jake.transform.position = new Vector3(-1, 0, -1);
+		player.SetActive(true);
+		jake.SetActive(true);
+
+		GameObject gui = Prefab("GUI");
+		gui.AddComponent<UGUI>();
+		UPopChoice choice = Child(gui, "PopChoice").AddComponent<UPopChoice>();
+		Wire(choice);
+		choice.enabled = false;
+		GUIRefresh hud = Child(gui, "HUD").AddComponent<GUIRefresh>();
+		Wire(hud);
+		hud.enabled = false;
+		Wire(Child(gui, "Texts").AddComponent<guiRefresher>());
+		UChest chest = Child(gui, "Chest").AddComponent<UChest>();
+		chest.questLog = Child(chest.gameObject, "QuestLog").AddComponent<USprite>();
+		chest.indexer = Child(chest.gameObject, "Indexer").AddComponent<UTabIndexer>();
+		chest.indexer.thumbail = Child(chest.indexer.gameObject, "Thumb").AddComponent<USprite>();
+		Wire(Child(gui, "Shop").AddComponent<UCommerce>());
+		gui.SetActive(true);
+		EngineHost.RunFrames(3);
+		hud.Start();
+		EngineHost.RunFrames(110);
+		AssertClean();
+		return pc;
+	}
+
+	// An enemy as its prefab holds it: life, speed, experience, the model and its check radii.
+	static EnemyBehaviour Enemy(Vector3 at, float life)
+	{
+		GameObject go = Entity("Enemy", "Enemies");
+		EnemyBehaviour enemy = go.AddComponent<EnemyBehaviour>();
+		go.GetComponent<EntityMain>().entityType = EntityTypes.TYPE_ENEMY;
+		go.GetComponent<AnimationMachine>().prefab = Model("EnemyModel");
+		enemy.components.originStats.main.healthMax = life;
+		enemy.components.originStats.move.speed = 2;
+		enemy.components.inventory.weapon = new Weapon { effect = Damage(5, 1.5f) };
+		enemy.deathAnims = new[] { "Death" };
+		enemy.chaseTimeMin = enemy.chaseTimeMax = 5;
+		enemy.attackAnims = new[] { "attack" };
+		enemy.hitAnimationsTimeToDamage = new[] { 0.3f };
+		go.GetComponent<EntityTriggerAreaCheck>().radius = 6;
+		go.GetComponent<EntityAttackAreaCheck>().radius = 1.5f;
+		go.GetComponent<EntityChaseAreaCheck>().radius = 10;
+		go.GetComponent<EntityLeaveAreaCheck>().radius = 20;
+		go.transform.position = at;
+		go.SetActive(true);
+		EngineHost.RunFrames(2);
+		return enemy;
+	}
+
+	static void AssertClean()
+	{
+		Assert.True(EngineHost.Exceptions.Count == 0, string.Join("\n\n", EngineHost.Exceptions.Take(3)));
+	}
+
+	static bool RunUntil(Func<bool> done, int maxFrames)
+	{
+		for (int i = 0; i < maxFrames && !done(); i++) EngineHost.RunFrame();
+		return done();
+	}
+
+	static void Press(string button)
+	{
+		Input.SetButton(button, true); EngineHost.RunFrame();
+		Input.SetButton(button, false); EngineHost.RunFrame();
+	}
+
+	static void PressKey(KeyCode key)
+	{
+		Input.SetKey(key, true); EngineHost.RunFrame();
+		Input.SetKey(key, false); EngineHost.RunFrame();
+	}
+
+	// Job 14: Fire1 next to an enemy swings the sword; the hit goes through EntityManager.ReceiveEffect.
+	[Fact]
+	public void Fire1NextToEnemyLowersItsLife()
+	{
+		PlayerController pc = Scene();
+		EnemyBehaviour enemy = Enemy(pc.transform.position + new Vector3(0, 0, 1), 100);
+		enemy.components.originStats.move.speed = 0;
+		enemy.components.inventory.weapon.effect.entsQuant = Effect.ENTS_QUANTITY_NONE;
+		Press("Fire1");
+		Assert.True(RunUntil(() => enemy.components.GetLife() < 100, 60));
+		Assert.Equal(90, enemy.components.GetLife());
+		AssertClean();
+	}
+
+	// Job 14: the two axes together move the player diagonally and turn him that way; the view
+	// camera follows.
+	[Fact]
+	public void BothAxesMoveThePlayerDiagonallyAndTheCameraFollows()
+	{
+		PlayerController pc = Scene();
+		// Prefabs stand switched off in the stand-in; the camera made from one is switched on as Unity's would be.
+		var world = (System.Collections.Generic.List<GameObject>)typeof(GameObject).GetField("all", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+		GameObject view = world.Single(g => g.name == "DumbCamera(Clone)");
+		view.SetActive(true);
+		Vector3 from = view.transform.position;
+		Input.SetAxis("Horizontal", 1);
+		Input.SetAxis("Vertical", -1);
+		EngineHost.RunFrames(30);
+		Input.SetAxis("Horizontal", 0);
+		Input.SetAxis("Vertical", 0);
+		Vector3 p = pc.transform.position;
+		Assert.True(p.x > 0.5f && Mathf.Abs(p.x + p.z) < 0.05f, p.ToString());
+		Assert.Equal(135, pc.GetAngleLooking(), 0);
+		Assert.Equal(from.z + p.z, view.transform.position.z, 3);
+		Assert.True(view.transform.position.x > from.x + 0.2f);
+		AssertClean();
+	}
+
+	// Job 14: a quick double tap on one direction rolls that way; the walking speed comes back after.
+	[Fact]
+	public void DoubleTapRolls()
+	{
+		PlayerController pc = Scene();
+		Input.SetAxis("Horizontal", -1); EngineHost.RunFrame();
+		Input.SetAxis("Horizontal", 0); EngineHost.RunFrame();
+		Input.SetAxis("Horizontal", -1); EngineHost.RunFrame();
+		Input.SetAxis("Horizontal", 0);
+		Assert.True(pc.IsRolling());
+		Assert.Equal("Roll", pc.GetComponent<EntityMain>().GetCurrentAnim());
+		Assert.True(RunUntil(() => !pc.IsRolling(), 60));
+		Assert.True(pc.transform.position.x < -1.5f, pc.transform.position.ToString());
+		Assert.Equal(3, pc.components.GetOriginMoveSpeed());
+		AssertClean();
+	}
+
+	// Job 15: Z starts the fist bump; when it ends Jake leads and Finn follows.
+	[Fact]
+	public void FistBumpSwapsTheHeroes()
+	{
+		PlayerController pc = Scene();
+		Assert.True(pc.IsFinn());
+		PressKey(KeyCode.Z);
+		Assert.True(RunUntil(() => pc.IsJake(), 200));
+		AssertClean();
+	}
+
+	// Job 14: Jake holds his shield with LeftShift; a blow from the front then hurts a quarter.
+	[Fact]
+	public void JakesShieldCutsAFrontBlowToAQuarter()
+	{
+		PlayerController pc = Scene();
+		PressKey(KeyCode.Z);
+		Assert.True(RunUntil(() => pc.IsJake() && pc.IsActionEnabled() && GetState(pc) == PlayerController.PLAYER_STATE_IDLE, 300));
+		Input.SetKey(KeyCode.LeftShift, true);
+		EngineHost.RunFrames(2);
+		Assert.True(pc.IsShielding());
+		Effect blow = AtPlayer(pc, ModifierType.DAMAGE_BASE, 20, 2);
+		blow.SetOwner(pc.gameObject);
+		blow.SetCurrentAngle(pc.GetAngleLooking() - 180);
+		EntityManager.getManager().ReceiveEffect(blow);
+		Input.SetKey(KeyCode.LeftShift, false);
+		Assert.Equal(95, pc.components.GetLife());
+		AssertClean();
+	}
+
+	// Job 14: with the wings scroll on, Fire1 flaps: the player rises toward 0.8 higher.
+	[Fact]
+	public void WingFlapLiftsThePlayer()
+	{
+		PlayerController pc = Scene();
+		GameObject wings = Prefab("Wings");
+		Animation flap = wings.AddComponent<Animation>();
+		foreach (string clip in new[] { "Idle", "Fly_Glide", "Fly" })
+			flap.AddClip(new AnimationClip(clip, 1f), clip);
+		flap.clip = flap.GetClip("Idle");
+		WingsScroll scroll = Child(pc.gameObject, "Spells/Scrolls").AddComponent<WingsScroll>();
+		scroll.finnWings = scroll.jakeWings = wings;
+		scroll.activeTime = 10;
+		new GameObject("ScrollIconFactory").AddComponent<ScrollIconFactory>();
+		Assert.True(new ItemBase { itemID = ItemEnum.Wings, isConsumable = true }.use());
+		EngineHost.RunFrames(20);
+		float y = pc.transform.position.y;
+		Press("Fire1");
+		EngineHost.RunFrames(10);
+		Assert.True(pc.transform.position.y > y + 0.3f);
+		AssertClean();
+	}
+
+	// Job 16: experience past two thresholds raises two levels, the life maximum and the
+	// weapon on offer; Billy hands it over.
+	[Fact]
+	public void ExperienceRaisesLevelsAndBillyUpgradesTheWeapon()
+	{
+		PlayerController pc = Scene();
+		pc.hpPerLevelIncrement = 25;
+		pc.components.SetLife(40);
+		pc.GetComponent<EntityMain>().AddExperience(320);
+		EngineHost.RunFrames(2);
+		Assert.Equal(3, pc.components.level);
+		Assert.Equal(150, pc.components.GetMaxHealth());
+		Assert.True(pc.components.HealthIsFull());
+		Assert.True(pc.CanUpgradeWeapons());
+		EngineHost.RunFrames(60);
+
+		GameObject npc = Prefab("Billy");
+		npc.AddComponent<Animation>().clip = new AnimationClip("Idle", 1f);
+		npc.AddComponent<BillyNPC>();
+		npc.transform.position = pc.transform.position + new Vector3(0.5f, 0, 0);
+		npc.SetActive(true);
+		EngineHost.RunFrame();
+		Press("Fire1");
+		Assert.Equal(SwordNames.GOLDEN_SWORD_NEW, pc.GetActiveWeapon());
+		Assert.False(pc.CanUpgradeWeapons());
+		AssertClean();
+	}
+
+	// Job 17: out of life the player dies; accepting the pop-up respawns him with full life.
+	[Fact]
+	public void PlayerOutOfLifeDiesAndRespawnsFromThePopUp()
+	{
+		PlayerController pc = Scene();
+		Generator.generated = false;
+		Generator level = new GameObject("Generator").AddComponent<Generator>();
+		EngineHost.RunFrame();
+		pc.transform.position = Vector3.zero;
+		pc.components.SetLife(0);
+		EngineHost.RunFrame();
+		Assert.True(pc.AmIDead());
+		Assert.True(RunUntil(() => UPopChoice.Get().popUpActive, 100));
+		Assert.Equal(pc.deathMessage, UPopChoice.Get().textLabel.text);
+		PressKey(KeyCode.Space);
+		Assert.True(pc.IsInvulnerable());
+		Assert.True(pc.components.HealthIsFull());
+		Assert.Equal(level.getFirstRoom().center(), pc.transform.position);
+		AssertClean();
+	}
+
+	static int GetState(PlayerController pc)
+	{
+		return (int)typeof(PlayerController).GetField("state", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(pc);
+	}
+
+	// Job 17: with no floor under him the player drops into the fall, sinking (falling back a
+	// level at its end is job 10's level travel).
+	[Fact]
+	public void PlayerBeyondTheFloorEdgeFalls()
+	{
+		PlayerController pc = Scene();
+		pc.transform.position = new Vector3(30, 0, 0);
+		Assert.True(RunUntil(() => GetState(pc) == PlayerController.PLAYER_STATE_FALL, 100));
+		Assert.Equal("Fall_Loop", pc.GetComponent<EntityMain>().GetCurrentAnim());
+		float y = pc.transform.position.y;
+		EngineHost.RunFrames(50);
+		Assert.Equal(y - pc.fallingVelocity, pc.transform.position.y, 2);
+		AssertClean();
+	}
+
+	// Job 18: standing in lava burns life each frame while the player stays in it.
+	[Fact]
+	public void LavaBurnsThePlayer()
+	{
+		PlayerController pc = Scene();
+		GameObject lava = new GameObject("Lava");
+		lava.tag = "LAVA";
+		BoxCollider box = lava.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(4, 2, 4);
+		lava.transform.position = new Vector3(-3, 0, 0);
+		pc.finnOnFireSound = SoundLibrary.v_Finn_Dying;
+		Input.SetAxis("Horizontal", -1);
+		EngineHost.RunFrames(60);
+		Input.SetAxis("Horizontal", 0);
+		EngineHost.RunFrames(50);
+		Assert.InRange(pc.components.GetLife(), 90, 99.5f);
+		AssertClean();
+	}
+
+	// Job 19: the cheat sequence switches cheats on; G then gives gold and K a level.
+	[Fact]
+	public void CheatSequenceThenKeysGiveGoldAndALevel()
+	{
+		PlayerController pc = Scene();
+		try
+		{
+			foreach (KeyCode k in new[] { KeyCode.I, KeyCode.D, KeyCode.D, KeyCode.Q, KeyCode.D })
+				PressKey(k);
+			Assert.True(Persistance.CHEATS_ENABLED);
+			int gold = pc.components.gold;
+			PressKey(KeyCode.G);
+			Assert.Equal(gold + 1000, pc.components.gold);
+			PressKey(KeyCode.K);
+			EngineHost.RunFrame();
+			Assert.Equal(2, pc.components.level);
+			AssertClean();
+		}
+		finally { Persistance.CHEATS_ENABLED = false; }
+	}
+
+	// Job 20: an enemy wakes when the player comes near, chases him and hits him.
+	[Fact]
+	public void EnemyWakesChasesAndHitsThePlayer()
+	{
+		PlayerController pc = Scene();
+		EnemyBehaviour enemy = Enemy(pc.transform.position + new Vector3(0, 0, 5), 30);
+		enemy.farIdleChances = enemy.closeIdleChances = 0;
+		enemy.farWanderChancesIfNotIdle = enemy.closeWanderChancesIfNotIdle = 0;
+		Assert.True(RunUntil(() => pc.components.GetLife() < 100, 600));
+		Assert.True(enemy.transform.position.z < 2.5f);
+		AssertClean();
+	}
+
+	// Job 20: a killed enemy gives experience (its life maximum), drops its treasure and is
+	// remembered as killed.
+	[Fact]
+	public void KilledEnemyGivesExperienceDropsTreasureAndIsRemembered()
+	{
+		PlayerController pc = Scene();
+		Vector3 at = pc.transform.position + new Vector3(0, 0, 1);
+		EnemyBehaviour enemy = Enemy(at, 30);
+		enemy.GetComponent<EntityMain>().treasureOnDeath = new[] { new TreasureDrop { ammountMin = 2, ammountMax = 2 } };
+		Effect hit = Damage(40, 2);
+		hit.SetTargetsOnlyFromCharacter(pc.components);
+		hit.SetOwner(pc.gameObject);
+		hit.SetCurrentPos(pc.transform.position);
+		EntityManager.getManager().ReceiveEffect(hit);
+		Assert.True(enemy.components.IsDead());
+		Assert.True(RunUntil(() => !enemy.gameObject.activeSelf, 200));
+		Assert.Equal(30, pc.components.GetExperience());
+		Assert.Equal(2, GameObject.FindObjectsOfType<Transform>().Count(t => t.name == "Coins(Clone)"));
+		Assert.True(Persistance.Get().ReportEntity(at));
+		AssertClean();
+	}
+
+	// Job 23: the bear trap bites once and holds the player; it does not bite again at once.
+	[Fact]
+	public void BearTrapBitesOnceAndHoldsThePlayer()
+	{
+		PlayerController pc = Scene();
+		GameObject go = Prefab("BearTrap");
+		Animation anim = go.AddComponent<Animation>();
+		anim.AddClip(new AnimationClip("idle", 1f), "idle");
+		anim.AddClip(new AnimationClip("Attack", 1f), "Attack");
+		anim.clip = anim.GetClip("idle");
+		go.AddComponent<BearTrap>();
+		go.transform.position = pc.transform.position;
+		go.SetActive(true);
+		EngineHost.RunFrames(2);
+		Assert.Equal(85, pc.components.GetLife());
+		Assert.Equal(PlayerController.PLAYER_STATE_TRAP, GetState(pc));
+		EngineHost.RunFrames(100);
+		Assert.Equal(85, pc.components.GetLife());
+		AssertClean();
+	}
+
+	// Job 24: a projectile shot by an enemy flies to the player; its impact hurts him (Finn takes half).
+	[Fact]
+	public void ProjectileFliesToThePlayerAndHurtsHim()
+	{
+		PlayerController pc = Scene();
+		EnemyBehaviour enemy = Enemy(pc.transform.position + new Vector3(0, 0, 4), 100);
+		enemy.components.originStats.move.speed = 0;
+		enemy.components.inventory.weapon.effect.entsQuant = Effect.ENTS_QUANTITY_NONE;
+		Effect shot = Damage(25, 1);
+		shot.style = EffectStyle.COLLIDER;
+		shot.collidedSpeed = 8;
+		shot.collidedDuration = 2;
+		shot.SetTargetsOnlyFromCharacter(enemy.components);
+		shot.SetOwner(enemy.gameObject);
+		shot.SetCurrentDirection(new Vector3(0, 0, -1));
+		enemy.GetComponent<EntityMain>().SendEffect(shot, null, false);
+		// Prefabs stand switched off in the stand-in; the shot made from one is switched on as Unity's would be.
+		foreach (CollidingObject flying in EntityManager.getManager().GetComponent<EntityManager>().collidingObjectsManager.GetComponentsInChildren<CollidingObject>(true))
+			flying.gameObject.SetActive(true);
+		EngineHost.RunFrame();
+		Assert.Equal(100, pc.components.GetLife());
+		Assert.True(RunUntil(() => pc.components.GetLife() < 100, 60));
+		Assert.Equal(87.5f, pc.components.GetLife());
+		AssertClean();
+	}
+
+	// Job 24: a localised effect dropped on the player strikes once its time comes, then goes.
+	[Fact]
+	public void LocalisedEffectStrikesAfterItsDelay()
+	{
+		PlayerController pc = Scene();
+		EnemyBehaviour enemy = Enemy(pc.transform.position + new Vector3(0, 0, 4), 100);
+		enemy.components.originStats.move.speed = 0;
+		enemy.components.inventory.weapon.effect.entsQuant = Effect.ENTS_QUANTITY_NONE;
+		GameObject blast = Prefab("Blast");
+		blast.AddComponent<LocalicedEffect>().timeToApplyEffect = 0.3f;
+		GameObject effects = new GameObject("LocalicedEffects");
+		effects.AddComponent<LocalicedEffectManager>().localicedEffectsPrefabs = Enumerable.Repeat(blast, 16).ToArray();
+		EntityManager.getManager().GetComponent<EntityManager>().localicedEffectsManager = effects;
+		Effect fire = AtPlayer(pc, ModifierType.DAMAGE_BASE, 20, 1.5f);
+		fire.style = EffectStyle.LOCALICED;
+		fire.localicedDuration = 0.5f;
+		fire.SetOwner(enemy.gameObject);
+		fire.SetCurrentPos(pc.transform.position);
+		enemy.GetComponent<EntityMain>().SendEffect(fire, null, false);
+		// Prefabs stand switched off in the stand-in; the effect made from one is switched on as Unity's would be.
+		LocalicedEffect made = effects.GetComponentsInChildren<LocalicedEffect>(true).Single();
+		made.gameObject.SetActive(true);
+		EngineHost.RunFrames(10);
+		Assert.Equal(100, pc.components.GetLife());
+		EngineHost.RunFrames(6);
+		Assert.Equal(90, pc.components.GetLife());
+		EngineHost.RunFrames(20);
+		Assert.True(made == null);
+		Assert.Equal(90, pc.components.GetLife());
+		AssertClean();
+	}
+
+	// Job 24 and the rule of temporary stats: a timed resistance shows its aura while it lasts,
+	// then both go.
+	[Fact]
+	public void TimedResistanceShowsItsAuraAndExpires()
+	{
+		PlayerController pc = Scene();
+		EnemyBehaviour enemy = Enemy(pc.transform.position + new Vector3(0, 0, 1), 100);
+		Effect buff = new Effect { targetSelf = true, entsQuant = Effect.ENTS_QUANTITY_ALL, areaRange = 3 };
+		buff.modifiers = new[] { new Modifier { modifierType = ModifierType.DEFENSE_FIRE, points = 20, duration = 0.5f, auraType = (AuraType)1 } };
+		buff.SetTargetsOnlyFromCharacter(enemy.components);
+		buff.SetCurrentPos(enemy.transform.position);
+		EntityManager.getManager().ReceiveEffect(buff);
+		Assert.Equal(20, enemy.components.GetFinalStats().resistances.fire);
+		Assert.Single(enemy.GetComponentsInChildren<Transform>(true), t => t.name == "Aura1(Clone)");
+		EngineHost.RunFrames(30);
+		Assert.Equal(0, enemy.components.GetFinalStats().resistances.fire);
+		EngineHost.RunFrame();
+		Assert.DoesNotContain(enemy.GetComponentsInChildren<Transform>(true), t => t.name == "Aura1(Clone)");
+		AssertClean();
+	}
+
+	// Job 14 with section H's join: a critical hit shakes the player's camera, which then settles.
+	[Fact]
+	public void CriticalHitShakesTheCamera()
+	{
+		PlayerController pc = Scene();
+		EnemyBehaviour enemy = Enemy(pc.transform.position + new Vector3(0, 0, 1), 100);
+		Transform cam = pc.transform.Find("Camera");
+		Vector3 rest = cam.localPosition;
+		Effect hit = Damage(10, 2);
+		hit.SetTargetsOnlyFromCharacter(pc.components);
+		hit.SetOwner(pc.gameObject);
+		hit.SetCriticalChances(100);
+		hit.SetCurrentPos(pc.transform.position);
+		EntityManager.getManager().ReceiveEffect(hit);
+		EngineHost.RunFrames(2);
+		Assert.NotEqual(rest, cam.localPosition);
+		EngineHost.RunFrames(30);
+		Assert.Equal(rest, cam.localPosition);
+		AssertClean();
+	}
+
+	// Rule: elemental damage is rolled from half to all of its points, less the rolled resistance,
+	// never below zero.
+	[Theory]
+	[InlineData(0, 20, 40)]
+	[InlineData(100, 0, 0)]
+	public void ResistanceLowersElementalDamage(int resistance, int least, int most)
+	{
+		PlayerController pc = Scene();
+		EnemyBehaviour enemy = Enemy(pc.transform.position + new Vector3(0, 0, 1), 100);
+		enemy.components.originStats.resistances.fire = resistance;
+		Effect fire = Damage(0, 2);
+		fire.modifiers[0].modifierType = ModifierType.DAMAGE_FIRE;
+		fire.modifiers[0].points = 40;
+		fire.SetTargetsOnlyFromCharacter(pc.components);
+		fire.SetOwner(pc.gameObject);
+		fire.SetCurrentPos(pc.transform.position);
+		EntityManager.getManager().ReceiveEffect(fire);
+		Assert.InRange(100 - enemy.components.GetLife(), least, most);
+		AssertClean();
+	}
+
+	// Rule: healing never lifts life past its maximum.
+	[Fact]
+	public void HealingStopsAtTheLifeMaximum()
+	{
+		PlayerController pc = Scene();
+		pc.components.SetLife(80);
+		EntityManager.getManager().ReceiveEffect(AtPlayer(pc, ModifierType.HEALTH_INCREASE, 50, 2));
+		Assert.Equal(100, pc.components.GetLife());
+		AssertClean();
+	}
+
+	// Error paths: an effect for no entities, or one that falls short, changes nothing.
+	[Theory]
+	[InlineData(Effect.ENTS_QUANTITY_NONE, 2f)]
+	[InlineData(Effect.ENTS_QUANTITY_ALL, 0.2f)]
+	public void EffectThatReachesNobodyChangesNothing(int quantity, float range)
+	{
+		PlayerController pc = Scene();
+		Effect hit = AtPlayer(pc, ModifierType.DAMAGE_BASE, 30, range);
+		hit.entsQuant = quantity;
+		hit.SetCurrentPos(pc.transform.position + new Vector3(0, 0, 1));
+		EntityManager.getManager().ReceiveEffect(hit);
+		Assert.Equal(100, pc.components.GetLife());
+		AssertClean();
+	}
+
+	// Error path: an invulnerable player takes no harm, but healing still reaches him.
+	[Fact]
+	public void InvulnerablePlayerIsHealedButNotHurt()
+	{
+		PlayerController pc = Scene();
+		pc.components.SetLife(50);
+		pc.godMode = true;
+		EntityManager.getManager().ReceiveEffect(AtPlayer(pc, ModifierType.DAMAGE_BASE, 30, 2));
+		Assert.Equal(50, pc.components.GetLife());
+		EntityManager.getManager().ReceiveEffect(AtPlayer(pc, ModifierType.HEALTH_INCREASE, 20, 2));
+		Assert.Equal(70, pc.components.GetLife());
+		AssertClean();
+	}
+}
