@@ -61,6 +61,21 @@ namespace UnityEngine
 			Application.loadedLevel = 0;
 		}
 
+		/// Makes a GameObject tree a prefab, an asset outside the scene: active, but never updated,
+		/// found or hit, and its components never woken; Instantiate gives live copies of it. Build
+		/// it inactive, so that nothing wakes before it becomes a prefab.
+		public static GameObject MakePrefab(GameObject root)
+		{
+			List<GameObject> tree = new List<GameObject>();
+			Collect(root, tree);
+			foreach (GameObject go in tree)
+			{
+				GameObject.all.Remove(go);
+				go.selfActive = true;
+			}
+			return root;
+		}
+
 		/// Says which objects a scene holds; built-in scenes can be loaded at once, the others once
 		/// their streamed data has arrived (MarkSceneLoadable).
 		public static void RegisterScene(string name, Action build, bool builtIn = false)

@@ -23,12 +23,13 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask m) { return m.m_Mask; }
 		public static implicit operator LayerMask(int i) { return new LayerMask { m_Mask = i }; }
 		// The project's layer setup: the built-in layers and the names the game's code asks for.
+		// Whatever a projectile can hit lies in layers 0 to 23, the only ones CollidingObject tests.
 		static readonly string[] names = Names();
 		static string[] Names()
 		{
 			string[] n = new string[32];
 			n[0] = "Default"; n[1] = "TransparentFX"; n[2] = "Ignore Raycast"; n[4] = "Player"; n[8] = "Terrain"; n[9] = "Wall";
-			n[12] = "Neutrals"; n[16] = "InvisibleColliders"; n[23] = "NEPTR"; n[24] = "Enemies"; n[25] = "Companions";
+			n[12] = "Neutrals"; n[16] = "InvisibleColliders"; n[21] = "Enemies"; n[22] = "Companions"; n[23] = "NEPTR";
 			return n;
 		}
 		public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
