@@ -124,7 +124,7 @@ public class CombatTests : EngineTest
 		Child(shot, "Resources/AliveParticleSystems");
 		Child(shot, "Resources/ExplodingParticleSystems");
 		em.collidingObjectsManager = new GameObject("CollidingObjects");
-		em.collidingObjectsManager.AddComponent<CollidingObjectsManager>().collidingObjectsTypes = Enumerable.Repeat(shot, 64).ToArray();
+		em.collidingObjectsManager.AddComponent<CollidingObjectsManager>().collidingObjectsTypes = Enumerable.Repeat(EngineHost.MakePrefab(shot), 64).ToArray();
 
 		GameObject player = Entity("Player", "Player");
 		Child(player, "Camera").AddComponent<Camera>();
@@ -136,6 +136,7 @@ public class CombatTests : EngineTest
 		pc.dumbCameraPrefab = Prefab("DumbCamera");
 		pc.dumbCameraPrefab.AddComponent<Camera>();
 		pc.dumbCameraPrefab.AddComponent<DumbCamera>();
+		EngineHost.MakePrefab(pc.dumbCameraPrefab);
 		pc.animComboDurationFinn = pc.animComboDurationJake = pc.animComboDurationArmor = new[] { 0.5f, 0.5f, 0.5f };
 		pc.finnHitDelay = pc.jakeHitDelay = pc.armorHitDelay = new[] { 0.2f, 0.2f, 0.2f };
 		pc.xpNeededPerLevel = new[] { 0, 100, 300, 600 };
@@ -253,10 +254,7 @@ public class CombatTests : EngineTest
 	public void BothAxesMoveThePlayerDiagonallyAndTheCameraFollows()
 	{
 		PlayerController pc = Scene();
-		// Prefabs stand switched off in the stand-in; the camera made from one is switched on as Unity's would be.
-		var world = (System.Collections.Generic.List<GameObject>)typeof(GameObject).GetField("all", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
-		GameObject view = world.Single(g => g.name == "DumbCamera(Clone)");
-		view.SetActive(true);
+		GameObject view = GameObject.Find("DumbCamera(Clone)");
 		Vector3 from = view.transform.position;
 		Input.SetAxis("Horizontal", 1);
 		Input.SetAxis("Vertical", -1);
@@ -523,9 +521,6 @@ public class CombatTests : EngineTest
 		shot.SetOwner(enemy.gameObject);
 		shot.SetCurrentDirection(new Vector3(0, 0, -1));
 		enemy.GetComponent<EntityMain>().SendEffect(shot, null, false);
-		// Prefabs stand switched off in the stand-in; the shot made from one is switched on as Unity's would be.
-		foreach (CollidingObject flying in EntityManager.getManager().GetComponent<EntityManager>().collidingObjectsManager.GetComponentsInChildren<CollidingObject>(true))
-			flying.gameObject.SetActive(true);
 		EngineHost.RunFrame();
 		Assert.Equal(100, pc.components.GetLife());
 		Assert.True(RunUntil(() => pc.components.GetLife() < 100, 60));
@@ -544,7 +539,7 @@ public class CombatTests : EngineTest
 		GameObject blast = Prefab("Blast");
 		blast.AddComponent<LocalicedEffect>().timeToApplyEffect = 0.3f;
 		GameObject effects = new GameObject("LocalicedEffects");
-		effects.AddComponent<LocalicedEffectManager>().localicedEffectsPrefabs = Enumerable.Repeat(blast, 16).ToArray();
+		effects.AddComponent<LocalicedEffectManager>().localicedEffectsPrefabs = Enumerable.Repeat(EngineHost.MakePrefab(blast), 16).ToArray();
 		EntityManager.getManager().GetComponent<EntityManager>().localicedEffectsManager = effects;
 		Effect fire = AtPlayer(pc, ModifierType.DAMAGE_BASE, 20, 1.5f);
 		fire.style = EffectStyle.LOCALICED;
@@ -552,9 +547,7 @@ public class CombatTests : EngineTest
 		fire.SetOwner(enemy.gameObject);
 		fire.SetCurrentPos(pc.transform.position);
 		enemy.GetComponent<EntityMain>().SendEffect(fire, null, false);
-		// Prefabs stand switched off in the stand-in; the effect made from one is switched on as Unity's would be.
-		LocalicedEffect made = effects.GetComponentsInChildren<LocalicedEffect>(true).Single();
-		made.gameObject.SetActive(true);
+		LocalicedEffect made = effects.GetComponentsInChildren<LocalicedEffect>().Single();
 		EngineHost.RunFrames(10);
 		Assert.Equal(100, pc.components.GetLife());
 		EngineHost.RunFrames(6);

@@ -1046,15 +1046,15 @@ public class PlayerController : MonoBehaviour
         }
 
 		// lockPlayerTime counts down every frame and starts at 2, so input is ignored for the
-		// first two seconds and for one second after entering a portal. Once the value goes below
-		// zero it is never exactly 0, so the branch below idles the player on every locked frame.
+		// first two seconds and for one second after entering a portal. With control off, a move
+		// already started (a scripted walk) runs until it arrives.
 		lockPlayerTime -= Time.deltaTime;
         if(!controllerOn || loadingMap || lockPlayerTime>0){
             if(state == PLAYER_STATE_MOVE && !entityMain.IsMoving ())
             {
                 SetState (PLAYER_STATE_IDLE);
             }
-            else if(lockPlayerTime != 0)
+            else if(lockPlayerTime > 0)
                 SetState (PLAYER_STATE_IDLE);
             return;
         }
@@ -2655,8 +2655,7 @@ public class PlayerController : MonoBehaviour
 
             animationMachine.animator = (Transform)UnityEngine.Object.Instantiate(newAnimator);
             animationMachine.animator.parent = previousAnimator.parent;
-            // animations is read from the previous animator, not from the new instance.
-            animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousAnimator, "animation"), typeof(Animation));
+            animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(animationMachine.animator, "animation"), typeof(Animation));
             animationMachine.animator.transform.localPosition = new Vector3(0,0,0);
             animationMachine.animator.transform.localRotation = Quaternion.EulerAngles(0,0,0);
             previousAnimator.gameObject.SetActiveRecursively(false);
@@ -2743,7 +2742,7 @@ public class PlayerController : MonoBehaviour
 
             animationMachine.animator = (Transform)UnityEngine.Object.Instantiate(newAnimator);
             animationMachine.animator.parent = previousAnimator.parent;
-            animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousAnimator, "animation"), typeof(Animation));
+            animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(animationMachine.animator, "animation"), typeof(Animation));
             animationMachine.animator.transform.localPosition = new Vector3(0,0,0);
             animationMachine.animator.transform.localRotation = Quaternion.EulerAngles(0,0,0);        
             ((Transform)previousAnimator).gameObject.SetActiveRecursively(false);
@@ -2829,14 +2828,14 @@ public class PlayerController : MonoBehaviour
 
             animationMachineFinn.animator = (Transform)UnityEngine.Object.Instantiate(newFinnAnimator);
             animationMachineFinn.animator.parent = previousFinnAnimator.parent;
-            animationMachineFinn.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousFinnAnimator, "animation"), typeof(Animation));
+            animationMachineFinn.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(animationMachineFinn.animator, "animation"), typeof(Animation));
             animationMachineFinn.animator.transform.localPosition = new Vector3(0,0,0);
             animationMachineFinn.animator.transform.localRotation = Quaternion.EulerAngles(0,0,0);
             previousFinnAnimator.gameObject.SetActiveRecursively(false);
 
             animationMachineJake.animator = (Transform)UnityEngine.Object.Instantiate(newJakeAnimator);
             animationMachineJake.animator.parent = previousJakeAnimator.parent;
-            animationMachineJake.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousJakeAnimator, "animation"), typeof(Animation));
+            animationMachineJake.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(animationMachineJake.animator, "animation"), typeof(Animation));
             animationMachineJake.animator.transform.localPosition = new Vector3(0,0,0);
             animationMachineJake.animator.transform.localRotation = Quaternion.EulerAngles(0,0,0);
             previousJakeAnimator.gameObject.SetActiveRecursively(false);
@@ -2911,7 +2910,7 @@ public class PlayerController : MonoBehaviour
             ((CharacterController)directCompanion.GetComponent(typeof(CharacterController))).center = newCenter;
             animationMachine.animator = (Transform)UnityEngine.Object.Instantiate(newAnimator);
             animationMachine.animator.parent = previousAnimator.parent;
-            animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousAnimator, "animation"), typeof(Animation));
+            animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(animationMachine.animator, "animation"), typeof(Animation));
             animationMachine.animator.transform.localPosition = new Vector3(0,0,0);
             animationMachine.animator.transform.localRotation = Quaternion.EulerAngles(0,0,0);
             ((Transform)previousAnimator).gameObject.SetActiveRecursively(false);
@@ -3004,14 +3003,14 @@ public class PlayerController : MonoBehaviour
             // prefabs are crossed.
             animationMachineFinn.animator = (Transform)UnityEngine.Object.Instantiate(IsFinn()? newFinnAnimator : newJakeAnimator);
             animationMachineFinn.animator.parent = previousFinnAnimator.parent;
-            animationMachineFinn.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousFinnAnimator, "animation"), typeof(Animation));
+            animationMachineFinn.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(animationMachineFinn.animator, "animation"), typeof(Animation));
             animationMachineFinn.animator.transform.localPosition = new Vector3(0,0,0);
             animationMachineFinn.animator.transform.localRotation = Quaternion.EulerAngles(0,0,0);
             previousFinnAnimator.gameObject.SetActiveRecursively(false);
 
             animationMachineJake.animator = (Transform)UnityEngine.Object.Instantiate(IsFinn()? newJakeAnimator : newFinnAnimator);
             animationMachineJake.animator.parent = previousJakeAnimator.parent;
-            animationMachineJake.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousJakeAnimator, "animation"), typeof(Animation));
+            animationMachineJake.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(animationMachineJake.animator, "animation"), typeof(Animation));
             animationMachineJake.animator.transform.localPosition = new Vector3(0,0,0);
             animationMachineJake.animator.transform.localRotation = Quaternion.EulerAngles(0,0,0);
             previousJakeAnimator.gameObject.SetActiveRecursively(false);
