@@ -74,7 +74,11 @@ namespace Stubs
 				HttpListenerContext ctx;
 				try { ctx = l.GetContext(); } catch (Exception) { return; }
 				try { Answer(ctx); }
-				catch (Exception e) { Reply(ctx, 500, Encoding.UTF8.GetBytes(e.Message)); }
+				catch (Exception e)
+				{
+					// A server stopped while answering has closed the response already.
+					try { Reply(ctx, 500, Encoding.UTF8.GetBytes(e.Message)); } catch (Exception) { }
+				}
 			}
 		}
 

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameScene;
 
 // Jobs 21, 22, 25, 26, 31: enemy kinds, bosses, companion AI, companion panel, NPC services.
 public class CompanionEnemyTests : EngineTest
@@ -16,13 +17,6 @@ public class CompanionEnemyTests : EngineTest
 			t = next;
 		}
 		return t.gameObject;
-	}
-
-	static GameObject Prefab(string name)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		return go;
 	}
 
 	// Fills a GUI script's inspector slots with GUI objects, as the scene's GUI tree holds them.
@@ -141,39 +135,6 @@ public class CompanionEnemyTests : EngineTest
 	{
 		var thrown = EngineHost.Exceptions.Where(e => !withoutHud || !e.StackTrace.Contains("GUIRefresh.Update")).ToList();
 		Assert.True(thrown.Count == 0, string.Join("\n\n", thrown.Take(3)));
-	}
-
-	static bool RunUntil(Func<bool> done, int maxFrames)
-	{
-		for (int i = 0; i < maxFrames && !done(); i++) EngineHost.RunFrame();
-		return done();
-	}
-
-	static void Press(string button)
-	{
-		Input.SetButton(button, true);
-		EngineHost.RunFrame();
-		Input.SetButton(button, false);
-		EngineHost.RunFrame();
-	}
-
-	static void PressKey(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		EngineHost.RunFrame();
-		Input.SetKey(key, false);
-		EngineHost.RunFrame();
-	}
-
-	static T Npc<T>(PlayerController pc) where T : Interactuable
-	{
-		GameObject npc = Prefab(typeof(T).Name);
-		npc.AddComponent<Animation>().clip = new AnimationClip("Idle", 1f);
-		T shown = npc.AddComponent<T>();
-		npc.transform.position = pc.transform.position + new Vector3(0.5f, 0, 0);
-		npc.SetActive(true);
-		EngineHost.RunFrame();
-		return shown;
 	}
 
 	[Fact]

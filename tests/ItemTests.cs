@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameScene;
 
 // Issue 5: pickups (27), scroll and food use (28), chests and loot (29), shop (30), loot
 // equipment (32), artifact gates, wish orbs and levers (33).
@@ -17,13 +18,6 @@ public class ItemTests : EngineTest
 			t = next;
 		}
 		return t.gameObject;
-	}
-
-	static GameObject Prefab(string name)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		return go;
 	}
 
 	static T Gui<T>(Component parent, string name) where T : Component
@@ -128,17 +122,7 @@ public class ItemTests : EngineTest
 		pc.dumbCameraPrefab = Prefab("DumbCamera");
 		pc.animComboDurationFinn = pc.animComboDurationJake = pc.animComboDurationArmor = new[] { 0.5f, 0.5f, 0.5f };
 		pc.finnHitDelay = pc.jakeHitDelay = pc.armorHitDelay = new[] { 0.2f, 0.2f, 0.2f };
-		GameObject swords = Prefab("Swords"), hands = Prefab("Hands");
-		swords.AddComponent<SwordEquipper>().swordParticles = Child(swords, "Particles").AddComponent<ParticleSystem>();
-		Child(hands, "Jake_Punch_Shield");
-		foreach (string hand in new HandEquipper().handsName)
-		{
-			Child(hands, hand).AddComponent<SkinnedMeshRenderer>();
-			Child(hands, hand).AddComponent<WeaponEquip>();
-		}
-		hands.AddComponent<HandEquipper>();
-		swords.SetActive(true);
-		hands.SetActive(true);
+		Equippers();
 		pc.components.originStats.main.healthMax = 100;
 		pc.xpNeededPerLevel = new[] { 0, 100, 300, 600, 1000 };
 		player.transform.position = new Vector3(10, 0, 7);
@@ -184,23 +168,6 @@ public class ItemTests : EngineTest
 		hud.Start();
 		EngineHost.RunFrames(40);
 		return pc;
-	}
-
-	static void AssertClean()
-	{
-		Assert.True(EngineHost.Exceptions.Count == 0, string.Join("\n\n", EngineHost.Exceptions.Take(3)));
-	}
-
-	static void Press(string button)
-	{
-		Input.SetButton(button, true); EngineHost.RunFrame();
-		Input.SetButton(button, false); EngineHost.RunFrame();
-	}
-
-	static void PressKey(KeyCode key)
-	{
-		Input.SetKey(key, true); EngineHost.RunFrame();
-		Input.SetKey(key, false); EngineHost.RunFrame();
 	}
 
 	static T Pickup<T>(Vector3 at) where T : WorldPickupable

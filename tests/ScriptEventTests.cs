@@ -51,9 +51,9 @@ public class ScriptEventTests : EngineTest
 		item.GetComponent<EntityMain>().entityType = EntityTypes.TYPE_ITEM;
 		GameObject go = Prefab("DropSystem");
 		DropSystemScript drops = go.AddComponent<DropSystemScript>();
-		drops.itemPrefab = item;
-		drops.dropMeshes = Enumerable.Range(0, 22).Select(i => Prefab("Mesh" + i)).ToArray();
-		drops.goldMesh = Prefab("GoldMesh");
+		drops.itemPrefab = EngineHost.MakePrefab(item);
+		drops.dropMeshes = Enumerable.Range(0, 22).Select(i => EngineHost.MakePrefab(Prefab("Mesh" + i))).ToArray();
+		drops.goldMesh = EngineHost.MakePrefab(Prefab("GoldMesh"));
 		drops.guiImages = Enumerable.Range(0, 13).Select(i => new Texture2D(8, 8)).ToArray();
 		go.SetActive(true);
 		for (int i = 0; i < 200 && drops.getItems(null, new[] { new DropGroupIdData(1, 100) }, eStats.STRENGTH).Length == 0; i++)
@@ -112,12 +112,6 @@ public class ScriptEventTests : EngineTest
 		finally { server.Stop(); }
 	}
 
-	static void Press(string button)
-	{
-		Input.SetButton(button, true); EngineHost.RunFrame();
-		Input.SetButton(button, false); EngineHost.RunFrame();
-	}
-
 	// Jobs 11 and 22, events 88 and 89: with the player's control taken, the ending raises his
 	// shield and holds it, then lowers it and gives back his damage reduction.
 	[Fact]
@@ -144,12 +138,7 @@ public class ScriptEventTests : EngineTest
 	public void AcidShotFliesAsTheAcidProjectile()
 	{
 		PlayerController pc = Scene();
-		GameObject acid = Prefab("AcidShot");
-		acid.AddComponent<CollidingObject>();
-		Child(acid, "Areas/CollisionAreaRadial").transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
-		Child(acid, "Resources/AliveParticleSystems");
-		Child(acid, "Resources/ExplodingParticleSystems");
-		EntityManager.getManager().GetComponent<EntityManager>().collidingObjectsManager.GetComponent<CollidingObjectsManager>().collidingObjectsTypes[(int)CollidingType.ACID_02] = EngineHost.MakePrefab(acid);
+		EntityManager.getManager().GetComponent<EntityManager>().collidingObjectsManager.GetComponent<CollidingObjectsManager>().collidingObjectsTypes[(int)CollidingType.ACID_02] = Shot("AcidShot");
 		EnemyBehaviour enemy = Enemy(pc.transform.position + new Vector3(0, 0, 4), 100);
 		enemy.components.originStats.move.speed = 0;
 		enemy.GetComponent<EntityAttackAreaCheck>().radius = 5;
@@ -225,7 +214,6 @@ public class ScriptEventTests : EngineTest
 	public void FormScrollSwapsTheBodyAndItsAnimationsPlay(ItemEnum id)
 	{
 		PlayerController pc = Scene();
-		new GameObject("ScrollIconFactory").AddComponent<ScrollIconFactory>();
 		// The form's model, whose idle and run loop as a character's do.
 		GameObject form = Prefab("FormModel");
 		Animation moves = form.AddComponent<Animation>();
