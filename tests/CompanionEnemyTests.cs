@@ -7,18 +7,6 @@ using static GameScene;
 // Jobs 21, 22, 25, 26, 31: enemy kinds, bosses, companion AI, companion panel, NPC services.
 public class CompanionEnemyTests : EngineTest
 {
-	static GameObject Child(GameObject parent, string path)
-	{
-		Transform t = parent.transform;
-		foreach (string part in path.Split('/'))
-		{
-			Transform next = t.Find(part);
-			if (next == null) { next = new GameObject(part).transform; next.parent = t; }
-			t = next;
-		}
-		return t.gameObject;
-	}
-
 	// Fills a GUI script's inspector slots with GUI objects, as the scene's GUI tree holds them.
 	static void Wire(Component script)
 	{

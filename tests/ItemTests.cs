@@ -8,18 +8,6 @@ using static GameScene;
 // equipment (32), artifact gates, wish orbs and levers (33).
 public class ItemTests : EngineTest
 {
-	static GameObject Child(GameObject parent, string path)
-	{
-		Transform t = parent.transform;
-		foreach (string part in path.Split('/'))
-		{
-			Transform next = t.Find(part);
-			if (next == null) { next = new GameObject(part).transform; next.parent = t; }
-			t = next;
-		}
-		return t.gameObject;
-	}
-
 	static T Gui<T>(Component parent, string name) where T : Component
 	{
 		return Child(parent.gameObject, name).AddComponent<T>();
