@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Stubs;
 using UnityEngine;
@@ -94,8 +95,9 @@ public static class Program
 		Add<Persistance>("Persistance");
 		Add<FadeScreen>("FadeScreen");
 		var audio = Add<AudioManager>("AudioManager");
-		audio.soundList = new AudioClip[0];
-		audio.musicList = new WebAudio[0];
+		// A blank entry for each cue and track, as the scene holds them: the menu indexes both lists.
+		audio.soundList = Blank(typeof(SoundLibrary), i => new AudioClip { name = ((SoundLibrary)i).ToString() });
+		audio.musicList = Blank(typeof(MusicLibrary), i => new WebAudio());
 		audio.musicGarden = audio.musicFire = audio.musicDead = new WorldMusic[0];
 		audio.musicMenu = new WorldMusic();
 		audio.musicCredits = new WorldMusic();
@@ -109,6 +111,11 @@ public static class Program
 		foreach (GameObject go in sleeping) go.SetActive(true);
 		sleeping.Clear();
 		return first;
+	}
+
+	static T[] Blank<T>(Type library, Func<int, T> entry)
+	{
+		return Enumerable.Range(0, Enum.GetValues(library).Cast<int>().Max() + 1).Select(entry).ToArray();
 	}
 
 	static T Child<T>(Component parent, string name) where T : Component
