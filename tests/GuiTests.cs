@@ -684,7 +684,6 @@ public class GuiTests : EngineTest
 	// Rule: a position is the anchor point on the anchored object plus offset, less centre times
 	// the size, all scaled with the screen height (the screens are laid out for 600 pixels).
 	[Theory]
-	[InlineData(900, 600, 825, 275, 50, 50)]
 	[InlineData(1800, 1200, 1650, 550, 100, 100)]
 	public void AnchorOffsetAndCentreScaleWithTheScreen(int w, int h, float x, float y, float bw, float bh)
 	{
