@@ -69,11 +69,11 @@ public class ScriptEventTests : EngineTest
 	}
 
 	// Job 11, events 33 and 34: a quest gives a tagged barrel (33) or the entity it spawned last
-	// (34) the potion group; broken by the player, the barrel drops a potion from that group.
+	// (34) a gold group; broken by the player, the barrel drops that much gold.
 	[Theory]
 	[InlineData(33)]
 	[InlineData(34)]
-	public void QuestDropGroupGivesTheBarrelItsLoot(int evt)
+	public void QuestGoldGroupGivesTheBarrelItsGold(int evt)
 	{
 		PlayerController pc = Scene();
 		var server = new Stubs.GameServer(DataFolder());
@@ -105,8 +105,8 @@ public class ScriptEventTests : EngineTest
 
 			Assert.Equal(ContainerBehaviour.CONTAINER_OPEN, box.state);
 			Item loot = UnityEngine.Object.FindObjectsOfType(typeof(ItemBehaviour)).Cast<ItemBehaviour>().Single().item;
-			Assert.IsType<Consumable>(loot);
-			Assert.Contains(loot.itemID, new[] { 100, 101 });
+			Assert.Equal(UssableTypes.GOLD, loot.getType());
+			Assert.Equal(2, loot.quantity);
 			AssertClean();
 		}
 		finally { server.Stop(); }

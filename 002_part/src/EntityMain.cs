@@ -1686,6 +1686,22 @@ public class EntityMain : MonoBehaviour
 		dropGroups[dropGroups.Length-1] = new DropGroupIdData(group, 100);
 	}
 	
+	public virtual void addGoldGroup(int group)
+	{
+		if( goldGroups != null )
+		{
+			DropGroupIdData [] tmp = goldGroups;
+			goldGroups = new DropGroupIdData[tmp.Length+1];
+			for(int i=0; i<tmp.Length; i++)
+				goldGroups[i] = tmp[i];
+		}
+		else
+		{
+			goldGroups = new DropGroupIdData[1];
+		}
+		goldGroups[goldGroups.Length-1] = new DropGroupIdData(group, 100);
+	}
+	
 	public virtual void EnemyWait()
 	{
         this.ActivateTriggerArea();

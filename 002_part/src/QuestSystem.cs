@@ -1201,14 +1201,14 @@ public class QuestSystem : IScriptable
 			case 33:
 			{
 				EntityMain earned = this.getEntityByTag(@params[1]);
-				UnityScript.Lang.UnityRuntimeServices.Invoke(earned, "addDropGroup", new object[] {
+				UnityScript.Lang.UnityRuntimeServices.Invoke(earned, "addGoldGroup", new object[] {
 					@params[2]
 				}, typeof(MonoBehaviour));
 				break;
 			}
 			case 34:
 			{
-				UnityScript.Lang.UnityRuntimeServices.Invoke((script.lastSpawnEntity.GetComponent(typeof(EntityMain)) as EntityMain), "addDropGroup", new object[] {
+				UnityScript.Lang.UnityRuntimeServices.Invoke((script.lastSpawnEntity.GetComponent(typeof(EntityMain)) as EntityMain), "addGoldGroup", new object[] {
 					@params[1]
 				}, typeof(MonoBehaviour));
 				break;
