@@ -28,7 +28,7 @@ public class QuestScript
 		},
 	};
 
-	public int scriptId;
+	public int scriptNumer;
 	public int startingQuest;
 	public ScriptMe scriptMe;
 	public int killCount;
@@ -48,7 +48,7 @@ public class QuestScript
 
 	public QuestScript(int scriptId, int startingQuest)
 	{
-		this.scriptId = scriptId;
+		this.scriptNumer = scriptId;
 		this.scriptMe = new ScriptMe(this, scriptId < SCRIPTS.Length ? SCRIPTS[scriptId] : new string[0]);
 		this.scriptMe.setLevel(startingQuest);
 	}

@@ -324,7 +324,7 @@ public class QuestSystem : IScriptable
 		for (; i < sd.Length; )
 		{
 			sd[i] = new SaveQuestData();
-			sd[i].scriptId = (int)UnityScript.Lang.UnityRuntimeServices.GetProperty(QuestSystem.QS.scripts[i], "scriptId");
+			sd[i].scriptId = (int)UnityScript.Lang.UnityRuntimeServices.GetProperty(QuestSystem.QS.scripts[i], "scriptNumer");
 			// The level and variable values are read through runtime late binding, so a renamed
 			// member surfaces only as a runtime error.
 			sd[i].lastQuestId = (int)UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(QuestSystem.QS.scripts[i], "scriptMe"), "getLevel", new object[] {  }, typeof(MonoBehaviour));
