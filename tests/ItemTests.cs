@@ -628,12 +628,16 @@ public class ItemTests : EngineTest
 	}
 
 	// Job 32: loot picked up fills the empty equipment slot, then the bag; with the bag full the
-	// player is told and the item stays where it lies.
+	// player is told and the item stays where it lies. The sheet shows the sword the player wields,
+	// so the weapons go to the bag; without a sword the weapon slot is empty, and a weapon put there
+	// is refused by Equip (slot 0 holds the special weapon) and kept in the bag.
 	[Fact]
 	public void LootFillsTheEmptySlotThenTheBagThenShowsInventoryFull()
 	{
 		PlayerController pc = Scene();
 		PlayerInventory inv = PlayerInventory.getInventory();
+		Weapon worn = inv.weapon[0];
+		worn.title = "Sword";
 		Vector3 at = pc.transform.position + new Vector3(3, 0, 3);
 		Weapon[] swords = Enumerable.Range(0, 6).Select(i => Sword("Sword " + i)).ToArray();
 		GameObject[] loot = swords.Select(w => ItemEntity(w, at)).ToArray();
@@ -641,17 +645,25 @@ public class ItemTests : EngineTest
 		EngineHost.RunFrames(2);
 
 		// The player's pick-up call (the walk-over pick-up in PlayerController takes only gold).
-		foreach (GameObject go in loot)
+		foreach (GameObject go in loot.Take(5))
 		{
 			pc.GetComponent<EntityMain>().PickupItem(go);
 			EngineHost.RunFrame();
 		}
 
-		Assert.Same(swords[0], UInventory.getInstance().weapon.getContent());
-		Assert.Equal(swords.Skip(1).Take(4), inv.bagSlots);
-		Assert.True(loot.Take(5).All(go => go == null));
-		Assert.True(loot[5] != null);
+		Assert.Same(worn, UInventory.getInstance().weapon.getContent());
+		Assert.Equal(swords.Take(4), inv.bagSlots);
+		Assert.True(loot.Take(4).All(go => go == null));
+		Assert.True(loot[4] != null);
 		Assert.True(((UNoticeInventoryFull)UnityEngine.Object.FindObjectOfType(typeof(UNoticeInventoryFull))).enabled);
+
+		inv.removeItem(worn, RemoveItemFrom.EVERYWHERE);
+		inv.removeItem(swords[0], RemoveItemFrom.EVERYWHERE);
+		pc.GetComponent<EntityMain>().PickupItem(loot[5]);
+		EngineHost.RunFrame();
+		Assert.Null(UInventory.getInstance().weapon.getContent());
+		Assert.Same(swords[5], inv.bagSlots[0]);
+		Assert.True(loot[5] == null);
 		AssertClean();
 	}
 

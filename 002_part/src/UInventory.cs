@@ -23,6 +23,7 @@ public class UInventory : USprite
 	public static void setPlayerInventory(PlayerInventory inventory)
 	{
 		playerInventory = inventory;
+		if (instance != null) inventory.refreshUInventory();
 	}
 
 	public override void initialize()

@@ -36,7 +36,7 @@ public class UUssableContainer : UGUIObject
 		if (UInventory.playerInventory == null || item == null) return;
 		int bagIndex = Array.IndexOf(UInventory.getInstance().bag.slots, this);
 		if (bagIndex >= 0) UInventory.playerInventory.addItem(item, bagIndex);
-		else if (item is Equipment) UInventory.playerInventory.Equip((Equipment)item);
+		else if (item is Equipment && !UInventory.playerInventory.Equip((Equipment)item)) UInventory.playerInventory.sendEquipmentToBag((Equipment)item);
 	}
 
 	public virtual void destroyContent()
