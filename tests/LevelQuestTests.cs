@@ -351,6 +351,24 @@ public class LevelQuestTests : EngineTest
 		Assert.Equal("Portal open", l.gui.questText.text);
 	}
 
+	// Job 11, event 19: a queued dialogue shows the dialogue box with its text in the box's label.
+	[Fact]
+	public void QuestDialogueShowsItsTextInTheBox()
+	{
+		var l = MakeLevel();
+		Make<Generator>("Generator");
+		var label = Make<ULabel>("DialogText");
+		l.qs.questDialog.addChild(label);
+		l.qs.questDialog.gameObject.SetActive(false);
+		QuestScript.SCRIPTS = new[] { new[] { "0: > 19 0 1" } };
+		QuestSystem.setSaveQuestData(new SaveQuestData[0]);
+		l.qs.changeLevel();
+		EngineHost.RunFrames(3);
+
+		Assert.True(l.qs.questDialog.gameObject.active);
+		Assert.Equal("Portal open", label.text);
+	}
+
 	// Job 10: arriving on a level
 	[Fact]
 	public void NewGameLevelLoadRebuildsTheScriptsFromTheSaveAndRestartsTheQuestSystem()

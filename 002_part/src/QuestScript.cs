@@ -93,10 +93,10 @@ public class QuestScript
 		{
 			DialogData d = dialogsToShow[0] as DialogData;
 			string text = TextManager.Get().Text(QuestSystem.QS.texts[d.script].texts[d.group].texts[d.entry]);
-			ULabel label = box.GetComponentInChildren(typeof(ULabel)) as ULabel;
-			if (label != null)
+			ULabel[] labels = box.GetComponentsInChildren<ULabel>(true);
+			if (labels.Length > 0)
 			{
-				label.setText(text);
+				labels[0].setText(text);
 			}
 			box.gameObject.SetActive(true);
 			if (d.soundId >= 0)
