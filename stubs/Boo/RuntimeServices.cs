@@ -119,9 +119,7 @@ namespace Boo.Lang.Runtime
 
 		public static bool UnboxBoolean(object value) { return Convert.ToBoolean(value, Inv); }
 		public static int UnboxInt32(object value) { return Convert.ToInt32(value, Inv); }
-		public static long UnboxInt64(object value) { return Convert.ToInt64(value, Inv); }
 		public static float UnboxSingle(object value) { return Convert.ToSingle(value, Inv); }
-		public static double UnboxDouble(object value) { return Convert.ToDouble(value, Inv); }
 
 		static string TypeName(object o) { return o == null ? "null" : o.GetType().FullName; }
 

@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		public int samples, channels = 1, frequency = 44100;
 		public float length { get { return frequency > 0 ? (float)samples / frequency : 0; } }
-		public bool isReadyToPlay { get { return true; } }
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
 		{
 			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };

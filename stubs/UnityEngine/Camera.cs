@@ -2,14 +2,11 @@
 // screen points is real and goes through the view and projection matrices (a set one included).
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f, depth;
 		public bool orthographic;
-		public int cullingMask = -1;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public RenderTexture targetTexture;
@@ -35,7 +32,6 @@ namespace UnityEngine
 			get { float w = targetTexture != null ? targetTexture.width : Screen.width, h = targetTexture != null ? targetTexture.height : Screen.height; return new Rect(rect.x * w, rect.y * h, rect.width * w, rect.height * h); }
 		}
 		public float aspect { get { var r = pixelRect; return aspectSet > 0 ? aspectSet : r.height > 0 ? r.width / r.height : 1f; } set { aspectSet = value; } }
-		public void ResetAspect() { aspectSet = -1f; }
 
 		public Matrix4x4 projectionMatrix
 		{
@@ -48,7 +44,6 @@ namespace UnityEngine
 			}
 			set { projSet = value; }
 		}
-		public void ResetProjectionMatrix() { projSet = null; }
 		public Matrix4x4 cameraToWorldMatrix { get { return Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one) * Matrix4x4.Scale(new Vector3(1, 1, -1)); } }
 		public Matrix4x4 worldToCameraMatrix { get { return cameraToWorldMatrix.inverse; } }
 
@@ -67,13 +62,6 @@ namespace UnityEngine
 			near = inv.MultiplyPoint(new Vector3(x, y, -1f));
 			far = inv.MultiplyPoint(new Vector3(x, y, 1f));
 		}
-		public Vector3 ViewportToWorldPoint(Vector3 vp)
-		{
-			Vector3 n, f;
-			Unproject(vp, out n, out f);
-			float t = f.z != n.z ? (-vp.z - n.z) / (f.z - n.z) : 0f;
-			return cameraToWorldMatrix.MultiplyPoint3x4(n + (f - n) * t);
-		}
 		public Ray ViewportPointToRay(Vector3 vp)
 		{
 			Vector3 n, f;
@@ -84,7 +72,6 @@ namespace UnityEngine
 		public Vector3 ViewportToScreenPoint(Vector3 v) { var r = pixelRect; return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z); }
 		public Vector3 ScreenToViewportPoint(Vector3 s) { var r = pixelRect; return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z); }
 		public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
-		public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(ScreenToViewportPoint(s)); }
 		public Ray ScreenPointToRay(Vector3 s) { return ViewportPointToRay(ScreenToViewportPoint(s)); }
 	}
 }

@@ -86,10 +86,6 @@ namespace UnityEngine
 		public static void Label(Rect position, Texture image) { }
 		public static void Box(Rect position, string text) { }
 		public static void Box(Rect position, GUIContent content, GUIStyle style) { }
-		public static bool Button(Rect position, string text) { return false; }
-		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
-		public static bool Button(Rect position, Texture image) { return false; }
-		public static bool Button(Rect position, GUIContent content, GUIStyle style) { return false; }
 		public static string TextField(Rect position, string text) { return text; }
 		public static string TextField(Rect position, string text, GUIStyle style) { return text; }
 		public static string TextField(Rect position, string text, int maxLength) { return text; }

@@ -186,12 +186,6 @@ namespace UnityEngine
 				if (!go.destroyed && go.activeInHierarchy && go.name == name) return go;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] found = FindGameObjectsWithTag(tag);
-			return found.Length > 0 ? found[0] : null;
-		}
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			return all.FindAll(go => !go.destroyed && go.activeInHierarchy && go.tag == tag).ToArray();

@@ -1,5 +1,5 @@
-// Stand-in for small Unity types with no better home: key codes, spaces, flags, PlayerPrefs kept
-// in memory, and Resources that load only what a test or the start has registered.
+// Stand-in for small Unity types with no better home: key codes, spaces, flags, and Resources
+// that load only what a test or the start has registered.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,22 +16,6 @@ namespace UnityEngine
 		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
 		RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
 		Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6
-	}
-
-	public static class PlayerPrefs
-	{
-		static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
-		static T Get<T>(string key, T def) { object v; return prefs.TryGetValue(key, out v) && v is T ? (T)v : def; }
-		public static bool HasKey(string key) { return prefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { prefs.Remove(key); }
-		public static void DeleteAll() { prefs.Clear(); }
-		public static void Save() { }
-		public static void SetInt(string key, int value) { prefs[key] = value; }
-		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-		public static void SetFloat(string key, float value) { prefs[key] = value; }
-		public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
-		public static void SetString(string key, string value) { prefs[key] = value; }
-		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 	}
 
 	public static class Resources

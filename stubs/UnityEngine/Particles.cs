@@ -20,7 +20,6 @@ namespace UnityEngine
 
 		public int particleCount { get { return live.Count; } }
 		public Particle[] particles { get { return live.ToArray(); } set { live = new List<Particle>(value); } }
-		public void ClearParticles() { live.Clear(); }
 		public void Emit() { Emit((int)Random.Range(minEmission, maxEmission)); }
 		public void Emit(int count)
 		{
@@ -51,7 +50,6 @@ namespace UnityEngine
 
 	public class ParticleAnimator : Component
 	{
-		public bool autodestruct;
 		public Vector3 force;
 	}
 

@@ -33,13 +33,6 @@ namespace UnityEngine
 			return n;
 		}
 		public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
-		public static int GetMask(params string[] layerNames)
-		{
-			int m = 0;
-			foreach (string s in layerNames) { int l = NameToLayer(s); if (l >= 0) m |= 1 << l; }
-			return m;
-		}
 	}
 
 	[Flags]
@@ -47,7 +40,7 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+		public const int DefaultRaycastLayers = -5, AllLayers = -1;
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 		static readonly HashSet<int> ignoredPairs = new HashSet<int>();
 		internal static void Reset() { ignoredPairs.Clear(); gravity = new Vector3(0f, -9.81f, 0f); }
@@ -105,8 +98,6 @@ namespace UnityEngine
 		{ return Cast(origin, 0f, direction, distance, layerMask).ToArray(); }
 		public static RaycastHit[] RaycastAll(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{ return RaycastAll(ray.origin, ray.direction, distance, layerMask); }
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers)
-		{ return Raycast(start, end - start, (end - start).magnitude, layerMask); }
 
 		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{ return First(Cast(origin, radius, direction, distance, layerMask), out hitInfo); }
@@ -219,7 +210,6 @@ namespace UnityEngine
 			hitInfo = new RaycastHit { distance = t, normal = n, point = ray.GetPoint(t), m_Collider = this };
 			return true;
 		}
-		public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
 
 		// The shape in world space: a ray (d normalized) against the shape grown by `grow`, the point
 		// of the shape nearest to p (p itself when inside), and the world bounds.
@@ -310,7 +300,6 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh;
-		public bool convex;
 		Bounds Local { get { return sharedMesh != null ? sharedMesh.bounds : new Bounds(); } }
 		internal override bool Cast(Vector3 o, Vector3 d, float grow, out float t, out Vector3 n) { return BoxCast(Local.center, Local.size, o, d, grow, out t, out n); }
 		internal override Vector3 ClosestPoint(Vector3 p) { return BoxClosest(Local.center, Local.size, p); }
@@ -365,12 +354,10 @@ namespace UnityEngine
 		public bool detectCollisions = true;
 		CollisionFlags flags;
 		Vector3 lastVelocity;
-		float fallSpeed;
 		readonly Dictionary<Collider, int> inside = new Dictionary<Collider, int>();
 
 		public bool isGrounded { get { return (flags & CollisionFlags.Below) != 0; } }
 		public Vector3 velocity { get { return lastVelocity; } }
-		public CollisionFlags collisionFlags { get { return flags; } }
 
 		// a: bottom sphere centre, b: top sphere centre.
 		void Segment(out Vector3 a, out Vector3 b, out float r)
@@ -448,14 +435,6 @@ namespace UnityEngine
 			return flags;
 		}
 
-		public bool SimpleMove(Vector3 speed)
-		{
-			float dt = Time.deltaTime;
-			fallSpeed = (isGrounded ? 0f : fallSpeed) + Physics.gravity.y * dt;
-			Move(new Vector3(speed.x * dt, fallSpeed * dt, speed.z * dt));
-			return isGrounded;
-		}
-
 		protected internal override void EngineTick(float dt) { UpdateTriggers(true); }
 
 		void UpdateTriggers(bool tick)
@@ -513,7 +492,5 @@ namespace UnityEngine
 				default: velocity += force; break;
 			}
 		}
-		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void MoveRotation(Quaternion rotation) { transform.rotation = rotation; }
 	}
 }

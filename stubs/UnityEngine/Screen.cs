@@ -14,7 +14,6 @@ namespace UnityEngine
 			new Resolution { width = 800, height = 600, refreshRate = 60 },
 			new Resolution { width = 1024, height = 768, refreshRate = 60 },
 			new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 		public static void SetResolution(int w, int h, bool full, int preferredRefreshRate) { SetResolution(w, h, full); }
 	}

@@ -12,10 +12,7 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 		public static float deltaTime { get; private set; }
 		public static float time { get; private set; }
-		public static float fixedDeltaTime { get { return deltaTime; } set { frameStep = value; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static int frameCount { get; private set; }
 
 		internal static void Advance()
@@ -37,8 +34,8 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
-		static readonly HashSet<string> heldButtons = new HashSet<string>(), pressedButtons = new HashSet<string>(), releasedButtons = new HashSet<string>();
+		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>();
+		static readonly HashSet<string> heldButtons = new HashSet<string>(), pressedButtons = new HashSet<string>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		public static Vector3 mousePosition;
 
@@ -46,31 +43,23 @@ namespace UnityEngine
 		public static void SetKey(KeyCode key, bool down)
 		{
 			if (down && held.Add(key)) pressed.Add(key);
-			if (!down && held.Remove(key)) released.Add(key);
+			if (!down) held.Remove(key);
 		}
 		public static void SetButton(string button, bool down)
 		{
 			if (down && heldButtons.Add(button)) pressedButtons.Add(button);
-			if (!down && heldButtons.Remove(button)) releasedButtons.Add(button);
+			if (!down) heldButtons.Remove(button);
 		}
 		public static void SetAxis(string axis, float value) { axes[axis] = value; }
 		public static void SetMouseButton(int button, bool down) { SetKey(KeyCode.Mouse0 + button, down); }
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return released.Contains(key); }
 		public static bool GetKey(string name) { return GetKey(ParseKey(name)); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(ParseKey(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(ParseKey(name)); }
-		public static bool GetButton(string button) { return heldButtons.Contains(button); }
 		public static bool GetButtonDown(string button) { return pressedButtons.Contains(button); }
-		public static bool GetButtonUp(string button) { return releasedButtons.Contains(button); }
 		public static float GetAxis(string axis) { float v; return axes.TryGetValue(axis, out v) ? v : 0f; }
-		public static float GetAxisRaw(string axis) { return GetAxis(axis); }
-		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-		public static bool anyKey { get { return held.Count > 0 || heldButtons.Count > 0; } }
 		public static bool anyKeyDown { get { return pressed.Count > 0 || pressedButtons.Count > 0; } }
 
 		static KeyCode ParseKey(string name)
@@ -80,8 +69,8 @@ namespace UnityEngine
 
 		internal static void EndFrame()
 		{
-			pressed.Clear(); released.Clear();
-			pressedButtons.Clear(); releasedButtons.Clear();
+			pressed.Clear();
+			pressedButtons.Clear();
 		}
 		internal static void ResetAll()
 		{
@@ -93,14 +82,12 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild = false;
 		public static void Log(object message) { EngineHost.WriteLog(message == null ? "Null" : message.ToString()); }
 		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { EngineHost.WriteLog("Warning: " + message); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { EngineHost.WriteLog("Error: " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogException(Exception exception) { EngineHost.Exceptions.Add(exception); EngineHost.WriteLog("Exception: " + exception); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
@@ -118,8 +105,6 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		/// This is a web-player game: the page, the streamed scenes and the web hosts are its world.
 		public static bool isWebPlayer = true;
-		public static bool runInBackground;
-		public static int targetFrameRate = -1;
 		/// Where the game's data files (paths.txt) lie; the start points it at its own folder.
 		public static string dataPath = Environment.CurrentDirectory;
 

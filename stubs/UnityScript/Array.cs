@@ -13,7 +13,6 @@ namespace UnityScript.Lang
 		public Array() { }
 		public Array(int capacity) { items.AddRange(new object[capacity]); }
 		public Array(params object[] items) { this.items.AddRange(items); }
-		public Array(IEnumerable items) { foreach (object o in items) this.items.Add(o); }
 
 		public object this[int index] { get { return items[index]; } set { items[index] = value; } }
 
@@ -31,36 +30,16 @@ namespace UnityScript.Lang
 		public object pop() { return Pop(); }
 		public object Shift() { object o = items[0]; items.RemoveAt(0); return o; }
 		public object shift() { return Shift(); }
-		public int Unshift(params object[] values) { items.InsertRange(0, values); return items.Count; }
-		public int unshift(params object[] values) { return Unshift(values); }
 		public void RemoveAt(int index) { items.RemoveAt(index); }
 		public void Remove(object value) { items.Remove(value); }
 		public void remove(object value) { Remove(value); }
 		public void Clear() { items.Clear(); }
 		public void clear() { Clear(); }
 
-		public Array Concat(ICollection value, params object[] more)
-		{
-			Array a = new Array((IEnumerable)items);
-			foreach (object o in value) a.items.Add(o);
-			foreach (object c in more) foreach (object o in (ICollection)c) a.items.Add(o);
-			return a;
-		}
-		public Array concat(ICollection value, params object[] more) { return Concat(value, more); }
 		public string Join(string separator) { return string.Join(separator, items); }
 		public string join(string separator) { return Join(separator); }
 		public Array Reverse() { items.Reverse(); return this; }
 		public Array reverse() { return Reverse(); }
-		public void Sort() { items.Sort(Comparer.Default.Compare); }
-		public void sort() { Sort(); }
-		public Array Splice(int index, int howMany, params object[] values)
-		{
-			Array removed = new Array((IEnumerable)items.GetRange(index, howMany));
-			items.RemoveRange(index, howMany);
-			items.InsertRange(index, values);
-			return removed;
-		}
-		public Array splice(int index, int howMany, params object[] values) { return Splice(index, howMany, values); }
 
 		public System.Array ToBuiltin(Type type)
 		{
