@@ -18,14 +18,22 @@ public class CombatTests : EngineTest
 	}
 
 	// Job 14: Fire1 next to an enemy swings the sword; the hit goes through EntityManager.ReceiveEffect.
+	// Facing east, the blow heads east.
 	[Fact]
 	public void Fire1NextToEnemyLowersItsLife()
 	{
 		PlayerController pc = Scene();
-		EnemyBehaviour enemy = Enemy(pc.transform.position + new Vector3(0, 0, 1), 100, still: true);
+		Input.SetAxis("Horizontal", 1);
+		EngineHost.RunFrames(10);
+		Input.SetAxis("Horizontal", 0);
+		EngineHost.RunFrames(10);
+		Assert.Equal(90, pc.GetAngleLooking(), 0);
+		EnemyBehaviour enemy = Enemy(pc.transform.position + new Vector3(1, 0, 0), 100, still: true);
 		Press("Fire1");
 		Assert.True(RunUntil(() => enemy.components.GetLife() < 100, 60));
 		Assert.Equal(90, enemy.components.GetLife());
+		Effect blow = pc.components.inventory.GetCurrentWeapon().effect;
+		Assert.True(Vector3.Distance(Vector3.right, blow.GetCurrentDirection()) < 0.01f, blow.GetCurrentDirection().ToString());
 		AssertClean();
 	}
 

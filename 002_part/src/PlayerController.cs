@@ -2098,9 +2098,9 @@ public class PlayerController : MonoBehaviour
     public virtual void SendEffect(Effect effect, bool knockBack)
     {
         float angleLooking = character.rotation.eulerAngles.y;
-        // Sin and Cos take radians, but eulerAngles are in degrees, so the spawn point is one unit
-        // away along that raw value.
-        Vector3 currentPosition = transform.position + new Vector3(Mathf.Sin (angleLooking)*1.0f, 0, Mathf.Cos (angleLooking)*1.0f);
+        // The spawn point is one unit ahead, where he looks; eulerAngles are in degrees, so they
+        // are turned to the radians Sin and Cos take.
+        Vector3 currentPosition = transform.position + new Vector3(Mathf.Sin (angleLooking*Mathf.Deg2Rad)*1.0f, 0, Mathf.Cos (angleLooking*Mathf.Deg2Rad)*1.0f);
 
 
         effect.SetCurrentPos (currentPosition);
