@@ -226,16 +226,30 @@ public class CombatTests : EngineTest
 		finally { Persistance.CHEATS_ENABLED = false; }
 	}
 
-	// Job 20: an enemy wakes when the player comes near, chases him and hits him.
-	[Fact]
-	public void EnemyWakesChasesAndHitsThePlayer()
+	// Job 20: an enemy wakes when the player comes near, chases him and hits him; back in its
+	// attack after a rest it hits him again.
+	[Theory]
+	[InlineData(typeof(EnemyBehaviour))]
+	[InlineData(typeof(GiantOgreEnemyBehaviour))]
+	public void EnemyWakesChasesAndHitsThePlayer(Type kind)
 	{
 		PlayerController pc = Scene();
-		EnemyBehaviour enemy = Enemy(pc.transform.position + new Vector3(0, 0, 5), 30);
-		enemy.farIdleChances = enemy.closeIdleChances = 0;
+		EnemyBehaviour enemy = Enemy(pc.transform.position + new Vector3(0, 0, 5), 30, kind: kind);
+		enemy.farIdleChances = 0;
 		enemy.farWanderChancesIfNotIdle = enemy.closeWanderChancesIfNotIdle = 0;
+		// Near the player it swings once, rests, and attacks again.
+		enemy.attackRepeatTimesMin = enemy.attackRepeatTimesMax = 1;
+		enemy.closeIdleChances = 100;
+		// The ogre's swing sets the stun chance of the blow's second modifier.
+		Effect blow = enemy.components.inventory.weapon.effect;
+		blow.modifiers = new[] { blow.modifiers[0], new Modifier { modifierType = ModifierType.SHOCK_STUN, chances = 0 } };
 		Assert.True(RunUntil(() => pc.components.GetLife() < 100, 600));
 		Assert.True(enemy.transform.position.z < 2.5f);
+		// Whenever it is in its attack, it plays its swing.
+		EntityMain body = enemy.GetComponent<EntityMain>();
+		float life = pc.components.GetLife();
+		RunUntil(() => pc.components.GetLife() < life || enemy.GetState() == EnemyBehaviour.ENEMY_STATE_ATTACKING && body.GetCurrentAnim() != "attack", 600);
+		Assert.True(pc.components.GetLife() < life);
 		AssertClean();
 	}
 

@@ -222,11 +222,11 @@ internal static class GameScene
 	}
 
 	// An enemy as its prefab holds it: life, speed, experience, the model and its check radii;
-	// a still one stands where it is and its blows reach nobody.
-	public static EnemyBehaviour Enemy(Vector3 at, float life, bool still = false)
+	// a still one stands where it is and its blows reach nobody. kind is its behaviour class.
+	public static EnemyBehaviour Enemy(Vector3 at, float life, bool still = false, Type kind = null)
 	{
 		GameObject go = Entity("Enemy", "Enemies");
-		EnemyBehaviour enemy = go.AddComponent<EnemyBehaviour>();
+		EnemyBehaviour enemy = (EnemyBehaviour)go.AddComponent(kind ?? typeof(EnemyBehaviour));
 		go.GetComponent<EntityMain>().entityType = EntityTypes.TYPE_ENEMY;
 		go.GetComponent<AnimationMachine>().prefab = Model("EnemyModel");
 		enemy.components.originStats.main.healthMax = life;

@@ -59,9 +59,8 @@ public class GiantOgreEnemyBehaviour : EnemyBehaviour {
 					}
 				}
 				else{
-					// tempHitAnimation is always null in this branch, as it is set only in the
-					// other one.
-					PlayAnim(tempHitAnimation);
+					// The swing's animation, kept by its index, resumes where it was.
+					PlayAnim(attackAnims[currentHitAnimIndex]);
 					entityMain.SetAnimTime(attackTimeCurrent);
 				}
 				proceed = false;
@@ -70,6 +69,7 @@ public class GiantOgreEnemyBehaviour : EnemyBehaviour {
 			}
 		if (! proceed) {
 			particlesMove.emit = false;
+			if (state != ENEMY_STATE_HIT) previousState = state;
 			if (state == ENEMY_STATE_ATTACKING && newState != state){
 				DecrementEnemiesHitting(attackedOponent);
 				attackedOponent = null;
