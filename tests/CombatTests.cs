@@ -38,11 +38,20 @@ public class CombatTests : EngineTest
 	}
 
 	// Job 14: the two axes together move the player diagonally and turn him that way; the view
-	// camera follows.
+	// camera follows. The HUD is live from the first frame, as the level holds it, with the quest
+	// system, quest lines and weapon icons it reads: the player spawns alive.
 	[Fact]
 	public void BothAxesMoveThePlayerDiagonallyAndTheCameraFollows()
 	{
-		PlayerController pc = Scene();
+		PlayerController pc = Scene(gui =>
+		{
+			new GameObject("QuestSystem").AddComponent<QuestSystem>().mapNames = new[] { "Garden", "Fire", "Dead" };
+			ScrollIconFactory.Instance.finnWeapons = new Texture2D[3];
+			GUIRefresh hud = gui.transform.Find("HUD").GetComponent<GUIRefresh>();
+			hud.questLines = new[] { "Q0", "Q1", "Q2" }.Select(n => Child(hud.gameObject, n).AddComponent<ULabel>()).ToArray();
+			hud.enabled = true;
+		});
+		Assert.Equal(100, pc.components.GetLife());
 		GameObject view = GameObject.Find("DumbCamera(Clone)");
 		Vector3 from = view.transform.position;
 		Input.SetAxis("Horizontal", 1);

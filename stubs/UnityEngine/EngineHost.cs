@@ -106,8 +106,13 @@ namespace UnityEngine
 		{
 			Time.Advance();
 			List<MonoBehaviour> live = LiveBehaviours();
-			foreach (MonoBehaviour mb in live)
-				if (IsRunning(mb) && !mb.started) { mb.started = true; CallMessage(mb, "Start", null, false); }
+			// A behaviour that another Start enables starts in this frame too: repeat until none starts.
+			for (bool again = true; again; )
+			{
+				again = false;
+				foreach (MonoBehaviour mb in live)
+					if (IsRunning(mb) && !mb.started) { mb.started = again = true; CallMessage(mb, "Start", null, false); }
+			}
 			foreach (MonoBehaviour mb in live) if (IsRunning(mb)) CallMessage(mb, "FixedUpdate", null, false);
 			foreach (MonoBehaviour mb in live) if (IsRunning(mb) && mb.started) CallMessage(mb, "Update", null, false);
 			RunInvokes();
