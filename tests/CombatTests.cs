@@ -67,7 +67,9 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 14: a quick double tap on one direction rolls that way; the walking speed comes back after.
+	// Job 14: a quick double tap on one direction rolls that way; the walking speed comes back after:
+	// walking back east for 90 frames (1.8 s at 3 a second) he slides past Jake, who stands beside
+	// his start, and is not held there.
 	[Fact]
 	public void DoubleTapRolls()
 	{
@@ -81,6 +83,11 @@ public class CombatTests : EngineTest
 		Assert.True(RunUntil(() => !pc.IsRolling(), 60));
 		Assert.True(pc.transform.position.x < -1.5f, pc.transform.position.ToString());
 		Assert.Equal(3, pc.components.GetOriginMoveSpeed());
+		float from = pc.transform.position.x;
+		Input.SetAxis("Horizontal", 1);
+		EngineHost.RunFrames(90);
+		Input.SetAxis("Horizontal", 0);
+		Assert.InRange(pc.transform.position.x - from, 5f, 5.4f);
 		AssertClean();
 	}
 

@@ -377,12 +377,13 @@ namespace UnityEngine
 			if (c is CharacterController cc && !cc.detectCollisions) return false;
 			return !Physics.GetIgnoreLayerCollision(gameObject.layer, c.gameObject.layer);
 		}
-		// Nearest solid collider along a sphere sweep from s.
+		Vector3 hitNormal;
+		// Nearest solid collider along a sphere sweep from s; hitNormal is its normal there.
 		float Sweep(List<Collider> solids, Vector3 s, float r, Vector3 dir, float dist)
 		{
 			float best = float.PositiveInfinity, t; Vector3 n;
 			foreach (Collider c in solids)
-				if (c.Cast(s, dir, r, out t, out n) && t <= dist && t < best) best = t;
+				if (c.Cast(s, dir, r, out t, out n) && t <= dist && t < best) { best = t; hitNormal = n; }
 			return best;
 		}
 		static List<Vector3> Samples(Vector3 a, Vector3 b, float r)
@@ -408,12 +409,21 @@ namespace UnityEngine
 			float hl = h.magnitude, lift = Math.Min(stepOffset * Math.Abs(transform.lossyScale.y), (b - a).y);
 			if (hl > 0f)
 			{
-				Vector3 dir = h / hl;
-				float best = hl;
-				foreach (Vector3 s in Samples(a + Vector3.up * lift, b, r))
-					best = Math.Min(best, Sweep(solids, s, r, dir, hl + Skin) - Skin);
-				if (best < hl) { flags |= CollisionFlags.Sides; best = Math.Max(0f, best); }
-				delta = dir * best;
+				// The part of the move that a contact stops slides on along it (once), as in Unity.
+				for (int pass = 0; pass < 2 && hl > 0f; pass++)
+				{
+					Vector3 dir = h / hl, normal = Vector3.zero;
+					float best = hl;
+					foreach (Vector3 s in Samples(a + delta + Vector3.up * lift, b + delta, r))
+					{
+						float t = Sweep(solids, s, r, dir, hl + Skin) - Skin;
+						if (t < best) { best = t; normal = new Vector3(hitNormal.x, 0f, hitNormal.z).normalized; }
+					}
+					if (best < hl) { flags |= CollisionFlags.Sides; best = Math.Max(0f, best); }
+					delta += dir * best;
+					h = (hl - best) * (dir - normal * Vector3.Dot(dir, normal));
+					hl = h.magnitude;
+				}
 				// Climb a step no higher than stepOffset.
 				float up = Sweep(solids, a + delta + Vector3.up * lift, r, Vector3.down, lift);
 				if (motion.y <= 0f && lift > 0f && up < lift) delta.y += lift - up + Skin;
