@@ -3,8 +3,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -115,7 +118,23 @@ namespace UnityEngine
 		internal readonly byte[] bytes;
 		readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
 		public AssetBundle(string name, byte[] bytes) { this.name = name; this.bytes = bytes; }
-		public Object mainAsset { get { return Load(name); } }
+		// Missing art is a blank placeholder: a bundle without its main asset gets a blank one named
+		// after its file, of the kind its reader returns (a Mesh for WebAsset.GetMesh), else a prefab.
+		public Object mainAsset
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				if (Load(name) == null)
+				{
+					Type kind = (new StackFrame(1).GetMethod() as MethodInfo)?.ReturnType;
+					Object blank = kind != null && kind.IsSubclassOf(typeof(Object)) && kind != typeof(GameObject) ? (Object)Activator.CreateInstance(kind) : EngineHost.MakePrefab(new GameObject());
+					blank.name = name;
+					Add(name, blank);
+				}
+				return Load(name);
+			}
+		}
 		public void Add(string assetName, Object asset) { assets[assetName] = asset; }
 		public bool Contains(string assetName) { return assets.ContainsKey(assetName); }
 		public Object Load(string assetName) { Object o; return assets.TryGetValue(assetName, out o) ? o : null; }
