@@ -32,7 +32,6 @@ namespace UnityEngine
 			public MonoBehaviour target;
 			public string method;
 			public float time;
-			public float repeat;
 		}
 
 		/// Clears the world: every object, coroutine, invoke, scene, input and the clock.
@@ -423,9 +422,9 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void AddInvoke(MonoBehaviour target, string method, float delay, float repeat)
+		internal static void AddInvoke(MonoBehaviour target, string method, float delay)
 		{
-			invokes.Add(new InvokeEntry { target = target, method = method, time = Time.time + delay, repeat = repeat });
+			invokes.Add(new InvokeEntry { target = target, method = method, time = Time.time + delay });
 		}
 		internal static void CancelInvoke(MonoBehaviour target, string method)
 		{
@@ -443,7 +442,7 @@ namespace UnityEngine
 				if (!invokes.Contains(i)) continue;
 				if (i.target.destroyed) { invokes.Remove(i); continue; }
 				if (i.time > Time.time || !i.target.owner.activeInHierarchy) continue;
-				if (i.repeat > 0f) i.time += i.repeat; else invokes.Remove(i);
+				invokes.Remove(i);
 				CallMessage(i.target, i.method, null, false);
 			}
 		}
