@@ -609,7 +609,7 @@ public class GuiTests : EngineTest
 	}
 
 	// Job 40: mesh helpers: bounds made deep so culling keeps the mesh, and children combined into
-	// the parent's mesh in world space.
+	// the parent's mesh in the parent's own space.
 	[Fact]
 	public void MeshHelpersWidenBoundsAndCombineChildren()
 	{

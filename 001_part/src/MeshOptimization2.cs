@@ -7,9 +7,17 @@ using UnityEngine;
 [RequireComponent(typeof(MeshRenderer))] [RequireComponent(typeof(MeshFilter))]
 public class MeshOptimization2 : MonoBehaviour
 {
+    private bool combined;
+
     // Update is called once per frame
     void Update()
     {
+        if (combined)
+        {
+            return;
+        }
+        combined = true;
+
         //Pongo las mesh de los hijos que tengo en un array
         MeshFilter[] meshItem = GetComponentsInChildren<MeshFilter>();
 
@@ -27,15 +35,15 @@ public class MeshOptimization2 : MonoBehaviour
 
             //Guardamos los datos de cada una de las mesh hijas que hay en su lugar para combinarlos
             combine[i].mesh = childMeshItem.mesh;
-            // Each part is placed by its full world matrix, so the combined vertices end up in
-            // world space.
-            combine[i].transform = childMeshItem.transform.localToWorldMatrix;
+            // Each part is placed relative to this object, so the combined vertices end up in
+            // this object's local space.
+            combine[i].transform = transform.worldToLocalMatrix * childMeshItem.transform.localToWorldMatrix;
 
         }
 
         //creamos una nueva mesh y le asignamos el combinado de las mesh hijas
         transform.GetComponent<MeshFilter>().mesh = new Mesh();
-        // This runs every frame, so a new Mesh is created and recombined on each Update.
+        // This runs only on the first Update, so the Mesh is created and combined once.
         transform.GetComponent<MeshFilter>().mesh.CombineMeshes(combine);
 
         //activamos nuevamente la parte padre y llamamos a las funciones de optimizacion que ya vienen con Unity3D
