@@ -8,6 +8,7 @@ public class AchievementCouchPotatoe : Achievement
 {
     public float timePlayingCurrent;
     public float timePlayingNeeded;
+    private float pendingTime;
     public AchievementCouchPotatoe()
     {
         timePlayingNeeded = 864000;
@@ -19,7 +20,10 @@ public class AchievementCouchPotatoe : Achievement
     {
         if(this.unlocked)
             return;
-        timePlayingCurrent += Time.deltaTime;
+        pendingTime += Time.deltaTime;
+        float wholeSeconds = Mathf.Floor(pendingTime);
+        timePlayingCurrent += wholeSeconds;
+        pendingTime -= wholeSeconds;
         if(timePlayingCurrent < timePlayingNeeded)
             return;
         this.Unlock();
