@@ -169,15 +169,10 @@ public class AudioManager : MonoBehaviour
 		if ((musicList[(int)newMusicStartIndex] == null) || (musicList[(int)newMusicLoopIndex] == null))
 		{return;}
 		
-		// Reuses any AudioSource already on this object, which may be a one-shot from playSound
-		// still running.
-		if (!GetComponent(typeof(AudioSource)))
+		// Keeps a dedicated music source, separate from any one-shot added by playSound.
+		if (musicSource == null)
 		{
 			musicSource = (AudioSource) gameObject.AddComponent(typeof(AudioSource));
-		}
-		else
-		{
-			musicSource = (AudioSource) gameObject.GetComponent(typeof(AudioSource));
 		}
 		
 		// sets the clips info
