@@ -7,6 +7,7 @@ public class TransparencyNode {
 	public Renderer renderer;
 	public Material[] originalMaterials;
 	public Shader originalShader;
+	public Shader[] originalShaders;
 	public Color color = new Color(1.0f,1.0f,1.0f,1.0f);
 
 }
@@ -92,7 +93,7 @@ public class AutoTransparency : MonoBehaviour {
 					
 					for(i = 0; i < node.originalMaterials.Length; i++) {
 						node.renderer.materials[i] = node.originalMaterials[i];
-						node.renderer.materials[i].shader = node.originalShader;
+						node.renderer.materials[i].shader = node.originalShaders[i];
 					}
 					
 					// Removing from the table during foreach breaks the enumerator, so the scan
@@ -124,10 +125,12 @@ public class AutoTransparency : MonoBehaviour {
 			// Originals are stored and copies carrying shaderToUse are made on the first hit only;
 			// later hits just lower alpha.
 			node.originalMaterials = new Material[r.materials.Length];
+			node.originalShaders = new Shader[r.materials.Length];
 			
 			for(int i = 0; i < node.originalMaterials.Length; i++) {
 				node.originalMaterials[i] = r.materials[i];
 				node.originalShader = r.materials[i].shader;
+				node.originalShaders[i] = node.originalShader;
 				r.materials[i] = new Material(node.originalMaterials[i]);
 				r.materials[i].shader = shaderToUse;
 			}
