@@ -23,10 +23,11 @@ public class Base64
 
         int i = 0;
 
-        // Input is padded with the character '0' up to a multiple of three, so the output never
-        // contains '=' and the pad characters come back as '0' on decoding.
+        // Input is padded with zero chars up to a multiple of three; the symbols covering the pad
+        // are written as '=' so decoding drops them.
+        int len = UnityScript.Lang.Extensions.get_length(input);
         while (UnityScript.Lang.Extensions.get_length(input) % 3 != 0)
-            input = Boo.Lang.Runtime.RuntimeServices.op_Addition(input, "0");
+            input = Boo.Lang.Runtime.RuntimeServices.op_Addition(input, "\0");
 
         // On empty input the loop never runs and null is returned rather than an empty string.
         while (i < UnityScript.Lang.Extensions.get_length(input))
@@ -46,6 +47,10 @@ public class Base64
             enc2 = ((chr1 & 3) << 4) | (chr2 >> 4);
             enc3 = ((chr2 & 15) << 2) | (chr3 >> 6);
             enc4 = chr3 & 63;
+            if (i > len + 1)
+                enc3 = 64;
+            if (i > len)
+                enc4 = 64;
             output = Boo.Lang.Runtime.RuntimeServices.op_Addition(output, Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, keyStr[enc1]), string.Empty), keyStr[enc2]), string.Empty), keyStr[enc3]), string.Empty), keyStr[enc4]));
         }
 
