@@ -73,7 +73,10 @@ public class BrainBeastEnemyBehaviour : EnemyBehaviour
 					GlobalEffectManager.Get().AttachCommonEffect(CommonEffectsEnum.BRAIN_BEAST_ATTACK, new Vector3(0.0105f, 0.2000f, -0.4820f), characterTransform);
 			}
 			else
-				newState = NextAttackingState();
+			{
+				SetState(NextAttackingState());
+				return;
+			}
 			goToBase = false;
 		}
 		
@@ -145,8 +148,8 @@ public class BrainBeastEnemyBehaviour : EnemyBehaviour
 		else
 		{
 			CalculateNextAction(false);
-			// CalculateNextAction has already set the state; 0 is only a return value.
-			nextState = 0;
+			// CalculateNextAction has already set the state; it is returned so it is kept.
+			nextState = state;
 		}
 		
 		return nextState;
@@ -210,8 +213,7 @@ public class BrainBeastEnemyBehaviour : EnemyBehaviour
 		if (PlayerController.GetPlayerRef().IsShielding()){
 			// Blocked when the attack direction reversed by 180 degrees lies strictly within 90
 			// degrees of where the player looks.
-			if(effect.GetCurrentAngle() +180 < PlayerController.GetPlayerRef().GetAngleLooking() + 90
-			   && effect.GetCurrentAngle() +180 > PlayerController.GetPlayerRef().GetAngleLooking() - 90)
+			if(Mathf.Abs(Mathf.DeltaAngle(effect.GetCurrentAngle() +180, PlayerController.GetPlayerRef().GetAngleLooking())) < 90)
 				PlayerController.GetPlayerRef().PlayShieldSound();
 			else{
 				PlayerController.GetPlayerRef().SetScrumbleState(scrumbledTime);
