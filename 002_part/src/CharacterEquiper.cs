@@ -93,15 +93,15 @@ public class CharacterEquiper : MonoBehaviour{
 			
 			if((currentFace!=null)&&(!currentFace.active))
 				currentFace.gameObject.active=true;
-			else if((currentFace==null)&&(currentFace.active))
+			else if((currentFace!=null)&&(currentFace.active))
 				currentFace.gameObject.active=false;
 			if((currentTorso!=null)&&(!currentTorso.active))
 				currentTorso.gameObject.active=true;
-			else if((currentTorso==null)&&(currentTorso.active))
+			else if((currentTorso!=null)&&(currentTorso.active))
 				currentTorso.gameObject.active=false;
 			if((currentLegs!=null)&&(!currentLegs.active))
 				currentLegs.gameObject.active=true;
-			else if((currentLegs==null)&&(currentLegs.active))
+			else if((currentLegs!=null)&&(currentLegs.active))
 				currentLegs.gameObject.active=false;
 			
 			wasInit=true;
