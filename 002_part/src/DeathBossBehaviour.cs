@@ -13,6 +13,7 @@ public class DeathBossBehaviour : EnemyBehaviour
 	private Vector3 patrolAreaCenter;
 	private float patrolAreaRadius;
 	private GameObject patrolAreaDisplay;
+	private bool patrolAreaInitialized;
 	private DeathAttackState currentAttack = DeathAttackState.DEATH_ATTACK_EYES;
 	public Effect effect;
 	public DeathAttackState[] attackStatesAbove30;
@@ -265,10 +266,11 @@ public class DeathBossBehaviour : EnemyBehaviour
 		{
 			base.LateUpdate();
 		} else {
-			// This block runs on every frame where patrolAreaDisplay is null, and each time it
-			// takes the boss's current position as the patrol centre.
-			if (patrolAreaDisplay == null && ((EntityPatrolAreaCheck) entityMain.GetComponent(typeof(EntityPatrolAreaCheck))) != null)
+			// This block runs once, and takes the boss's current position at that time as the
+			// patrol centre.
+			if (!patrolAreaInitialized && ((EntityPatrolAreaCheck) entityMain.GetComponent(typeof(EntityPatrolAreaCheck))) != null)
 			{
+				patrolAreaInitialized = true;
 				EntityPatrolAreaCheck entityPatrolAreaCheck = ((EntityPatrolAreaCheck) entityMain.GetComponent(typeof(EntityPatrolAreaCheck)));
 				patrolAreaCenter = entityMain.transform.position;
 				if (((EntityPatrolAreaCheck) entityMain.GetComponent(typeof(EntityPatrolAreaCheck))).showArea)
