@@ -468,7 +468,7 @@ public class EnemyBehaviour : MonoBehaviour{
 				TurntoCurrentOponent();
 				// Coming back from a hit (previousState is not updated while in HIT) resumes the
 				// same attack animation at its saved time instead of starting a new swing.
-				if(previousState != 14/*ENEMY_STATE_ATTACKING*/){
+				if(previousState != 14/*ENEMY_STATE_ATTACKING*/ || state != 28/*ENEMY_STATE_HIT*/){
 					tempHitImpacts = false;
 					attackTimeCurrent = 0;
 					
@@ -826,9 +826,9 @@ public class EnemyBehaviour : MonoBehaviour{
 				deadTimer += Time.deltaTime;
 				
 				if(!deathActionedFlag)
-					if(deadTimer >= dropDeathEffectTime || (!entityMain.CurrentAnimIsPlaying() && deadTimer < 0)){
+					if(deadTimer >= dropDeathEffectTime || (!entityMain.CurrentAnimIsPlaying() && deadTimer >= 0)){
 				
-						// A large negative value keeps both the time check and the "< 0" check
+						// A large negative value keeps both the time check and the ">= 0" check
 						// from firing again, so experience and treasure are granted once even
 						// without deathActionedFlag.
 						deadTimer = -99999;
@@ -1231,10 +1231,11 @@ public class EnemyBehaviour : MonoBehaviour{
 	public virtual void BossEnd(){
 		bossEnded = true;
 		DumbCamera.Get().ZoomIn(false);
-		// DropMoney runs only as the dialog callback, so a boss with no dialog never drops
-		// treasure or the page and never re-enables the player's actions.
+		// DropMoney runs as the dialog callback, or at once when the boss has no kill dialog.
 		if(bossDialogOnKill.Length > 0)
 			GUIRefresh.Get().ShowDialog(bossDialogOnKill, new CallableAction(DropMoney));
+		else
+			DropMoney();
 	}
 	
 	public virtual void DropMoney(){
