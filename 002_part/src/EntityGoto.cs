@@ -94,17 +94,17 @@ public class EntityGoto : UnityEngine.MonoBehaviour
             else deltaSpeed = defaultSpeed;
             // With the lady on and an active scroll, the scroll's velocity replaces the character
             // speed.
-            if (PlayerController.GetPlayerRef().IsLadyOn() && (UnityEngine.Object)PlayerController.GetPlayerRef().activeScroll != null) deltaSpeed = System.Convert.ToSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(PlayerController.GetPlayerRef().activeScroll, "velocity"));
+            if (PlayerController.GetPlayerRef() != null && PlayerController.GetPlayerRef().IsLadyOn() && (UnityEngine.Object)PlayerController.GetPlayerRef().activeScroll != null) deltaSpeed = System.Convert.ToSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(PlayerController.GetPlayerRef().activeScroll, "velocity"));
             deltaSpeed *= UnityEngine.Time.deltaTime;
             // Swimming slows to 40% of speed, or 70% with the rubber ring; debris overrides both
             // with 20%. For example, 2.5 units/s at 60 fps gives about 0.042 per frame, and about
             // 0.008 in debris.
-            if (entityMain.IsSwimming() && !entityMain.IsInTrash() && PlayerController.GetPlayerRef().HasRubberRing() == false) deltaSpeed *= 0.4f;
-            if (entityMain.IsSwimming() && !entityMain.IsInTrash() && PlayerController.GetPlayerRef().HasRubberRing() == true) deltaSpeed *= 0.7f;
+            if (entityMain.IsSwimming() && !entityMain.IsInTrash() && (PlayerController.GetPlayerRef() == null || PlayerController.GetPlayerRef().HasRubberRing() == false)) deltaSpeed *= 0.4f;
+            if (entityMain.IsSwimming() && !entityMain.IsInTrash() && PlayerController.GetPlayerRef() != null && PlayerController.GetPlayerRef().HasRubberRing() == true) deltaSpeed *= 0.7f;
             if (entityMain.IsInTrash()) deltaSpeed *= 0.2f;
             // When idle with the lady on, the target is set one step ahead along the last heading,
             // so the entity keeps gliding.
-            if (!isMoving && PlayerController.GetPlayerRef().IsLadyOn())
+            if (!isMoving && PlayerController.GetPlayerRef() != null && PlayerController.GetPlayerRef().IsLadyOn())
             {
                 gotoPosX = ((UnityEngine.Component)this).transform.position.x + UnityEngine.Mathf.Sin(ladyAngle) * deltaSpeed;
                 gotoPosZ = ((UnityEngine.Component)this).transform.position.z + UnityEngine.Mathf.Cos(ladyAngle) * deltaSpeed;
@@ -136,7 +136,7 @@ public class EntityGoto : UnityEngine.MonoBehaviour
             UnityEngine.RaycastHit hit;
             hit = default(UnityEngine.RaycastHit);
             // When flying in the air, or with the lady on, the entity moves with no terrain check.
-            if ((PlayerController.GetPlayerRef().IsOnAir() && entityMain.IsFlying()) || (PlayerController.GetPlayerRef().IsLadyOn()))
+            if (PlayerController.GetPlayerRef() != null && ((PlayerController.GetPlayerRef().IsOnAir() && entityMain.IsFlying()) || (PlayerController.GetPlayerRef().IsLadyOn())))
             {
                 entityMain.GetCollisionCheckController().Move(new UnityEngine.Vector3(UnityEngine.Mathf.Sin(finalAngle) * deltaSpeed, 0, UnityEngine.Mathf.Cos(finalAngle) * deltaSpeed));
             }
@@ -196,8 +196,8 @@ public class EntityGoto : UnityEngine.MonoBehaviour
                 stuckedTime += UnityEngine.Time.deltaTime;
                 if (!(stuckedTime < stuckedTimeMax))
                 {
-                    stuckedTime = stuckedTimeMax;
                     ResetGotoPos();
+                    stuckedTime = stuckedTimeMax;
                 }
             }
             else stuckedTime = 0;
