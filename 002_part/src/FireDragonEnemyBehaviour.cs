@@ -23,6 +23,7 @@ public class FireDragonEnemyBehaviour : EnemyBehaviour
 	Vector3 patrolAreaCenter;
 	float patrolAreaRadius;
 	GameObject patrolAreaDisplay;
+	bool patrolAreaSet;
 	
 	public override void Start()
 	{
@@ -110,7 +111,7 @@ public class FireDragonEnemyBehaviour : EnemyBehaviour
 	public override void LateUpdate ()
 	{
 		// If the patrol area is not set up yet
-		if(patrolAreaDisplay == null && entityMain.GetComponent(typeof(EntityPatrolAreaCheck)) != null)
+		if(!patrolAreaSet && entityMain.GetComponent(typeof(EntityPatrolAreaCheck)) != null)
 		{
 			EntityPatrolAreaCheck patrolComp = ((EntityPatrolAreaCheck)entityMain.GetComponent(typeof(EntityPatrolAreaCheck)));
 			
@@ -128,6 +129,7 @@ public class FireDragonEnemyBehaviour : EnemyBehaviour
 			}
 
 			patrolAreaRadius = patrolComp.GetRadius();
+			patrolAreaSet = true;
 		}
 		
 		if(entityMain.PlayerIsInAttackArea())
