@@ -72,7 +72,8 @@ public class FirstLaunch : MonoBehaviour
 		if(obj.getName() == "btnLogin") {
 			Application.ExternalCall("AchievementModule.onOpenWindow","login");
 		}
-		else if(obj.getName() == "btnGuest") {
+		else if(obj.getName() == "btnGuest" && pathsLoaded) {
+			Persistance.Get().ManualStart();
 			LoadNextScene();
 			GuestLandingPage.dispatchChildEvents = false;
 		}
