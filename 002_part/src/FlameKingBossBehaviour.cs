@@ -16,6 +16,7 @@ public class FlameKingBossBehaviour : EnemyBehaviour {
 	float patrolAreaRadius;
 
 	UnityEngine.GameObject patrolAreaDisplay;
+	bool patrolAreaSet = false;
 
 	/// <summary>
 	/// Only a starting value; SetState overwrites it from the rotation arrays before any attack
@@ -205,9 +206,10 @@ public class FlameKingBossBehaviour : EnemyBehaviour {
 			originSpeed = entityMain.GetCharacter().GetOriginMoveSpeed();
 		// The patrol center is taken from the boss position on the first frame the check component
 		// is found.
-		if(patrolAreaDisplay == null && ((EntityPatrolAreaCheck)this.entityMain.GetComponent(typeof(EntityPatrolAreaCheck))) != null){
+		if(!patrolAreaSet && ((EntityPatrolAreaCheck)this.entityMain.GetComponent(typeof(EntityPatrolAreaCheck))) != null){
 			EntityPatrolAreaCheck areaCheck = ((EntityPatrolAreaCheck)this.entityMain.GetComponent(typeof(EntityPatrolAreaCheck)));
 			patrolAreaCenter = this.entityMain.transform.position;
+			patrolAreaSet = true;
 			if(((EntityPatrolAreaCheck)this.entityMain.GetComponent(typeof(EntityPatrolAreaCheck))).showArea){
 				patrolAreaDisplay = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(this.patrolAreaDisplayPrefab);
 				patrolAreaDisplay.transform.position = patrolAreaCenter;
