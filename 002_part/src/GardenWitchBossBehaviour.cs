@@ -13,6 +13,7 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 	private Vector3 patrolAreaCenter;
 	private float patrolAreaRadius;
 	private GameObject patrolAreaDisplay;
+	private bool patrolAreaSet;
 	private GardenWitchAttackState currentAttack;
 	public Effect effect;
 	public Effect meleeEffect;
@@ -264,10 +265,11 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 		// The patrol centre is taken from wherever the witch stands on the first frame the
 		// component is found. The display is scaled to the diameter, so radius 5 gives a 10 by 10
 		// disc.
-		if (patrolAreaDisplay == null && ((EntityPatrolAreaCheck)entityMain.GetComponent(typeof(EntityPatrolAreaCheck))) != null)
+		if (!patrolAreaSet && ((EntityPatrolAreaCheck)entityMain.GetComponent(typeof(EntityPatrolAreaCheck))) != null)
 		{
 			EntityPatrolAreaCheck entityPatrolAreaCheck = (EntityPatrolAreaCheck)entityMain.GetComponent(typeof(EntityPatrolAreaCheck));
 			patrolAreaCenter = entityMain.transform.position;
+			patrolAreaSet = true;
 			if (((EntityPatrolAreaCheck)entityMain.GetComponent(typeof(EntityPatrolAreaCheck))).showArea)
 			{
 				patrolAreaDisplay = (GameObject)Instantiate(patrolAreaDisplayPrefab);
