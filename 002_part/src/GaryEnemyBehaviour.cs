@@ -18,6 +18,7 @@ public class GaryEnemyBehaviour : EnemyBehaviour {
 	private float patrolAreaRadius;
 	
 	private GameObject patrolAreaDisplay;
+	private bool patrolAreaSet;
 	
 	private Transform gary;
 	private Color color;
@@ -85,7 +86,8 @@ public class GaryEnemyBehaviour : EnemyBehaviour {
 	public override void LateUpdate(){
 		// Runs once, on the first LateUpdate with a patrol area check, so the centre is wherever
 		// the enemy stands then.
-		if (patrolAreaDisplay == null && GetComponent(typeof(EntityPatrolAreaCheck)) != null){
+		if (!patrolAreaSet && GetComponent(typeof(EntityPatrolAreaCheck)) != null){
+			patrolAreaSet = true;
 			var patrolAreaCheck = (EntityPatrolAreaCheck) GetComponent(typeof(EntityPatrolAreaCheck));
 			patrolAreaCenter = transform.position;
 			if (((EntityPatrolAreaCheck) GetComponent(typeof(EntityPatrolAreaCheck))).showArea) {
