@@ -33,6 +33,12 @@ public class IronOwlEnemyBehaviour : EnemyBehaviour {
 		// The charge effect exists only during INSANE; any other state removes it.
 		if (newState != ENEMY_STATE_INSANE)
 			Destroy (ironOwlAttackEffect);
+
+		if (state == ENEMY_STATE_INSANE && newState != ENEMY_STATE_INSANE) {
+			entityMain.GetCharacter().SetOriginMoveSpeed(originSpeed);
+			DecrementEnemiesHitting (attackedOponent);
+			attackedOponent = null;
+		}
 		
 		if (newState == ENEMY_STATE_CHASING) {
 			// An invisible player cannot be chased, so the enemy wanders instead.
