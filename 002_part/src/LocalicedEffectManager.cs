@@ -21,10 +21,11 @@ public class LocalicedEffectManager : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual UnityEngine.GameObject CreateLocalicedEffect(Effect effect, EntityManager manager, Weapon weapon)
 	{
-		// A bad type or prefab is only reported; the instantiation below still runs with it.
+		// A bad type or prefab is reported and nothing is created.
 		if (localicedEffectsPrefabs == null || (int)effect.localicedType >= Extensions.get_length(localicedEffectsPrefabs) || localicedEffectsPrefabs[(int)effect.localicedType] == null)
 		{
 			UnityEngine.MonoBehaviour.print("WARNING!!! Trying to create a wrong Aura");
+			return null;
 		}
 		UnityEngine.GameObject gameObject = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(localicedEffectsPrefabs[(int)effect.localicedType], effect.GetCurrentPos(), effect.GetCurrentRotation());
 		gameObject.transform.parent = base.gameObject.transform;
