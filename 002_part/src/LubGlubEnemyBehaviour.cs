@@ -168,7 +168,11 @@ public class LubGlubEnemyBehaviour : EnemyBehaviour
                         PlayAnim(hitAnim);
                         entityMain.PlaySoundAtObject(gameObject, attackSounds.SetAndGetNewSound());
                     }
-                    else newState = NextAttackingState();
+                    else
+                    {
+                        SetState(NextAttackingState());
+                        return;
+                    }
                 }
             }
             else if (newState == ENEMY_STATE_ATTACKING_IDLE)
