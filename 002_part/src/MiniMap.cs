@@ -63,7 +63,7 @@ public class MiniMap : UAnimatedSprite {
 	/// MIN_DRAWS calls.
 	/// </summary>
 	public static void forceRedraw() {
-		instance.minimapCamera.targetTexture = new RenderTexture(instance.minimapCamera.targetTexture.width, instance.minimapCamera.targetTexture.height, (int)instance.minimapCamera.targetTexture.format);
+		instance.minimapCamera.targetTexture = new RenderTexture(instance.minimapCamera.targetTexture.width, instance.minimapCamera.targetTexture.height, instance.minimapCamera.targetTexture.depth, instance.minimapCamera.targetTexture.format);
 		instance.animatedSprite.texture = instance.minimapCamera.targetTexture;
 		
 		instance.drawCamera = MIN_DRAWS;
