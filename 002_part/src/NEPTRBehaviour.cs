@@ -845,6 +845,10 @@ public class NEPTRBehaviour : MonoBehaviour
 										{
 											SetState(CompanionState.ATTACK_FRUSTRATION);
 										}
+										else if (enemyTarget == null)
+										{
+											SetStateFromCurrentMode();
+										}
 										else
 										{
 											// Keeps steering at the enemy's current position each
