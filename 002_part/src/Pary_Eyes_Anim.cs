@@ -14,6 +14,11 @@ public class Pary_Eyes_Anim : MonoBehaviour {
 	public int ColorType=0;
 	public bool ChangingColor=true;
  
+    void OnEnable()
+    {
+    	StartCoroutine(ChangeColorType());
+    }
+ 
     void Update()
     {
     if (ChangingColor==false){
@@ -24,7 +29,6 @@ public class Pary_Eyes_Anim : MonoBehaviour {
         float t = Mathf.PingPong(Time.time, duration) / duration;
         Color test=Color.Lerp(colorStart, colorEnd, t);
         renderer.material.SetColor("_Tint", test);
-       StartCoroutine(ChangeColorType());
 	}
     }
     	
@@ -48,8 +52,7 @@ public class Pary_Eyes_Anim : MonoBehaviour {
 			ColorType++;
 		}else
 			ColorType=0;
-		// ChangingColor stays true for this wait, but Update still starts another coroutine every
-		// frame.
+		// ChangingColor stays true for this wait, so Update starts no other coroutine meanwhile.
 		yield return new WaitForSeconds (duration);
 		ChangingColor=false;
 }
