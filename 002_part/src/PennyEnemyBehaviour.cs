@@ -153,7 +153,7 @@ public class PennyEnemyBehaviour : EnemyBehaviour {
 			Debug.Log (deadTimer);
 			// deadTimer is set to a large negative value after the first drop, so the effect and
 			// treasure are dropped only once.
-			if (deadTimer >= dropDeathEffectTime || (!entityMain.CurrentAnimIsPlaying() && deadTimer < 0)){
+			if (deadTimer >= dropDeathEffectTime || (!entityMain.CurrentAnimIsPlaying() && deadTimer >= 0)){
 				deadTimer = -99999;
 				Destroy (GlobalEffectManager.Get().DropCommonEffect(CommonEffectsEnum.PENNY,Quaternion.identity,new Vector3(0,0,0),this.transform.position),1.0f);
 				EntityManager.getManager().DropTreasure(entityMain);
