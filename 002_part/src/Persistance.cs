@@ -195,6 +195,9 @@ public class Persistance : MonoBehaviour
 	
 	private float cookieCheck;
 
+	[System.NonSerialized]
+	private bool loadFailed;
+
 	public virtual void Update () 
 	{
 		cookieCheck += Time.deltaTime;
@@ -387,6 +390,13 @@ public class Persistance : MonoBehaviour
 		var w = new WWW(hostURL + "?" + fakeTeg);
 		yield return w;
 
+		loadFailed = !string.IsNullOrEmpty(w.error);
+		if (loadFailed) 
+		{
+			Debug.LogWarning("Load failed: " + w.error);
+			yield break;
+		}
+
 		var dataStr = w.text;
 
 		Debug.Log(dataStr);
@@ -535,6 +545,9 @@ public class Persistance : MonoBehaviour
 
 	public virtual IEnumerator SaveToDB () 
 	{
+		if (loadFailed)
+			yield break;
+
 		var content = string.Empty;
 
 		content += CURRENT_VERSION + "|" + playerGold + "|" + playerArtifacts + "|" + playerKeys + "|";
