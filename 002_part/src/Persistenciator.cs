@@ -102,8 +102,8 @@ public class Persistenciator : global::UnityEngine.MonoBehaviour
 		// saveingTheSarlangas is set true at the start of the save coroutine, so a save in flight
 		// blocks a second one. needToSaveTheSarlangas is cleared only when a save runs to the end.
 		// While the CONTADOR check exits early, the flag stays set and the save is tried again
-		// every frame.
-		if( needToSaveTheSarlangas && ! saveingTheSarlangas ) { StartCoroutine_Auto( savePlayer_postaehposta() ); }
+		// every frame. It also waits while gotData is false, so a failed load is not overwritten.
+		if( needToSaveTheSarlangas && ! saveingTheSarlangas && gotData ) { StartCoroutine_Auto( savePlayer_postaehposta() ); }
 	}
 
 	/// <summary>
@@ -139,6 +139,10 @@ public class Persistenciator : global::UnityEngine.MonoBehaviour
 			global::UnityEngine.WWW streamer = new global::UnityEngine.WWW( RuntimeServices.op_Addition(baseURL, phpLoad), form );
 			global::UnityEngine.Debug.Log( RuntimeServices.op_Addition (RuntimeServices.op_Addition (RuntimeServices.op_Addition (RuntimeServices.op_Addition (RuntimeServices.op_Addition("loadPlayerData() www: ", baseURL), phpLoad), " ( userId = "), USER_NAME), " )") );
 			yield return streamer;
+			if( streamer.error != null ){
+				global::UnityEngine.Debug.Log( RuntimeServices.op_Addition("NOT OK, ERROR: ", streamer.error) );
+				yield break;
+			}
 			
 			string result_vector = streamer.text;
 			global::UnityEngine.Debug.Log( RuntimeServices.op_Addition (RuntimeServices.op_Addition (RuntimeServices.op_Addition("[", (result_vector).Length), "]: "), result_vector) );
