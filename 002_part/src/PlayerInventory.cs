@@ -528,6 +528,7 @@ public class PlayerInventory
 		if ( hasWeapon() && GetCurrentWeapon().itemID == itemID ) return  weapon[currentWeaponID]; else
 		if ( hasArmor() && armor.itemID == itemID ) return  armor; else
 		if ( hasHelmet() && helmet.itemID == itemID ) return  helmet; else
+		if ( hasBoots() && boots.itemID == itemID ) return  boots; else
 		if ( hasRing1() && ring1.itemID == itemID ) return  ring1; else
 		if ( hasRing2() && ring2.itemID == itemID ) return  ring2; else
 		if ( hasAmulet() && amulet.itemID == itemID ) return  amulet;
