@@ -101,6 +101,7 @@ public class PrincessBubblegumNPC : Interactuable {
 		}
 		// Gold is not subtracted here; using the selected item is what performs the
 		// identification.
+		if (UTabIndexer.currentSelectedItem == null) return;
 		UTabIndexer.currentSelectedItem.use();
 		anim.CrossFade("Interact");
 		AudioManager.Get().playSound3D(this.gameObject, soundOnAction);
