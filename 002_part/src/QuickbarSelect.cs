@@ -188,6 +188,8 @@ public class QuickbarSelect : U9Grid
 			((UButton)(currentOptions[k])).offset.x = 0;
 			((UButton)(currentOptions[k])).offset.y = iconHeight;
 		}
+		if(currentOptions.length == 0)
+			return;
 		((UButton)(currentOptions[0])).offset.y = -iconHeight*(1 + Mathf.FloorToInt(currentOptions.length/numIconColumns));
 		// On the right half of the screen the row is shifted left by its own width so it stays on
 		// screen.
