@@ -45,7 +45,10 @@ public class RoomOptimizer : MonoBehaviour {
 				bool render = ((worldTransform.position.z+ farDistance) > playerTransform.position.z && (worldTransform.position.z + nearDistance) < playerTransform.position.z);
 				if (render) {
 					bool renderCenter = (Mathf.Abs(worldTransform.position.x - playerTransform.position.x) < sideDistance);
-					if (renderCenter) render = true;
+					if (renderCenter) {
+						render = true;
+						SetRenderers(worldTransform, true);
+					}
 					else {
 						// Off to the side, each mesh is switched per renderer by its own z
 						// distance to the player, and render changes as the loop runs, so the
@@ -62,8 +65,17 @@ public class RoomOptimizer : MonoBehaviour {
 							
 						}
 					}
+				} else {
+					SetRenderers(worldTransform, false);
 				}
 			}
+		}
+	}
+	
+	private void SetRenderers(Transform room, bool enabled) {
+		Component[] mrs = room.gameObject.GetComponentsInChildren(typeof(MeshRenderer));
+		for (int x = 0; x < mrs.Length; x++) {
+			((MeshRenderer) mrs[x]).enabled = enabled;
 		}
 	}
 }
