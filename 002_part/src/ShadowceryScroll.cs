@@ -108,6 +108,7 @@ public class ShadowceryScroll : ScrollBase {
 			PlayerController.GetPlayerRef().SetDecoyActive(false);
 			PlayerController.GetPlayerRef().SetDecoy(null);
 			Destroy(decoy);
+			shouldDestroy = false;
 		}
 		
 		
