@@ -271,7 +271,6 @@ public class SquirrelEnemyBehaviour : EnemyBehaviour
 			}
 			else
 			{
-				IncrementAttackAndDropIdleSoundTimes();
 				Goto(angleLooking);
 			}
 
