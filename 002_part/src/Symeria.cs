@@ -807,6 +807,10 @@ public class Symeria : MonoBehaviour
                     checkStates = true;
                     break;
                 case CompanionState.DEAD_WAITING_TO_DISSAPEAR:
+                    if (UpdateStateTime())
+                        SetState(CompanionState.DISSAPEAR_WAITING_TO_RESPAWN);
+
+                    checkStates = true;
                     break;
                 case CompanionState.DISSAPEAR_WAITING_TO_RESPAWN:
                     // The respawn timer only runs while the player exists and is alive.
