@@ -57,7 +57,7 @@ public class U9Grid : UGUIObject {
 		float	res;
 		// Too small for a centre strip: the panel shrinks to two corners and the centre pieces are
 		// skipped.
-		if(gridWidth > cornerWidth)
+		if(gridWidth > cornerWidth * 2)
 		{
 			flagDrawCenterHorizontal = true;
 			res = gridWidth;
@@ -73,7 +73,7 @@ public class U9Grid : UGUIObject {
 	public	override	float	getHeight()
 	{
 		float	res;
-		if(gridHeight > cornerHeight)
+		if(gridHeight > cornerHeight * 2)
 		{
 			flagDrawCenterVertical = true;
 			res = gridHeight;
