@@ -63,7 +63,7 @@ public class UArea : UGUIObject
 			if(bMouseOver)
 			{
 				if(UGUIObject.mouseLDown) clicked = true;
-				if(UGUIObject.mouseRDown) lclicked = true;
+				if(UGUIObject.mouseRDown && reactsToRightClick) lclicked = true;
 			}
 		}
 		
