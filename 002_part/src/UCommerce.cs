@@ -20,6 +20,7 @@ public class UCommerce : UGUIObject
 	public int oldIndex;
 	public int oldVIndex;
 	private bool messageOnNextUpdate;
+	private bool stockDirty;
 	public UCommerce() : 
 		base()
 	{
@@ -64,6 +65,7 @@ public class UCommerce : UGUIObject
 			this.items[i].destroy();
 		}
 		this.items = new UScroll[this.@stock.length];
+		this.stockDirty = true;
 		for (int i = 0; i < this.@stock.length; i++)
 		{
 			object slot = this.@stock[i];
@@ -179,9 +181,10 @@ public class UCommerce : UGUIObject
 		if (UnityScript.Lang.Extensions.get_length(((System.Array)(this.items))) > 0)
 		{
 			// Cost, thumbnail and button colour are refreshed only when the selection changes, not
-			// every update.
-			if (this.cursorIndex != this.oldIndex || this.vIndex != this.oldVIndex)
+			// every update, or when the stock is rebuilt.
+			if (this.cursorIndex != this.oldIndex || this.vIndex != this.oldVIndex || this.stockDirty)
 			{
+				this.stockDirty = false;
 				// Selected slot is column * 2 + row, matching the layout in RefreshStock.
 				this.costLabel.setText(Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, this.items[this.cursorIndex * 2 + this.vIndex].itemRef.itemCost));
 				if (ScrollIconFactory.Instance.IsScrollLearned(this.items[this.cursorIndex * 2 + this.vIndex].itemRef.itemID))
@@ -197,8 +200,9 @@ public class UCommerce : UGUIObject
 		}
 		else
 		{
-			if (this.cursorIndex != this.oldIndex || this.vIndex != this.oldVIndex)
+			if (this.cursorIndex != this.oldIndex || this.vIndex != this.oldVIndex || this.stockDirty)
 			{
+				this.stockDirty = false;
 				this.buyButton.color = new UnityEngine.Color(0.5f, 0.5f, 0.5f, 1);
 				this.costLabel.setText(" ");
 				this.itemThumb.setTexture(ScrollIconFactory.Instance.scrollUnknownIcon);
