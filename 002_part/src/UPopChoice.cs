@@ -105,6 +105,7 @@ public class UPopChoice : USprite
 		this.textLabel.setText(text);
 		((UnityEngine.Behaviour)(this)).enabled = true;
 		this.callback = positiveCallback;
+		this.negativeCallback = null;
 		this.singleChoice = singleChoice;
 		if (singleChoice)
 		{
