@@ -77,10 +77,10 @@ public class UTabIndexer : UGUIObject
 			{
 				this.released = false;
 			}
-			if (UnityEngine.Input.GetButtonDown("Fire1") && !UPopChoice.Get().popUpActive)
+			if (UnityEngine.Input.GetButtonDown("Fire1") && !UPopChoice.Get().popUpActive && this.currentIndex * 2 + this.vIndex >= 0)
 			{
 				UScroll itemGo = ((UScroll)(this.objects[this.currentIndex * 2 + this.vIndex]));
-				if (itemGo.itemRef.itemID != ItemEnum.Empty)
+				if (itemGo != null && itemGo.itemRef.itemID != ItemEnum.Empty)
 				{
 					itemGo.itemRef.use();
 				}
