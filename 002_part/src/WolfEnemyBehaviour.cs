@@ -33,6 +33,7 @@ public class WolfEnemyBehaviour : EnemyBehaviour
 	private bool grabbed;
 	private bool wolfHasControl;
 	private CharacterController charController;
+	internal static int swapBlockedFrame = -1;
 	
 	public WolfEnemyBehaviour()
 	{
@@ -212,8 +213,11 @@ public class WolfEnemyBehaviour : EnemyBehaviour
 			this.charController.radius = 0.7f;
 		}
 		if(EntityManager.getManager().PlayerIsInRange3D(transform.position,4.0f) && !entityMain.IsDead())
+		{
+			swapBlockedFrame = Time.frameCount;
 			PlayerController.GetPlayerRef().SetSwapEnabled(false);
-		else
+		}
+		else if (swapBlockedFrame != Time.frameCount)
 			PlayerController.GetPlayerRef().SetSwapEnabled(true);
 		if (LateUpdateCommon())
 		{
@@ -222,8 +226,8 @@ public class WolfEnemyBehaviour : EnemyBehaviour
 			
 			// When the wolf dies mid-hug, give animation control back, restore the companion and
 			// the player's visibility, and reset the opponent's controller centre.
-			if (entityMain.IsDead () && !PlayerController.GetPlayerRef ().IsDecoyActive ()) {
-				
+			if (entityMain.IsDead () && wolfHasControl && !PlayerController.GetPlayerRef ().IsDecoyActive ()) {
+				wolfHasControl = false;
 				((EntityMain)currentOponent.GetComponent (typeof(EntityMain))).animationMachineHasControl = false;
 				this.entityMain.animationMachineHasControl = false;
 				
