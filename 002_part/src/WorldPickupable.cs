@@ -49,7 +49,7 @@ Vector3 p = player.transform.position;
 // the air.
 Vector3 V1 = new Vector3(p.x, 0, p.z) - new Vector3(transform.position.x, 0, transform.position.z);
 float distance = V1.magnitude;
-if (distance < pickupDistance && !player.IsOnAir()) PickUp();
+if (distance < pickupDistance && !player.IsOnAir() && !wasDestroyed) PickUp();
 }
 public virtual void  OnPickUpSound()
 {
@@ -66,5 +66,6 @@ OnPickUpVoice();
 GlobalEffectManager.Get().DropCommonEffect(CommonEffectsEnum.PICKUP, Quaternion.identity, new Vector3(0.0f, 0.5f, 0.0f), this.transform.position);
 // The original position is flagged, not the current one, so it matches the key checked in Start.
 Persistance.Get().FlagEntity(originalPos);
+wasDestroyed = true;
 }
 }
