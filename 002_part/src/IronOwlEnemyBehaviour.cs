@@ -95,8 +95,10 @@ public class IronOwlEnemyBehaviour : EnemyBehaviour {
 				entityMain.GetCharacter().SetOriginMoveSpeed(originSpeed * 3);
 				startingDirection = (transform.position - currentOponent.transform.position).normalized;
 			}
-			else 
-				newState = NextAttackingState();
+			else {
+				SetState (NextAttackingState());
+				return;
+			}
 			implementedInChild = false;
 		}
 		else if (newState == ENEMY_STATE_ATTACKING_IDLE) {
@@ -213,7 +215,6 @@ public class IronOwlEnemyBehaviour : EnemyBehaviour {
 					SetState (ENEMY_STATE_GO_TO_RANGE);
 				}
 				else { 
-					IncrementAttackAndDropIdleSoundTimes ();
 					// The charge keeps the heading it had when it began rather than steering
 					// toward the player.
 					Goto (angleLooking);
