@@ -504,7 +504,10 @@ public class EnemyBehaviour : MonoBehaviour{
 						entityMain.PlaySoundAtObject(gameObject, attackSounds.SetAndGetNewSound());
 						
 					}
-					else newState = NextAttackingState();
+					else{
+						SetState(NextAttackingState());
+						return;
+					}
 				}else{
 					PlayAnim(currentAnimHit);
 					entityMain.SetAnimTime(attackTimeCurrent);
@@ -609,9 +612,8 @@ public class EnemyBehaviour : MonoBehaviour{
 				return (attackingIdleCurrentRepetitions >= attackingIdleRepetitions ? ENEMY_STATE_ATTACKING_WANDERING : ENEMY_STATE_ATTACKING_IDLE);
 		}else{
 			CalculateNextAction(false);
-			// Returns START (0). When passed to SetState this makes the next LateUpdateCommon pass
-			// go back to WAITING, which overrides the state CalculateNextAction just set.
-			return 0;
+			// Returns the state CalculateNextAction just set, so that passing it to SetState keeps it.
+			return state;
 		}
 		
 	}
