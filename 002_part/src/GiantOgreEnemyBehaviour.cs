@@ -22,8 +22,8 @@ public class GiantOgreEnemyBehaviour : EnemyBehaviour {
 				string tempHitAnimation = null;
 				
 				// CalculateNextActionAfterHit sets previousState to attacking, which here replays
-				// the swing instead of starting a new one.
-				if (previousState != ENEMY_STATE_ATTACKING){
+				// the swing cut by the hit instead of starting a new one.
+				if (previousState != ENEMY_STATE_ATTACKING || state != ENEMY_STATE_HIT){
 					tempHitImpacts = false;
 					attackTimeCurrent = 0;
 					// maxAttackers of 0 means no limit; when already attacking, this enemy's own
@@ -55,7 +55,8 @@ public class GiantOgreEnemyBehaviour : EnemyBehaviour {
 						stunEnabled = (currentHitAnimIndex == 2);
 					}
 					else{
-						newState = NextAttackingState();
+						SetState(NextAttackingState());
+						return;
 					}
 				}
 				else{
