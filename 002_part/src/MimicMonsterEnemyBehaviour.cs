@@ -216,9 +216,9 @@ public class MimicMonsterEnemyBehaviour : EnemyBehaviour
 				}
 				else
 				{
-					// When the cap is full, the state stored at the end of this method becomes the
-					// fallback returned here. No setup runs for that state in this call.
-					newState = NextAttackingState();
+					// When the cap is full, the fallback state is set with its setup.
+					SetState(NextAttackingState());
+					return;
 				}
 			}
 		}
