@@ -269,6 +269,31 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
+	// Job 20: an enemy that repeats its attack three times hits the player with each swing.
+	[Theory]
+	[InlineData(typeof(EnemyBehaviour))]
+	[InlineData(typeof(GiantOgreEnemyBehaviour))]
+	public void EnemyRepeatingItsAttackHitsWithEachSwing(Type kind)
+	{
+		PlayerController pc = Scene();
+		EnemyBehaviour enemy = Enemy(pc.transform.position + new Vector3(0, 0, 5), 30, kind: kind);
+		enemy.farIdleChances = 0;
+		enemy.farWanderChancesIfNotIdle = enemy.closeWanderChancesIfNotIdle = 0;
+		enemy.attackRepeatTimesMin = enemy.attackRepeatTimesMax = 3;
+		enemy.closeIdleChances = 100;
+		Effect blow = enemy.components.inventory.weapon.effect;
+		blow.modifiers = new[] { blow.modifiers[0], new Modifier { modifierType = ModifierType.SHOCK_STUN, chances = 0 } };
+		int hits = 0;
+		float life = pc.components.GetLife();
+		RunUntil(() =>
+		{
+			if (pc.components.GetLife() < life) { hits++; life = pc.components.GetLife(); }
+			return hits == 3 || hits > 0 && enemy.GetState() != EnemyBehaviour.ENEMY_STATE_ATTACKING;
+		}, 900);
+		Assert.Equal(3, hits);
+		AssertClean();
+	}
+
 	// Job 20: a killed enemy gives experience (its life maximum), drops its treasure and is
 	// remembered as killed.
 	[Fact]
