@@ -316,6 +316,23 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
+	// Job 20: an enemy whose death animation ends before its drop time still gives experience
+	// and drops its treasure before it is removed.
+	[Fact]
+	public void EnemyWithAShortDeathAnimationStillGivesExperienceAndTreasure()
+	{
+		PlayerController pc = Scene();
+		Vector3 at = pc.transform.position + new Vector3(0, 0, 1);
+		EnemyBehaviour enemy = Enemy(at, 30);
+		enemy.dropDeathEffectTime = 3;
+		enemy.GetComponent<EntityMain>().treasureOnDeath = new[] { new TreasureDrop { ammountMin = 2, ammountMax = 2 } };
+		enemy.DoDamage(40);
+		Assert.True(RunUntil(() => !enemy.gameObject.activeSelf, 300));
+		Assert.Equal(30, pc.components.GetExperience());
+		Assert.Equal(2, GameObject.FindObjectsOfType<Transform>().Count(t => t.name == "Coins(Clone)"));
+		AssertClean();
+	}
+
 	// Job 23: the bear trap bites once and holds the player; it does not bite again at once.
 	[Fact]
 	public void BearTrapBitesOnceAndHoldsThePlayer()
