@@ -294,6 +294,21 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
+	// Job 20: a player who steps out of reach during a swing, beyond the enemy's wake-up radius
+	// but within its chase radius, is chased again once the swing ends.
+	[Fact]
+	public void EnemyChasesAPlayerWhoStepsAwayDuringItsSwing()
+	{
+		PlayerController pc = Scene();
+		EnemyBehaviour enemy = Enemy(pc.transform.position + new Vector3(0, 0, 5), 30);
+		enemy.farIdleChances = 0;
+		enemy.farWanderChancesIfNotIdle = enemy.closeWanderChancesIfNotIdle = 0;
+		Assert.True(RunUntil(() => pc.components.GetLife() < 100, 600));
+		pc.transform.position = enemy.transform.position + new Vector3(0, 0, -8);
+		Assert.True(RunUntil(() => Vector3.Distance(enemy.transform.position, pc.transform.position) < 2.5f, 600));
+		AssertClean();
+	}
+
 	// Job 20: a killed enemy gives experience (its life maximum), drops its treasure and is
 	// remembered as killed.
 	[Fact]
