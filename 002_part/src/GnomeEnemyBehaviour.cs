@@ -19,6 +19,7 @@ public class GnomeEnemyBehaviour : EnemyBehaviour {
 	private Vector3 patrolAreaCenter;
 	private float patrolAreaRadius;
 	private GameObject patrolAreaDisplay;
+	private bool patrolAreaSet;
 	public GameObject patrolAreaDisplayPrefab;
 
 	public override void SetState(int newState) {
@@ -62,11 +63,10 @@ public class GnomeEnemyBehaviour : EnemyBehaviour {
 
 	public override void LateUpdate() {
 		// Setup runs once: the patrol centre is taken from the position on the first LateUpdate
-		// that finds an EntityPatrolAreaCheck, and it is not re-run while a display exists.
-		// Without showArea no display is made, so this block repeats each frame and the centre
-		// follows the enemy.
-		if (patrolAreaDisplay == null &&
+		// that finds an EntityPatrolAreaCheck.
+		if (!patrolAreaSet &&
 			((EntityPatrolAreaCheck)GetComponent (typeof(EntityPatrolAreaCheck)))) {
+			patrolAreaSet = true;
 			EntityPatrolAreaCheck patrolAreaCheck = (EntityPatrolAreaCheck)GetComponent(typeof(EntityPatrolAreaCheck));
 			patrolAreaCenter = transform.position;
 			if (((EntityPatrolAreaCheck)GetComponent (typeof(EntityPatrolAreaCheck))).showArea) {
