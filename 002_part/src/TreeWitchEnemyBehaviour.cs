@@ -186,8 +186,11 @@ public class TreeWitchEnemyBehaviour : EnemyBehaviour
 	{
 		// Swapping is turned off while a live witch is within 4 units of the player.
 		if(EntityManager.getManager().PlayerIsInRange3D(transform.position,4.0f) && !entityMain.IsDead())
+		{
+			WolfEnemyBehaviour.swapBlockedFrame = Time.frameCount;
 			PlayerController.GetPlayerRef().SetSwapEnabled(false);
-		else
+		}
+		else if (WolfEnemyBehaviour.swapBlockedFrame != Time.frameCount)
 			PlayerController.GetPlayerRef().SetSwapEnabled(true);
 		if (LateUpdateCommon())
 		{  
@@ -196,8 +199,8 @@ public class TreeWitchEnemyBehaviour : EnemyBehaviour
 			// When the witch dies while holding the opponent, give animation control back to both
 			// sides, restore the companion and the player's visibility, and reset the opponent's
 			// controller centre height.
-			if (entityMain.IsDead () && !PlayerController.GetPlayerRef ().IsDecoyActive ()) {
-			
+			if (entityMain.IsDead () && witchHasControl && !PlayerController.GetPlayerRef ().IsDecoyActive ()) {
+				witchHasControl = false;
 				((EntityMain)currentOponent.GetComponent (typeof(EntityMain))).animationMachineHasControl = false;
 				this.entityMain.animationMachineHasControl = false;
 				
