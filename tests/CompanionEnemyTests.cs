@@ -239,6 +239,34 @@ public class CompanionEnemyTests : EngineTest
 		AssertClean();
 	}
 
+	[Fact]
+	public void BossLuredOutOfItsPatrolAreaGoesBackToIt()
+	{
+		PlayerController pc = Scene();
+		DeathBossBehaviour boss = Enemy<DeathBossBehaviour>(pc, new Vector3(1.5f, 0, 0), 1000, "Eyes", "Heal", "Shout", "Melee", "Cage");
+		boss.attackStatesAbove30 = new[] { DeathAttackState.DEATH_ATTACK_MELEE };
+		boss.attackAnims = new[] { "Eyes", "Heal", "Shout", "Melee", "Cage" };
+		boss.attackSounds.sounds = new SoundLibrary[5];
+		Child(boss.GetComponent<AnimationMachine>().prefab, "SHOUT");
+		boss.hitAnimationsTimeToDamage = new float[5];
+		boss.components.originStats.move.speed = 2;
+		boss.chaseTimeMin = boss.chaseTimeMax = 10;
+		boss.gameObject.AddComponent<EntityPatrolAreaCheck>().radius = 3;
+		boss.gameObject.SetActive(true);
+		Vector3 home = boss.transform.position;
+		float farthest = 0;
+		EngineHost.RunFrames(100);
+		for (int i = 0; i < 800; i++)
+		{
+			pc.transform.position += new Vector3(-0.05f, 0, 0);
+			EngineHost.RunFrame();
+			farthest = Mathf.Max(farthest, (boss.transform.position - home).magnitude);
+		}
+		Assert.True(farthest > 10);
+		Assert.True(RunUntil(() => (boss.transform.position - home).magnitude < 3, 600));
+		AssertClean();
+	}
+
 	// The companion as the level prefab holds it, beside the player.
 	static Symeria Companion(PlayerController pc, CompanionMode mode)
 	{
