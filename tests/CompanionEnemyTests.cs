@@ -357,6 +357,22 @@ public class CompanionEnemyTests : EngineTest
 		AssertClean(withoutHud: true);
 	}
 
+	[Fact]
+	public void AWolfBesideThePlayerBlocksTheSwapThoughAnotherIsFarAway()
+	{
+		PlayerController pc = Scene();
+		Companion(pc, CompanionMode.Passive);
+		WolfEnemyBehaviour near = Enemy<WolfEnemyBehaviour>(pc, new Vector3(2, 0, 0), 100, "Hug_PreStart");
+		WolfEnemyBehaviour far = Enemy<WolfEnemyBehaviour>(pc, new Vector3(15, 0, 0), 100, "Hug_PreStart");
+		near.hitAnimationsTimeToDamage = far.hitAnimationsTimeToDamage = new float[] { 0.1f };
+		Assert.True(RunUntil(() => pc.CanSwap(), 200));
+		near.gameObject.SetActive(true);
+		far.gameObject.SetActive(true);
+		EngineHost.RunFrames(5);
+		Assert.False(pc.CanSwap());
+		AssertClean();
+	}
+
 	static UButton Button(GameObject parent, string name, float x)
 	{
 		UButton button = Child(parent, name).AddComponent<UButton>();
