@@ -593,6 +593,11 @@ public class NEPTRBehaviour : MonoBehaviour
 					{
 						if (switchExpressionValue0 == CompanionState.DEAD_WAITING_TO_DISSAPEAR)
 						{
+							if (UpdateStateTime())
+							{
+								SetState(CompanionState.DISSAPEAR_WAITING_TO_RESPAWN);
+							}
+							updateDone = true;
 						}
 						else
 						{
