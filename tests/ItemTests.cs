@@ -200,6 +200,22 @@ public class ItemTests : EngineTest
 		AssertClean();
 	}
 
+	// Job 27: a key already taken on an earlier visit is not given again when the level is loaded
+	// with the player standing where it lay.
+	[Fact]
+	public void KeyTakenBeforeIsNotGivenAgainWhereThePlayerStands()
+	{
+		PlayerController pc = Scene();
+		Persistance.Get().FlagEntity(pc.transform.position);
+		WorldKey key = Pickup<WorldKey>(pc.transform.position);
+		key.dropModel = Prefab("KeyModel");
+		key.gameObject.SetActive(true);
+		EngineHost.RunFrames(2);
+		Assert.True(key == null);
+		Assert.Equal(0, PlayerInventory.getInventory().keysCount);
+		AssertClean();
+	}
+
 	// The scroll scripts under the player's Spells/Scrolls, as the player prefab holds them.
 	static GameObject Scrolls(PlayerController pc)
 	{
