@@ -352,6 +352,26 @@ public class ItemTests : EngineTest
 		AssertClean();
 	}
 
+	// Job 28: a decoy whose scroll was cut short by another scroll before it showed does not take
+	// the next decoy with it.
+	[Fact]
+	public void ShadowceryCutShortByAnotherScrollStillWorksNextTime()
+	{
+		PlayerController pc = Scene();
+		Scrolls(pc);
+		Assert.True(new ItemBase { itemID = ItemEnum.Shadowcery }.use());
+		EngineHost.RunFrame();
+		Assert.True(new ItemBase { itemID = ItemEnum.Mask }.use());
+		EngineHost.RunFrames(100);
+		Assert.Equal(0, SummonsNear(pc));
+
+		Assert.True(new ItemBase { itemID = ItemEnum.Shadowcery }.use());
+		EngineHost.RunFrames(30);
+		Assert.Equal(1, SummonsNear(pc));
+		Assert.True(pc.IsDecoyActive());
+		AssertClean();
+	}
+
 	// Job 28: the randomizer deals the scroll looks out again.
 	[Fact]
 	public void RandomizerScrollShufflesTheScrollLooks()
