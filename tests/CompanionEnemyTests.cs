@@ -331,6 +331,39 @@ public class CompanionEnemyTests : EngineTest
 		AssertClean();
 	}
 
+	// Job 25: the NEPTR helper chasing an enemy that dies goes back to its mode and keeps
+	// following the player.
+	[Fact]
+	public void NeptrChasingAnEnemyThatDiesGoesBackToThePlayer()
+	{
+		PlayerController pc = Scene();
+		PigEnemyBehaviour pig = Enemy<PigEnemyBehaviour>(pc, new Vector3(0, 0, 2.5f), 100);
+		pig.attackAnims = new[] { "attack" };
+		pig.hitAnimationsTimeToDamage = new[] { 0.5f };
+		pig.gameObject.SetActive(true);
+		EngineHost.RunFrames(5);
+		GameObject go = Entity("NEPTR");
+		go.AddComponent<EntityGoto>();
+		NEPTRBehaviour neptr = go.AddComponent<NEPTRBehaviour>();
+		go.GetComponent<AnimationMachine>().prefab = Model("NEPTRModel", "Attack_A");
+		neptr.currentMode = CompanionMode.Aggressive;
+		neptr.workingWithPlayer = true;
+		go.GetComponent<EntityMain>().entityType = EntityTypes.TYPE_COMPANION;
+		go.GetComponent<EntityAttackAreaCheck>().radius = 1.5f;
+		neptr.attackAnims = new[] { "Attack_A" };
+		neptr.timeTryingToAttackEnemy = new RangeFloat { min = 5, max = 5 };
+		neptr.components.originStats.main.healthMax = 100;
+		neptr.components.originStats.move.speed = 4;
+		neptr.components.inventory.weapon = new Weapon();
+		go.transform.position = pc.transform.position + new Vector3(1, 0, 0);
+		go.SetActive(true);
+		Assert.True(RunUntil(() => neptr.GetState() == CompanionState.GO_TO_ENEMY_TARGET, 60));
+		pig.components.SetLife(0);
+		EngineHost.RunFrames(5);
+		Assert.NotEqual(CompanionState.GO_TO_ENEMY_TARGET, neptr.GetState());
+		AssertClean();
+	}
+
 	[Fact]
 	public void WolfHugIsEscapedByPressingFire1()
 	{
