@@ -274,6 +274,25 @@ public class GuiTests : EngineTest
 		Assert.False(pop.enabled);
 	}
 
+	// Error path: X on a pop-up shown without a cancel runs no cancel of an earlier pop-up.
+	[Fact]
+	public void PopUpWithoutCancelRunsNoEarlierCancel()
+	{
+		var root = Scene();
+		var pop = Add<UPopChoice>(root, "PopUp", 400, 200);
+		Wire(pop, pop);
+		EngineHost.RunFrames(2);
+		int cancel = 0;
+		pop.Show("Sure?", new DelegateCallable(() => { }), new DelegateCallable(() => cancel++));
+		Press(KeyCode.Space);
+
+		pop.Show("Hello");
+		Press(KeyCode.X);
+		Assert.Equal(0, cancel);
+		Assert.False(pop.enabled);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	static GUIRefresh Hud(UGUI root)
 	{
 		var qs = Make<QuestSystem>("QuestSystem");
