@@ -472,6 +472,27 @@ public class GuiTests : EngineTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	// Error path: with nothing to offer the picker opens empty, and a click closes it.
+	[Fact]
+	public void QuickbarPickerWithNothingToOfferOpensEmpty()
+	{
+		var root = Scene();
+		var picker = Add<QuickbarSelect>(root, "QuickbarSelect");
+		picker.topLeft = new Texture2D(8, 8);
+		var link = Add<UUssableLink>(root, "Slot3", 40, 40);
+		link.position = 3; link.offset = new Vector2(400, 400);
+		PlayerInventory.getInventory().spells[0].level = 0;
+		EngineHost.RunFrames(2);
+
+		Click(link);
+		Assert.True(picker.gameObject.active);
+		Assert.Empty(EngineHost.Exceptions);
+		Input.mousePosition = new Vector3(10, 10, 0);
+		Input.SetMouseButton(0, true); EngineHost.RunFrame(); Input.SetMouseButton(0, false); EngineHost.RunFrame();
+		Assert.False(picker.gameObject.active);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	// Job 36: once the map is ready the mini map camera covers the map and the shown window
 	// follows the player.
 	[Fact]
