@@ -487,7 +487,7 @@ public class ItemTests : EngineTest
 	// The data file shipped with the game code, beside this folder.
 	static string DataFolder([System.Runtime.CompilerServices.CallerFilePath] string here = "")
 	{
-		return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(here), "..", "002_part", "data");
+		return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(here), "..", "game", "data");
 	}
 
 	// The item database served by the game server, read by the drop system at start.

@@ -65,7 +65,7 @@ public class ScriptEventTests : EngineTest
 
 	static string DataFolder([System.Runtime.CompilerServices.CallerFilePath] string here = "")
 	{
-		return Path.Combine(Path.GetDirectoryName(here), "..", "002_part", "data");
+		return Path.Combine(Path.GetDirectoryName(here), "..", "game", "data");
 	}
 
 	// Job 11, events 33 and 34: a quest gives a tagged barrel (33) or the entity it spawned last

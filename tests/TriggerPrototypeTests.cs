@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Xunit;
 
-// Job 41: the trigger prototype of 001_part (ScriptMe2punto0).
+// The trigger prototype (ScriptMe2punto0).
 public class TriggerPrototypeTests
 {
 	class Cond : ScriptMe2punto0.nCondition
