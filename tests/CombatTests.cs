@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static GameScene;
 
-// Issue 4, the combat model: jobs 14-20, 23 and 24.
+// The combat model.
 public class CombatTests : EngineTest
 {
 	// An effect from the enemies' side aimed at the player, as an enemy's attack sends it.
@@ -17,7 +17,7 @@ public class CombatTests : EngineTest
 		return e;
 	}
 
-	// Job 14: Fire1 next to an enemy swings the sword; the hit goes through EntityManager.ReceiveEffect.
+	// Fire1 next to an enemy swings the sword; the hit goes through EntityManager.ReceiveEffect.
 	// Facing east, the blow heads east.
 	[Fact]
 	public void Fire1NextToEnemyLowersItsLife()
@@ -37,7 +37,7 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 14: the two axes together move the player diagonally and turn him that way; the view
+	// The two axes together move the player diagonally and turn him that way; the view
 	// camera follows. The HUD is live from the first frame, as the level holds it, with the quest
 	// system, quest lines and weapon icons it reads: the player spawns alive.
 	[Fact]
@@ -67,7 +67,7 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 14: a quick double tap on one direction rolls that way; the walking speed comes back after:
+	// A quick double tap on one direction rolls that way; the walking speed comes back after:
 	// walking back east for 90 frames (1.8 s at 3 a second) he slides past Jake, who stands beside
 	// his start, and is not held there.
 	[Fact]
@@ -91,7 +91,7 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 15: Z starts the fist bump; when it ends Jake leads and Finn follows.
+	// Z starts the fist bump; when it ends Jake leads and Finn follows.
 	[Fact]
 	public void FistBumpSwapsTheHeroes()
 	{
@@ -102,7 +102,7 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 14: Jake holds his shield with LeftShift; a blow from the front then hurts a quarter.
+	// Jake holds his shield with LeftShift; a blow from the front then hurts a quarter.
 	[Fact]
 	public void JakesShieldCutsAFrontBlowToAQuarter()
 	{
@@ -121,7 +121,7 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 14: with the wings scroll on, Fire1 flaps: the player rises toward 0.8 higher.
+	// With the wings scroll on, Fire1 flaps: the player rises toward 0.8 higher.
 	[Fact]
 	public void WingFlapLiftsThePlayer()
 	{
@@ -143,7 +143,7 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 16: experience past two thresholds raises two levels, the life maximum and the
+	// Experience past two thresholds raises two levels, the life maximum and the
 	// weapon on offer; Billy hands it over.
 	[Fact]
 	public void ExperienceRaisesLevelsAndBillyUpgradesTheWeapon()
@@ -166,7 +166,7 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 17: out of life the player dies; accepting the pop-up respawns him with full life.
+	// Out of life the player dies; accepting the pop-up respawns him with full life.
 	[Fact]
 	public void PlayerOutOfLifeDiesAndRespawnsFromThePopUp()
 	{
@@ -186,8 +186,8 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 17: with no floor under him the player drops into the fall, sinking (falling back a
-	// level at its end is job 10's level travel).
+	// With no floor under him the player drops into the fall, sinking (falling back a
+	// level at its end is the level travel).
 	[Fact]
 	public void PlayerBeyondTheFloorEdgeFalls()
 	{
@@ -201,7 +201,7 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 18: standing in lava burns life each frame while the player stays in it.
+	// Standing in lava burns life each frame while the player stays in it.
 	[Fact]
 	public void LavaBurnsThePlayer()
 	{
@@ -221,7 +221,7 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 19: the cheat sequence switches cheats on; G then gives gold and K a level.
+	// The cheat sequence switches cheats on; G then gives gold and K a level.
 	[Fact]
 	public void CheatSequenceThenKeysGiveGoldAndALevel()
 	{
@@ -242,7 +242,7 @@ public class CombatTests : EngineTest
 		finally { Persistance.CHEATS_ENABLED = false; }
 	}
 
-	// Job 20: an enemy wakes when the player comes near, chases him and hits him; back in its
+	// An enemy wakes when the player comes near, chases him and hits him; back in its
 	// attack after a rest it hits him again.
 	[Theory]
 	[InlineData(typeof(EnemyBehaviour))]
@@ -269,7 +269,7 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 20: an enemy that repeats its attack three times hits the player with each swing.
+	// An enemy that repeats its attack three times hits the player with each swing.
 	[Theory]
 	[InlineData(typeof(EnemyBehaviour))]
 	[InlineData(typeof(GiantOgreEnemyBehaviour))]
@@ -294,7 +294,7 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 20: a player who steps out of reach during a swing, beyond the enemy's wake-up radius
+	// A player who steps out of reach during a swing, beyond the enemy's wake-up radius
 	// but within its chase radius, is chased again once the swing ends.
 	[Fact]
 	public void EnemyChasesAPlayerWhoStepsAwayDuringItsSwing()
@@ -309,7 +309,7 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 20: a killed enemy gives experience (its life maximum), drops its treasure and is
+	// A killed enemy gives experience (its life maximum), drops its treasure and is
 	// remembered as killed.
 	[Fact]
 	public void KilledEnemyGivesExperienceDropsTreasureAndIsRemembered()
@@ -331,7 +331,7 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 20: an enemy whose death animation ends before its drop time still gives experience
+	// An enemy whose death animation ends before its drop time still gives experience
 	// and drops its treasure before it is removed.
 	[Fact]
 	public void EnemyWithAShortDeathAnimationStillGivesExperienceAndTreasure()
@@ -348,7 +348,7 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 23: the bear trap bites once and holds the player; it does not bite again at once.
+	// The bear trap bites once and holds the player; it does not bite again at once.
 	[Fact]
 	public void BearTrapBitesOnceAndHoldsThePlayer()
 	{
@@ -369,7 +369,7 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 24: a projectile shot by an enemy flies to the player; its impact hurts him (Finn takes half).
+	// A projectile shot by an enemy flies to the player; its impact hurts him (Finn takes half).
 	[Fact]
 	public void ProjectileFliesToThePlayerAndHurtsHim()
 	{
@@ -390,7 +390,7 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 24: a localised effect dropped on the player strikes once its time comes, then goes.
+	// A localised effect dropped on the player strikes once its time comes, then goes.
 	[Fact]
 	public void LocalisedEffectStrikesAfterItsDelay()
 	{
@@ -418,7 +418,7 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 24 and the rule of temporary stats: a timed resistance shows its aura while it lasts,
+	// The rule of temporary stats: a timed resistance shows its aura while it lasts,
 	// then both go.
 	[Fact]
 	public void TimedResistanceShowsItsAuraAndExpires()
@@ -439,7 +439,7 @@ public class CombatTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 14 with section H's join: a critical hit shakes the player's camera, which then settles.
+	// A critical hit shakes the player's camera, which then settles.
 	[Fact]
 	public void CriticalHitShakesTheCamera()
 	{

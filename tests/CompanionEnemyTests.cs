@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static GameScene;
 
-// Jobs 21, 22, 25, 26, 31: enemy kinds, bosses, companion AI, companion panel, NPC services.
+// Enemy kinds, bosses, companion AI, companion panel, NPC services.
 public class CompanionEnemyTests : EngineTest
 {
 	// Fills a GUI script's inspector slots with GUI objects, as the scene's GUI tree holds them.
@@ -331,7 +331,7 @@ public class CompanionEnemyTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 25: the NEPTR helper chasing an enemy that dies goes back to its mode and keeps
+	// The NEPTR helper chasing an enemy that dies goes back to its mode and keeps
 	// following the player.
 	[Fact]
 	public void NeptrChasingAnEnemyThatDiesGoesBackToThePlayer()

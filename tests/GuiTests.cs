@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Issue 6: the in-house GUI framework (U*) and the screens built on it (jobs 3, 34, 35, 36, 37, 40, 42).
+// The in-house GUI framework (U*) and the screens built on it.
 public class GuiTests : EngineTest
 {
 	// The game's statics outlive the engine world; put back the ones these tests set.
@@ -133,7 +133,7 @@ public class GuiTests : EngineTest
 		return m;
 	}
 
-	// Job 3: new game with no save: the story plays, and its end loads the first level.
+	// New game with no save: the story plays, and its end loads the first level.
 	[Fact]
 	public void MenuPlayWithoutSaveShowsStoryThenLoadsFirstLevel()
 	{
@@ -153,7 +153,7 @@ public class GuiTests : EngineTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 3: with a save, new game asks first; No keeps the save, Yes wipes it and starts the story.
+	// With a save, new game asks first; No keeps the save, Yes wipes it and starts the story.
 	[Fact]
 	public void MenuPlayWithSaveAsksBeforeWipingIt()
 	{
@@ -176,7 +176,7 @@ public class GuiTests : EngineTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 3: continue puts the saved progress into the game and loads the saved level.
+	// Continue puts the saved progress into the game and loads the saved level.
 	[Fact]
 	public void MenuContinueRestoresProgressAndLoadsSavedLevel()
 	{
@@ -200,7 +200,7 @@ public class GuiTests : EngineTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 3: the sound, music, full screen and help buttons of the menu.
+	// The sound, music, full screen and help buttons of the menu.
 	[Fact]
 	public void MenuSoundMusicFullScreenAndHelpButtons()
 	{
@@ -228,7 +228,7 @@ public class GuiTests : EngineTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 34: pop-up choice: Space runs OK, X runs cancel, and either closes it on the next frame.
+	// Pop-up choice: Space runs OK, X runs cancel, and either closes it on the next frame.
 	[Fact]
 	public void PopUpSpaceRunsOkAndXRunsCancel()
 	{
@@ -310,7 +310,7 @@ public class GuiTests : EngineTest
 		return hud;
 	}
 
-	// Job 34: the HUD shows health, gold, keys, the level caption and the quest lines.
+	// The HUD shows health, gold, keys, the level caption and the quest lines.
 	[Fact]
 	public void HudShowsBarsGoldKeysCaptionAndQuestLines()
 	{
@@ -333,7 +333,7 @@ public class GuiTests : EngineTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 34: pause, help and sound buttons of the HUD; pause waits while help is open.
+	// Pause, help and sound buttons of the HUD; pause waits while help is open.
 	[Fact]
 	public void HudPauseHelpAndSoundButtons()
 	{
@@ -375,7 +375,7 @@ public class GuiTests : EngineTest
 		return sheet;
 	}
 
-	// Job 35: a Plus click spends a point on strength; at zero points every Plus is disabled.
+	// A Plus click spends a point on strength; at zero points every Plus is disabled.
 	[Fact]
 	public void StrengthPlusSpendsThePointAndDisablesPlusAtZero()
 	{
@@ -425,7 +425,7 @@ public class GuiTests : EngineTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 37: a click on a quickbar slot opens the picker; a click on a learned spell puts it in
+	// A click on a quickbar slot opens the picker; a click on a learned spell puts it in
 	// the slot, shows its icon there and closes the picker.
 	[Fact]
 	public void QuickbarSlotClickPicksALearnedSpell()
@@ -493,7 +493,7 @@ public class GuiTests : EngineTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 36: once the map is ready the mini map camera covers the map and the shown window
+	// Once the map is ready the mini map camera covers the map and the shown window
 	// follows the player.
 	[Fact]
 	public void MiniMapCoversTheMapAndFollowsThePlayer()
@@ -525,7 +525,7 @@ public class GuiTests : EngineTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 42: the settings panel: shown with the current volumes, a slider click sets the music
+	// The settings panel: shown with the current volumes, a slider click sets the music
 	// volume, the full screen button toggles full screen and its label, and hide fades it out.
 	[Fact]
 	public void SettingsPanelSlidersAndFullScreen()
@@ -556,7 +556,7 @@ public class GuiTests : EngineTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 40: sky spin and bubble growth run on game time; the bubble stops after one second.
+	// Sky spin and bubble growth run on game time; the bubble stops after one second.
 	[Fact]
 	public void SkyBoxSpinsAndBubbleGrowsForOneSecond()
 	{
@@ -572,7 +572,7 @@ public class GuiTests : EngineTest
 		Assert.Equal(1, bubble.transform.localScale.y);
 	}
 
-	// Job 40: the material helpers: back plane drift, water scroll, eye tint and the level's sky
+	// The material helpers: back plane drift, water scroll, eye tint and the level's sky
 	// and fog.
 	[Fact]
 	public void MaterialHelpersScrollTintAndSetTheSky()
@@ -596,7 +596,7 @@ public class GuiTests : EngineTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 40: AutoDisable switches off what it lists and itself; ParticleSystemDestroy removes its
+	// AutoDisable switches off what it lists and itself; ParticleSystemDestroy removes its
 	// object once its effect and the first child's have stopped.
 	[Fact]
 	public void AutoDisableAndFinishedParticlesRemoveThings()
@@ -625,7 +625,7 @@ public class GuiTests : EngineTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 40: the world curve bends objects down and back by their depth from the camera.
+	// The world curve bends objects down and back by their depth from the camera.
 	[Fact]
 	public void WorldCurveBendsByDepthFromTheCamera()
 	{
@@ -648,7 +648,7 @@ public class GuiTests : EngineTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 40: mesh helpers: bounds made deep so culling keeps the mesh, and children combined into
+	// Mesh helpers: bounds made deep so culling keeps the mesh, and children combined into
 	// the parent's mesh in the parent's own space.
 	[Fact]
 	public void MeshHelpersWidenBoundsAndCombineChildren()
@@ -673,7 +673,7 @@ public class GuiTests : EngineTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 40: the camera's projection is shifted sideways by the camera-to-player depth.
+	// The camera's projection is shifted sideways by the camera-to-player depth.
 	[Fact]
 	public void CameraMatrixShiftsProjectionByDepth()
 	{
@@ -689,7 +689,7 @@ public class GuiTests : EngineTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 40: the player's shadow sits on the ground below the player, hides over a gap and goes
+	// The player's shadow sits on the ground below the player, hides over a gap and goes
 	// with the player.
 	[Fact]
 	public void PlayerShadowFollowsOverGroundAndHidesOverAGap()
@@ -793,7 +793,7 @@ public class GuiTests : EngineTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 40: a wall between the player and the camera fades to the limit with the see-through
+	// A wall between the player and the camera fades to the limit with the see-through
 	// shader, and gets its own material back once it no longer blocks the view.
 	[Fact]
 	public void AutoTransparencyFadesWhatBlocksTheCamera()
@@ -818,7 +818,7 @@ public class GuiTests : EngineTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Job 40: a selected entity's halo shines up while it stays selected and fades when it is not
+	// A selected entity's halo shines up while it stays selected and fades when it is not
 	// selected again.
 	[Fact]
 	public void SelectionHaloShinesWhileSelectedAndFades()

@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 using static GameScene;
 
-// Issue 5: pickups (27), scroll and food use (28), chests and loot (29), shop (30), loot
-// equipment (32), artifact gates, wish orbs and levers (33).
+// Pickups, scroll and food use, chests and loot, shop, loot equipment, artifact gates, wish orbs
+// and levers.
 public class ItemTests : EngineTest
 {
 	static T Gui<T>(Component parent, string name) where T : Component
@@ -59,7 +59,7 @@ public class ItemTests : EngineTest
 	}
 
 	// The level as it holds the player: the managers, the GUI with the chest panel, shop, inventory
-	// sheet and HUD (its own frames are job 34 and stay off), the scroll looks, and the player with
+	// sheet and HUD (its own frames stay off), the scroll looks, and the player with
 	// a sword of 10 damage in the first of three weapon slots and an empty bag of four.
 	static PlayerController Scene()
 	{
@@ -166,7 +166,7 @@ public class ItemTests : EngineTest
 		return p;
 	}
 
-	// Job 27: walking onto a key, an artifact and a scroll picks each up; the scroll goes into the
+	// Walking onto a key, an artifact and a scroll picks each up; the scroll goes into the
 	// chest panel's list.
 	[Fact]
 	public void WalkingOntoKeyArtifactAndScrollPicksThemUp()
@@ -200,7 +200,7 @@ public class ItemTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 27: a key already taken on an earlier visit is not given again when the level is loaded
+	// A key already taken on an earlier visit is not given again when the level is loaded
 	// with the player standing where it lay.
 	[Fact]
 	public void KeyTakenBeforeIsNotGivenAgainWhereThePlayerStands()
@@ -252,7 +252,7 @@ public class ItemTests : EngineTest
 		return holder;
 	}
 
-	// Job 28: a scroll chosen in the chest panel (X opens it, Fire1 uses the selected one) starts
+	// A scroll chosen in the chest panel (X opens it, Fire1 uses the selected one) starts
 	// its effect, closes the panel and leaves the list; the effect ends after its time.
 	[Fact]
 	public void ScrollUsedFromChestPanelStartsItsEffectAndIsRemoved()
@@ -280,7 +280,7 @@ public class ItemTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 28: scrolls that change the player for their time: on while active, off after it.
+	// Scrolls that change the player for their time: on while active, off after it.
 	[Theory]
 	[InlineData(ItemEnum.Mask)]
 	[InlineData(ItemEnum.RubberRing)]
@@ -297,7 +297,7 @@ public class ItemTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 28: scrolls that act at once and end: gold coins fall around the player and are
+	// Scrolls that act at once and end: gold coins fall around the player and are
 	// collected; the level-up scroll raises the level.
 	[Fact]
 	public void InstantScrollsDropGoldAndRaiseTheLevel()
@@ -328,7 +328,7 @@ public class ItemTests : EngineTest
 		return UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Count(t => t.name == "Summon(Clone)" && (t.position - pc.transform.position).magnitude < 5);
 	}
 
-	// Job 28: scrolls that bring something beside the player: a helper or a decoy for the scroll's
+	// Scrolls that bring something beside the player: a helper or a decoy for the scroll's
 	// time, bubbles while it lasts, treasure and food that stay.
 	[Theory]
 	[InlineData(ItemEnum.NEPTR, 1, false)]
@@ -352,7 +352,7 @@ public class ItemTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 28: a decoy whose scroll was cut short by another scroll before it showed does not take
+	// A decoy whose scroll was cut short by another scroll before it showed does not take
 	// the next decoy with it.
 	[Fact]
 	public void ShadowceryCutShortByAnotherScrollStillWorksNextTime()
@@ -372,7 +372,7 @@ public class ItemTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 28: the randomizer deals the scroll looks out again.
+	// The randomizer deals the scroll looks out again.
 	[Fact]
 	public void RandomizerScrollShufflesTheScrollLooks()
 	{
@@ -386,7 +386,7 @@ public class ItemTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 28: food: the crystal apple hurts by a quarter; the royal tart heals, but is refused
+	// Food: the crystal apple hurts by a quarter; the royal tart heals, but is refused
 	// (and kept) at full health.
 	[Fact]
 	public void FoodHealsOrHurtsAndTheTartIsKeptAtFullHealth()
@@ -434,7 +434,7 @@ public class ItemTests : EngineTest
 		return chest;
 	}
 
-	// Job 29: a chest opened with a key takes it, is remembered as opened, and spills its scroll.
+	// A chest opened with a key takes it, is remembered as opened, and spills its scroll.
 	[Fact]
 	public void ChestOpenedWithAKeySpillsItsScroll()
 	{
@@ -454,7 +454,7 @@ public class ItemTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 29: without enough keys the chest stays shut, keeps the keys and says so.
+	// Without enough keys the chest stays shut, keeps the keys and says so.
 	[Fact]
 	public void ChestWithoutEnoughKeysStaysShut()
 	{
@@ -516,7 +516,7 @@ public class ItemTests : EngineTest
 		return drops.Select(d => d.GetComponent<ItemBehaviour>().item).ToArray();
 	}
 
-	// Job 29: a barrel broken by the player's sword drops a weapon built from the served rows
+	// A barrel broken by the player's sword drops a weapon built from the served rows
 	// (group 3 of items.txt: a sword or a pistol) and 25 gold, which the player walks over to take.
 	[Fact]
 	public void BarrelOpenedDropsLootFromTheServedItemDatabase()
@@ -569,7 +569,7 @@ public class ItemTests : EngineTest
 		finally { server.Stop(); }
 	}
 
-	// Job 29: the database rules: a potion group gives a potion with its value; an unknown group
+	// The database rules: a potion group gives a potion with its value; an unknown group
 	// id gives nothing (only the gold); a missing database gives no loot at all.
 	[Fact]
 	public void DatabaseGroupsPotionsUnknownIdsAndAMissingFile()
@@ -609,7 +609,7 @@ public class ItemTests : EngineTest
 		return shop;
 	}
 
-	// Job 30: talking to the shopkeeper opens the shop; Space buys the selected scroll for its
+	// Talking to the shopkeeper opens the shop; Space buys the selected scroll for its
 	// gold; the sold slot stays sold when the level's progress is restored.
 	[Fact]
 	public void ShopSellsAScrollForGoldAndRemembersTheSoldSlot()
@@ -638,7 +638,7 @@ public class ItemTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 30: with too little gold nothing is sold and the shopkeeper says so.
+	// With too little gold nothing is sold and the shopkeeper says so.
 	[Fact]
 	public void ShopRefusesWithoutEnoughGold()
 	{
@@ -663,7 +663,7 @@ public class ItemTests : EngineTest
 		return new Weapon { title = title, meshID = 201, guiImage = new Texture2D(40, 40), effect = new Effect() };
 	}
 
-	// Job 32: loot picked up fills the empty equipment slot, then the bag; with the bag full the
+	// Loot picked up fills the empty equipment slot, then the bag; with the bag full the
 	// player is told and the item stays where it lies. The sheet shows the sword the player wields,
 	// so the weapons go to the bag; without a sword the weapon slot is empty, and a weapon put there
 	// is refused by Equip (slot 0 holds the special weapon) and kept in the bag.
@@ -703,7 +703,7 @@ public class ItemTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 32: worn armour shows its mesh on the body and adds its modifiers to the stats.
+	// Worn armour shows its mesh on the body and adds its modifiers to the stats.
 	[Fact]
 	public void ArmorPickedUpIsWornWithItsMeshAndStats()
 	{
@@ -725,7 +725,7 @@ public class ItemTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 33: the artifact gate refuses while artifacts are missing and opens once they are found.
+	// The artifact gate refuses while artifacts are missing and opens once they are found.
 	[Fact]
 	public void ArtifactGateOpensOnceEnoughArtifactsAreFound()
 	{
@@ -750,7 +750,7 @@ public class ItemTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 33: a wish orb hides the heroes, moves them to its place and gives control back.
+	// A wish orb hides the heroes, moves them to its place and gives control back.
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
@@ -784,7 +784,7 @@ public class ItemTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 33: a lever waits closed until it is turned on, then opens through its clip.
+	// A lever waits closed until it is turned on, then opens through its clip.
 	[Fact]
 	public void LeverOpensOnlyAfterItIsTurnedOn()
 	{

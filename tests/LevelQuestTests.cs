@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 9-13 and 38: level building, level travel, quest scripts, quest giver, story pages, achievements.
+// Level building, level travel, quest scripts, quest giver, story pages, achievements.
 public class LevelQuestTests : EngineTest
 {
 	class Level
@@ -63,7 +63,6 @@ public class LevelQuestTests : EngineTest
 		return l;
 	}
 
-	// Job 9
 	[Fact]
 	public void GeneratedLevelJoinsFirstAndLastRoomByDoorsAndStartsPlayerInFirst()
 	{
@@ -85,7 +84,6 @@ public class LevelQuestTests : EngineTest
 		Assert.True(EngineHost.Exceptions.Count == 0, string.Join("\n", EngineHost.Exceptions.Take(3)));
 	}
 
-	// Job 11
 	[Fact]
 	public void KillingTheEnemiesTheMainScriptAsksForOpensItsPortal()
 	{
@@ -130,7 +128,6 @@ public class LevelQuestTests : EngineTest
 		Assert.Equal(new[] { 5, 4, 1, 5 }, new[] { back.killCount, back.getKillCount(1, 2, 3), back.getKillCount(1, 2, 4), back.getKillCount(1, -1, -1) });
 	}
 
-	// Job 38
 	[Fact]
 	public void SixthBossKilledUnlocksBossmanAndTellsThePage()
 	{
@@ -351,7 +348,7 @@ public class LevelQuestTests : EngineTest
 		Assert.Equal("Portal open", l.gui.questText.text);
 	}
 
-	// Job 11, event 19: a queued dialogue shows the dialogue box with its text in the box's label.
+	// A queued dialogue shows the dialogue box with its text in the box's label.
 	[Fact]
 	public void QuestDialogueShowsItsTextInTheBox()
 	{
@@ -369,7 +366,7 @@ public class LevelQuestTests : EngineTest
 		Assert.Equal("Portal open", label.text);
 	}
 
-	// Job 10: arriving on a level
+	// Arriving on a level
 	[Fact]
 	public void NewGameLevelLoadRebuildsTheScriptsFromTheSaveAndRestartsTheQuestSystem()
 	{
@@ -438,7 +435,6 @@ public class LevelQuestTests : EngineTest
 		Input.SetKey(k, false); EngineHost.RunFrame();
 	}
 
-	// Job 13
 	[Fact]
 	public void StoryPagePickedUpShowsItsPagesInTurnAndIsRemembered()
 	{
@@ -460,7 +456,6 @@ public class LevelQuestTests : EngineTest
 		Assert.True(EngineHost.Exceptions.Count == 0, string.Join("\n", EngineHost.Exceptions.Take(3)));
 	}
 
-	// Job 12
 	[Fact]
 	public void QuestGiverOffersItsQuestAndCountsTheSnail()
 	{
@@ -493,7 +488,7 @@ public class LevelQuestTests : EngineTest
 		Input.SetButton("Fire1", false); EngineHost.RunFrame();
 	}
 
-	// Job 10: the artifact gate
+	// The artifact gate
 	[Fact]
 	public void PortalTurnsBackAPlayerWithoutTheArtifacts()
 	{
@@ -519,7 +514,7 @@ public class LevelQuestTests : EngineTest
 		Assert.True(EngineHost.Exceptions.Count == 0, string.Join("\n", EngineHost.Exceptions.Take(3)));
 	}
 
-	// Job 10: travel to a place
+	// Travel to a place
 	[Fact]
 	public void GoingToAPlaceLoadsItsSceneAndStartsThePlayerAtTheSpot()
 	{

@@ -5,8 +5,8 @@ using UnityEngine;
 using Xunit;
 using static GameScene;
 
-// Issue 3's late-bound names, each reached on the path of its job: quest script events (job 11),
-// the ending shield (22), the acid projectile (24), the boss music (7) and the form scrolls (28).
+// The late-bound names, each reached on the path that uses it: quest script events, the ending
+// shield, the acid projectile, the boss music and the form scrolls.
 public class ScriptEventTests : EngineTest
 {
 	// The started level with its quest system running one script, as onScriptEvent finds it.
@@ -18,7 +18,7 @@ public class ScriptEventTests : EngineTest
 		return qs;
 	}
 
-	// Job 11, events 27 and 28: with the player's control taken (event 39), he is sent to a spot
+	// With the player's control taken (event 39), he is sent to a spot
 	// (given, or where a tagged entity stands), walks there and turns to face it.
 	[Theory]
 	[InlineData(27)]
@@ -68,7 +68,7 @@ public class ScriptEventTests : EngineTest
 		return Path.Combine(Path.GetDirectoryName(here), "..", "game", "data");
 	}
 
-	// Job 11, events 33 and 34: a quest gives a tagged barrel (33) or the entity it spawned last
+	// A quest gives a tagged barrel (33) or the entity it spawned last
 	// (34) a gold group; broken by the player, the barrel drops that much gold.
 	[Theory]
 	[InlineData(33)]
@@ -112,7 +112,7 @@ public class ScriptEventTests : EngineTest
 		finally { server.Stop(); }
 	}
 
-	// Jobs 11 and 22, events 88 and 89: with the player's control taken, the ending raises his
+	// With the player's control taken, the ending raises his
 	// shield and holds it, then lowers it and gives back his damage reduction.
 	[Fact]
 	public void EndingRaisesThePlayersShieldThenLowersIt()
@@ -133,7 +133,7 @@ public class ScriptEventTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 24: an enemy whose shot carries acid damage fires the acid projectile, which hurts the player.
+	// An enemy whose shot carries acid damage fires the acid projectile, which hurts the player.
 	[Fact]
 	public void AcidShotFliesAsTheAcidProjectile()
 	{
@@ -168,7 +168,7 @@ public class ScriptEventTests : EngineTest
 		return m.ToArray();
 	}
 
-	// Jobs 7 and 22: a boss comes into play when the player enters its trigger area; its intro music starts.
+	// A boss comes into play when the player enters its trigger area; its intro music starts.
 	[Fact]
 	public void BossComingIntoPlayStartsTheBossMusic()
 	{
@@ -205,7 +205,7 @@ public class ScriptEventTests : EngineTest
 		finally { server.Stop(); }
 	}
 
-	// Job 28: the Jake's Armor, Lady Rainicorn and Stills scrolls put the player in another body
+	// The Jake's Armor, Lady Rainicorn and Stills scrolls put the player in another body
 	// whose animations play; when the scroll runs out his own body and animations come back.
 	[Theory]
 	[InlineData(ItemEnum.JakesArmor)]

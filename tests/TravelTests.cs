@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 using static GameScene;
 
-// Jobs 10 (level travel), 12 (quest giver's reward), 18 (water and trash) and 24 (the player's shot)
-// with the player fully started, in the level GameScene builds with its level loader.
+// Level travel, the quest giver's reward, water and trash, and the player's shot, with the player
+// fully started, in the level GameScene builds with its level loader.
 public class TravelTests : EngineTest
 {
 	// A portal as its prefab holds it: the entity, its collider and its clips.
@@ -23,7 +23,7 @@ public class TravelTests : EngineTest
 		EngineHost.RunFrames(40);
 	}
 
-	// Job 10: with the artifacts in hand, Fire1 at an open portal closes it round the player and
+	// With the artifacts in hand, Fire1 at an open portal closes it round the player and
 	// takes him to the next level: the loader builds that level of the world's scene, and the
 	// player, shown again once the fade ends, starts in its first room.
 	[Fact]
@@ -64,7 +64,7 @@ public class TravelTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 10: at the end of a fall off the edge the player goes back a level, where he drops from
+	// At the end of a fall off the edge the player goes back a level, where he drops from
 	// the sky onto the spot kept for it.
 	[Fact]
 	public void FallingOffTheEdgeTakesThePlayerBackALevel()
@@ -81,7 +81,7 @@ public class TravelTests : EngineTest
 		AssertClean();
 	}
 
-	// Job 12: once the snail is found the quest giver's quest is complete and pays out at once:
+	// Once the snail is found the quest giver's quest is complete and pays out at once:
 	// experience, the treasure at the player's feet and the title on the HUD.
 	[Fact]
 	public void QuestGiverRewardsTheFinishedQuest()
@@ -129,7 +129,7 @@ public class TravelTests : EngineTest
 		return ahead.normalized;
 	}
 
-	// Job 24: a ninja star thrown by the player flies ahead of him and hurts the enemy it meets.
+	// A ninja star thrown by the player flies ahead of him and hurts the enemy it meets.
 	[Fact]
 	public void PlayersNinjaStarHitsAnEnemyAhead()
 	{
@@ -169,7 +169,7 @@ public class TravelTests : EngineTest
 		return area;
 	}
 
-	// Job 18: in trash the player's body sinks slowly, and he jumps out at its edge; in water he
+	// In trash the player's body sinks slowly, and he jumps out at its edge; in water he
 	// jumps in, his body goes under the surface with bubbles, and he drowns slowly.
 	[Fact]
 	public void TrashSinksThePlayerSlowlyAndWaterDrownsHim()
