@@ -37,7 +37,7 @@ public class BearTrap : UnityEngine.MonoBehaviour {
 					anim.animation.clip = anim.animation.GetClip("Attack");
 					anim.animation.Play();
 
-					((Character)PlayerController.GetPlayerRef().components).AddOrSustractHP(-damage);
+					PlayerController.GetPlayerRef().components.AddOrSustractHP(-damage);
 					PlayerController.GetPlayerRef().SetState(PlayerController.PLAYER_STATE_TRAP);
 					AudioManager.Get().playSound3D(this.gameObject, trapSound);
 					AudioManager.Get().playSound3D(PlayerController.GetPlayerRef().gameObject, PlayerController.GetPlayerRef().IsFinn () ? finnSound : jakeSound);

@@ -39,7 +39,7 @@ public class BrainBeastEnemyBehaviour : EnemyBehaviour
 		{
 			entityMain.StopGoto();
 			TurntoCurrentOponent();
-			tempHitImpacts = (System.Object) false;
+			tempHitImpacts = false;
 			attackTimeCurrent = 0;
 			// maxAttackers 0 means no limit. An enemy already attacking may stay while the count
 			// is at the limit; a new attacker needs room below it.
@@ -165,9 +165,9 @@ public class BrainBeastEnemyBehaviour : EnemyBehaviour
 
 	public override void CalculateNextActionAfterKnockback()
 	{
-		if (!((Character)components).IsDead())
+		if (!components.IsDead())
 		{
-			if (!((Character)(PlayerController.GetPlayerRef().components)).IsDead())
+			if (!PlayerController.GetPlayerRef().components.IsDead())
 			{
 				attackTimeCurrent = attackFrequency + 1;
 				SetState(ENEMY_STATE_ATTACKING);
@@ -189,14 +189,14 @@ public class BrainBeastEnemyBehaviour : EnemyBehaviour
 		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(effect, null)) return;
 		effect.SetCurrentRotation(character.rotation);
 		effect.SetCurrentAngle(angleLookingWT);
-		effect.SetTargetsOnlyFromCharacter((Character)components);
+		effect.SetTargetsOnlyFromCharacter(components);
 		if (PlayerController.GetPlayerRef().IsDecoyActive())
 			effect.SetCurrentDirection(entityMain.GetCharacterReference(effect.collidedStartLocation).position,
 			                           currentOponent.transform.position + new Vector3(0, 0.5f, 0));
 		else
 			effect.SetCurrentDirection(entityMain.GetCharacterReference(effect.collidedStartLocation).position,
 			                           ((EntityMain)currentOponent.GetComponent(typeof(EntityMain))).GetCharacterReference(CharacterRefference.STATIC_CENTER).position);
-		effect.SetAdditionalBaseDamage((int) ((Character)components).GetMainAttributeDamageFromWeapon(components.inventory.weapon));
+		effect.SetAdditionalBaseDamage((int)components.GetMainAttributeDamageFromWeapon(components.inventory.weapon));
 		effect.SetOwner(this.gameObject);
 		effect.SetCriticalChances(chancesToDoCriticalDamage);
 		if (currentHitAnimIndex == 2)

@@ -42,7 +42,7 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
                 return;
         UnityEngine.Component[] found = GetComponentsInChildren(typeof (UnityEngine.MonoBehaviour));
         UnityEngine.Component script = null;
-        UnityEngine.Component[] components = ((UnityEngine.Component[]) (found));
+        UnityEngine.Component[] components = found;
         System.Collections.IEnumerator enumerator = components.GetEnumerator();
         while (enumerator.MoveNext())
         {
@@ -72,13 +72,13 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
         {
             CreateAnimations();
             if ((bool) animations)
-                animator = ((UnityEngine.Component) animations).transform;
+                animator = animations.transform;
         }
     }
 
     public virtual void CreateAnimations()
     {
-        UnityEngine.Component[] animationComponents = ((UnityEngine.Component)animator).gameObject.GetComponentsInChildren(typeof (UnityEngine.Animation));
+        UnityEngine.Component[] animationComponents = animator.gameObject.GetComponentsInChildren(typeof (UnityEngine.Animation));
         // Zero or several Animation components both leave things uninitialised, so the disabled
         // scripts stay off.
         if (animationComponents == null || UnityScript.Lang.Extensions.get_length(animationComponents) == 0 || UnityScript.Lang.Extensions.get_length(animationComponents) > 1)
@@ -87,12 +87,12 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
         animations = (UnityEngine.Animation)(object) animationComponents[0];
 
         // Dirty to not having a better rounded fix for the scale at import! Overriding the scale to the desired value.
-        if ((((UnityEngine.Component) ((UnityEngine.Component)animations).transform.parent).gameObject).name.Contains("@base"))
-            ((UnityEngine.Component)animations).transform.parent.localScale = UnityEngine.Vector3.one;
-        else if ((((UnityEngine.Component) ((UnityEngine.Component)animations).transform.parent.parent).gameObject).name.Contains("@base"))
-            ((UnityEngine.Component)animations).transform.parent.parent.localScale = UnityEngine.Vector3.one;
-        else if ((((UnityEngine.Component) ((UnityEngine.Component)animations).transform.parent.parent.parent).gameObject).name.Contains("@base"))
-            ((UnityEngine.Component)animations).transform.parent.parent.parent.localScale = UnityEngine.Vector3.one;
+        if ((animations.transform.parent.gameObject).name.Contains("@base"))
+            animations.transform.parent.localScale = UnityEngine.Vector3.one;
+        else if ((animations.transform.parent.parent.gameObject).name.Contains("@base"))
+            animations.transform.parent.parent.localScale = UnityEngine.Vector3.one;
+        else if ((animations.transform.parent.parent.parent.gameObject).name.Contains("@base"))
+            animations.transform.parent.parent.parent.localScale = UnityEngine.Vector3.one;
 
         // Scripts are enabled again only once, then the list is emptied so ActivateAnimator cannot
         // enable them twice.
@@ -119,28 +119,28 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
         if (!(bool) prefab)
             return;
 
-        UnityEngine.GameObject went = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(prefab, ((UnityEngine.Component)this).transform.position, ((UnityEngine.Component)this).transform.rotation);
+        UnityEngine.GameObject went = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(prefab, this.transform.position, this.transform.rotation);
         animator = went.transform;
         // The path must exist; if it does not, the parent becomes null and reading the parent's
         // rotation below throws.
-        animator.parent = ((UnityEngine.Component)this).transform.Find("EntityCommonAtts/Character");
+        animator.parent = this.transform.Find("EntityCommonAtts/Character");
 
         // Enforce same rotation as parent
-        float yr = ((UnityEngine.Component)animator.parent).transform.eulerAngles.y;
-        UnityEngine.Vector3 temp = ((UnityEngine.Component)animator).transform.eulerAngles;
+        float yr = animator.parent.transform.eulerAngles.y;
+        UnityEngine.Vector3 temp = animator.transform.eulerAngles;
         temp.y = yr;
-        ((UnityEngine.Component)animator).transform.eulerAngles = temp;
+        animator.transform.eulerAngles = temp;
 
         // Override animator scale and rotation settings to match prefab
         animator.localScale = prefab.transform.localScale;
-        ((UnityEngine.Component)animator).transform.rotation = prefab.transform.rotation;
+        animator.transform.rotation = prefab.transform.rotation;
 
         // Setting the prefab's rotation above overwrote the parent yaw, so the yaw is copied again
         // while the prefab's pitch and roll stay.
-        float yr2 = ((UnityEngine.Component)animator.parent).transform.eulerAngles.y;
-        UnityEngine.Vector3 temp2 = ((UnityEngine.Component)animator).transform.eulerAngles;
+        float yr2 = animator.parent.transform.eulerAngles.y;
+        UnityEngine.Vector3 temp2 = animator.transform.eulerAngles;
         temp2.y = yr2;
-        ((UnityEngine.Component)animator).transform.eulerAngles = temp2;
+        animator.transform.eulerAngles = temp2;
 
         anim = string.Empty;
         tempAnim = string.Empty;
@@ -165,7 +165,7 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
     public virtual UnityEngine.Animation GetAnimations()
     {
         if (animations == null && animator != null)
-            animations = (UnityEngine.Animation) ((UnityEngine.Component)animator).gameObject.GetComponentInChildren(typeof(UnityEngine.Animation));
+            animations = (UnityEngine.Animation)animator.gameObject.GetComponentInChildren(typeof(UnityEngine.Animation));
         return animations;
     }
 
@@ -176,7 +176,7 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
     public virtual void LateUpdate()
     {
         CharacterAnimator self_ = this;
-        Character character = ((EntityMain) ((UnityEngine.Component)this).GetComponent(typeof (EntityMain))).GetCharacter();
+        Character character = ((EntityMain)this.GetComponent(typeof (EntityMain))).GetCharacter();
 
         if (RuntimeServices.EqualityOperator(character, null))
             SetSpeed(1);
@@ -323,7 +323,7 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
     {
         CharacterAnimator self_ = this;
 
-        if (GetAnimations() == null || ((UnityEngine.Component)GetAnimations()).animation.GetClip(newAnim) == null)
+        if (GetAnimations() == null || GetAnimations().animation.GetClip(newAnim) == null)
             return;
         GetAnimations().Play(newAnim);
         anim = newAnim;
@@ -334,7 +334,7 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
     {
         CharacterAnimator self_ = this;
 
-        if (GetAnimations() == null || ((UnityEngine.Component)GetAnimations()).animation == null || ((UnityEngine.Component)GetAnimations()).animation.GetClip(newAnim) == null)
+        if (GetAnimations() == null || GetAnimations().animation == null || GetAnimations().animation.GetClip(newAnim) == null)
             return;
         GetAnimations().CrossFade(newAnim);
         anim = newAnim;
@@ -386,13 +386,13 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
 
     public virtual void ActivateAnimator()
     {
-        ((UnityEngine.Component)animator).gameObject.SetActiveRecursively(true);
+        animator.gameObject.SetActiveRecursively(true);
         CreateAnimations();
     }
 
     public virtual void DeactivateAnimator()
     {
-        ((UnityEngine.Component)animator).gameObject.SetActiveRecursively(false);
+        animator.gameObject.SetActiveRecursively(false);
     }
 
     public virtual void SetDefaultAnimator()
@@ -401,16 +401,16 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
 
     public virtual bool AnimatorIsOn()
     {
-        return ((UnityEngine.Component)animator).gameObject.active;
+        return animator.gameObject.active;
     }
 
     public virtual void StopEmittingAllParticleSystems()
     {
         UnityEngine.Component[] found = GetComponentsInChildren(typeof (UnityEngine.ParticleEmitter));
-        UnityEngine.Component[] components = ((UnityEngine.Component[]) (found));
+        UnityEngine.Component[] components = found;
 
         int i = 0;
-        for (int count = ((System.Array)components).Length; i < count; i++)
+        for (int count = components.Length; i < count; i++)
         {
             UnityEngine.Component component = components[i];
             RuntimeServices.SetProperty(component, "emit", false);

@@ -52,7 +52,7 @@ public class CharacterSheetRefresher : MonoBehaviour {
 			mp.setText(Mathf.Ceil(character.GetFinalStats().main.mana) + "/" + Mathf.Ceil(character.GetFinalStats().main.manaMax));
 			// At the last level there is no next threshold, so the previous level's requirement is
 			// shown instead of indexing past the array.
-			exp.setText(((PC)character).GetExperience() + " / " + (character.level < controller.xpNeededPerLevel.Length?controller.xpNeededPerLevel[character.level]:controller.xpNeededPerLevel[character.level-1]));
+			exp.setText(character.GetExperience() + " / " + (character.level < controller.xpNeededPerLevel.Length?controller.xpNeededPerLevel[character.level]:controller.xpNeededPerLevel[character.level-1]));
 			experience.sprite.percentage = controller.GetExperiencePercent();
 			
 			level.setText("" + character.level);

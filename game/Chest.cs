@@ -41,7 +41,7 @@ public class Chest : Interactuable
 		this.anim = (Animation)GetComponentInChildren(typeof(Animation));
 		for (int i = 0; i < signs.Length; i++)
 		{
-			if ((UnityEngine.Object)signs[i] != (UnityEngine.Object)null)
+			if (signs[i] != null)
 			{
 				// Only the sign whose index equals requiredKeys is shown; with 2 keys, signs[2] is
 				// active and the rest hidden.
@@ -84,7 +84,7 @@ public class Chest : Interactuable
 		}
 		for (int i = 0; i < itemsToDrop.Length; i++)
 		{
-			if ((UnityEngine.Object)scrollTraveling[i] != (UnityEngine.Object)null)
+			if (scrollTraveling[i] != null)
 			{
 				// Lerp by deltaTime*6 eases the item toward its target, slowing as it nears, so it
 				// closes in without a fixed arrival time.
@@ -129,7 +129,7 @@ public class Chest : Interactuable
 		{
 			// While the previous "not enough keys" voice is still alive, both sounds are skipped
 			// so repeated presses don't stack them.
-			if ((UnityEngine.Object)missingKeySound == (UnityEngine.Object)null)
+			if (missingKeySound == null)
 			{
 				AudioManager.Get().playSound3D(gameObject, notEnoughKeysSound);
 				missingKeySound = AudioManager.Get().playSound3D(PlayerController.getPlayer(), (!PlayerController.GetPlayerRef().IsFinn()) ? Jake_notEnoughKeysVoice : Finn_notEnoughKeysVoice);
@@ -144,13 +144,13 @@ public class Chest : Interactuable
 		{
 			// Item i fans out at i*dropAngleIncrement-130 degrees, offset by the chest's yaw; with
 			// 15 degrees, items 0 and 1 land at -130 and -115.
-			float x = Mathf.Cos((float)((float)i * dropAngleIncrement - 130f - transform.eulerAngles.y) * (float)Math.PI / 180f);
+			float x = Mathf.Cos((float)(i * dropAngleIncrement - 130f - transform.eulerAngles.y) * (float)Math.PI / 180f);
 			float num = 0f;
-			float num2 = (float)i * dropAngleIncrement - 130f;
+			float num2 = i * dropAngleIncrement - 130f;
 			Vector3 eulerAngles = transform.eulerAngles;
 			Vector3 vector = new Vector3(x, num, Mathf.Sin((float)(num2 - eulerAngles.y) * (float)Math.PI / 180f));
 			scrollTraveling[i] = (GameObject)UnityEngine.Object.Instantiate(worldItemPrefab, transform.position, Quaternion.identity);
-			((UnityEngine.Object)scrollTraveling[i]).name = ((UnityEngine.Object)itemsToDrop[i]).name;
+			scrollTraveling[i].name = itemsToDrop[i].name;
 			((WorldItem)scrollTraveling[i].GetComponent(typeof(WorldItem))).item = ((WorldItem)itemsToDrop[i].GetComponent(typeof(WorldItem))).item;
 			Vector3 position = scrollTraveling[i].transform.position;
 			// Drops start 1 unit up and are drawn toward their target by Update.

@@ -33,7 +33,7 @@ public class Commerce : Interactuable
 	public static Commerce Get()
 	{
 		// Returns null once the last shop's object is gone, so callers must check it.
-		return ((UnityEngine.Object)self == (UnityEngine.Object)null || (UnityEngine.Object)self.gameObject == (UnityEngine.Object)null) ? null : self;
+		return (self == null || self.gameObject == null) ? null : self;
 	}
 
 	public override void Start()
@@ -55,7 +55,7 @@ public class Commerce : Interactuable
 		if (limited)
 		{
 			Commerce commerce = (Commerce)limited.GetComponent(typeof(Commerce));
-			if ((UnityEngine.Object)commerce != (UnityEngine.Object)null)
+			if (commerce != null)
 			{
 				introMessage = commerce.introMessage;
 				insufficientGoldMessage = commerce.insufficientGoldMessage;

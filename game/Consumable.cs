@@ -18,7 +18,7 @@ public class Consumable : Item {
 		}
 		base.use();
 		// Apply effect to itself
-		effect.SetTargetsOnlyFromCharacter((Character)((PlayerController)PlayerController.getPlayer().GetComponent(typeof(PlayerController))).components);
+		effect.SetTargetsOnlyFromCharacter(((PlayerController)PlayerController.getPlayer().GetComponent(typeof(PlayerController))).components);
 		// Send effect
 		((EntityMain) PlayerController.getPlayer().GetComponent(typeof(EntityMain))).SendEffect(effect);
 		
@@ -49,7 +49,7 @@ public class Consumable : Item {
 		
 		// Both overloads are needed: the first copies the effect reference, which is shared rather
 		// than duplicated, the second copies the Item fields.
-		base.CloneProperties(((Item)(result)));
+		base.CloneProperties(result);
 		return result ;
 	}
 

@@ -186,7 +186,7 @@ public class ContainerBehaviour : MonoBehaviour
 					    main.DropItems(itemsToDrop, removeCollisionCheckWhenOpen, angleOpeningToDropItemsFromFront);
 					var showParticleSystem = true;
                     // An empty chest skips the particle burst, while a barrel always bursts.
-                    if(entityMain.entitySubType == EntityTypes.CONTAINER_SUBTYPE_CHEST && (RuntimeServices.op_Equality((System.Array) itemsToDrop, (System.Array)null) || itemsToDrop.Length <= 0))
+                    if(entityMain.entitySubType == EntityTypes.CONTAINER_SUBTYPE_CHEST && (RuntimeServices.op_Equality(itemsToDrop, null) || itemsToDrop.Length <= 0))
                         showParticleSystem = false;
 					if(showParticleSystem)
 					{

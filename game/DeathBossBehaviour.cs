@@ -89,7 +89,7 @@ public class DeathBossBehaviour : EnemyBehaviour
 			{
 				// attackIndex steps through the array and wraps. With a length of 3 the attacks go
 				// 0, 1, 2, 0, and so on.
-				currentAttack = ((DeathAttackState) attackStatesAbove30[attackIndex]);
+				currentAttack = attackStatesAbove30[attackIndex];
 				attackIndex++;
 				if (attackIndex >= attackStatesAbove30.Length)
 				{
@@ -98,7 +98,7 @@ public class DeathBossBehaviour : EnemyBehaviour
 			}
 			else
 			{
-				currentAttack = ((DeathAttackState) attackStatesBelow30[attackIndex]);
+				currentAttack = attackStatesBelow30[attackIndex];
 				attackIndex++;
 				if (attackIndex >= attackStatesBelow30.Length)
 				{
@@ -124,13 +124,13 @@ public class DeathBossBehaviour : EnemyBehaviour
 					//Effect
 					effect1.SetCurrentRotation(character.rotation);
 					effect1.SetCurrentAngle(angleLookingWT);
-					effect1.SetTargetsOnlyFromCharacter((Character) (components));
+					effect1.SetTargetsOnlyFromCharacter(components);
 					effect1.SetCurrentDirection(entityMain.GetCharacterReference(effect1.collidedStartLocation).position, ((EntityMain) currentOponent.GetComponent(typeof(EntityMain))).GetCharacterReference(CharacterRefference.STATIC_CENTER).position);
 					effect1.SetOwner(gameObject);
 					effect1.SetCriticalChances(chancesToDoCriticalDamage);
 					effect2.SetCurrentRotation(character.rotation);
 					effect2.SetCurrentAngle(angleLookingWT);
-					effect2.SetTargetsOnlyFromCharacter((Character) (components));
+					effect2.SetTargetsOnlyFromCharacter(components);
 					effect2.SetCurrentDirection(entityMain.GetCharacterReference(effect2.collidedStartLocation).position, ((EntityMain) currentOponent.GetComponent(typeof(EntityMain))).GetCharacterReference(CharacterRefference.STATIC_CENTER).position);
 					effect2.SetOwner(gameObject);
 					effect2.SetCriticalChances(chancesToDoCriticalDamage);
@@ -152,7 +152,7 @@ public class DeathBossBehaviour : EnemyBehaviour
 					//Effect
 					shoutEffect.SetCurrentRotation(character.rotation);
 					shoutEffect.SetCurrentAngle(angleLookingWT);
-					shoutEffect.SetTargetsOnlyFromCharacter((Character) (components));
+					shoutEffect.SetTargetsOnlyFromCharacter(components);
 					// While a decoy is active the opponent is aimed at 0.5 above its transform
 					// position rather than at its STATIC_CENTER reference.
 					if (PlayerController.GetPlayerRef().IsDecoyActive())
@@ -173,7 +173,7 @@ public class DeathBossBehaviour : EnemyBehaviour
 					//Effect
 					effect.SetCurrentRotation(character.rotation);
 					effect.SetCurrentAngle(angleLookingWT);
-					effect.SetTargetsOnlyFromCharacter((Character) (components));
+					effect.SetTargetsOnlyFromCharacter(components);
 					effect.SetCurrentDirection(entityMain.GetCharacterReference(effect.collidedStartLocation).position, ((EntityMain) currentOponent.GetComponent(typeof(EntityMain))).GetCharacterReference(CharacterRefference.STATIC_CENTER).position);
 					effect.SetOwner(gameObject);
 					effect.SetCriticalChances(chancesToDoCriticalDamage);
@@ -290,7 +290,7 @@ public class DeathBossBehaviour : EnemyBehaviour
 				if (CurrentOponentIsCheckable() && entityMain.TriggerAreaIsOff())
 				{
 					activated = true;
-					PlayerController.GetPlayerRef().SetActiveBoss((EnemyBehaviour) this);
+					PlayerController.GetPlayerRef().SetActiveBoss(this);
 					mustShowHealth = true;
 				}
 			}
@@ -433,7 +433,7 @@ public class DeathBossBehaviour : EnemyBehaviour
 	public override void CalculateNextActionAfterHit()
 	{
 		// After a hit the boss always counterattacks unless the player is dead.
-		if (!(((Character) (PlayerController.GetPlayerRef().components)).IsDead()))
+		if (!(PlayerController.GetPlayerRef().components.IsDead()))
 		{
 			SetState(ENEMY_STATE_ATTACKING);
 		} else {
@@ -711,7 +711,7 @@ public class DeathBossBehaviour : EnemyBehaviour
 		{
 			// The knockback distance uses the factor of the character currently played. A factor
 			// of 2 with direction (1,0,0) pushes the boss 2 units along x.
-			float factor = (!(PlayerController.GetPlayerRef().IsFinn())) ? (PlayerController.GetPlayerRef().directCompanion.knockBackFactor) : ((float) PlayerController.GetPlayerRef().knockBackFactor);
+			float factor = (!(PlayerController.GetPlayerRef().IsFinn())) ? (PlayerController.GetPlayerRef().directCompanion.knockBackFactor) : PlayerController.GetPlayerRef().knockBackFactor;
 			knockBackX = transform.position.x + direction.x * factor;
 			knockBackZ = transform.position.z + direction.z * factor;
 			SetState(ENEMY_STATE_KNOCKBACK);
@@ -743,7 +743,7 @@ public class DeathBossBehaviour : EnemyBehaviour
 	{
 		// This compares the life percentage with 30. For example, 290 life out of 1000 gives 29,
 		// so the boss is in the below-30 set.
-		float percent = (((Character) components).GetLife() / ((Character) components).GetMaxHealth()) * 100f;
+		float percent = (components.GetLife() / components.GetMaxHealth()) * 100f;
 		bool previousBelow30 = below30;
 		below30 = percent < 30f;
 		if (below30 != previousBelow30)

@@ -870,13 +870,13 @@ public class EnemyBehaviour : MonoBehaviour{
 			return true;
 		}
 		
-		if(((Character)components).IsDead()){
+		if(components.IsDead()){
 			SetState(ENEMY_STATE_DIE);
 		}else{
+
+            components.Update();
 			
-			((Character)components).Update();
-			
-			ShockOn currentShock = ((Character)components).GetCurrentShock();
+			ShockOn currentShock = components.GetCurrentShock();
 			if(prevShock != currentShock){
 				if(currentShock == ShockOn.NONE)
 					CalculateNextActionFromDistance();

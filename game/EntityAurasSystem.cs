@@ -37,7 +37,7 @@ public class EntityAurasSystem : MonoBehaviour{
 		aurasStates=new AuraState[entityMain.GetAurasTypes().Length];
 		for(int i=0;i<aurasStates.Length;++i){
 			aurasStates[i]=new AuraState();
-			(aurasStates[i] as AuraState).Initialize();
+			aurasStates[i].Initialize();
 		}
 	}
 	
@@ -56,14 +56,14 @@ public class EntityAurasSystem : MonoBehaviour{
 	public virtual void AddAuraState(AuraType auraType){
 		CheckAndCreateAuraStates();
 	
-		(aurasStates[(int)auraType] as AuraState).timesOn+=1;
+		aurasStates[(int)auraType].timesOn+=1;
 		RecalculateAuraState(auraType);
 	}
 	
 	
 	public virtual void DecreaseAuraState(AuraType auraType){
 		CheckAndCreateAuraStates();
-		(aurasStates[(int)auraType] as AuraState).timesOn-=1;
+		aurasStates[(int)auraType].timesOn-=1;
 		RecalculateAuraState(auraType);
 	}
 	
@@ -71,10 +71,10 @@ public class EntityAurasSystem : MonoBehaviour{
 	public virtual void RecalculateAuraState(AuraType auraType){
 		CheckAndCreateAuraStates();
 		
-		if((aurasStates[(int)auraType] as AuraState).timesOn>0){
+		if(aurasStates[(int)auraType].timesOn>0){
 			// Creates the aura only once, however many adds stack up.
-			if((aurasStates[(int)auraType] as AuraState).aura==null)
-				(aurasStates[(int)auraType] as AuraState).aura=entityMain.CreateAura(auraType);
+			if(aurasStates[(int)auraType].aura==null)
+				aurasStates[(int)auraType].aura=entityMain.CreateAura(auraType);
 		}
 		else{
 			RemoveAura(auraType);
@@ -83,12 +83,12 @@ public class EntityAurasSystem : MonoBehaviour{
 	
 	
 	public virtual void RemoveAura(AuraType auraType){
-		if((aurasStates[(int)auraType] as AuraState).aura==null)
+		if(aurasStates[(int)auraType].aura==null)
 			return;
 		
-		entityMain.DestroyAura((aurasStates[(int)auraType] as AuraState).aura);
+		entityMain.DestroyAura(aurasStates[(int)auraType].aura);
 		
-		(aurasStates[(int)auraType] as AuraState).aura=null;
+		aurasStates[(int)auraType].aura=null;
 	}
 	
 	

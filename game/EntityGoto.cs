@@ -42,7 +42,7 @@ public class EntityGoto : UnityEngine.MonoBehaviour
 
     public virtual void Start()
     {
-        entityMain = (EntityMain)((UnityEngine.MonoBehaviour)this).GetComponent(typeof(EntityMain));
+        entityMain = (EntityMain)this.GetComponent(typeof(EntityMain));
         ResetGotoPos();
         ResetIsMoving();
         // Taken again here because inspector values are applied after the constructor runs, so the
@@ -76,7 +76,7 @@ public class EntityGoto : UnityEngine.MonoBehaviour
         }
         else
         {
-            Character character = ((EntityMain)((UnityEngine.MonoBehaviour)this).GetComponent(typeof(EntityMain))).GetCharacter();
+            Character character = ((EntityMain)this.GetComponent(typeof(EntityMain))).GetCharacter();
             float deltaSpeed;
             deltaSpeed = default(float);
             bool flag = character != null;
@@ -94,7 +94,7 @@ public class EntityGoto : UnityEngine.MonoBehaviour
             else deltaSpeed = defaultSpeed;
             // With the lady on and an active scroll, the scroll's velocity replaces the character
             // speed.
-            if (PlayerController.GetPlayerRef() != null && PlayerController.GetPlayerRef().IsLadyOn() && (UnityEngine.Object)PlayerController.GetPlayerRef().activeScroll != null) deltaSpeed = System.Convert.ToSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(PlayerController.GetPlayerRef().activeScroll, "velocity"));
+            if (PlayerController.GetPlayerRef() != null && PlayerController.GetPlayerRef().IsLadyOn() && PlayerController.GetPlayerRef().activeScroll != null) deltaSpeed = System.Convert.ToSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(PlayerController.GetPlayerRef().activeScroll, "velocity"));
             deltaSpeed *= UnityEngine.Time.deltaTime;
             // Swimming slows to 40% of speed, or 70% with the rubber ring; debris overrides both
             // with 20%. For example, 2.5 units/s at 60 fps gives about 0.042 per frame, and about
@@ -106,28 +106,28 @@ public class EntityGoto : UnityEngine.MonoBehaviour
             // so the entity keeps gliding.
             if (!isMoving && PlayerController.GetPlayerRef() != null && PlayerController.GetPlayerRef().IsLadyOn())
             {
-                gotoPosX = ((UnityEngine.Component)this).transform.position.x + UnityEngine.Mathf.Sin(ladyAngle) * deltaSpeed;
-                gotoPosZ = ((UnityEngine.Component)this).transform.position.z + UnityEngine.Mathf.Cos(ladyAngle) * deltaSpeed;
+                gotoPosX = this.transform.position.x + UnityEngine.Mathf.Sin(ladyAngle) * deltaSpeed;
+                gotoPosZ = this.transform.position.z + UnityEngine.Mathf.Cos(ladyAngle) * deltaSpeed;
                 // Any heading that is not exactly a right angle is replaced by a turn and a step
                 // at PI/2, so lady movement stays on the axes.
                 if (ladyAngle != (float)System.Math.PI && ladyAngle != 0 && ladyAngle != (float)(System.Math.PI / 2) && ladyAngle != (float)(-System.Math.PI / 2))
                 {
                     entityMain.Turn(90, false);
-                    gotoPosX = ((UnityEngine.Component)this).transform.position.x + UnityEngine.Mathf.Sin((float)(System.Math.PI / 2)) * deltaSpeed;
-                    gotoPosZ = ((UnityEngine.Component)this).transform.position.z + UnityEngine.Mathf.Cos((float)(System.Math.PI / 2)) * deltaSpeed;
+                    gotoPosX = this.transform.position.x + UnityEngine.Mathf.Sin((float)(System.Math.PI / 2)) * deltaSpeed;
+                    gotoPosZ = this.transform.position.z + UnityEngine.Mathf.Cos((float)(System.Math.PI / 2)) * deltaSpeed;
                 }
             }
 
             // calculate the angle between this entity and its goal
-            float startX = ((UnityEngine.Component)this).transform.position.x;
+            float startX = this.transform.position.x;
             // Start and end positions are taken as absolute values. The sum of the X and Z changes
             // is compared with stuckedRangeMax to detect being stuck.
             if (!(startX >= 0)) startX = -startX;
-            float startZ = ((UnityEngine.Component)this).transform.position.z;
+            float startZ = this.transform.position.z;
             if (!(startZ >= 0)) startZ = -startZ;
             // Atan2(dx, dz) measures the angle from +Z, which matches the Sin for X and Cos for Z
             // used below.
-            float finalAngle = UnityEngine.Mathf.Atan2(gotoPosX - ((UnityEngine.Component)this).transform.position.x, gotoPosZ - ((UnityEngine.Component)this).transform.position.z);
+            float finalAngle = UnityEngine.Mathf.Atan2(gotoPosX - this.transform.position.x, gotoPosZ - this.transform.position.z);
             // push companions out of the radius of the player
             ladyAngle = finalAngle;
             if (entityMain.entityType == EntityTypes.TYPE_PLAYER) entityMain.PushCompanions(deltaSpeed);
@@ -141,27 +141,27 @@ public class EntityGoto : UnityEngine.MonoBehaviour
                 entityMain.GetCollisionCheckController().Move(new UnityEngine.Vector3(UnityEngine.Mathf.Sin(finalAngle) * deltaSpeed, 0, UnityEngine.Mathf.Cos(finalAngle) * deltaSpeed));
             }
             // update displayement
-            else if (UnityEngine.Physics.Raycast(((UnityEngine.Component)this).transform.position + new UnityEngine.Vector3((float)(UnityEngine.Mathf.Sin(finalAngle) * deltaSpeed), 3f, (float)(UnityEngine.Mathf.Cos(finalAngle) * deltaSpeed)), -UnityEngine.Vector3.up, out hit, 10, 1 << (UnityEngine.LayerMask.NameToLayer("Terrain") & 31)))
+            else if (UnityEngine.Physics.Raycast(this.transform.position + new UnityEngine.Vector3((float)(UnityEngine.Mathf.Sin(finalAngle) * deltaSpeed), 3f, (float)(UnityEngine.Mathf.Cos(finalAngle) * deltaSpeed)), -UnityEngine.Vector3.up, out hit, 10, 1 << (UnityEngine.LayerMask.NameToLayer("Terrain") & 31)))
             {
                 // Above the ground, the entity sinks 0.01 per frame instead of snapping down.
                 // Below the ground, it snaps up to the hit height.
-                if (((UnityEngine.Component)this).transform.position.y > hit.point.y)
+                if (this.transform.position.y > hit.point.y)
                 {
-                    float deltaHeight = ((UnityEngine.Component)this).transform.position.y - 0.01f;
-                    UnityEngine.Vector3 a1 = ((UnityEngine.Component)this).transform.position;
+                    float deltaHeight = this.transform.position.y - 0.01f;
+                    UnityEngine.Vector3 a1 = this.transform.position;
                     float heightA1;
                     a1.y = heightA1 = deltaHeight;
                     UnityEngine.Vector3 a2;
-                    ((UnityEngine.Component)this).transform.position = a2 = a1;
+                    this.transform.position = a2 = a1;
                 }
-                if (((UnityEngine.Component)this).transform.position.y < hit.point.y)
+                if (this.transform.position.y < hit.point.y)
                 {
                     float a3 = hit.point.y;
-                    UnityEngine.Vector3 a4 = ((UnityEngine.Component)this).transform.position;
+                    UnityEngine.Vector3 a4 = this.transform.position;
                     float heightA3;
                     a4.y = heightA3 = a3;
                     UnityEngine.Vector3 a5;
-                    ((UnityEngine.Component)this).transform.position = a5 = a4;
+                    this.transform.position = a5 = a4;
                 }
                 entityMain.GetCollisionCheckController().Move(new UnityEngine.Vector3(UnityEngine.Mathf.Sin(finalAngle) * deltaSpeed, 0, UnityEngine.Mathf.Cos(finalAngle) * deltaSpeed));
             }
@@ -170,14 +170,14 @@ public class EntityGoto : UnityEngine.MonoBehaviour
                 // With no ground ahead, the goal is cleared and a fall point ten steps ahead is
                 // handed to EntityMain.
                 ResetGotoPos();
-                fallPos = ((UnityEngine.Component)this).transform.position + new UnityEngine.Vector3((float)(UnityEngine.Mathf.Sin(finalAngle) * deltaSpeed * 10), 3f, (float)(UnityEngine.Mathf.Cos(finalAngle) * deltaSpeed * 10));
+                fallPos = this.transform.position + new UnityEngine.Vector3((float)(UnityEngine.Mathf.Sin(finalAngle) * deltaSpeed * 10), 3f, (float)(UnityEngine.Mathf.Cos(finalAngle) * deltaSpeed * 10));
                 entityMain.SetFallPosition(fallPos.x, fallPos.z);
                 return;
             }
             SetIsMovingFromCurrentPos();
-            float endX = ((UnityEngine.Component)this).transform.position.x;
+            float endX = this.transform.position.x;
             if (!(endX >= 0)) endX = -endX;
-            float endZ = ((UnityEngine.Component)this).transform.position.z;
+            float endZ = this.transform.position.z;
             if (!(endZ >= 0)) endZ = -endZ;
             float deltaDistance = 0;
             if (endX > startX)
@@ -218,7 +218,7 @@ public class EntityGoto : UnityEngine.MonoBehaviour
 
     public virtual void ResetGotoPos()
     {
-        SetGotoPos(((UnityEngine.Component)this).transform.position.x, ((UnityEngine.Component)this).transform.position.z);
+        SetGotoPos(this.transform.position.x, this.transform.position.z);
     }
 
     public virtual void SetIsMoving(bool val)
@@ -238,8 +238,8 @@ public class EntityGoto : UnityEngine.MonoBehaviour
 
     public virtual bool ArrivesToDestiny()
     {
-        float deltaX = gotoPosX - ((UnityEngine.Component)this).transform.position.x;
-        float deltaZ = gotoPosZ - ((UnityEngine.Component)this).transform.position.z;
+        float deltaX = gotoPosX - this.transform.position.x;
+        float deltaZ = gotoPosZ - this.transform.position.z;
         // Compares squared values to avoid a square root. The result is true strictly inside
         // distanceMin.
         return deltaX * deltaX + deltaZ * deltaZ < distanceMin * distanceMin;

@@ -25,7 +25,7 @@ public class EntityGotoAngle : UnityEngine.MonoBehaviour
 
     public virtual void Start()
     {
-        entityMain = (EntityMain)((UnityEngine.MonoBehaviour)this).GetComponent(typeof(EntityMain));
+        entityMain = (EntityMain)this.GetComponent(typeof(EntityMain));
         stuckedTime = 0;
         ResetIsMoving();
         defaultStuckedTimeMax = stuckedTimeMax;
@@ -34,14 +34,14 @@ public class EntityGotoAngle : UnityEngine.MonoBehaviour
         hit = default(UnityEngine.RaycastHit);
         // On start, the entity is snapped to the terrain height below a point 8 units above it,
         // searching 10 units down.
-        if (UnityEngine.Physics.Raycast(((UnityEngine.Component)this).transform.position + new UnityEngine.Vector3(0, 8f, 0), -UnityEngine.Vector3.up, out hit, 10, 1 << (UnityEngine.LayerMask.NameToLayer("Terrain") & 31)))
+        if (UnityEngine.Physics.Raycast(this.transform.position + new UnityEngine.Vector3(0, 8f, 0), -UnityEngine.Vector3.up, out hit, 10, 1 << (UnityEngine.LayerMask.NameToLayer("Terrain") & 31)))
         {
             float a1 = hit.point.y;
-            UnityEngine.Vector3 a2 = ((UnityEngine.Component)this).transform.position;
+            UnityEngine.Vector3 a2 = this.transform.position;
             float heightA1;
             a2.y = heightA1 = a1;
             UnityEngine.Vector3 a3;
-            ((UnityEngine.Component)this).transform.position = a3 = a2;
+            this.transform.position = a3 = a2;
         }
     }
 
@@ -58,8 +58,8 @@ public class EntityGotoAngle : UnityEngine.MonoBehaviour
         // its name is read straight away.
         if (anim == null)
         {
-            anim = ((UnityEngine.Animation)((UnityEngine.MonoBehaviour)this).GetComponentInChildren(typeof(UnityEngine.Animation)));
-            if (((UnityEngine.Component)anim).gameObject.name.Contains("Frog")) hackFrog = true;
+            anim = ((UnityEngine.Animation)this.GetComponentInChildren(typeof(UnityEngine.Animation)));
+            if (anim.gameObject.name.Contains("Frog")) hackFrog = true;
         }
         if (entityMain.GetCollisionCheckController() == null)
         {
@@ -67,11 +67,11 @@ public class EntityGotoAngle : UnityEngine.MonoBehaviour
         }
         else
         {
-            float startX = ((UnityEngine.Component)this).transform.position.x;
+            float startX = this.transform.position.x;
             if (!(startX >= 0)) startX = -startX;
-            float startZ = ((UnityEngine.Component)this).transform.position.z;
+            float startZ = this.transform.position.z;
             if (!(startZ >= 0)) startZ = -startZ;
-            Character character = ((EntityMain)((UnityEngine.MonoBehaviour)this).GetComponent(typeof(EntityMain))).GetCharacter();
+            Character character = ((EntityMain)this.GetComponent(typeof(EntityMain))).GetCharacter();
             float deltaDistance = character.GetMoveSpeedCurrent() * UnityEngine.Time.deltaTime;
             float enemyAnimationTime;
             // Entities whose animation object is named Frog only advance during the 0.55 to 1.0
@@ -92,9 +92,9 @@ public class EntityGotoAngle : UnityEngine.MonoBehaviour
             if (entityMain.IsSlowed()) deltaDistance *= 0.3f;
             // update displayement
             Advance(angle, deltaDistance);
-            float endX = ((UnityEngine.Component)this).transform.position.x;
+            float endX = this.transform.position.x;
             if (!(endX >= 0)) endX = -endX;
-            float endZ = ((UnityEngine.Component)this).transform.position.z;
+            float endZ = this.transform.position.z;
             if (!(endZ >= 0)) endZ = -endZ;
             float deltaPosition = 0;
             if (endX > startX)
@@ -135,14 +135,14 @@ public class EntityGotoAngle : UnityEngine.MonoBehaviour
     {
         UnityEngine.RaycastHit hit;
         hit = default(UnityEngine.RaycastHit);
-        if (UnityEngine.Physics.Raycast(((UnityEngine.Component)this).transform.position + new UnityEngine.Vector3((float)(UnityEngine.Mathf.Sin(angle) * force), 3f, (float)(UnityEngine.Mathf.Cos(angle) * force)), -UnityEngine.Vector3.up, out hit, 10, 1 << (UnityEngine.LayerMask.NameToLayer("Terrain") & 31)))
+        if (UnityEngine.Physics.Raycast(this.transform.position + new UnityEngine.Vector3((float)(UnityEngine.Mathf.Sin(angle) * force), 3f, (float)(UnityEngine.Mathf.Cos(angle) * force)), -UnityEngine.Vector3.up, out hit, 10, 1 << (UnityEngine.LayerMask.NameToLayer("Terrain") & 31)))
         {
             float height = hit.point.y;
-            UnityEngine.Vector3 a1 = ((UnityEngine.Component)this).transform.position;
+            UnityEngine.Vector3 a1 = this.transform.position;
             float heightA1;
             a1.y = heightA1 = height;
             UnityEngine.Vector3 a2;
-            ((UnityEngine.Component)this).transform.position = a2 = a1;
+            this.transform.position = a2 = a1;
             entityMain.GetCollisionCheckController().Move(new UnityEngine.Vector3(UnityEngine.Mathf.Sin(angle) * force, 0, UnityEngine.Mathf.Cos(angle) * force));
         }
     }

@@ -1776,10 +1776,10 @@ public class EntityMain : MonoBehaviour
 	public virtual void AddExperience(int points)
 	{
         if (this.scriptPlayerController != null)
-            ((PC)this.scriptPlayerController.components).AddExperience(points);
+            scriptPlayerController.components.AddExperience(points);
 
         if (this.scriptCompanionBehaviour != null)
-            ((PC)this.scriptCompanionBehaviour.components).AddExperience(points);
+            scriptCompanionBehaviour.components.AddExperience(points);
     }
 
     public virtual void TurnOnSelection()
@@ -2036,7 +2036,7 @@ public class EntityMain : MonoBehaviour
 	
 	public virtual GameObject GetClosestGoodGuy()                                     { return (this.manager != null) ? this.manager.GetClosestGoodGuy(this.transform.position) : null; }
 	
-	public virtual Transform GetCharacterReference(CharacterRefference referenceType) { return (this.scriptGetCharacterRefs != null) ? this.scriptGetCharacterRefs.GetFromType(referenceType) : ((Component)this).gameObject.transform; }
+	public virtual Transform GetCharacterReference(CharacterRefference referenceType) { return (this.scriptGetCharacterRefs != null) ? this.scriptGetCharacterRefs.GetFromType(referenceType) : this.gameObject.transform; }
 
     public virtual bool IsMouseCheckable()
     {

@@ -310,7 +310,7 @@ public class EntityManager : MonoBehaviour
 					{
 						companions.Push(bo.gameObject);
 					}
-					((Symeria)((Symeria)bo.GetComponent(typeof(Symeria)))).enabled = true;
+					((Symeria)bo.GetComponent(typeof(Symeria))).enabled = true;
 				}
 			}
 			if (!RuntimeServices.EqualityOperator(enemies, null))
@@ -367,7 +367,7 @@ public class EntityManager : MonoBehaviour
 				((EntityMain)player.GetComponent(typeof(EntityMain))).SetManager(this);
 				if (!(WebAssetsManager.Get() == null) && WebAssetsManager.Get().GetSceneName() != "VillageToonSelect")
 				{
-					((Behaviour)((PlayerController)player.GetComponent(typeof(PlayerController))).GetDumbCamera()).enabled = true;
+					((PlayerController)player.GetComponent(typeof(PlayerController))).GetDumbCamera().enabled = true;
 				}
 				// Takes the start position from startLocation. posYHardcodedOffWhenAppear is added
 				// just below.
@@ -978,7 +978,7 @@ public class EntityManager : MonoBehaviour
 			// 100*2/8 = 75. The cast to int truncates the result.
 			if (effect.areaUseCone && !(entDist <= 0f) && !(rangeQuad <= 0f))
 			{
-				num3 = (int)((float)num3 - (float)num3 * entDist / rangeQuad);
+				num3 = (int)(num3 - num3 * entDist / rangeQuad);
 				if (num4 != Modifier.DURATION_ALWAYS)
 				{
 					num4 -= num4 * entDist / rangeQuad;
@@ -1007,7 +1007,7 @@ public class EntityManager : MonoBehaviour
 					{
 						num7 *= 0.01f;
 					}
-					float num9 = ((float)num3 + (float)effect.GetAdditionalBaseDamage()) * num7;
+					float num9 = (num3 + (float)effect.GetAdditionalBaseDamage()) * num7;
 					num6 = num9;
 					break;
 				}
@@ -1078,7 +1078,7 @@ public class EntityManager : MonoBehaviour
 				switch (modifier.modifierType)
 				{
 				case ModifierType.HEALTH_INCREASE:
-					num += (float)num3;
+					num += num3;
 					break;
 				case ModifierType.MANA_INCREASE:
 					num2 += num3;
@@ -1092,7 +1092,7 @@ public class EntityManager : MonoBehaviour
 		if (flag && owner != null)
 		{
 			EntityMain entityMain2 = (EntityMain)owner.GetComponent(typeof(EntityMain));
-			if ((object)entityMain2.GetCharacter() is Player && num5 != 0f)
+			if (entityMain2.GetCharacter() is Player && num5 != 0f)
 			{
 				GameReport gameReport = ((PlayerController)PlayerController.getPlayer().GetComponent(typeof(PlayerController))).gameReport;
 				int entitySubSubType = entityMain2.entitySubSubType;
@@ -1345,7 +1345,7 @@ public class EntityManager : MonoBehaviour
 		if (killer != null && ((EntityMain)killer.GetComponent(typeof(EntityMain))).entityType == EntityTypes.TYPE_COMPANION)
 		{
 			// Kills by a companion are worth half, truncated. Example: 45 becomes 22.
-			num = (int)((float)num * 0.5f);
+			num = (int)(num * 0.5f);
 		}
 		if ((bool)entityMain && (bool)QuestSystem.getQuestSystem())
 		{
@@ -2339,7 +2339,7 @@ public class EntityManager : MonoBehaviour
 		QuestSystem.mapID = place.level;
 		Generator.generated = false;
 		QuestSystem.getQuestSystem().changeLevel();
-		((QuestSystem)QuestSystem.getQuestSystem()).enabled = false;
+		QuestSystem.getQuestSystem().enabled = false;
 		PlayerController.GetPlayerRef().directCompanion.EnableSwap(false, 0f);
 		CompanionManager.turnOff();
 		// When WebAssetsManager exists the scene is downloaded and started through it. Otherwise

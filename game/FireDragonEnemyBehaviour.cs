@@ -254,9 +254,9 @@ public class FireDragonEnemyBehaviour : EnemyBehaviour
 
 	public override void CalculateNextActionAfterKnockback()
 	{
-		if(!((Character)components).IsDead())
+		if(!components.IsDead())
         {
-			if(!((Character)PlayerController.GetPlayerRef().components).IsDead())
+			if(!PlayerController.GetPlayerRef().components.IsDead())
                 SetState(EnemyBehaviour.ENEMY_STATE_ATTACKING);
             else
                 SetState(EnemyBehaviour.ENEMY_STATE_IDLE);

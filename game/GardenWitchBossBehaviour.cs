@@ -116,7 +116,7 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 				// aim at shifted directions on either side.
 				donut1Effect.SetCurrentRotation(character.rotation);
 				donut1Effect.SetCurrentAngle(angleLookingWT);
-				donut1Effect.SetTargetsOnlyFromCharacter((Character)components);
+				donut1Effect.SetTargetsOnlyFromCharacter(components);
 				// With a decoy out, aim at the opponent's transform plus 0.5 up instead of its
 				// centre reference.
 				if (PlayerController.GetPlayerRef().IsDecoyActive())
@@ -131,7 +131,7 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 				donut1Effect.SetCriticalChances(chancesToDoCriticalDamage);
 				donut2Effect.SetCurrentRotation(character.rotation);
 				donut2Effect.SetCurrentAngle(angleLookingWT);
-				donut2Effect.SetTargetsOnlyFromCharacter((Character)components);
+				donut2Effect.SetTargetsOnlyFromCharacter(components);
 				Vector3 destination = currentOponent.transform.position + new Vector3(0, 0.5f, 0);
 				if (!PlayerController.GetPlayerRef().IsDecoyActive())
 				{
@@ -144,7 +144,7 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 				donut2Effect.SetCriticalChances(chancesToDoCriticalDamage);
 				donut3Effect.SetCurrentRotation(character.rotation);
 				donut3Effect.SetCurrentAngle(angleLookingWT);
-				donut3Effect.SetTargetsOnlyFromCharacter((Character)components);
+				donut3Effect.SetTargetsOnlyFromCharacter(components);
 				Vector3 destination2 = currentOponent.transform.position + new Vector3(0, 0.5f, 0);
 				if (!PlayerController.GetPlayerRef().IsDecoyActive())
 				{
@@ -165,7 +165,7 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 			case GardenWitchAttackState.WITCH_ATTACK_SCARY_FACE:
 				scaryFaceEffect.SetCurrentRotation(character.rotation);
 				scaryFaceEffect.SetCurrentAngle(angleLookingWT);
-				scaryFaceEffect.SetTargetsOnlyFromCharacter((Character)components);
+				scaryFaceEffect.SetTargetsOnlyFromCharacter(components);
 				if (PlayerController.GetPlayerRef().IsDecoyActive())
 				{
 					scaryFaceEffect.SetCurrentDirection(entityMain.GetCharacterReference(effect.collidedStartLocation).position, currentOponent.transform.position + new Vector3(0, 0.5f, 0));
@@ -194,7 +194,7 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 			case GardenWitchAttackState.WITCH_ATTACK_MAN_BOOBS:
 				effect.SetCurrentRotation(character.rotation);
 				effect.SetCurrentAngle(angleLookingWT);
-				effect.SetTargetsOnlyFromCharacter((Character)components);
+				effect.SetTargetsOnlyFromCharacter(components);
 				if (PlayerController.GetPlayerRef().IsDecoyActive())
 				{
 					effect.SetCurrentDirection(entityMain.GetCharacterReference(effect.collidedStartLocation).position, currentOponent.transform.position + new Vector3(0, 0.5f, 0));
@@ -275,7 +275,7 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 				patrolAreaDisplay = (GameObject)Instantiate(patrolAreaDisplayPrefab);
 				patrolAreaDisplay.transform.position = patrolAreaCenter;
 				patrolAreaDisplay.transform.localScale = new Vector3(entityPatrolAreaCheck.GetRadius() * 2, 0.01f, entityPatrolAreaCheck.GetRadius() * 2);
-				((EntityAreaCheck)entityPatrolAreaCheck).SetAreaDisplay(patrolAreaDisplay);
+				entityPatrolAreaCheck.SetAreaDisplay(patrolAreaDisplay);
 			}
 			patrolAreaRadius = entityPatrolAreaCheck.GetRadius();
 		}
@@ -390,7 +390,7 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 	public override void CalculateNextActionAfterHit()
 	{
 		// After a hit, the witch counters at once unless the player is already dead.
-		if (!((Character)PlayerController.GetPlayerRef().components).IsDead())
+		if (!PlayerController.GetPlayerRef().components.IsDead())
 		{
 			SetState(EnemyBehaviour.ENEMY_STATE_ATTACKING);
 		}
@@ -433,7 +433,7 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 		case GardenWitchAttackState.WITCH_ATTACK_TELEPORT_SWITCH:
 			break;
 		case GardenWitchAttackState.WITCH_ATTACK_MAN_BOOBS:
-			entityMain.SendEffect(effect, (Weapon)null, false, new ManBoobsHitCallable(this));
+			entityMain.SendEffect(effect, null, false, new ManBoobsHitCallable(this));
 			attacksDone++;
 			break;
 		}
@@ -741,7 +741,7 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 	{
 		meleeEffect.SetCurrentRotation(character.rotation);
 		meleeEffect.SetCurrentAngle(angleLookingWT);
-		meleeEffect.SetTargetsOnlyFromCharacter((Character)components);
+		meleeEffect.SetTargetsOnlyFromCharacter(components);
 		if (PlayerController.GetPlayerRef().IsDecoyActive())
 		{
 			meleeEffect.SetCurrentDirection(entityMain.GetCharacterReference(effect.collidedStartLocation).position, currentOponent.transform.position + new Vector3(0, 0.5f, 0));
@@ -866,7 +866,7 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 	/// </summary>
 	public virtual bool Below30()
 	{
-		float num = ((Character)components).GetLife() / ((Character)components).GetMaxHealth() * 100;
+		float num = components.GetLife() / components.GetMaxHealth() * 100;
 		bool result = below30;
 		below30 = num < 30;
 		// Crossing the threshold in either direction restarts the sequence from its first attack.
@@ -896,7 +896,7 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 	{
 		if (canBeHit)
 		{
-			((Character)components).AddOrSustractHP(-damage);
+			components.AddOrSustractHP(-damage);
 		}
 	}
 

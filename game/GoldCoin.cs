@@ -81,7 +81,7 @@ public class GoldCoin : MonoBehaviour
 		if (stationary)
 		{
 			PlayerController playerRef = PlayerController.GetPlayerRef();
-			Vector3 position2 = ((Component)playerRef).transform.position;
+			Vector3 position2 = playerRef.transform.position;
 			Vector3 vector2 = new Vector3(position2.x, 0f, position2.z) - new Vector3(transform.position.x, 0f, transform.position.z);
 			float magnitude = vector2.magnitude;
 			if (!(magnitude >= magnetSize) && !playerRef.AmIDead())
@@ -98,16 +98,16 @@ public class GoldCoin : MonoBehaviour
 			}
 			// Duration and blink timers are milliseconds; 10000 total, blinking for the final
 			// 3000.
-			duration = (int)((float)duration - Time.deltaTime * 1000f);
+			duration = (int)(duration - Time.deltaTime * 1000f);
 			if (duration < startBlinkAt)
 			{
-				blinkTimer = (int)((float)blinkTimer - Time.deltaTime * 1000f);
+				blinkTimer = (int)(blinkTimer - Time.deltaTime * 1000f);
 				if (blinkTimer < 0)
 				{
 					blinkTimer = blinkSpeed;
 					// Each toggle shortens the next interval by 10%, so blinking speeds up as the
 					// coin expires.
-					blinkSpeed = (int)((float)blinkSpeed * 0.9f);
+					blinkSpeed = (int)(blinkSpeed * 0.9f);
 					myRenderer.enabled = !myRenderer.enabled;
 				}
 			}

@@ -4,7 +4,7 @@ using UnityEngine;
 [Serializable]
 public class ItemBase
 {
-	public ItemEnum itemID = (ItemEnum)0;
+	public ItemEnum itemID = 0;
 	public SoundLibrary soundOnUse;
 	public SoundLibrary Jake_voiceOnUse;
 	public SoundLibrary Finn_voiceOnUse;
@@ -53,7 +53,7 @@ public class ItemBase
 			((MarcelineScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(MarcelineScroll))).SetMusic(AudioManager.Get().playSound3D(PlayerController.getPlayer(), soundOnUse));
 			break;
 		case 12:
-			((ScrollBase)(SpitBubblesScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(SpitBubblesScroll))).Activate(this);
+			((SpitBubblesScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(SpitBubblesScroll))).Activate(this);
 			break;
 		case 13:
 			((FoodScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(FoodScroll))).Activate(this);

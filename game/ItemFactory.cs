@@ -7,9 +7,9 @@ public class ItemFactory : MonoBehaviour
     /// <summary>
     /// These are prefabs to instantiate by index; the array is set in the inspector.
     /// </summary>
-    public GameObject[] items = (GameObject[])null;
+    public GameObject[] items = null;
     [NonSerialized]
-    public static ItemFactory self = (ItemFactory)null;
+    public static ItemFactory self = null;
 
     public static ItemFactory Get()
     {

@@ -11,18 +11,18 @@ public class KeyPerNPC : Interactuable
     public int objectiveAmmount = 0;
     public string questBeginDialog = string.Empty;
     public string questProgressText = string.Empty;
-    public TreasureDrop[] treasureReward = (TreasureDrop[])null;
-    public UnityEngine.GameObject[] pagesReward = (UnityEngine.GameObject[])null;
+    public TreasureDrop[] treasureReward = null;
+    public UnityEngine.GameObject[] pagesReward = null;
     public int experienceReward = 0;
     public bool MELLETIX_IGNORA_DE_ACA_PARA_ABAJO = true;
-    public int[] enemiesTotalOf = (int[])null;
-    public int[] enemiesKilledOf = (int[])null;
-    public int[] actions = (int[])null;
+    public int[] enemiesTotalOf = null;
+    public int[] enemiesKilledOf = null;
+    public int[] actions = null;
     public QuestState questState;
-    private UnityEngine.GameObject[] scrollTraveling = (UnityEngine.GameObject[])null;
-    private UnityEngine.Vector3[] scrollTravelingPosition = (UnityEngine.Vector3[])null;
+    private UnityEngine.GameObject[] scrollTraveling = null;
+    private UnityEngine.Vector3[] scrollTravelingPosition = null;
     [NonSerialized]
-    private static KeyPerNPC self = (KeyPerNPC)null;
+    private static KeyPerNPC self = null;
     private float autoInteractIn = 0.5f;
     public SoundLibrary soundOnQuestGive = SoundLibrary.None;
     public SoundLibrary soundOnQuestComplete = SoundLibrary.None;
@@ -34,9 +34,9 @@ public class KeyPerNPC : Interactuable
 
     public static KeyPerNPC Get()
     {
-        if ((UnityEngine.Object)KeyPerNPC.self == (UnityEngine.Object)null)
-            return (KeyPerNPC)null;
-        return (UnityEngine.Object)((Component)KeyPerNPC.self).gameObject != (UnityEngine.Object)null ? KeyPerNPC.self : (KeyPerNPC)null;
+        if (self == null)
+            return null;
+        return self.gameObject != null ? KeyPerNPC.self : null;
     }
 
     public override void Start()
@@ -44,8 +44,8 @@ public class KeyPerNPC : Interactuable
         base.Start();
         // Sound references are copied from the prefab this object was made from, so each instance
         // plays that prefab's sounds rather than its own serialized ones.
-        GameObject proto = PrefabSndSet.Get().GetProto(((Component)this).gameObject);
-        if ((bool)(UnityEngine.Object)proto)
+        GameObject proto = PrefabSndSet.Get().GetProto(this.gameObject);
+        if ((bool)proto)
         {
             KeyPerNPC component = (KeyPerNPC)proto.GetComponent(typeof(KeyPerNPC));
             this.soundOnQuestGive = component.soundOnQuestGive;
@@ -55,7 +55,7 @@ public class KeyPerNPC : Interactuable
         }
         // Only the most recently started instance is returned by Get().
         KeyPerNPC.self = this;
-        if (Boo.Lang.Runtime.RuntimeServices.op_Equality((System.Array)this.enemiesKilledOf, (System.Array)null) || this.enemiesTotalOf.Length == 0)
+        if (Boo.Lang.Runtime.RuntimeServices.op_Equality(enemiesKilledOf, null) || this.enemiesTotalOf.Length == 0)
         {
             // These arrays are indexed by enum value. Named enemies occupy slots 2 to 14: thirteen
             // names plus an offset of 2 gives a length of 15.
@@ -65,7 +65,7 @@ public class KeyPerNPC : Interactuable
             this.questState = QuestState.NOT_STARTED;
         }
         // Adds a collider at runtime, with its center raised to 0.46 on y.
-        CapsuleCollider component1 = (CapsuleCollider)((Component)this).gameObject.AddComponent(typeof(CapsuleCollider));
+        CapsuleCollider component1 = (CapsuleCollider)this.gameObject.AddComponent(typeof(CapsuleCollider));
         float num = 0.46f;
         Vector3 center = component1.center;
         center.y = num;
@@ -77,21 +77,21 @@ public class KeyPerNPC : Interactuable
         base.Update();
         // Nothing runs while the loader screen is enabled or before the GUI exists, so the popup
         // cannot open over loading.
-        if ((UnityEngine.Object)ULoaderScreen.Get() != (UnityEngine.Object)null && ((Behaviour)ULoaderScreen.Get()).enabled || (UnityEngine.Object)GUIRefresh.Get() == (UnityEngine.Object)null)
+        if (ULoaderScreen.Get() != null && ULoaderScreen.Get().enabled || GUIRefresh.Get() == null)
             return;
         // The cooldown keeps the offer from popping up again at once. QuestAccepted resets it to
         // zero, so about one second must pass before the next popup.
         this.cooldownPopUpCurrent += Time.deltaTime;
         // The offer opens by itself only before the quest starts, only within 2 units of the
         // player, and only when no other choice popup is showing.
-        if (this.questState == QuestState.NOT_STARTED && EntityManager.getManager().PlayerIsInRange3D(((Component)this).transform.position, 2f) && !UPopChoice.Get().IsActive() && this.cooldownPopUpCurrent > this.cooldownPopUp)
+        if (this.questState == QuestState.NOT_STARTED && EntityManager.getManager().PlayerIsInRange3D(this.transform.position, 2f) && !UPopChoice.Get().IsActive() && this.cooldownPopUpCurrent > this.cooldownPopUp)
             this.Interacting();
         if (this.scrollTraveling == null)
             return;
         for (int index = 0; index < this.scrollTraveling.Length; ++index)
         {
             GameObject gameObject = this.scrollTraveling[index];
-            if ((UnityEngine.Object)gameObject != (UnityEngine.Object)null)
+            if (gameObject != null)
             {
                 // Lerping by deltaTime*6 each frame closes a fixed fraction of the remaining gap,
                 // so pages ease toward their targets and slow as they arrive.
@@ -99,7 +99,7 @@ public class KeyPerNPC : Interactuable
                 // Only horizontal distance is checked. A page becomes pickable once it is within
                 // 0.1 on x and z, whatever its height.
                 if ((new Vector2(gameObject.transform.position.x, gameObject.transform.position.z) - new Vector2(this.scrollTravelingPosition[index].x, this.scrollTravelingPosition[index].z)).magnitude < 0.1f)
-                    ((WorldItem)gameObject.GetComponent<WorldItem>()).pickUpDisabled = false;
+                    gameObject.GetComponent<WorldItem>().pickUpDisabled = false;
             }
         }
     }
@@ -126,13 +126,13 @@ public class KeyPerNPC : Interactuable
                     num2 += this.enemiesKilledOf[index];
                     num1 += this.enemiesTotalOf[index];
                 }
-                str = "(" + (object)num2 + "/" + (object)num1 + ")";
+                str = "(" + num2 + "/" + num1 + ")";
             }
             else
-                str = "(" + (object)this.enemiesKilledOf[0 + (int)this.objectiveTypeOfEnemies] + "/" + (object)this.objectiveAmmount + ")";
+                str = "(" + this.enemiesKilledOf[0 + (int)this.objectiveTypeOfEnemies] + "/" + objectiveAmmount + ")";
         }
         else
-            str = "(" + (object)this.actions[0 + (int)this.questObjective] + "/" + (object)this.objectiveAmmount + ")";
+            str = "(" + this.actions[0 + (int)this.questObjective] + "/" + objectiveAmmount + ")";
         return str;
     }
 
@@ -163,7 +163,7 @@ public class KeyPerNPC : Interactuable
         {
             if (this.CheckObjective())
                 return;
-            UPopChoice.Get().Show(this.questBeginDialog, (Boo.Lang.ICallable)new CallableAction(this.QuestAccepted), true);
+            UPopChoice.Get().Show(this.questBeginDialog, new CallableAction(this.QuestAccepted), true);
         }
         else
         {
@@ -183,13 +183,13 @@ public class KeyPerNPC : Interactuable
 
     public virtual void dropTreasure()
     {
-        for (int index = 0; index < ((System.Array)this.treasureReward).Length; ++index)
+        for (int index = 0; index < treasureReward.Length; ++index)
         {
             // Unity's integer Random.Range excludes the maximum. With ammountMin 2 and ammountMax
             // 5, the count is 2, 3 or 4.
             int num = UnityEngine.Random.Range(this.treasureReward[index].ammountMin, this.treasureReward[index].ammountMax);
             for (int i = 0; i < num; ++i)
-                UnityEngine.Object.Instantiate((UnityEngine.Object)EntityManager.getManager().treasurePrefabs[0 + (int)this.treasureReward[index].treasureType], ((Component)PlayerController.GetPlayerEntity()).transform.position, Quaternion.identity);
+                UnityEngine.Object.Instantiate(EntityManager.getManager().treasurePrefabs[0 + (int)this.treasureReward[index].treasureType], PlayerController.GetPlayerEntity().transform.position, Quaternion.identity);
         }
     }
 
@@ -197,28 +197,28 @@ public class KeyPerNPC : Interactuable
     {
         // Both arrays are rebuilt with one slot per reward page. Update then reads them in
         // parallel by index.
-        this.scrollTraveling = (GameObject[])Array.CreateInstance(typeof(GameObject), ((System.Array)this.pagesReward).Length);
-        this.scrollTravelingPosition = (Vector3[])Array.CreateInstance(typeof(Vector3), ((System.Array)this.pagesReward).Length);
-        for (int index = 0; index < UnityScript.Lang.Extensions.get_length((System.Array)this.pagesReward); ++index)
+        this.scrollTraveling = (GameObject[])Array.CreateInstance(typeof(GameObject), pagesReward.Length);
+        this.scrollTravelingPosition = (Vector3[])Array.CreateInstance(typeof(Vector3), pagesReward.Length);
+        for (int index = 0; index < UnityScript.Lang.Extensions.get_length(pagesReward); ++index)
         {
             // Pages fan out in 25-degree steps, starting 130 degrees offset and turned against the
             // player's yaw. With yaw 0, page 0 sits at -130 degrees and page 1 at -105 degrees,
             // each on a unit circle.
-            Vector3 rhs = new Vector3(Mathf.Cos((float)((double)index * 25.0 - 130.0 - (double)((Component)PlayerController.GetPlayerEntity()).transform.eulerAngles.y) * (Mathf.PI / 180f)), (float)0, Mathf.Sin((float)((double)index * 25.0 - 130.0 - (double)PlayerController.GetPlayerEntity().transform.eulerAngles.y) * (Mathf.PI / 180f)));
-            this.scrollTraveling[index] = (GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)this.pagesReward[index], ((Component)PlayerController.GetPlayerEntity()).transform.position, Quaternion.identity);
-            ((WorldItem)this.scrollTraveling[index].GetComponent<WorldItem>()).item = ((WorldItem)this.pagesReward[index].GetComponent<WorldItem>()).item;
+            Vector3 rhs = new Vector3(Mathf.Cos((float)(index * 25.0 - 130.0 - PlayerController.GetPlayerEntity().transform.eulerAngles.y) * (Mathf.PI / 180f)), 0, Mathf.Sin((float)(index * 25.0 - 130.0 - PlayerController.GetPlayerEntity().transform.eulerAngles.y) * (Mathf.PI / 180f)));
+            this.scrollTraveling[index] = (GameObject)UnityEngine.Object.Instantiate(this.pagesReward[index], PlayerController.GetPlayerEntity().transform.position, Quaternion.identity);
+            this.scrollTraveling[index].GetComponent<WorldItem>().item = this.pagesReward[index].GetComponent<WorldItem>().item;
             Transform transform1 = this.scrollTraveling[index].transform;
             Vector3 position1 = this.scrollTraveling[index].transform.position;
             int num2;
-            float num3 = (float)(num2 = 1);
+            float num3 = num2 = 1;
             // Each page spawns at the player's x and z, lifted to a height of 1.
             position1.y = num3;
             Vector3 vector3;
             Vector3 vector = transform1.position = vector3 = position1;
             Vector3[] local = this.scrollTravelingPosition;
             int index1 = index;
-            Vector3 position2 = ((Component)PlayerController.GetPlayerEntity()).transform.position;
-            Vector3 vector3_1 = rhs * (float)(num2 = 1);
+            Vector3 position2 = PlayerController.GetPlayerEntity().transform.position;
+            Vector3 vector3_1 = rhs * (num2 = 1);
             Vector3 vector1 = position2 + vector3_1;
             // The target point is one unit from the player at the page's angle, at the player's
             // own height.
@@ -296,7 +296,7 @@ public class KeyPerNPC : Interactuable
 
     public virtual QuestObjectiveSubType GetEnemySubType(string enemyName)
     {
-        for (int index = 0; index < ((System.Array)this.enemiesNames).Length; ++index)
+        for (int index = 0; index < enemiesNames.Length; ++index)
         {
             // This is a substring match taken in list order, so the first listed name contained in
             // enemyName decides the type.
@@ -321,7 +321,7 @@ public class KeyPerNPC : Interactuable
             return;
         int[] local = this.enemiesTotalOf;
         int index = 0 + (int)subType;
-        int num = (int)local[index] + 1;
+        int num = local[index] + 1;
         local[index] = num;
     }
 

@@ -132,7 +132,7 @@ public class LoginChecker : MonoBehaviour
 		// unlocked and the player saved.
 		if (!Persistenciator.IsGuestPlayer())
 		{
-			((Behaviour)guiRefresher.getGuiRefresher().signGameContainer).enabled = false;
+			guiRefresher.getGuiRefresher().signGameContainer.enabled = false;
 			((PlayerController)PlayerController.getPlayer().GetComponent(typeof(PlayerController))).SetControllerOn(true);
 			CompanionManager.lockCompanions(false);
 			Persistenciator.getInstance().savePlayer();

@@ -15,7 +15,7 @@ public class ManagersCreator : MonoBehaviour
 	{
 		for (int i = 0; prefabs != null && i < Extensions.get_length(prefabs); i++)
 		{
-			GameObject gameObject = prefabs[i] as GameObject;
+			GameObject gameObject = prefabs[i];
 			GameObject gameObject2 = gameObject ? GameObject.Find(gameObject.name) : null;
 			if ((bool)gameObject && gameObject2 == null)
 			{

@@ -607,7 +607,7 @@ public class MimicMonsterEnemyBehaviour : EnemyBehaviour
                                                             UnityEngine.RaycastHit _hit;
 															// This builds a layer mask with just the Terrain bit
 															// set. The & 31 keeps the shift inside 0..31.
-															if (colliders.Length > 1 || !UnityEngine.Physics.Raycast(base.transform.position + new UnityEngine.Vector3(0, 0.5f, 0), -UnityEngine.Vector3.up, out _hit, (float)10, (1 << (UnityEngine.LayerMask.NameToLayer("Terrain") & 31))))
+															if (colliders.Length > 1 || !UnityEngine.Physics.Raycast(base.transform.position + new UnityEngine.Vector3(0, 0.5f, 0), -UnityEngine.Vector3.up, out _hit, 10, (1 << (UnityEngine.LayerMask.NameToLayer("Terrain") & 31))))
 															{
 																base.transform.position = oldPosition;
 																CalculateNextActionAfterKnockback();

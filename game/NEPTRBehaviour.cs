@@ -26,12 +26,12 @@ public class NEPTRBehaviour : MonoBehaviour
 	public bool workingWithPlayer;
 	public CompanionMode currentMode;
 	public GameObject respawnParticlesPos;
-	public int chancesToDoCriticalDamage = (int)(10);
+	public int chancesToDoCriticalDamage = 10;
 	public string idleAnim = "idle";
 	public string moveAnim = "run";
 	public string deathAnim = "death";
 	public string[] attackAnims;
-	public float hitAnimationsTimeToDamage = (float)(0.55000001f);
+	public float hitAnimationsTimeToDamage = 0.55000001f;
 	public RangeFloat timeToTalkWhenResting;
 	public TalkOnAirSystem talkWhenResting;
 	public TalkOnAirSystem talkWhenPassiveModeTurnsOn;
@@ -43,10 +43,10 @@ public class NEPTRBehaviour : MonoBehaviour
 	public GameObject[] teleportDesapparitionPSPrefabs;
 	public GameObject[] teleportApparitionPSPrefabs;
 	public GameObject[] deadDisapparationPSPrefabs;
-	public int maxGotoPlacesQuantity = (int)(4);
-	public float targetDistanceToCalculateNextPlace = (float)(1);
-	public int maxSpeedToGetBackClose = (int)(15);
-	public float wanderingRandomArcSizeFromPlayer = (float)(180);
+	public int maxGotoPlacesQuantity = 4;
+	public float targetDistanceToCalculateNextPlace = 1;
+	public int maxSpeedToGetBackClose = 15;
+	public float wanderingRandomArcSizeFromPlayer = 180;
 	public float wanderSpeed = (float)(3.75);
 	public RangeFloat timeResting;
 	public RangeFloat timeToTeleportWhenFarFromPlayer;
@@ -58,7 +58,7 @@ public class NEPTRBehaviour : MonoBehaviour
 	public RangeFloat timeDeadDissapearedToRespawn;
 	public RangeFloat timeWanderingOff;
 	public CompanionSide side;
-	public float distanceFromPlayer = (float)(2);
+	public float distanceFromPlayer = 2;
 	public bool DEBUG_NEW_PLACE;
 	public bool DEBUG_TELEPORT_PART_SYS;
 	public EntityMain entityMain;
@@ -102,10 +102,10 @@ public class NEPTRBehaviour : MonoBehaviour
 	private bool swapped;
 	private float fallingTime;
 	private bool isOnAir;
-	public new float fallingTotalTime = (float)(6);
-	public new float fallingVelocity = (float)(0.6f);
+	public new float fallingTotalTime = 6;
+	public new float fallingVelocity = 0.6f;
 	private bool initialized;
-	public float attackCooldownTime = (float)(1);
+	public float attackCooldownTime = 1;
 	private float attackCooldownCurrentTime;
 	public virtual void CompanionBehaviour()
 	{
@@ -121,7 +121,7 @@ public class NEPTRBehaviour : MonoBehaviour
 		gotoPlaces = new UnityScript.Lang.Array(new UnityScript.Lang.Array[maxGotoPlacesQuantity]);
 		Transform commonAtts = transform.Find("EntityCommonAtts");
 		character = commonAtts.transform.Find("Character");
-		particlesMove = (ParticleEmitter)((Component)character.Find("MoveParticles")).GetComponent(typeof(ParticleEmitter));
+		particlesMove = (ParticleEmitter)character.Find("MoveParticles").GetComponent(typeof(ParticleEmitter));
 		Transform specificArray = transform.Find("SpecificParticleSystems");
 		teleportDesapparitionPS = new Transform[teleportDesapparitionPSPrefabs.Length];
 		int i = 0;
@@ -132,7 +132,7 @@ public class NEPTRBehaviour : MonoBehaviour
 			teleportDesapparitionPS[i] = geralObject.transform;
 			teleportDesapparitionPS[i].parent = specificArray.Find("TeleportDesapparition");
 			teleportDesapparitionPS[i].position = specificArray.Find("TeleportDesapparition").position;
-			((ParticleEmitter)((Component)teleportDesapparitionPS[i]).GetComponent(typeof(ParticleEmitter))).emit = false;
+			((ParticleEmitter)teleportDesapparitionPS[i].GetComponent(typeof(ParticleEmitter))).emit = false;
 		}
 		teleportApparitionPS = new Transform[teleportApparitionPSPrefabs.Length];
 		i = 0;
@@ -142,7 +142,7 @@ public class NEPTRBehaviour : MonoBehaviour
 			teleportApparitionPS[i] = geralObject.transform;
 			teleportApparitionPS[i].parent = specificArray.Find("TeleportApparition");
 			teleportApparitionPS[i].position = specificArray.Find("TeleportApparition").position;
-			((ParticleEmitter)((Component)teleportApparitionPS[i]).GetComponent(typeof(ParticleEmitter))).emit = false;
+			((ParticleEmitter)teleportApparitionPS[i].GetComponent(typeof(ParticleEmitter))).emit = false;
 		}
 		deadDisapparationPS = new Transform[deadDisapparationPSPrefabs.Length];
 		i = 0;
@@ -152,7 +152,7 @@ public class NEPTRBehaviour : MonoBehaviour
 			deadDisapparationPS[i] = geralObject.transform;
 			deadDisapparationPS[i].parent = specificArray.Find("DeadDisapparation");
 			deadDisapparationPS[i].position = specificArray.Find("DeadDisapparation").position;
-			((ParticleEmitter)((Component)deadDisapparationPS[i]).GetComponent(typeof(ParticleEmitter))).emit = false;
+			((ParticleEmitter)deadDisapparationPS[i].GetComponent(typeof(ParticleEmitter))).emit = false;
 		}
 		if (needSetIdle)
 		{
@@ -191,14 +191,14 @@ public class NEPTRBehaviour : MonoBehaviour
 	}
 	public virtual void AddToManager()
 	{
-		((EntityManager)((Component)EntityManager.getManager()).GetComponent(typeof(EntityManager))).AddCompanion(gameObject);
+		((EntityManager)EntityManager.getManager().GetComponent(typeof(EntityManager))).AddCompanion(gameObject);
 	}
 	public virtual void StartInUpdate()
 	{
 		components.Initialize(components.inventory.weapon);
 		originalSpeed = components.GetOriginStats().move.speed;
 		prevHealth = (int)components.GetFinalLife();
-		entityMain.SetManager((EntityManager)((Component)EntityManager.getManager()).GetComponent(typeof(EntityManager)));
+		entityMain.SetManager((EntityManager)EntityManager.getManager().GetComponent(typeof(EntityManager)));
 		if (workingWithPlayer)
 		{
 			SetStateFromCurrentMode();
@@ -208,7 +208,7 @@ public class NEPTRBehaviour : MonoBehaviour
 			SetState(CompanionState.FREE_IDLE);
 		}
 		initialized = true;
-		((EntityGoto)((Component)this).GetComponent(typeof(EntityGoto))).defaultSpeed = PlayerController.GetPlayerEntity().GetCharacter().GetOriginMoveSpeed();
+		((EntityGoto)this.GetComponent(typeof(EntityGoto))).defaultSpeed = PlayerController.GetPlayerEntity().GetCharacter().GetOriginMoveSpeed();
 	}
 	public virtual void SetState(CompanionState newState)
 	{
@@ -252,7 +252,7 @@ public class NEPTRBehaviour : MonoBehaviour
 			switch (newState)
 			{
 			case CompanionState.WAIT:
-				stateTime = (float)(0);
+				stateTime = 0;
 				PlayAnim(idleAnim);
 				stateTimeEnd = timeResting.GetRandomVal();
 				particlesMove.emit = false;
@@ -262,7 +262,7 @@ public class NEPTRBehaviour : MonoBehaviour
 				PlayAnim(idleAnim);
 				playerPosPrevWhenClose = playerReference.transform.position;
 				angleLooking = playerReference.transform.rotation.eulerAngles.y;
-				stateTime = (float)(0);
+				stateTime = 0;
 				stateTimeEnd = timeToRegroupWhenPlayerMoves.GetRandomVal();
 				particlesMove.emit = false;
 				break;
@@ -283,7 +283,7 @@ public class NEPTRBehaviour : MonoBehaviour
 				PlayAnim(idleAnim);
 				playerPosPrevWhenClose = playerReference.transform.position;
 				playerAngleLookingPrevWhenClose = playerReference.transform.rotation.eulerAngles.y;
-				stateTime = (float)(0);
+				stateTime = 0;
 				stateTimeEnd = timeWanderingOff.GetRandomVal();
 				particlesMove.emit = false;
 				break;
@@ -309,7 +309,7 @@ public class NEPTRBehaviour : MonoBehaviour
 				TurnFromPos(enemyTarget.transform.position.x, enemyTarget.transform.position.z);
 				entityMain.GotoPlace(enemyTarget.transform.position.x, enemyTarget.transform.position.z);
 				PlayAnim(moveAnim);
-				stateTime = (float)(0);
+				stateTime = 0;
 				stateTimeEnd = timeTryingToAttackEnemy.GetRandomVal();
 				break;
 			case CompanionState.ATTACK_ENEMY_TARGET:
@@ -365,7 +365,7 @@ public class NEPTRBehaviour : MonoBehaviour
 			case CompanionState.ATTACK_FRUSTRATION:
 				entityMain.StopGoto();
 				PlayAnim(idleAnim);
-				stateTime = (float)(0);
+				stateTime = 0;
 				stateTimeEnd = timeAttackFrustration.GetRandomVal();
 				timeToTeleportWhenFarFromPlayerCurrent = timeToTeleportWhenFarFromPlayer.GetRandomVal();
 				particlesMove.emit = false;
@@ -378,11 +378,11 @@ public class NEPTRBehaviour : MonoBehaviour
 				talkWhenDie.CheckAndTalk(gameObject);
 				break;
 			case CompanionState.DEAD_WAITING_TO_DISSAPEAR:
-				stateTime = (float)(0);
+				stateTime = 0;
 				stateTimeEnd = timeDeadCorpseToDissapear.GetRandomVal();
 				break;
 			case CompanionState.DISSAPEAR_WAITING_TO_RESPAWN:
-				stateTime = (float)(0);
+				stateTime = 0;
 				stateTimeEnd = timeDeadDissapearedToRespawn.GetRandomVal();
 				entityMain.DeactivateAnimator();
 				break;
@@ -395,7 +395,7 @@ public class NEPTRBehaviour : MonoBehaviour
 				PlayAnim(moveAnim);
 				break;
 			case CompanionState.FALL:
-				fallingTime = (float)(0);
+				fallingTime = 0;
 				PlayAnim("Fall_Loop");
 				break;
 			default:
@@ -511,7 +511,7 @@ public class NEPTRBehaviour : MonoBehaviour
 	{
 		// Searches twice the attack-area radius, so an enemy can be found before it is in striking
 		// range; GO_TO_ENEMY_TARGET closes that gap.
-		return entityMain.GetClosestEnemyInArea(transform.position, ((EntityAttackAreaCheck)((Component)this).GetComponent(typeof(EntityAttackAreaCheck))).GetRadius() * 2);
+		return entityMain.GetClosestEnemyInArea(transform.position, ((EntityAttackAreaCheck)this.GetComponent(typeof(EntityAttackAreaCheck))).GetRadius() * 2);
 	}
 	public virtual bool GotoToEnemyIfThereIsOne()
 	{
@@ -831,7 +831,7 @@ public class NEPTRBehaviour : MonoBehaviour
 									// Following runs at a fixed speed of 20; leaving wandering-on
 									// resets speed, but other exits from follow keep 20 until
 									// another state sets it.
-									components.SetOriginMoveSpeed((float)(20));
+									components.SetOriginMoveSpeed(20);
 									CalculateNewCircuit();
 									this.GotoPlace();
 								}
@@ -1002,7 +1002,7 @@ public class NEPTRBehaviour : MonoBehaviour
 			}
 			else
 			{
-				if (SymeriaUtils.CheckDistance2(((Component)entityMain).transform.position.x, ((Component)entityMain).transform.position.z, previousPlacePos.x, previousPlacePos.z, (float)(1)))
+				if (SymeriaUtils.CheckDistance2(entityMain.transform.position.x, entityMain.transform.position.z, previousPlacePos.x, previousPlacePos.z, 1))
 				{
 					PlayAnim(idleAnim);
 				}
@@ -1010,12 +1010,12 @@ public class NEPTRBehaviour : MonoBehaviour
 		}
 		// Farther than distanceFromPlayer the companion walks the player's recorded path, dropping
 		// each point once within 1 unit of it; with no points it heads straight for the player.
-		if (!SymeriaUtils.CheckDistance2(((Component)entityMain).transform.position.x, ((Component)entityMain).transform.position.z, playerReference.transform.position.x, playerReference.transform.position.z, distanceFromPlayer))
+		if (!SymeriaUtils.CheckDistance2(entityMain.transform.position.x, entityMain.transform.position.z, playerReference.transform.position.x, playerReference.transform.position.z, distanceFromPlayer))
 		{
 			if (playerMovements.Length() > 0)
 			{
 				previousPlacePos = playerMovements.GetPosition(0);
-				if (SymeriaUtils.CheckDistance2(((Component)entityMain).transform.position.x, ((Component)entityMain).transform.position.z, previousPlacePos.x, previousPlacePos.z, (float)(1)))
+				if (SymeriaUtils.CheckDistance2(entityMain.transform.position.x, entityMain.transform.position.z, previousPlacePos.x, previousPlacePos.z, 1))
 				{
 					playerMovements.Pop();
 					if (playerMovements.Length() > 0)
@@ -1033,20 +1033,20 @@ public class NEPTRBehaviour : MonoBehaviour
 		{
 			RaycastHit hit;
 			hit = default(RaycastHit);
-			float radius = ((CharacterController)((Component)((Component)this).transform).GetComponent(typeof(CharacterController))).radius * (float)(1.2);
+			float radius = ((CharacterController)transform.GetComponent(typeof(CharacterController))).radius * (float)(1.2);
 			// When close and something other than an object named "Colision" lies between
 			// companion and player, the old path is replaced with just the player's position so
 			// following does not retrace a detour.
-			if (Physics.SphereCast(((Component)entityMain).transform.position, radius, playerReference.transform.position - ((Component)entityMain).transform.position, out hit))
+			if (Physics.SphereCast(entityMain.transform.position, radius, playerReference.transform.position - entityMain.transform.position, out hit))
 			{
-				if (((Component)hit.collider).gameObject.name != "Colision")
+				if (hit.collider.gameObject.name != "Colision")
 				{
 					playerMovements.Clear();
 					playerMovements.Add(playerReference.transform.position);
 				}
 			}
 			// Targeting its own position keeps the companion still while close.
-			previousPlacePos = ((Component)entityMain).transform.position;
+			previousPlacePos = entityMain.transform.position;
 			if (entityMain.IsSwimming() || entityMain.IsEnteringPool() || entityMain.IsLeavingPool() || isOnAir)
 			{
 				if (entityMain.IsSwimming())
@@ -1207,7 +1207,7 @@ public class NEPTRBehaviour : MonoBehaviour
 		for (; angle < -180; angle += 360)
 		{
 		}
-		angle += UnityEngine.Random.Range((float)(0), wanderingRandomArcSizeFromPlayer);
+		angle += UnityEngine.Random.Range(0, wanderingRandomArcSizeFromPlayer);
 		for (; angle > 180; angle -= 360)
 		{
 		}
@@ -1236,14 +1236,14 @@ public class NEPTRBehaviour : MonoBehaviour
 				i = 0;
 				for (; i < teleportDesapparitionPS.Length; i++)
 				{
-					((ParticleEmitter)((Component)teleportDesapparitionPS[i]).GetComponent(typeof(ParticleEmitter))).Emit((int)UnityEngine.Random.Range(((ParticleEmitter)((Component)teleportDesapparitionPS[i]).GetComponent(typeof(ParticleEmitter))).minEmission, ((ParticleEmitter)((Component)teleportDesapparitionPS[i]).GetComponent(typeof(ParticleEmitter))).maxEmission + 1));
+					((ParticleEmitter)teleportDesapparitionPS[i].GetComponent(typeof(ParticleEmitter))).Emit((int)UnityEngine.Random.Range(((ParticleEmitter)teleportDesapparitionPS[i].GetComponent(typeof(ParticleEmitter))).minEmission, ((ParticleEmitter)teleportDesapparitionPS[i].GetComponent(typeof(ParticleEmitter))).maxEmission + 1));
 				}
 			}
 			SetPosFromGroup();
 			i = 0;
 			for (; i < teleportApparitionPS.Length; i++)
 			{
-				((ParticleEmitter)((Component)teleportApparitionPS[i]).GetComponent(typeof(ParticleEmitter))).Emit((int)UnityEngine.Random.Range(((ParticleEmitter)((Component)teleportApparitionPS[i]).GetComponent(typeof(ParticleEmitter))).minEmission, ((ParticleEmitter)((Component)teleportApparitionPS[i]).GetComponent(typeof(ParticleEmitter))).maxEmission + 1));
+				((ParticleEmitter)teleportApparitionPS[i].GetComponent(typeof(ParticleEmitter))).Emit((int)UnityEngine.Random.Range(((ParticleEmitter)teleportApparitionPS[i].GetComponent(typeof(ParticleEmitter))).minEmission, ((ParticleEmitter)teleportApparitionPS[i].GetComponent(typeof(ParticleEmitter))).maxEmission + 1));
 			}
 			// Landing near the player starts wandering rather than following.
 			SetRandomWanderState();
@@ -1338,7 +1338,7 @@ public class NEPTRBehaviour : MonoBehaviour
 		lifeInc *= levelInc;
 		attInc *= levelInc;
 		components.AddOriginMainAttribute(attInc);
-		components.IncreaseLifeMax((float)(lifeInc));
+		components.IncreaseLifeMax(lifeInc);
 		// Level-up heals fully only when alive; a dead companion stays dead until Respawn.
 		if (components.IsAlive())
 		{
@@ -1406,14 +1406,14 @@ public class NEPTRBehaviour : MonoBehaviour
 	public virtual void UpdateDebugParticleSystem()
 	{
 		debugTime += Time.deltaTime;
-		if (debugTime >= (float)(2))
+		if (debugTime >= 2)
 		{
 			int i;
 			i = default(int);
 			i = 0;
 			for (; i < teleportDesapparitionPS.Length; i++)
 			{
-				((ParticleEmitter)((Component)teleportDesapparitionPS[i]).GetComponent(typeof(ParticleEmitter))).Emit((int)UnityEngine.Random.Range(((ParticleEmitter)((Component)teleportDesapparitionPS[i]).GetComponent(typeof(ParticleEmitter))).minEmission, ((ParticleEmitter)((Component)teleportDesapparitionPS[i]).GetComponent(typeof(ParticleEmitter))).maxEmission + 1));
+				((ParticleEmitter)teleportDesapparitionPS[i].GetComponent(typeof(ParticleEmitter))).Emit((int)UnityEngine.Random.Range(((ParticleEmitter)teleportDesapparitionPS[i].GetComponent(typeof(ParticleEmitter))).minEmission, ((ParticleEmitter)teleportDesapparitionPS[i].GetComponent(typeof(ParticleEmitter))).maxEmission + 1));
 			}
 			int value;
 			Vector3 position;
@@ -1438,9 +1438,9 @@ public class NEPTRBehaviour : MonoBehaviour
 			i = 0;
 			for (; i < teleportApparitionPS.Length; i++)
 			{
-				((ParticleEmitter)((Component)teleportApparitionPS[i]).GetComponent(typeof(ParticleEmitter))).Emit((int)UnityEngine.Random.Range(((ParticleEmitter)((Component)teleportApparitionPS[i]).GetComponent(typeof(ParticleEmitter))).minEmission, ((ParticleEmitter)((Component)teleportApparitionPS[i]).GetComponent(typeof(ParticleEmitter))).maxEmission + 1));
+				((ParticleEmitter)teleportApparitionPS[i].GetComponent(typeof(ParticleEmitter))).Emit((int)UnityEngine.Random.Range(((ParticleEmitter)teleportApparitionPS[i].GetComponent(typeof(ParticleEmitter))).minEmission, ((ParticleEmitter)teleportApparitionPS[i].GetComponent(typeof(ParticleEmitter))).maxEmission + 1));
 			}
-			debugTime = (float)(0);
+			debugTime = 0;
 		}
 	}
 	public virtual void CheckMovement()
@@ -1483,7 +1483,7 @@ public class NEPTRBehaviour : MonoBehaviour
 			hit = default(RaycastHit);
 			// Casts down from 3 units above the next step, against terrain only, within 10 units;
 			// with no terrain under that spot the move is not applied.
-			if (Physics.Raycast(transform.position + new Vector3(Mathf.Sin(angle) * speed, +3, Mathf.Cos(angle) * speed), -Vector3.up, out hit, (float)(10), (1 << (LayerMask.NameToLayer("Terrain") & 31))))
+			if (Physics.Raycast(transform.position + new Vector3(Mathf.Sin(angle) * speed, +3, Mathf.Cos(angle) * speed), -Vector3.up, out hit, 10, (1 << (LayerMask.NameToLayer("Terrain") & 31))))
 			{
 				// Above the ground the entity sinks 0.01 per frame; below it snaps up to the hit
 				// point.
@@ -1505,7 +1505,7 @@ public class NEPTRBehaviour : MonoBehaviour
 					position2.y = value2;
 					transform.position = position2;
 				}
-				entityMain.GetCollisionCheckController().Move(new Vector3(Mathf.Sin(angle) * speed, (float)(0), Mathf.Cos(angle) * speed));
+				entityMain.GetCollisionCheckController().Move(new Vector3(Mathf.Sin(angle) * speed, 0, Mathf.Cos(angle) * speed));
 			}
 		}
 		else
@@ -1537,7 +1537,7 @@ public class NEPTRBehaviour : MonoBehaviour
 		float angle = character.rotation.eulerAngles.y;
 		// The hit is aimed 1 unit in front along the character's facing, not at the enemy, raised
 		// to the FREE reference height.
-		Vector3 currentPos = transform.position + new Vector3(Mathf.Sin(angle * Mathf.Deg2Rad) * (float)(1), (float)(0), Mathf.Cos(angle * Mathf.Deg2Rad) * (float)(1));
+		Vector3 currentPos = transform.position + new Vector3(Mathf.Sin(angle * Mathf.Deg2Rad) * 1, 0, Mathf.Cos(angle * Mathf.Deg2Rad) * 1);
 		Vector3 target_chest = currentPos;
 		target_chest.y += (entityMain.GetCharacterReference(CharacterRefference.FREE).position.y - transform.position.y);
 		Vector3 start_point = transform.position;
@@ -1555,7 +1555,7 @@ public class NEPTRBehaviour : MonoBehaviour
 		// mode.
 		if (startLife != ((EntityMain)enemyTarget.GetComponent(typeof(EntityMain))).GetCharacter().GetLife())
 		{
-			((TreeWitchEnemyBehaviour)((Component)((EntityMain)enemyTarget.GetComponent(typeof(EntityMain))).GetComponent(typeof(TreeWitchEnemyBehaviour)))).HitToFree();
+			((TreeWitchEnemyBehaviour)((EntityMain)enemyTarget.GetComponent(typeof(EntityMain))).GetComponent(typeof(TreeWitchEnemyBehaviour))).HitToFree();
 		}
 	}
 	public virtual void Swap()

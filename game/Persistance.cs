@@ -280,7 +280,7 @@ public class Persistance : MonoBehaviour
 		PlayerController.GetPlayerRef().SetActiveWeapon((SwordNames) currentSword);
 		PlayerController.GetPlayerRef().SetActiveHand((HandNames) currentHand);
 
-		((PC)PlayerController.GetPlayerRef().components).SetExperience(experience);
+		PlayerController.GetPlayerRef().components.SetExperience(experience);
 
 
 		//learnSpell crapola!
@@ -339,7 +339,7 @@ public class Persistance : MonoBehaviour
 		playerArtifacts = PlayerInventory.getInventory().artifactsCount;
 		artifactsTOTAL = PlayerInventory.getInventory().artifactsTOTAL;
 		playerKeys = PlayerInventory.getInventory().keysCount;
-		experience = ((PC)PlayerController.GetPlayerRef().components).GetExperience();
+		experience = PlayerController.GetPlayerRef().components.GetExperience();
 
 		currentSword = (int)PlayerController.GetPlayerRef().GetActiveWeapon();
 		currentHand = (int)PlayerController.GetPlayerRef().GetActiveHand();

@@ -398,9 +398,9 @@ public class Persistenciator : global::UnityEngine.MonoBehaviour
 		}
 		file.writeInt( QuestSystem.mapType );
 		file.writeInt( QuestSystem.mapID );
-		file.writeFloat( ((Component)(pc)).gameObject.transform.position.x );
-		file.writeFloat( ((Component)(pc)).gameObject.transform.position.y );
-		file.writeFloat( ((Component)(pc)).gameObject.transform.position.z );
+		file.writeFloat(pc.gameObject.transform.position.x );
+		file.writeFloat(pc.gameObject.transform.position.y );
+		file.writeFloat(pc.gameObject.transform.position.z );
 		pc.components.savePlayer( file );
 		global::UnityScript.Lang.Array links = UUssableLink.getLinks();
 		file.writeInt( links.length );
@@ -628,7 +628,7 @@ public class Persistenciator : global::UnityEngine.MonoBehaviour
 				stats.pWn3dUnlocked = file.readBoolean();
 				stats.pWn3dDiedTimesCurrent = file.readInt();
 				stats.couchPotatoeUnlocked = file.readBoolean();
-				couchTime_ms = (float) file.readInt();
+				couchTime_ms = file.readInt();
 				stats.couchPotatoeTimePlayingCurrent = couchTime_ms / 1000f;
 				stats.speedyMcSpeederUnlocked = file.readBoolean();
 				stats.levelUpUnlocked = file.readBoolean();

@@ -958,7 +958,7 @@ public class PlayerController : MonoBehaviour
         if(needsRefreshCustomization) // if player was another body, need to refresh mesh members.
         {
 
-            CharacterEquiper equiper = (CharacterEquiper)((CharacterAnimator)animator).getAnimator().GetComponentInChildren(typeof(CharacterEquiper));
+            CharacterEquiper equiper = (CharacterEquiper)animator.getAnimator().GetComponentInChildren(typeof(CharacterEquiper));
 
             // This returns without clearing the flag, so the refresh is retried each frame until
             // an equipper exists under the animator.
@@ -1065,7 +1065,7 @@ public class PlayerController : MonoBehaviour
             ItemBehaviour itemBehaviour = (ItemBehaviour)itemColliding.GetComponent(typeof(ItemBehaviour));
 
             // Only gold is collected by walking over it. Other items are picked up elsewhere.
-            if(((Ussable)itemBehaviour.item).getType() == UssableTypes.GOLD)
+            if(itemBehaviour.item.getType() == UssableTypes.GOLD)
                 entityMain.PickupItem(itemColliding);
         }
 
@@ -1082,7 +1082,7 @@ public class PlayerController : MonoBehaviour
             
             CheckLevelUp();
 
-            ((Character)components).Update();
+            components.Update();
 
             if(state == PLAYER_STATE_SHIELD)
             {
@@ -1161,7 +1161,7 @@ public class PlayerController : MonoBehaviour
                 return;
             }
 
-            ShockOn currShock = ((Character)components).GetCurrentShock();
+            ShockOn currShock = components.GetCurrentShock();
 
             // Stun plays its animation except when armored, where the stun is ignored for this
             // frame.
@@ -2115,7 +2115,7 @@ public class PlayerController : MonoBehaviour
         startRaycast.y = entityMain.GetCharacterReference(effect.collidedStartLocation).position.y;
         effect.SetCurrentDirection (startRaycast, endRaycast);
 
-        effect.SetTargetsOnlyFromCharacter ((Character)components);
+        effect.SetTargetsOnlyFromCharacter (components);
         effect.SetOwner(this.gameObject);
         entityMain.SendEffect (effect, components.inventory.GetCurrentWeapon(), knockBack);
 
@@ -2443,10 +2443,10 @@ public class PlayerController : MonoBehaviour
 
         // HP max grows by hpPerLevelIncrement for each level gained. With 25 and 2 levels that is
         // 50, and life is then refilled.
-        incrementHP *= lvlsTotal;        
-		((Character)components).IncreaseLifeMax(incrementHP);      
+        incrementHP *= lvlsTotal;
+		components.IncreaseLifeMax(incrementHP);
 
-		((Character)components).ReplenishLife();    
+		components.ReplenishLife();    
 		directCompanion.IncreaseAtts(lvlsTotal, true);
 		entityMain.DropLevelUpFeedback();
         PlayAnim("LevelUp");
@@ -2665,8 +2665,8 @@ public class PlayerController : MonoBehaviour
             jakeArmorReduction = reduction;
         }else{
             soundArmored = GlobalEffectManager.Get().AttachCommonEffect(CommonEffectsEnum.FINN_ARMOR, new Vector3(0,0,0), transform.Find ("EntityCommonAtts/Character/References/MaskEffectStart"));
-            ((AnimationMachine)animationMachine).animator.gameObject.SetActiveRecursively(false);
-            UnityEngine.Object.Destroy(((AnimationMachine)animationMachine).animator.gameObject);
+            animationMachine.animator.gameObject.SetActiveRecursively(false);
+            UnityEngine.Object.Destroy(animationMachine.animator.gameObject);
             animationMachine.animator = previousAnimator;
             animationMachine.animator.parent = previousAnimator.parent;
 			animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousAnimator, "animation"), typeof(Animation));
@@ -2737,20 +2737,20 @@ public class PlayerController : MonoBehaviour
             // Lady mode counts as airborne, which blocks rolls, swaps and ground attacks.
             this.isOnAir = true;
             previousAnimator = animationMachine.animator;
-            ((Transform)previousAnimator).gameObject.SetActiveRecursively(false);
+            previousAnimator.gameObject.SetActiveRecursively(false);
             ((AnimationMachine)directCompanion.GetComponent(typeof(AnimationMachine))).animator.gameObject.SetActiveRecursively(false);
 
             animationMachine.animator = (Transform)UnityEngine.Object.Instantiate(newAnimator);
             animationMachine.animator.parent = previousAnimator.parent;
             animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(animationMachine.animator, "animation"), typeof(Animation));
             animationMachine.animator.transform.localPosition = new Vector3(0,0,0);
-            animationMachine.animator.transform.localRotation = Quaternion.EulerAngles(0,0,0);        
-            ((Transform)previousAnimator).gameObject.SetActiveRecursively(false);
+            animationMachine.animator.transform.localRotation = Quaternion.EulerAngles(0,0,0);
+            previousAnimator.gameObject.SetActiveRecursively(false);
         }else{
             UnityEngine.Object.Destroy(GlobalEffectManager.Get().AttachCommonEffect(CommonEffectsEnum.LADY, new Vector3(0,0,0), transform.Find ("EntityCommonAtts/Character/References/MaskEffectStart")), 3.0f);
 
-            ((AnimationMachine)animationMachine).animator.gameObject.SetActiveRecursively(false);
-            UnityEngine.Object.Destroy(((AnimationMachine)animationMachine).animator.gameObject);
+            animationMachine.animator.gameObject.SetActiveRecursively(false);
+            UnityEngine.Object.Destroy(animationMachine.animator.gameObject);
             animationMachine.animator = previousAnimator;
             animationMachine.animator.parent = previousAnimator.parent;
 			animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousAnimator, "animation"), typeof(Animation));
@@ -2913,12 +2913,12 @@ public class PlayerController : MonoBehaviour
             animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(animationMachine.animator, "animation"), typeof(Animation));
             animationMachine.animator.transform.localPosition = new Vector3(0,0,0);
             animationMachine.animator.transform.localRotation = Quaternion.EulerAngles(0,0,0);
-            ((Transform)previousAnimator).gameObject.SetActiveRecursively(false);
+            previousAnimator.gameObject.SetActiveRecursively(false);
             UnityEngine.Object.Destroy(soundArmored, 3.0f);
         }else{
             soundArmored = GlobalEffectManager.Get().AttachCommonEffect(CommonEffectsEnum.FINN_ARMOR, new Vector3(0,0,0), transform.Find ("EntityCommonAtts/Character/References/MaskEffectStart"));
-            ((AnimationMachine)animationMachine).animator.gameObject.SetActiveRecursively(false);
-            UnityEngine.Object.Destroy(((AnimationMachine)animationMachine).animator.gameObject);
+            animationMachine.animator.gameObject.SetActiveRecursively(false);
+            UnityEngine.Object.Destroy(animationMachine.animator.gameObject);
             animationMachine.animator = previousAnimator;
             animationMachine.animator.parent = previousAnimator.parent;
 			animationMachine.animations = (Animation)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(previousAnimator, "animation"), typeof(Animation));
@@ -3211,18 +3211,18 @@ public class PlayerController : MonoBehaviour
         {
             string interactuableType = Interactuable.InteractuableType();
             if(interactuableType=="Chest")
-                return (Texture2D)ScrollIconFactory.Instance.chest;
+                return ScrollIconFactory.Instance.chest;
             else if(interactuableType=="Chat")
-                return (Texture2D)ScrollIconFactory.Instance.npcInteract;
+                return ScrollIconFactory.Instance.npcInteract;
             else if(interactuableType=="Portal")
-                return (Texture2D)ScrollIconFactory.Instance.portal;
+                return ScrollIconFactory.Instance.portal;
         }
 
         // The weapon enums index the icon arrays directly, so their order must match the arrays.
         if(IsFinn())
-            return (Texture2D)ScrollIconFactory.Instance.finnWeapons[(int)activeWeapon];
+            return ScrollIconFactory.Instance.finnWeapons[(int)activeWeapon];
         else if(IsJake())
-            return (Texture2D)ScrollIconFactory.Instance.jakeWeapons[(int)activeHand];
+            return ScrollIconFactory.Instance.jakeWeapons[(int)activeHand];
 
         return null;
     }

@@ -80,7 +80,7 @@ public class PlayerInventory
 		for (var i = 0; i < items.length; ++i)
 		{
 			// All items must be learned. An empty list returns true.
-			result = result && ScrollIconFactory.Instance.IsScrollLearned((ItemEnum)(items[i] as ItemBase).itemID);
+			result = result && ScrollIconFactory.Instance.IsScrollLearned((items[i] as ItemBase).itemID);
 		}
 		return result;	
 	}
@@ -128,7 +128,7 @@ public class PlayerInventory
 			
 			//If its scroll, then check master item, if already learned or not
 			if ((int)(items[i] as ItemBase).itemID > (int) ItemEnum.LAST_NONSCROLL_ITEM) 		//scroll
-				button.content.texture = ScrollIconFactory.Instance.GetGuiIcon((ItemEnum)(items[i] as ItemBase).itemID);
+				button.content.texture = ScrollIconFactory.Instance.GetGuiIcon((items[i] as ItemBase).itemID);
 			else
 				button.content.texture = (items[i] as ItemBase).guiIcon;
 			
@@ -508,7 +508,7 @@ public class PlayerInventory
 			// Bag slots with a null or empty title are skipped, so their UI is left unchanged.
 			if ( bagSlots[i] != null && (bagSlots[i].title != null && bagSlots[i].title.Length > 0) ) {
 				us = uinventory.bag.slots[i].createObject(bagSlots[i].title, typeof(UUssable)) as UUssable;
-				us.setItemReference( bagSlots[i] as Ussable );
+				us.setItemReference( bagSlots[i] );
 				uinventory.bag.slots[i].destroyContent();
 				uinventory.bag.slots[i].adquire(us);
 			}

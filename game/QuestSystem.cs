@@ -170,7 +170,7 @@ public class QuestSystem : IScriptable
 		if (QS != null)
 		{
 			QS.enabled = false;
-			(QS.gameObject as GameObject).active = false;
+			QS.gameObject.active = false;
 			MonoBehaviour.Destroy(QS.gameObject);
 			// Clearing statics here also nulls QS, so nothing may call static helpers between this
 			// Awake and this object's Start.
@@ -197,36 +197,36 @@ public class QuestSystem : IScriptable
 		// world 1, level 3 gives 1 << 8 | 3 = 259, which maps to "Fire". Worlds 0 to 2 with levels
 		// 0 to 9 are the only keys present.
 		QuestSystem.scenesNames = new Hashtable();
-		QuestSystem.scenesNames.Add((int)(0), (object)("Garden"));
-		QuestSystem.scenesNames.Add((int)(1), (object)("Garden"));
-		QuestSystem.scenesNames.Add((int)(2), (object)("Garden"));
-		QuestSystem.scenesNames.Add((int)(3), (object)("Garden"));
-		QuestSystem.scenesNames.Add((int)(4), (object)("Garden"));
-		QuestSystem.scenesNames.Add((int)(5), (object)("Garden"));
-		QuestSystem.scenesNames.Add((int)(6), (object)("Garden"));
-		QuestSystem.scenesNames.Add((int)(7), (object)("Garden"));
-		QuestSystem.scenesNames.Add((int)(8), (object)("Garden"));
-		QuestSystem.scenesNames.Add((int)(9), (object)("Garden"));
-		QuestSystem.scenesNames.Add((int)(256), (object)("Fire"));
-		QuestSystem.scenesNames.Add((int)(257), (object)("Fire"));
-		QuestSystem.scenesNames.Add((int)(258), (object)("Fire"));
-		QuestSystem.scenesNames.Add((int)(259), (object)("Fire"));
-		QuestSystem.scenesNames.Add((int)(260), (object)("Fire"));
-		QuestSystem.scenesNames.Add((int)(261), (object)("Fire"));
-		QuestSystem.scenesNames.Add((int)(262), (object)("Fire"));
-		QuestSystem.scenesNames.Add((int)(263), (object)("Fire"));
-		QuestSystem.scenesNames.Add((int)(264), (object)("Fire"));
-		QuestSystem.scenesNames.Add((int)(265), (object)("Fire"));
-		QuestSystem.scenesNames.Add((int)(512), (object)("Dead"));
-		QuestSystem.scenesNames.Add((int)(513), (object)("Dead"));
-		QuestSystem.scenesNames.Add((int)(514), (object)("Dead"));
-		QuestSystem.scenesNames.Add((int)(515), (object)("Dead"));
-		QuestSystem.scenesNames.Add((int)(516), (object)("Dead"));
-		QuestSystem.scenesNames.Add((int)(517), (object)("Dead"));
-		QuestSystem.scenesNames.Add((int)(518), (object)("Dead"));
-		QuestSystem.scenesNames.Add((int)(519), (object)("Dead"));
-		QuestSystem.scenesNames.Add((int)(520), (object)("Dead"));
-		QuestSystem.scenesNames.Add((int)(521), (object)("Dead"));
+		QuestSystem.scenesNames.Add(0, "Garden");
+		QuestSystem.scenesNames.Add(1, "Garden");
+		QuestSystem.scenesNames.Add(2, "Garden");
+		QuestSystem.scenesNames.Add(3, "Garden");
+		QuestSystem.scenesNames.Add(4, "Garden");
+		QuestSystem.scenesNames.Add(5, "Garden");
+		QuestSystem.scenesNames.Add(6, "Garden");
+		QuestSystem.scenesNames.Add(7, "Garden");
+		QuestSystem.scenesNames.Add(8, "Garden");
+		QuestSystem.scenesNames.Add(9, "Garden");
+		QuestSystem.scenesNames.Add(256, "Fire");
+		QuestSystem.scenesNames.Add(257, "Fire");
+		QuestSystem.scenesNames.Add(258, "Fire");
+		QuestSystem.scenesNames.Add(259, "Fire");
+		QuestSystem.scenesNames.Add(260, "Fire");
+		QuestSystem.scenesNames.Add(261, "Fire");
+		QuestSystem.scenesNames.Add(262, "Fire");
+		QuestSystem.scenesNames.Add(263, "Fire");
+		QuestSystem.scenesNames.Add(264, "Fire");
+		QuestSystem.scenesNames.Add(265, "Fire");
+		QuestSystem.scenesNames.Add(512, "Dead");
+		QuestSystem.scenesNames.Add(513, "Dead");
+		QuestSystem.scenesNames.Add(514, "Dead");
+		QuestSystem.scenesNames.Add(515, "Dead");
+		QuestSystem.scenesNames.Add(516, "Dead");
+		QuestSystem.scenesNames.Add(517, "Dead");
+		QuestSystem.scenesNames.Add(518, "Dead");
+		QuestSystem.scenesNames.Add(519, "Dead");
+		QuestSystem.scenesNames.Add(520, "Dead");
+		QuestSystem.scenesNames.Add(521, "Dead");
 		return;
 	}
 	
@@ -250,7 +250,7 @@ public class QuestSystem : IScriptable
 			{
 				if ((bool)EntityManager.getManager() && (Generator.generated || isTown()))
 				{
-					if ((bool)(UGUI.root as UnityEngine.Object))
+					if ((bool)UGUI.root)
 					{
 						this.realStartLevel();
 					}
@@ -461,7 +461,7 @@ public class QuestSystem : IScriptable
 		// Entity index 1 is cloned as the companion template, placed at a fixed spot and detached
 		// from any parent.
 		int positionEid = 1;
-		GameObject guide = (this.entities[positionEid] as EntityMain).gameObject;
+		GameObject guide = this.entities[positionEid].gameObject;
 		GameObject go = (MonoBehaviour.Instantiate(guide) as GameObject);
 		go.transform.parent = null;
 		go.transform.position = new Vector3(9.7f, 0.1f, 7.3f);
@@ -475,9 +475,9 @@ public class QuestSystem : IScriptable
 		int[] args;
 		// Property option 1 gives the clone tag 1000, so quest scripts can find it with
 		// getEntityByTag(1000); option 3 with value 2 makes it keep working with the player.
-		args = ((int[])(new int[] { (int)(1), (int)(1000) }));
+		args = (new int[] { 1, 1000 });
 		this.setEntityProperty(((go.GetComponent(typeof(EntityMain))) as EntityMain), args);
-		args = ((int[])(new int[] { (int)(3), (int)(2) }));
+		args = (new int[] { 3, 2 });
 		this.setEntityProperty(((go.GetComponent(typeof(EntityMain))) as EntityMain), args);
 		Symeria companion = (go.GetComponent(typeof(Symeria)) as Symeria);
 		companion.workingWithPlayer = true;
@@ -623,12 +623,12 @@ public class QuestSystem : IScriptable
 			{
 				// Condition 20: true once the dialogue box is hidden and this script has no queued
 				// dialogues.
-				result = (!(this.questDialog as UGUIObject).gameObject.active && script.dialogsToShow.Count == 0);
+				result = (!questDialog.gameObject.active && script.dialogsToShow.Count == 0);
 				break;
 			}
 			case 21:
 			{
-				result = !(guiRefresher.getGuiRefresher().questText.parent as UGUIObject).gameObject.active;
+				result = !guiRefresher.getGuiRefresher().questText.parent.gameObject.active;
 				break;
 			}
 			case 22:
@@ -830,11 +830,11 @@ public class QuestSystem : IScriptable
 				// entities[id].
 				if (spawnEid == QuestSystem.EID_PLAYER)
 				{
-					originator = (PlayerController.getPlayer() as GameObject);
+					originator = PlayerController.getPlayer();
 				}
 				else
 				{
-					originator = (this.entities[spawnEid] as EntityMain).gameObject;
+					originator = this.entities[spawnEid].gameObject;
 				}
 				Vector3 positionToSpawn = new Vector3((float)(@params[2]) / 10, (float)(@params[3]) / 10, (float)(@params[4]) / 10);
 				EntityPositionFix mecanicsSSFix = (originator.GetComponent(typeof(EntityPositionFix)) as EntityPositionFix);
@@ -879,7 +879,7 @@ public class QuestSystem : IScriptable
 				}
 				else
 				{
-					this.spawnEntityOnRoom(script, (this.entities[spawnEid] as EntityMain).gameObject, (eRoomType)@params[2]);
+					this.spawnEntityOnRoom(script, this.entities[spawnEid].gameObject, (eRoomType)@params[2]);
 				}
 				break;
 			}
@@ -927,11 +927,11 @@ public class QuestSystem : IScriptable
 						GameObject go = null;
 						if (spawnEid == QuestSystem.EID_PLAYER)
 						{
-							go = (PlayerController.getPlayer() as GameObject);
+							go = PlayerController.getPlayer();
 						}
 						else
 						{
-							go = (this.entities[spawnEid] as EntityMain).gameObject;
+							go = this.entities[spawnEid].gameObject;
 						}
 						if (spawnEid == QuestSystem.EID_PLAYER)
 						{
@@ -1053,24 +1053,24 @@ public class QuestSystem : IScriptable
 					GameObject originator = null;
 					if (spawnEid == QuestSystem.EID_PLAYER)
 					{
-						originator = (PlayerController.getPlayer() as GameObject);
+						originator = PlayerController.getPlayer();
 					}
 					else
 					{
-						originator = (this.entities[spawnEid] as EntityMain).gameObject;
+						originator = this.entities[spawnEid].gameObject;
 					}
 					// The player is parented to the entity manager only while the room positions
 					// it, then detached again below.
-					if (originator == PlayerController.getPlayer() as Object)
+					if (originator == PlayerController.getPlayer())
 					{
 						script.lastSpawnEntity = originator;
-						script.lastSpawnEntity.transform.parent = (EntityManager.getManager() as EntityManager).transform;
+						script.lastSpawnEntity.transform.parent = EntityManager.getManager().transform;
 						CompanionManager.respawnCompanions();
 					}
 					else
 					{
 						script.lastSpawnEntity = (MonoBehaviour.Instantiate(originator, new Vector3(0, 0, 0), Quaternion.identity) as GameObject);
-						script.lastSpawnEntity.transform.parent = (EntityManager.getManager() as EntityManager).transform;
+						script.lastSpawnEntity.transform.parent = EntityManager.getManager().transform;
 						// Entities placed in rooms face 45 degrees less than portal-spawned ones.
 						float desiredRotation = QuestSystem.PORTAL_ROTATION - 45 + (!script.lastSpawnEntity.transform.parent ? 0 : script.lastSpawnEntity.transform.parent.rotation.eulerAngles.y);
 						Quaternion rotation = script.lastSpawnEntity.transform.rotation;
@@ -1080,7 +1080,7 @@ public class QuestSystem : IScriptable
 						script.lastSpawnEntity.transform.rotation = rotation;
 					}
 					rooms[proom].positionEntity(script.lastSpawnEntity);
-					if (originator == (PlayerController.getPlayer() as Object))
+					if (originator == PlayerController.getPlayer())
 					{
 						script.lastSpawnEntity.transform.parent = null;
 					}
@@ -1216,12 +1216,12 @@ public class QuestSystem : IScriptable
 			case 35:
 			{
 				EntityMain signedEntity = this.getEntityByTag(@params[1]);
-				signedEntity.turnOnSign(@params[2], (this.signPrefab[@params[2]] as Component).gameObject);
+				signedEntity.turnOnSign(@params[2], this.signPrefab[@params[2]].gameObject);
 				break;
 			}
 			case 36:
 			{
-				((script.lastSpawnEntity.GetComponent(typeof(EntityMain))) as EntityMain).turnOnSign(@params[1], (this.signPrefab[@params[1]] as Component).gameObject);
+				((script.lastSpawnEntity.GetComponent(typeof(EntityMain))) as EntityMain).turnOnSign(@params[1], this.signPrefab[@params[1]].gameObject);
 				break;
 			}
 			case 37:
@@ -1378,7 +1378,7 @@ public class QuestSystem : IScriptable
 			case 49:
 			{
 				EntityMain target = this.getEntityByTag(@params[1]);
-				target.gameObject.transform.parent = (EntityManager.getManager() as EntityManager).gameObject.transform;
+				target.gameObject.transform.parent = EntityManager.getManager().gameObject.transform;
 				break;
 			}
 			case 50:
@@ -1845,7 +1845,7 @@ public class QuestSystem : IScriptable
 			}
 			case 87:
 			{
-				GameObject player = PlayerController.getPlayer() as GameObject;
+				GameObject player = PlayerController.getPlayer();
 				if ((bool)player)
 				{
 					script.questSpawnPortals.at.world = QuestSystem.mapType;
@@ -2008,12 +2008,12 @@ public class QuestSystem : IScriptable
 					// looks for free space near the stored x and z.
 					if (po.inRoomId != eRoomType.NONE_ROOM)
 					{
-						originator = this.spawnEntityOnRoom(script, (this.entities[positionEid] as EntityMain).gameObject, po.inRoomId);
-						spawned = originator != (UnityEngine.Object)null;
+						originator = this.spawnEntityOnRoom(script, this.entities[positionEid].gameObject, po.inRoomId);
+						spawned = originator != null;
 					}
 					else
 					{
-						GameObject guide = (this.entities[positionEid] as EntityMain).gameObject;
+						GameObject guide = this.entities[positionEid].gameObject;
 						EntityMain emGuide = (guide.GetComponent(typeof(EntityMain)) as EntityMain);
 						float collisionRadius = (emGuide.GetCollisionAreaRadius() != 0 ? emGuide.GetCollisionAreaRadius() : 2);
 						Vector3 finalPos = AreaScript.getLocation(new Vector3(po.inX, 0, po.inZ), emGuide.GetCollisionAreaRadius(), emGuide.GetCollisionAreaHeight(), emGuide.GetCollisionAreaStepOffset(), emGuide.GetCollisionAreaCenter());
@@ -2115,7 +2115,7 @@ public class QuestSystem : IScriptable
 			// The dialogue box is created once and reused across levels, hidden and anchored to
 			// the UI root.
 			this.questDialog = (((UnityEngine.Object)UnityEngine.Object.Instantiate(this.questDialogPrefab)) as GameObject).GetComponent(typeof(UToolTip)) as UToolTip;
-			(UGUI.root as UGUIObject).addChild(this.questDialog);
+			UGUI.root.addChild(this.questDialog);
 			this.questDialog.gameObject.SetActive(false);
 			this.questDialog.anchor.anchoredTo = UGUI.root;
 		}
@@ -2127,7 +2127,7 @@ public class QuestSystem : IScriptable
 			// 0.866.
 			if (this.playerToTag > 0)
 			{
-				GameObject playerGo = ((UnityEngine.GameObject)(PlayerController.getPlayer())).gameObject;
+				GameObject playerGo = PlayerController.getPlayer().gameObject;
 				EntityMain playerEM = ((EntityMain)playerGo.GetComponent(typeof(EntityMain)));
 				EntityMain enteratorEntity = this.getEntityByTag(this.playerToTag);
 				if (enteratorEntity)
@@ -2152,7 +2152,7 @@ public class QuestSystem : IScriptable
 			// not acted on in this method.
 			if (!bst && this.playerToRoomId == eRoomType.NONE_ROOM)
 			{
-				GameObject playerGo = ((UnityEngine.GameObject)(PlayerController.getPlayer())).gameObject;
+				GameObject playerGo = PlayerController.getPlayer().gameObject;
 				EntityMain playerEM = ((EntityMain)playerGo.GetComponent(typeof(EntityMain)));
 				float addY = 0;
 				if (this.playerFromSky)
@@ -2286,15 +2286,15 @@ public class QuestSystem : IScriptable
 		if (spawnroom != null)
 		{
 			int i;
-			if ((e as Object) == (PlayerController.getPlayer() as Object))
+			if (e == PlayerController.getPlayer())
 			{
 				retorno = e;
-				retorno.transform.parent = (EntityManager.getManager() as EntityManager).transform;
+				retorno.transform.parent = EntityManager.getManager().transform;
 			}
 			else
 			{
 				retorno = (MonoBehaviour.Instantiate(e, new Vector3(0, 0, 0), Quaternion.identity) as GameObject);
-				retorno.transform.parent = (EntityManager.getManager() as EntityManager).transform;
+				retorno.transform.parent = EntityManager.getManager().transform;
 				float desiredRotation = QuestSystem.PORTAL_ROTATION - 45 + (!retorno.transform.parent ? 0 : retorno.transform.parent.rotation.eulerAngles.y);
 				Quaternion rotation = retorno.transform.rotation;
 				Vector3 euler = rotation.eulerAngles;
@@ -2303,7 +2303,7 @@ public class QuestSystem : IScriptable
 				retorno.transform.rotation = rotation;
 			}
 			// Portals use the room's teleport position, other entities the normal entity position.
-			if ((retorno.GetComponent(typeof(NeutralPortalBehaviour)) as NeutralPortalBehaviour) != (UnityEngine.Object)null)
+			if ((retorno.GetComponent(typeof(NeutralPortalBehaviour)) as NeutralPortalBehaviour) != null)
 			{
 				spawnroom.positionTelep(retorno);
 			}
@@ -2311,7 +2311,7 @@ public class QuestSystem : IScriptable
 			{
 				spawnroom.positionEntity(retorno);
 			}
-			if ((e as Object) == (PlayerController.getPlayer() as Object))
+			if (e == PlayerController.getPlayer())
 			{
 				retorno.transform.parent = null;
 				CompanionManager.respawnCompanions();

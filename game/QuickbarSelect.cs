@@ -98,8 +98,8 @@ public class QuickbarSelect : U9Grid
 		// Destroys buttons left from an earlier opening before the lists are refilled.
 		hideOptions();
 		ussableLink = ugui;
-		Item[]  inventory = ((Item[])(PlayerInventory.getInventory().bagSlots));
-        Spell[] availableSpells = ((Spell[])(PlayerInventory.getInventory().spells));
+		Item[]  inventory = PlayerInventory.getInventory().bagSlots;
+        Spell[] availableSpells = PlayerInventory.getInventory().spells;
 		UButton 	btn = null;
 		USprite 	background = null;
 		

@@ -5,6 +5,6 @@ using UnityEngine;
 /// </summary>
 public class RangeHalf {
 	public static float GetRandomVal(int max){
-		return Random.Range(max * 0.5f, (float)max);
+		return Random.Range(max * 0.5f, max);
 	}
 }

@@ -51,7 +51,7 @@ public class SceneLoader : MonoBehaviour
 		{
 			// Multiplying by length - 1 makes the last tip almost never chosen; with one tip the
 			// index is always 0.
-			int num2 = (int)(UnityEngine.Random.value * (float)(Extensions.get_length(tips) - 1));
+			int num2 = (int)(UnityEngine.Random.value * (Extensions.get_length(tips) - 1));
 			if (Extensions.get_length(tips) > 0)
 			{
 				tipLabel.setText(TextManager.Get().Text(tips[num2]));
@@ -84,7 +84,7 @@ public class SceneLoader : MonoBehaviour
 			loaderGui.enabled = true;
 			// Example: on a 1800-pixel screen with rootScale.x 1, x scale becomes 2, relative to a
 			// 900-pixel width.
-			float num = 1 / loaderGui.rootScale.x * ((float)Screen.width / 900f);
+			float num = 1 / loaderGui.rootScale.x * (Screen.width / 900f);
 			Vector3 localScale = loaderGui.transform.localScale;
 			localScale.x = num;
 			loaderGui.transform.localScale = localScale;

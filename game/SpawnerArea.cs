@@ -16,14 +16,14 @@ public class SpawnerArea : UnityEngine.MonoBehaviour
     /// </summary>
     public virtual void Start()
     {
-        areaApparition = ((UnityEngine.Component)this).transform.Find("AreaApparition");
+        areaApparition = this.transform.Find("AreaApparition");
         // Set spawn volume size. It can be a cube or sphere beacuse the entities are spawned in a circle
         if (!(areaApparition.lossyScale.x <= areaApparition.lossyScale.z))
             areaApparitionSize = areaApparition.lossyScale.x;
         else
             areaApparitionSize = areaApparition.lossyScale.z;
         UnityEngine.MonoBehaviour.print(RuntimeServices.op_Addition("areaApparitionSize: ", areaApparitionSize));
-        areaTrigger = ((UnityEngine.Component)this).transform.Find("AreaTrigger");
+        areaTrigger = this.transform.Find("AreaTrigger");
         if (!(areaTrigger.lossyScale.x <= areaTrigger.lossyScale.z))
             areaTriggerSize = areaTrigger.lossyScale.x;
         else

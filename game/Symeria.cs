@@ -1311,7 +1311,7 @@ public class Symeria : MonoBehaviour
             +
             (maxSpeedToGetBackClose - originalSpeed)
             *
-            ((float) gotoPlaceIndexCurrentNew - (float) gotoPlaceIndexCurrent)
+            (gotoPlaceIndexCurrentNew - (float) gotoPlaceIndexCurrent)
             /
             (gotoPlaces.length - 1)
         );
@@ -1526,7 +1526,7 @@ public class Symeria : MonoBehaviour
     /// </summary>
     public virtual void Teleport(bool dropDissapearEffect)
     {
-        ((GameObject) gameObject).active = true;
+        gameObject.active = true;
 
         if (workingWithPlayer)
         {

@@ -102,7 +102,7 @@ public class ToonGUI : UEventHandler
 	public virtual	void createCharacter()
 	{
         // The player object is made when the menu starts; StartGame reads its PlayerController.
-        player  = ((GameObject)(Instantiate(((GameObject)(playerPrefab)), Vector3.zero, Quaternion.identity)));
+        player  = ((GameObject)(Instantiate(playerPrefab, Vector3.zero, Quaternion.identity)));
 		player.transform.localPosition = Vector3.zero;
     }
 	

@@ -45,13 +45,13 @@ public class UBag : UGUIObject
 				//3 | 4 |
                 if(row == 0)
 				{
-					slot.anchor.anchoredTo = ((UGUIObject)(slots[(column + (row * columns))-1]));
+					slot.anchor.anchoredTo = slots[(column + (row * columns)) - 1];
 					slot.anchor.anchorX = 1;
 					slot.offset.x = horizontalPadding;
 				}
 				else
 				{
-					slot.anchor.anchoredTo = ((UGUIObject)(slots[(column + ((row-1) * columns))]));
+					slot.anchor.anchoredTo = slots[(column + ((row - 1) * columns))];
 					slot.anchor.anchorY = 1;
 					slot.offset.y = verticalPadding;
 				}

@@ -48,7 +48,7 @@ public class UCommerce : UGUIObject
 	{
 		this.currentMerchant = fromMerchant;
 		this.stock.Clear();
-		for (int i = 0; i < UnityScript.Lang.Extensions.get_length(((System.Array)(newStock))); i++)
+		for (int i = 0; i < UnityScript.Lang.Extensions.get_length(newStock); i++)
 		{
 			this.stock.Push(((WorldItem)(newStock[i].GetComponent(typeof(WorldItem)))).item);
 		}
@@ -60,7 +60,7 @@ public class UCommerce : UGUIObject
 	/// </summary>
 	public virtual  void RefreshStock()
 	{
-		for (int i = 0; i < UnityScript.Lang.Extensions.get_length(((System.Array)(this.items))); i++)
+		for (int i = 0; i < UnityScript.Lang.Extensions.get_length(this.items); i++)
 		{
 			this.items[i].destroy();
 		}
@@ -79,7 +79,7 @@ public class UCommerce : UGUIObject
 			base.addChild(itemGo);
 			// Items fill columns two at a time: even indices go on the top row, odd on the bottom.
 			// Item 5 sits in column 2, bottom row, at (185, 165).
-			itemGo.offset = new UnityEngine.Vector2(25 + UnityEngine.Mathf.Floor(((float)(i / 2))) * 80, ((float)(85 + (i & 1) * 80)));
+			itemGo.offset = new UnityEngine.Vector2(25 + UnityEngine.Mathf.Floor(i / 2) * 80, 85 + (i & 1) * 80);
 			itemGo.anchor.anchoredTo = this.itemsAnchoredTo;
 			itemGo.itemRef = currSlot;
 			itemGo.idle.texture = ScrollIconFactory.Instance.GetGuiIcon(currSlot.itemID);
@@ -91,7 +91,7 @@ public class UCommerce : UGUIObject
 	public override  void update(UnityEngine.Vector3 tPosition, UnityEngine.Vector3 tScale)
 	{
 		base.update(tPosition, tScale);
-		((UnityEngine.Behaviour)(this.itemThumb)).enabled = false;
+		this.itemThumb.enabled = false;
 		// Eases toward the target by a fifth of the remaining gap per update; closed slides to
 		// -333, open slides back to 0.
 		if (this.closed && this.offset.y > -333)
@@ -110,7 +110,7 @@ public class UCommerce : UGUIObject
 		if (this.messageOnNextUpdate)
 		{
 			this.messageOnNextUpdate = false;
-			UPopChoice.Get().Show(Commerce.Get().insufficientGoldMessage, ((Boo.Lang.ICallable)(new DelegateCallable(this.Done))), true);
+			UPopChoice.Get().Show(Commerce.Get().insufficientGoldMessage, new DelegateCallable(this.Done), true);
 		}
 		if (!(UnityEngine.Application.isPlaying) || this.closed)
 		{
@@ -174,11 +174,11 @@ public class UCommerce : UGUIObject
 				this.cursorIndex = this.cursorIndex + 1;
 			}
 		}
-		for (int i = 0; i < UnityScript.Lang.Extensions.get_length(((System.Array)(this.items))); i++)
+		for (int i = 0; i < UnityScript.Lang.Extensions.get_length(this.items); i++)
 		{
 			this.items[i].hardHover = (this.cursorIndex * 2 + this.vIndex == i);
 		}
-		if (UnityScript.Lang.Extensions.get_length(((System.Array)(this.items))) > 0)
+		if (UnityScript.Lang.Extensions.get_length(this.items) > 0)
 		{
 			// Cost, thumbnail and button colour are refreshed only when the selection changes, not
 			// every update, or when the stock is rebuilt.
@@ -224,7 +224,7 @@ public class UCommerce : UGUIObject
 		}
 		this.oldIndex = this.cursorIndex;
 		this.oldVIndex = this.vIndex;
-		((UnityEngine.Behaviour)(this.itemThumb)).enabled = true;
+		this.itemThumb.enabled = true;
 	}
 	/// <summary>
 	/// Charges the player for the selected slot and hands the item over, or plays the

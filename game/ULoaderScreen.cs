@@ -26,7 +26,7 @@ public class ULoaderScreen : UGUIObject
 			// The minimap is redrawn once the loading screen hides.
 			if (this.timer < 0 || Persistance.DEV_MODE)
 			{
-				((UnityEngine.Behaviour)(this)).enabled = false;
+				this.enabled = false;
 				MiniMap.forceRedraw();
 			}
 		}
@@ -37,12 +37,12 @@ public class ULoaderScreen : UGUIObject
 	public override  void Show()
 	{
 		this.timer = 5;
-		((UnityEngine.Behaviour)(this)).enabled = true;
-		for (int i = 0; i < UnityScript.Lang.Extensions.get_length(((System.Array)(this.worlds))); i++)
+		this.enabled = true;
+		for (int i = 0; i < UnityScript.Lang.Extensions.get_length(this.worlds); i++)
 		{
-			((UnityEngine.Behaviour)(this.worlds[i])).enabled = false;
+			this.worlds[i].enabled = false;
 		}
-		((UnityEngine.Behaviour)(this.worlds[QuestSystem.mapType])).enabled = true;
-		((ULoaderWorld)(this.worlds[QuestSystem.mapType])).Show();
+		this.worlds[QuestSystem.mapType].enabled = true;
+		this.worlds[QuestSystem.mapType].Show();
 	}
 }

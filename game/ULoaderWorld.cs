@@ -16,10 +16,10 @@ public class ULoaderWorld : USprite
 	}
 	public override  void Show()
 	{
-		for (int i = 0; i < UnityScript.Lang.Extensions.get_length(((System.Array)(this.levels))); i++)
+		for (int i = 0; i < UnityScript.Lang.Extensions.get_length(this.levels); i++)
 		{
-			((UnityEngine.Behaviour)(this.levels[i])).enabled = false;
+			this.levels[i].enabled = false;
 		}
-		((UnityEngine.Behaviour)(this.levels[QuestSystem.mapID])).enabled = true;
+		this.levels[QuestSystem.mapID].enabled = true;
 	}
 }

@@ -24,7 +24,7 @@ public class UPopChoice : USprite
 		if (self == null)
 		{
 			// Falls back to searching the GUI hierarchy when initialize has not run yet.
-			self = ((UPopChoice)(((UnityEngine.Component)(GUIRefresh.Get())).GetComponentInChildren(typeof(UPopChoice))));
+			self = ((UPopChoice)(GUIRefresh.Get().GetComponentInChildren(typeof(UPopChoice))));
 		}
 		return self;
 	}
@@ -81,14 +81,14 @@ public class UPopChoice : USprite
 	public virtual  void Hide()
 	{
 		UGUI.root.hasFocus = false;
-		((UnityEngine.Behaviour)(this)).enabled = false;
+		this.enabled = false;
 		this.shouldHide = false;
 		this.popUpActive = false;
 	}
 	public virtual  void SetGold(string gold)
 	{
 		this.goldLabel.setText(gold);
-		((UnityEngine.Behaviour)(this.goldSprite)).enabled = !(UnityScript.Lang.Extensions.get_length(gold) == 0);
+		this.goldSprite.enabled = !(UnityScript.Lang.Extensions.get_length(gold) == 0);
 	}
 	/// <summary>
 	/// Saves the player's current invisibility in previousInvisibleState before forcing it on. Also
@@ -103,7 +103,7 @@ public class UPopChoice : USprite
 		UGUI.root.hasFocus = true;
 		this.popUpActive = true;
 		this.textLabel.setText(text);
-		((UnityEngine.Behaviour)(this)).enabled = true;
+		this.enabled = true;
 		this.callback = positiveCallback;
 		this.negativeCallback = null;
 		this.singleChoice = singleChoice;
@@ -111,12 +111,12 @@ public class UPopChoice : USprite
 		{
 			// With one button, OK moves to where Cancel would be and Cancel is hidden.
 			this.buttonOk.anchor.anchorX = 0.85f;
-			((UnityEngine.Behaviour)(this.buttonCancel)).enabled = false;
+			this.buttonCancel.enabled = false;
 		}
 		else
 		{
 			this.buttonOk.anchor.anchorX = 0.64f;
-			((UnityEngine.Behaviour)(this.buttonCancel)).enabled = true;
+			this.buttonCancel.enabled = true;
 		}
 	}
 	public virtual  void SetPopUpActive(bool isActive)
@@ -134,6 +134,6 @@ public class UPopChoice : USprite
 	}
 	public virtual  void Show(string text)
 	{
-		this.Show(text, ((Boo.Lang.ICallable)(new DelegateCallable(this.NoFunc))), false);
+		this.Show(text, new DelegateCallable(this.NoFunc), false);
 	}
 }

@@ -16,7 +16,7 @@ public class USpritePerWorld : USprite
 		if (QuestSystem.mapType != this.lastWorld)
 		{
 			this.lastWorld = QuestSystem.mapType;
-			if (QuestSystem.mapType >= 0 && QuestSystem.mapType < ((System.Array)(this.textures)).Length)
+			if (QuestSystem.mapType >= 0 && QuestSystem.mapType < this.textures.Length)
 			{
 				this.sprite.texture = this.textures[QuestSystem.mapType];
 			}

@@ -40,7 +40,7 @@ public class UStory : UGUIObject
 	public override  void Awake()
 	{
 		self = this;
-		((UnityEngine.Behaviour)(this)).enabled = false;
+		this.enabled = false;
 	}
 	public override  void update(UnityEngine.Vector3 tPosition, UnityEngine.Vector3 tScale)
 	{
@@ -55,11 +55,11 @@ public class UStory : UGUIObject
 		}
 		// A page ends when its voice clip is within 0.1 s of finishing, when a silent page's timer
 		// runs out, or at once in DEV_MODE.
-		if ((this.currentSound != null && this.currentSound.time > this.currentSound.clip.length - 0.1f) || Persistance.DEV_MODE || (this.index < UnityScript.Lang.Extensions.get_length(((System.Array)(this.dialogs))) && this.dialogs[this.index].voice == SoundLibrary.None && !(this.timer > 0)))
+		if ((this.currentSound != null && this.currentSound.time > this.currentSound.clip.length - 0.1f) || Persistance.DEV_MODE || (this.index < UnityScript.Lang.Extensions.get_length(this.dialogs) && this.dialogs[this.index].voice == SoundLibrary.None && !(this.timer > 0)))
 		{
 			// When the next page uses the same image, it is shown without a fade; otherwise the
 			// screen fades out first.
-			if (this.index + 1 < UnityScript.Lang.Extensions.get_length(((System.Array)(this.dialogs))) && this.background.sprite.texture == this.dialogs[this.index + 1].image)
+			if (this.index + 1 < UnityScript.Lang.Extensions.get_length(this.dialogs) && this.background.sprite.texture == this.dialogs[this.index + 1].image)
 			{
 				this.NextDialog();
 			}
@@ -96,7 +96,7 @@ public class UStory : UGUIObject
 	public virtual  void NextDialog()
 	{
 		this.index++;
-		if (this.index < UnityScript.Lang.Extensions.get_length(((System.Array)(this.dialogs))))
+		if (this.index < UnityScript.Lang.Extensions.get_length(this.dialogs))
 		{
 			this.dialog_label.setText(this.dialogs[this.index].text);
 			this.background.setTexture(this.dialogs[this.index].image);
@@ -131,7 +131,7 @@ public class UStory : UGUIObject
 		}
 		// Starts at -1 so the NextDialog call below shows page 0.
 		this.index = -1;
-		((UnityEngine.Behaviour)(this)).enabled = true;
+		this.enabled = true;
 		this.color = new UnityEngine.Color(0, 0, 0, 1);
 		this.showing = true;
 		this.callback = callback;

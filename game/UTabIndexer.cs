@@ -133,11 +133,11 @@ public class UTabIndexer : UGUIObject
 		}
 		if (this.leftArrow != null)
 		{
-			((UnityEngine.Component)(this.leftArrow)).gameObject.active = this.topIndex > 0;
+			this.leftArrow.gameObject.active = this.topIndex > 0;
 		}
 		if (this.rightArrow != null)
 		{
-			((UnityEngine.Component)(this.rightArrow)).gameObject.active = this.topIndex + this.maxVisible < (this.objectCount + 1) / 2;
+			this.rightArrow.gameObject.active = this.topIndex + this.maxVisible < (this.objectCount + 1) / 2;
 		}
 		// When fewer than eight slots remain from topIndex on, topIndex is pulled back to fill the
 		// view. With 10 items and topIndex 3, 4 remain, so topIndex drops by 2 to 1; it may go
@@ -147,7 +147,7 @@ public class UTabIndexer : UGUIObject
 			int moveLeft = (8 - (this.objectCount - this.topIndex * 2)) / 2;
 			this.topIndex = this.topIndex - moveLeft;
 		}
-		((UnityEngine.Behaviour)(this.thumbail)).enabled = false;
+		this.thumbail.enabled = false;
 		for (int i = 0; i < this.objectCount; i++)
 		{
 			UScroll itemGo;
@@ -164,26 +164,26 @@ public class UTabIndexer : UGUIObject
 				{
 					this.thumbail.setTexture(ScrollIconFactory.Instance.scrollUnknownIcon);
 				}
-				((UnityEngine.Behaviour)(this.thumbail)).enabled = true;
+				this.thumbail.enabled = true;
 			}
-			((UnityEngine.Component)(itemGo)).gameObject.active = i >= this.topIndex * 2 && i < (this.topIndex + this.maxVisible) * 2;
+			itemGo.gameObject.active = i >= this.topIndex * 2 && i < (this.topIndex + this.maxVisible) * 2;
 			// Columns after the window's start are shifted left by topIndex columns of 75 units;
 			// earlier columns keep their unshifted place and are hidden anyway.
-			if (UnityEngine.Mathf.Floor(((float)(i / 2))) > UnityEngine.Mathf.Abs(this.topIndex - 1))
+			if (UnityEngine.Mathf.Floor(i / 2) > UnityEngine.Mathf.Abs(this.topIndex - 1))
 			{
-				UnityEngine.Vector3 shiftedPos = ((UnityEngine.Component)(itemGo)).transform.localPosition;
-				shiftedPos.x = UnityEngine.Mathf.Floor(((float)(i / 2 - this.topIndex))) * 75;
-				((UnityEngine.Component)(itemGo)).transform.localPosition = shiftedPos;
+				UnityEngine.Vector3 shiftedPos = itemGo.transform.localPosition;
+				shiftedPos.x = UnityEngine.Mathf.Floor(i / 2 - this.topIndex) * 75;
+				itemGo.transform.localPosition = shiftedPos;
 			}
 			else
 			{
-				UnityEngine.Vector3 columnPos = ((UnityEngine.Component)(itemGo)).transform.localPosition;
-				columnPos.x = UnityEngine.Mathf.Floor(((float)(i / 2))) * 75;
-				((UnityEngine.Component)(itemGo)).transform.localPosition = columnPos;
+				UnityEngine.Vector3 columnPos = itemGo.transform.localPosition;
+				columnPos.x = UnityEngine.Mathf.Floor(i / 2) * 75;
+				itemGo.transform.localPosition = columnPos;
 			}
-			UnityEngine.Vector3 rowPos = ((UnityEngine.Component)(itemGo)).transform.localPosition;
+			UnityEngine.Vector3 rowPos = itemGo.transform.localPosition;
 			rowPos.y = (i & 1) * 62;
-			((UnityEngine.Component)(itemGo)).transform.localPosition = rowPos;
+			itemGo.transform.localPosition = rowPos;
 		}
 	}
 	public override  void Main()

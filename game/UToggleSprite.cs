@@ -18,7 +18,7 @@ public class UToggleSprite : USprite
 	public virtual  void Toggle()
 	{
 		this.currentIndex++;
-		if (this.currentIndex >= UnityScript.Lang.Extensions.get_length(((System.Array)(this.textures))))
+		if (this.currentIndex >= UnityScript.Lang.Extensions.get_length(this.textures))
 		{
 			this.currentIndex = 0;
 		}

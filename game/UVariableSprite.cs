@@ -11,7 +11,7 @@ public class UVariableSprite : USprite
 	{
 		base.Start();
 		// currentState must be within variations when Start runs; only SetState checks the range.
-		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(this.variations, null) && UnityScript.Lang.Extensions.get_length(((System.Array)(this.variations))) > 0)
+		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(this.variations, null) && UnityScript.Lang.Extensions.get_length(this.variations) > 0)
 		{
 			this.sprite = this.variations[this.currentState];
 		}
@@ -23,7 +23,7 @@ public class UVariableSprite : USprite
 	public virtual  void SetState(int stateNumber)
 	{
 		// Out-of-range or null cases leave the current state unchanged.
-		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(this.variations, null) && stateNumber >= 0 && stateNumber < UnityScript.Lang.Extensions.get_length(((System.Array)(this.variations))))
+		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(this.variations, null) && stateNumber >= 0 && stateNumber < UnityScript.Lang.Extensions.get_length(this.variations))
 		{
 			this.currentState = stateNumber;
 			this.sprite = this.variations[this.currentState];

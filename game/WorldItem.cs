@@ -20,7 +20,7 @@ public class WorldItem : WorldPickupable
 base.Start();
 // Sounds, voices, thumbnail and title come from the prototype, if there is one, and overwrite this
 // instance's item values.
-GameObject proto = (GameObject) (PrefabSndSet.Get().GetProto(gameObject));
+GameObject proto = PrefabSndSet.Get().GetProto(gameObject);
 if (proto) 
 {
     WorldItem itemInstantiator = (WorldItem) (proto.GetComponent(typeof(WorldItem)));

@@ -22,7 +22,7 @@ private static float pickupDistance = 0.6f;
 {
 gameObject.AddComponent(typeof(CombineChildren));
 originalPos = transform.position;
-GameObject proto = (GameObject) (PrefabSndSet.Get().GetProto(gameObject));
+GameObject proto = PrefabSndSet.Get().GetProto(gameObject);
 if (proto) 
 {
     WorldPickupable tempPickupable = (WorldPickupable) (proto.GetComponent(typeof(WorldPickupable)));
