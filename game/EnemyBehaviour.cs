@@ -337,10 +337,10 @@ public class EnemyBehaviour : MonoBehaviour{
 	public virtual void SetState(int newState){
 		
 		switch(newState){
-			case 0:
+			case ENEMY_STATE_START:
 				break;
 	
-			case 1: //Enemigo en estado de espera. Espera hasta que este cerca el player
+			case ENEMY_STATE_WAITING: //Enemigo en estado de espera. Espera hasta que este cerca el player
 				if(entityMain.GetCurrentAnim() != idleAnim){
 					PlayAnim(idleAnim);
 					entityMain.SetAnimTime(Random.Range(0, entityMain.GetCurrentAnimDuration()));
@@ -350,7 +350,7 @@ public class EnemyBehaviour : MonoBehaviour{
 				entityMain.StopGoto();
 				break;
 		
-			case 9: //Muerte de enemigo
+			case ENEMY_STATE_DIE: //Muerte de enemigo
 				// deathAnims must contain at least one entry.
 				PlayAnim(deathAnims[0]);
 				entityMain.StopGoto();
@@ -368,7 +368,7 @@ public class EnemyBehaviour : MonoBehaviour{
 				}
 				break;
 			
-			case 10: //Se quita el object
+			case ENEMY_STATE_DEATH: //Se quita el object
 				// Respawnable enemies are never flagged in Persistance and bosses never reach the
 				// deactivation below; they switch to the boss ending instead.
 				if(!canRespawn){
@@ -386,7 +386,7 @@ public class EnemyBehaviour : MonoBehaviour{
 			
 			//Far States
 
-			case 3: //Estar quieto (mover cabeza quizas). Se queda quieto y observando al player
+			case ENEMY_STATE_FAR_IDLE: //Estar quieto (mover cabeza quizas). Se queda quieto y observando al player
 				
 				if(entityMain.GetCurrentAnim() != idleAnim)
 					PlayAnim(idleAnim);
@@ -400,7 +400,7 @@ public class EnemyBehaviour : MonoBehaviour{
 				
 				break;
 
-			case 4: //Realizar una caminata en sentido de la espalda del enemigo. Vuelve a caminar buscando cierta abertura para ir a ese lado
+			case ENEMY_STATE_FAR_WANDER: //Realizar una caminata en sentido de la espalda del enemigo. Vuelve a caminar buscando cierta abertura para ir a ese lado
 				if(entityMain.GetCurrentAnim() != moveAnim)
 					PlayAnim(moveAnim);
 				SearchFor(GetWanderAngle());
@@ -410,7 +410,7 @@ public class EnemyBehaviour : MonoBehaviour{
 				
 				break;
 
-			case 5: //Realizar una caminata en sentido del enemigo
+			case ENEMY_STATE_FAR_WANDER_BACK: //Realizar una caminata en sentido del enemigo
 				
 				if(entityMain.GetCurrentAnim() != moveAnim)
 					PlayAnim(moveAnim);
@@ -422,7 +422,7 @@ public class EnemyBehaviour : MonoBehaviour{
 				
 				break;
 
-			case 11: //Está quieto
+			case ENEMY_STATE_IDLE: //Está quieto
 				if(entityMain.GetCurrentAnim() != idleAnim){
 					PlayAnim(idleAnim);
 					entityMain.SetAnimTime(Random.Range(0, entityMain.GetCurrentAnimDuration()));
@@ -431,7 +431,7 @@ public class EnemyBehaviour : MonoBehaviour{
 				
 				break;
 
-			case 12: //Wander
+			case ENEMY_STATE_WANDERING:
 				if(entityMain.GetCurrentAnim() != moveAnim)
 					PlayAnim(moveAnim);
 				
@@ -442,7 +442,7 @@ public class EnemyBehaviour : MonoBehaviour{
 				
 				break;
 
-			case 13: //Perseguir target
+			case ENEMY_STATE_CHASING: //Perseguir target
 				Tutorial.Get().ShowAttack();
 				// An invisible player (without a decoy) cannot be chased; the enemy wanders
 				// instead and the rest of the chase setup is skipped.
@@ -462,13 +462,13 @@ public class EnemyBehaviour : MonoBehaviour{
 				break;
 
 			//Attacking
-			case 14: //Atacar/Pegar
+			case ENEMY_STATE_ATTACKING: //Atacar/Pegar
 				
 				entityMain.StopGoto();
 				TurntoCurrentOponent();
 				// Coming back from a hit (previousState is not updated while in HIT) resumes the
 				// same attack animation at its saved time instead of starting a new swing.
-				if(previousState != 14/*ENEMY_STATE_ATTACKING*/ || state != 28/*ENEMY_STATE_HIT*/){
+				if(previousState != ENEMY_STATE_ATTACKING || state != ENEMY_STATE_HIT){
 					tempHitImpacts = false;
 					attackTimeCurrent = 0;
 					
@@ -481,7 +481,7 @@ public class EnemyBehaviour : MonoBehaviour{
 						// The hitting counter moves only on a first entry or when the target
 						// changed; the decrement first keeps the old target's count from staying
 						// one too high.
-						if(state != 14/*ENEMY_STATE_ATTACKING*/ || state == newState && attackedOponent !=currentOponent){
+						if(state != ENEMY_STATE_ATTACKING || state == newState && attackedOponent !=currentOponent){
 							if(state == newState)
 								DecrementEnemiesHitting(attackedOponent);
 							
@@ -515,7 +515,7 @@ public class EnemyBehaviour : MonoBehaviour{
 				break;
 
 
-			case 15: //Estar quieto (mover cabeza quizas). Se queda quieto y observando al player
+			case ENEMY_STATE_ATTACKING_IDLE: //Estar quieto (mover cabeza quizas). Se queda quieto y observando al player
 				
 				if(entityMain.GetCurrentAnim() != idleAnim){
 					PlayAnim(idleAnim);
@@ -525,39 +525,39 @@ public class EnemyBehaviour : MonoBehaviour{
 				
 				TurntoCurrentOponent();
 				
-				if(previousState != 15/*ENEMY_STATE_ATTACKING_IDLE*/)
+				if(previousState != ENEMY_STATE_ATTACKING_IDLE)
 					idleTimeCurrent = 0;
 					
 				idleTimeNext = Random.Range(idleTimeMin, idleTimeMax);
 				
 				break;
 
-			case 16: //Realizar una caminata buscando cierta abertura para ir a ese lado
+			case ENEMY_STATE_ATTACKING_WANDERING: //Realizar una caminata buscando cierta abertura para ir a ese lado
 				
 				if(entityMain.GetCurrentAnim() != moveAnim)
 					PlayAnim(moveAnim);
 				
 				SearchFor(GetWanderAngle());
 				
-				if(previousState != 16/*ENEMY_STATE_ATTACKING_WANDERING*/)
+				if(previousState != ENEMY_STATE_ATTACKING_WANDERING)
 					wanderTimeCurrent = 0;
 					
 				wanderTimeNext = Random.Range(wanderTimeMin, wanderTimeMax);
 				
 				break;
 			
-			case 26: //Dancing
+			case ENEMY_STATE_DANCING:
 				dancingTime = 0;
 				entityMain.StopGoto();
 				if(entityMain.GetCurrentAnim() != "Dance")
 					PlayAnim("Dance");
 				break;
 			
-			case 27://Knocked back
+			case ENEMY_STATE_KNOCKBACK:
 				entityMain.StopGoto();
 				break;
 			
-			case 28://HIT ACTION
+			case ENEMY_STATE_HIT:
 				entityMain.StopGoto();
 				// Picks Hit_A or Hit_B with equal odds; the int overload of Random.Range excludes
 				// 2.
@@ -567,7 +567,7 @@ public class EnemyBehaviour : MonoBehaviour{
 				break;
 			
 			// A boss ended.
-			case 29:
+			case ENEMY_STATE_BOSS_ENDING:
 				DumbCamera.Get().ZoomIn(true);
 				PlayerController.GetPlayerRef().SetState(PlayerController.PLAYER_STATE_DANCE);
 				AudioManager.Get().FadeOffMusic(2.0f, 0.0f, false);
@@ -580,13 +580,13 @@ public class EnemyBehaviour : MonoBehaviour{
 		
 		// HIT is never recorded as previousState, so CalculateNextActionAfterHit returns to the
 		// state the enemy was in before it was hit, even after several hits in a row.
-		if(state != 28/*ENEMY_STATE_HIT*/)
+		if(state != ENEMY_STATE_HIT)
 			previousState = state;
 		
 		// Any move out of ATTACKING releases this enemy's slot on the attacked target; this runs
-		// after the switch, so case 14 still sees the old state when it compares state with
+		// after the switch, so the ATTACKING case still sees the old state when it compares state with
 		// newState.
-		if(state == 14/*ENEMY_STATE_ATTACKING*/ && newState != state)
+		if(state == ENEMY_STATE_ATTACKING && newState != state)
 		{
 			DecrementEnemiesHitting(attackedOponent);
 			attackedOponent = null;
@@ -674,11 +674,11 @@ public class EnemyBehaviour : MonoBehaviour{
 		bool tempWasMoving = isMoving;
 		isMoving = entityMain.IsMoving();
 		
-		if(state == 3/*ENEMY_STATE_FAR_IDLE*/){ 
+		if(state == ENEMY_STATE_FAR_IDLE){ 
 			idleTimeCurrent += Time.deltaTime;
 			if(idleTimeCurrent >= idleTimeNext)
 				CalculateNextActionFromDistance();
-		}else if(state == 11/*ENEMY_STATE_IDLE*/){ 
+		}else if(state == ENEMY_STATE_IDLE){ 
 			idleTimeCurrent += Time.deltaTime;
 			UpdateCurrentOponent();
 			
@@ -690,18 +690,18 @@ public class EnemyBehaviour : MonoBehaviour{
 					CalculateNextActionFromDistance();
 			}
 			
-		}else if(state == 5/*ENEMY_STATE_FAR_WANDER_BACK*/){ 
+		}else if(state == ENEMY_STATE_FAR_WANDER_BACK){ 
 			wanderBackTimeCurrent += Time.deltaTime;
 			if(wanderBackTimeCurrent >= wanderBackTimeNext){
 				CalculateNextActionFromDistance();
 			}
-		}else if(state == 4/*ENEMY_STATE_FAR_WANDER*/ || state == 8/*ENEMY_STATE_CLOSE_WANDER*/){ 
+		}else if(state == ENEMY_STATE_FAR_WANDER || state == ENEMY_STATE_CLOSE_WANDER){ 
 			wanderTimeCurrent += Time.deltaTime;
 			if(wanderTimeCurrent >= wanderTimeNext)
 				CalculateNextActionFromDistance();
 			else if(tempWasMoving && !isMoving)
 				SetState(ENEMY_STATE_FAR_WANDER_BACK);
-		}else if(state == 13/*ENEMY_STATE_CHASING*/){ 
+		}else if(state == ENEMY_STATE_CHASING){ 
 			chasingTimeCurrent += Time.deltaTime;
 			// Chasing gives up after chasingTimeNext seconds or when the player is in the
 			// back-to-wander area, before the attack check.
@@ -721,7 +721,7 @@ public class EnemyBehaviour : MonoBehaviour{
 				}else
 					GotoCurrentOponent();
 			}
-		}else if(state == 14/*ENEMY_STATE_ATTACKING*/){ 
+		}else if(state == ENEMY_STATE_ATTACKING){ 
 			attackingWanderingCurrentRepetitions = 0;
 			attackingIdleCurrentRepetitions = 0;
 			// tempHitImpacts is an object holding a bool; the "is bool" check keeps the cast from
@@ -749,27 +749,27 @@ public class EnemyBehaviour : MonoBehaviour{
 						ResetState();
 				}
 			}
-		}else if(state == 15/*ENEMY_STATE_ATTACKING_IDLE*/){ 
+		}else if(state == ENEMY_STATE_ATTACKING_IDLE){ 
 			idleTimeCurrent += Time.deltaTime;
 			UpdateCurrentOponent();
 			if(idleTimeCurrent >= idleTimeNext)
 				CalculateNextActionFromDistance();
 				
-		}else if(state == 16/*ENEMY_STATE_ATTACKING_WANDERING*/){ 
+		}else if(state == ENEMY_STATE_ATTACKING_WANDERING){ 
 			wanderTimeCurrent += Time.deltaTime;
 			if(wanderTimeCurrent >= wanderTimeNext)
 				CalculateNextActionFromDistance();
 			else if(tempWasMoving && !isMoving)
 				SetState(ENEMY_STATE_FAR_WANDER_BACK);
 				
-		}else if(state == 12/*ENEMY_STATE_WANDERING*/){ 
+		}else if(state == ENEMY_STATE_WANDERING){ 
 			wanderTimeCurrent += Time.deltaTime;
 			if(wanderTimeCurrent >= wanderTimeNext)
 				CalculateNextActionFromDistance();
 			else if(tempWasMoving && !isMoving)
 				SetState(ENEMY_STATE_FAR_WANDER_BACK);
 			
-		}else if(state == 26/*ENEMY_STATE_DANCING*/){ 
+		}else if(state == ENEMY_STATE_DANCING){ 
 			timeToUpdateTurnCurr += Time.deltaTime;
 			dancingTime += Time.deltaTime;
 			// Dancing lasts just over one second. The turn branch at 4 seconds can never be
@@ -782,7 +782,7 @@ public class EnemyBehaviour : MonoBehaviour{
 				timeToUpdateTurnCurr = 0;
 			}
 			
-		}else if(state == 27/*ENEMY_STATE_KNOCKBACK*/){ 
+		}else if(state == ENEMY_STATE_KNOCKBACK){ 
 			Vector3 oldPos = transform.position;
             // Each frame the enemy moves 3*deltaTime of the remaining distance toward the
             // knockback point, e.g. 5% of it at 60 fps.
@@ -824,7 +824,7 @@ public class EnemyBehaviour : MonoBehaviour{
 		}
 		bool forIgnore = false;
 		switch(state){
-			case 9/*ENEMY_STATE_DIE*/:
+			case ENEMY_STATE_DIE:
 				deadTimer += Time.deltaTime;
 				
 				if(!deathActionedFlag)
@@ -860,7 +860,7 @@ public class EnemyBehaviour : MonoBehaviour{
 				
 				break;
 				
-			case 10/*ENEMY_STATE_DEATH*/:
+			case ENEMY_STATE_DEATH:
 				forIgnore = true;
 				break;
 			
@@ -890,9 +890,9 @@ public class EnemyBehaviour : MonoBehaviour{
 			if(prevShock != ShockOn.NONE && prevShock != ShockOn.SPEED_CHANGE)
 				return true;
 			
-			if(state == 26/*ENEMY_STATE_DANCING*/){
+			if(state == ENEMY_STATE_DANCING){
 				return false;
-			}else if(state == 28/*ENEMY_STATE_HIT*/){
+			}else if(state == ENEMY_STATE_HIT){
 				if(entityMain.GetCurrentAnim().Contains("Hit") && !entityMain.CurrentAnimIsPlaying())
 					PlayAnim("Idle");
 				
@@ -952,7 +952,7 @@ public class EnemyBehaviour : MonoBehaviour{
 			if(!PlayerController.GetPlayerRef().components.IsDead())
 				SetState(previousState);
 			else
-				SetState(11/*ENEMY_STATE_IDLE*/);
+				SetState(ENEMY_STATE_IDLE);
 		}
 	}
 	
@@ -961,7 +961,7 @@ public class EnemyBehaviour : MonoBehaviour{
 		{
 			if(!PlayerController.GetPlayerRef().components.IsDead())
 			{
-				SetState(13/*ENEMY_STATE_CHASING*/);
+				SetState(ENEMY_STATE_CHASING);
 			}
 			else
 				SetState(ENEMY_STATE_IDLE);
@@ -975,17 +975,17 @@ public class EnemyBehaviour : MonoBehaviour{
 	public virtual void CalculateNextAction(bool fromClose){
 		
 		if(!CurrentOponentIsCheckable())
-			SetState(3/*ENEMY_STATE_FAR_IDLE*/);
+			SetState(ENEMY_STATE_FAR_IDLE);
 		else if(!fromClose){
 			
 			if(entityMain.PlayerIsInChaseArea())
-				SetState(13/*ENEMY_STATE_CHASING*/);
+				SetState(ENEMY_STATE_CHASING);
 			else if(Random.Range(0, 100) < farIdleChances) //Ojear a fauna (esperar)
-				SetState(3/*ENEMY_STATE_FAR_IDLE*/);
+				SetState(ENEMY_STATE_FAR_IDLE);
 			else if(Random.Range(0, 100) < farWanderChancesIfNotIdle) //Vagar (caminar)
-				SetState(4/*ENEMY_STATE_FAR_WANDER*/);
+				SetState(ENEMY_STATE_FAR_WANDER);
 			else
-				SetState(3/*ENEMY_STATE_FAR_IDLE*/);
+				SetState(ENEMY_STATE_FAR_IDLE);
 				
 				
 		}else
