@@ -1017,17 +1017,17 @@ public class EnemyBehaviour : MonoBehaviour{
 	public virtual float GetWanderAngle(){
 		// Picks a heading uniformly inside an arc of wanderArcSizeTarget degrees centred on the
 		// opponent, e.g. opponent at 90 with arc 180 gives 0..180.
-		float wc = GetAngleWTFromCurrentOponent() - wanderArcSizeTarget * 0.5f + Random.Range(0, wanderArcSizeTarget);
-		wc = GetAngleInRanges(wc);
-		return wc  * Mathf.PI / 180;
+		float wanderAngleWT = GetAngleWTFromCurrentOponent() - wanderArcSizeTarget * 0.5f + Random.Range(0, wanderArcSizeTarget);
+		wanderAngleWT = GetAngleInRanges(wanderAngleWT);
+		return wanderAngleWT  * Mathf.PI / 180;
 	}
 	
 	public virtual float GetWanderAngleBack(){
-		float wc = GetAngleWTFromCurrentOponent() - wanderArcSizeTarget * 0.5f + Random.Range(0, wanderArcSizeTarget);
-		wc = GetAngleInRanges(wc);
+		float wanderAngleWT = GetAngleWTFromCurrentOponent() - wanderArcSizeTarget * 0.5f + Random.Range(0, wanderArcSizeTarget);
+		wanderAngleWT = GetAngleInRanges(wanderAngleWT);
 		// The same arc, turned 180 degrees so the enemy walks away from the opponent.
-		wc = GetAngleInRanges(wc + 180);
-		return wc  * Mathf.PI / 180;
+		wanderAngleWT = GetAngleInRanges(wanderAngleWT + 180);
+		return wanderAngleWT  * Mathf.PI / 180;
 	}
 	
 	/// <summary>
@@ -1262,10 +1262,10 @@ public class EnemyBehaviour : MonoBehaviour{
 		if(bossPageToDrop){
 			GameObject newPage = (GameObject)GameObject.Instantiate(bossPageToDrop, transform.position, Quaternion.identity);
 			// Lifts the page 0.5 above the boss position.
-			float newB = newPage.transform.position.y + 0.5f;
-			Vector3 att = newPage.transform.position;
-			att.y = newB;
-			newPage.transform.position = att;
+			float liftedY = newPage.transform.position.y + 0.5f;
+			Vector3 pagePosition = newPage.transform.position;
+			pagePosition.y = liftedY;
+			newPage.transform.position = pagePosition;
 			
 		}
 		
