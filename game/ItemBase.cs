@@ -4,7 +4,7 @@ using UnityEngine;
 [Serializable]
 public class ItemBase
 {
-	public ItemEnum itemID = 0;
+	public ItemEnum itemID = ItemEnum.Empty;
 	public SoundLibrary soundOnUse;
 	public SoundLibrary Jake_voiceOnUse;
 	public SoundLibrary Finn_voiceOnUse;
@@ -37,120 +37,120 @@ public class ItemBase
 		}
 		// Scrolls always count as used; food reports success through Consume.
 		bool flag = true;
-		switch ((int)itemID)
+		switch (itemID)
 		{
-		case 9:
+		case ItemEnum.PaintWork:
 			((PaintWorkScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(PaintWorkScroll))).Activate(this);
 			break;
-		case 10:
+		case ItemEnum.Mask:
 			((MaskScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(MaskScroll))).Activate(this);
 			break;
-		case 11:
+		case ItemEnum.Marceline:
 			((MarcelineScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(MarcelineScroll))).Activate(this);
 			// These musical scrolls fade the music out and hand their own use sound to the scroll,
 			// so the generic use sound is skipped below.
 			AudioManager.Get().FadeOffMusic(2f, 0f, false);
 			((MarcelineScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(MarcelineScroll))).SetMusic(AudioManager.Get().playSound3D(PlayerController.getPlayer(), soundOnUse));
 			break;
-		case 12:
+		case ItemEnum.SpitBubbles:
 			((SpitBubblesScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(SpitBubblesScroll))).Activate(this);
 			break;
-		case 13:
+		case ItemEnum.Food:
 			((FoodScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(FoodScroll))).Activate(this);
 			break;
-		case 14:
+		case ItemEnum.Wings:
 			((WingsScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(WingsScroll))).Activate(this);
 			break;
-		case 15:
+		case ItemEnum.JakesArmor:
 			((JakesArmorScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(JakesArmorScroll))).Activate(this);
 			break;
-		case 16:
+		case ItemEnum.LadyRainicorn:
 			((LadyRainicornScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(LadyRainicornScroll))).Activate(this);
 			AudioManager.Get().FadeOffMusic(2f, 0f, false);
 			((LadyRainicornScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(LadyRainicornScroll))).SetMusic(AudioManager.Get().playSound3D(PlayerController.getPlayer(), soundOnUse));
 			break;
-		case 17:
+		case ItemEnum.Enemy:
 			((EnemyScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(EnemyScroll))).Activate(this);
 			break;
-		case 18:
+		case ItemEnum.Gold:
 			((GoldScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(GoldScroll))).Activate(this);
 			break;
-		case 19:
+		case ItemEnum.Treasure:
 			((TreasureScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(TreasureScroll))).Activate(this);
 			break;
-		case 20:
+		case ItemEnum.LevelUp:
 			((LevelUpScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(LevelUpScroll))).Activate(this);
 			break;
-		case 21:
+		case ItemEnum.RubberRing:
 			((RubberRingScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(RubberRingScroll))).Activate(this);
 			break;
-		case 22:
+		case ItemEnum.NEPTR:
 			((NEPTRScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(NEPTRScroll))).Activate(this);
 			AudioManager.Get().FadeOffMusic(2f, 0f, false);
 			((NEPTRScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(NEPTRScroll))).SetMusic(AudioManager.Get().playSound3D(PlayerController.getPlayer(), soundOnUse));
 			break;
-		case 23:
+		case ItemEnum.KnivesRain:
 			((KnivesRainScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(KnivesRainScroll))).Activate(this);
 			break;
-		case 24:
+		case ItemEnum.PartyGodWish:
 			((PartyGodWishScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(PartyGodWishScroll))).Activate(this);
 			AudioManager.Get().FadeOffMusic(2f, 0f, false);
 			((PartyGodWishScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(PartyGodWishScroll))).SetMusic(AudioManager.Get().playSound3D(PlayerController.getPlayer(), soundOnUse));
 			break;
-		case 25:
+		case ItemEnum.Randomizer:
 			((RandomizerScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(RandomizerScroll))).Activate(this);
 			break;
 		default:
 			// IDs 26 to 30 are scrolls; any other unlisted ID does nothing but is still
 			// removed as used.
-			switch ((int)itemID)
+			switch (itemID)
 			{
-			case 27:
+			case ItemEnum.NinjaStar:
 				((NinjaStarScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(NinjaStarScroll))).Activate(this);
 				break;
-			case 26:
+			case ItemEnum.Stills:
 				((StillsScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(StillsScroll))).Activate(this);
 				break;
-			case 28:
+			case ItemEnum.MapPiece:
 				((MapPieceScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(MapPieceScroll))).Activate(this);
 				break;
-			case 29:
+			case ItemEnum.WarElephant:
 				((WarElephantScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(WarElephantScroll))).Activate(this);
 				break;
-			case 30:
+			case ItemEnum.Shadowcery:
 				((ShadowceryScroll)PlayerController.getPlayer().transform.Find("Spells/Scrolls").GetComponent(typeof(ShadowceryScroll))).Activate(this);
 				break;
 			}
 			break;
-		case 8:
+		case ItemEnum.TreeTrunkApplePie:
 			eatable = new TreeTrunkApplePie();
 			flag = eatable.Consume();
 			break;
-		case 4:
+		case ItemEnum.EverythingBurrito:
 			eatable = new EverythingBurrito();
 			flag = eatable.Consume();
 			break;
-		case 1:
+		case ItemEnum.ChewedGnomeFood:
 			eatable = new ChewedGnomeFood();
 			flag = eatable.Consume();
 			break;
-		case 2:
+		case ItemEnum.CrystalApple:
 			eatable = new CrystalApple();
 			flag = eatable.Consume();
 			break;
-		case 3:
+		case ItemEnum.CyclopsTears:
 			eatable = new CyclopsTears();
 			flag = eatable.Consume();
 			break;
-		case 5:
+		case ItemEnum.KoreanFood:
 			eatable = new KoreanFood();
 			flag = eatable.Consume();
 			break;
-		case 6:
+		case ItemEnum.RoyalTart:
 			eatable = new RoyalTart();
 			flag = eatable.Consume();
 			break;
-		case 7:
+		case ItemEnum.SoyPeople:
 			eatable = new SoyPeople();
 			flag = eatable.Consume();
 			break;
@@ -160,12 +160,12 @@ public class ItemBase
 			if (QuestSystem.getQuestSystem() != null) QuestSystem.getQuestSystem().useItem((int)itemID);
 			PlayerInventory.getInventory().RemoveItem(this);
 			// IDs 1 to 8 are the food items handled above; they get a two-second heal effect.
-			if ((int)itemID >= 1 && (int)itemID <= 8)
+			if (itemID >= ItemEnum.ChewedGnomeFood && itemID <= ItemEnum.TreeTrunkApplePie)
 			{
 				UnityEngine.Object.Destroy(GlobalEffectManager.Get().AttachCommonEffect(CommonEffectsEnum.HEAL, new Vector3(0f, 0f, 0f), PlayerController.GetPlayerRef().transform), 2f);
 			}
 			// Skips the musical scrolls 11, 16, 22 and 24, whose use sound already plays as music.
-			if ((int)itemID != 24 && itemID != (ItemEnum)16 && itemID != (ItemEnum)11 && itemID != (ItemEnum)22)
+			if (itemID != ItemEnum.PartyGodWish && itemID != ItemEnum.LadyRainicorn && itemID != ItemEnum.Marceline && itemID != ItemEnum.NEPTR)
 			{
 				AudioManager.Get().playSound3D(PlayerController.getPlayer(), soundOnUse);
 			}
