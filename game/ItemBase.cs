@@ -36,7 +36,7 @@ public class ItemBase
 			return false;
 		}
 		// Scrolls always count as used; food reports success through Consume.
-		bool flag = true;
+		bool used = true;
 		switch (itemID)
 		{
 		case ItemEnum.PaintWork:
@@ -124,38 +124,38 @@ public class ItemBase
 			break;
 		case ItemEnum.TreeTrunkApplePie:
 			eatable = new TreeTrunkApplePie();
-			flag = eatable.Consume();
+			used = eatable.Consume();
 			break;
 		case ItemEnum.EverythingBurrito:
 			eatable = new EverythingBurrito();
-			flag = eatable.Consume();
+			used = eatable.Consume();
 			break;
 		case ItemEnum.ChewedGnomeFood:
 			eatable = new ChewedGnomeFood();
-			flag = eatable.Consume();
+			used = eatable.Consume();
 			break;
 		case ItemEnum.CrystalApple:
 			eatable = new CrystalApple();
-			flag = eatable.Consume();
+			used = eatable.Consume();
 			break;
 		case ItemEnum.CyclopsTears:
 			eatable = new CyclopsTears();
-			flag = eatable.Consume();
+			used = eatable.Consume();
 			break;
 		case ItemEnum.KoreanFood:
 			eatable = new KoreanFood();
-			flag = eatable.Consume();
+			used = eatable.Consume();
 			break;
 		case ItemEnum.RoyalTart:
 			eatable = new RoyalTart();
-			flag = eatable.Consume();
+			used = eatable.Consume();
 			break;
 		case ItemEnum.SoyPeople:
 			eatable = new SoyPeople();
-			flag = eatable.Consume();
+			used = eatable.Consume();
 			break;
 		}
-		if (flag)
+		if (used)
 		{
 			if (QuestSystem.getQuestSystem() != null) QuestSystem.getQuestSystem().useItem((int)itemID);
 			PlayerInventory.getInventory().RemoveItem(this);
@@ -172,6 +172,6 @@ public class ItemBase
 			AudioManager.Get().playSound3D(PlayerController.getPlayer(), (!PlayerController.GetPlayerRef().IsFinn()) ? Jake_voiceOnUse : Finn_voiceOnUse);
 			GUIRefresh.Get().ShowScrollTitle(title);
 		}
-		return flag;
+		return used;
 	}
 }
