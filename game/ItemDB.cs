@@ -11,6 +11,6 @@ public class ItemDB : MonoBehaviour
 	public virtual ItemBase GetItemBase(ItemEnum itemID)
 	{
 		// Indexes straight by enum value, so items must be ordered to match ItemEnum.
-		return items[0 + (int)itemID];
+		return items[(int)itemID];
 	}
 }
