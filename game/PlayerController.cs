@@ -156,7 +156,7 @@ public class PlayerController : MonoBehaviour
     public float fallingTotalTime = 6;
     public float fallingVelocity = 0.6f;
 
-    private int state = 0;
+    private int state = PLAYER_STATE_START;
     private int prevExperience;
     private int currExperience;
     private ShockOn prevShock;
