@@ -382,8 +382,8 @@ public class PlayerController : MonoBehaviour
         teleportDesapparitionPS = new Transform[teleportDesapparitionPSPrefabs.Length];
         for(int i=0; i<teleportDesapparitionPS.Length; i++)
         {
-            GameObject obj = (GameObject)Instantiate(teleportDesapparitionPSPrefabs[i], transform.position, transform.rotation);
-            teleportDesapparitionPS[i] = obj.transform;
+            GameObject particles = (GameObject)Instantiate(teleportDesapparitionPSPrefabs[i], transform.position, transform.rotation);
+            teleportDesapparitionPS[i] = particles.transform;
             teleportDesapparitionPS[i].parent = specificPST.Find("TeleportDesapparition"); 
             teleportDesapparitionPS[i].position = specificPST.Find("TeleportDesapparition").position;
             ((ParticleEmitter)teleportDesapparitionPS[i].GetComponent(typeof(ParticleEmitter))).emit = false;
@@ -394,8 +394,8 @@ public class PlayerController : MonoBehaviour
         teleportApparitionPS = new Transform[teleportApparitionPSPrefabs.Length];
         for(int i=0; i<teleportApparitionPS.Length; i++)
         {
-            GameObject obj = (GameObject)Instantiate(teleportApparitionPSPrefabs[i], transform.position, transform.rotation);
-            teleportApparitionPS[i] = obj.transform;
+            GameObject particles = (GameObject)Instantiate(teleportApparitionPSPrefabs[i], transform.position, transform.rotation);
+            teleportApparitionPS[i] = particles.transform;
             teleportApparitionPS[i].parent = specificPST.Find("TeleportApparition"); 
             teleportApparitionPS[i].position  = specificPST.Find("TeleportApparition").position;
             ((ParticleEmitter)teleportApparitionPS[i].GetComponent(typeof(ParticleEmitter))).emit = false;
@@ -3073,8 +3073,8 @@ public class PlayerController : MonoBehaviour
         return camReference;
     }
 
-    public static void setPlayer(GameObject obj){
-        playerReference = obj;
+    public static void setPlayer(GameObject player){
+        playerReference = player;
     }
     public virtual void ShuffleInventory()
     {
@@ -3174,9 +3174,9 @@ public class PlayerController : MonoBehaviour
         return decoy;
     }
 
-    public virtual void SetDecoy(GameObject obj)
+    public virtual void SetDecoy(GameObject newDecoy)
     {
-        decoy = obj;
+        decoy = newDecoy;
     }
 
     public virtual void SetActiveBoss(EnemyBehaviour boss)
