@@ -38,7 +38,7 @@ public class LubGlubEnemyBehaviour : EnemyBehaviour
                 // degrees.
                 switch (UnityEngine.Random.Range(0, 3))
                 {
-                    case 0: Turnto(3.1415927f); break;
+                    case 0: Turnto(Mathf.PI); break;
                     case 1: Turnto(2.3561945f); break;
                     case 2: Turnto(3.926991f); break;
                 }
@@ -407,7 +407,7 @@ else if (state != ENEMY_STATE_HIDDING)
 				// never happens while dancing.
 				if (timeToUpdateTurnCurr >= 4) 
 				{
-					Turnto(UnityEngine.Random.Range(0, 3.1415927f));
+					Turnto(UnityEngine.Random.Range(0, Mathf.PI));
 					timeToUpdateTurnCurr = 0;
 				}
 			}

@@ -49,7 +49,7 @@ public class MimicMonsterEnemyBehaviour : EnemyBehaviour
 			{
 				case 0:
 				{
-					Turnto(3.14159274f);
+					Turnto(Mathf.PI);
 					break;
 				}
 				case 1:
@@ -583,7 +583,7 @@ public class MimicMonsterEnemyBehaviour : EnemyBehaviour
 															this.timeToUpdateTurnCurr += UnityEngine.Time.deltaTime;
 															if (this.timeToUpdateTurnCurr >= 4)
 															{
-																Turnto(UnityEngine.Random.Range(0, 3.14159274f));
+																Turnto(UnityEngine.Random.Range(0, Mathf.PI));
 																this.timeToUpdateTurnCurr = 0;
 															}
 														}

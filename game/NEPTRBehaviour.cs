@@ -1125,7 +1125,7 @@ public class NEPTRBehaviour : MonoBehaviour
 	}
 	public virtual void TurnFromPos(float posX, float posZ)
 	{
-		Turn(Mathf.Atan2(posX - transform.position.x, posZ - transform.position.z) * 180f / (float)(3.1415927));
+		Turn(Mathf.Atan2(posX - transform.position.x, posZ - transform.position.z) * 180f / Mathf.PI);
 	}
 	public virtual void Turn(float angle)
 	{
@@ -1175,7 +1175,7 @@ public class NEPTRBehaviour : MonoBehaviour
 		for (; angle > 180; angle -= 360)
 		{
 		}
-		angle = angle * (float)(3.1415927) / 180f;
+		angle = angle * Mathf.PI / 180f;
 		// The distance is 25% to 87.5% of the player's close-area radius, so the spot lies inside
 		// that area but never on the player.
 		float rand = UnityEngine.Random.Range(((EntityMain)playerReference.GetComponent(typeof(EntityMain))).GetCloseEntityAreaRadius() * 0.25f, ((EntityMain)playerReference.GetComponent(typeof(EntityMain))).GetCloseEntityAreaRadius() * 0.875f);
@@ -1211,7 +1211,7 @@ public class NEPTRBehaviour : MonoBehaviour
 		for (; angle > 180; angle -= 360)
 		{
 		}
-		angle = angle * (float)(3.1415927) / 180f;
+		angle = angle * Mathf.PI / 180f;
 		float rand = UnityEngine.Random.Range(((EntityMain)playerReference.GetComponent(typeof(EntityMain))).GetCloseEntityAreaRadius() * 0.25f, ((EntityMain)playerReference.GetComponent(typeof(EntityMain))).GetCloseEntityAreaRadius() * 0.875f);
 		Vector3 retPos = playerReference.transform.position;
 		retPos.x += Mathf.Sin(angle) * rand;
