@@ -543,10 +543,10 @@ public class NEPTRBehaviour : MonoBehaviour
 			{
 				playerMovements.Add(playerReference.transform.position);
 			}
-			CompanionState switchExpressionValue0;
+			CompanionState stateBeforeDeathChecks;
 			ShockOn shock;
-			CompanionState switchExpressionValue;
-			CompanionState switchExpressionValue2;
+			CompanionState stateBeforeGroupChecks;
+			CompanionState stateBeforeActionChecks;
 			if (state == CompanionState.START)
 			{
 				// First frame after Initialize: components are set up here rather than in Start.
@@ -580,8 +580,8 @@ public class NEPTRBehaviour : MonoBehaviour
 				{
 					bool updateDone;
 					updateDone = false;
-					switchExpressionValue0 = state;
-					if (switchExpressionValue0 == CompanionState.DYING)
+					stateBeforeDeathChecks = state;
+					if (stateBeforeDeathChecks == CompanionState.DYING)
 					{
 						if (!entityMain.CurrentAnimIsPlaying())
 						{
@@ -591,7 +591,7 @@ public class NEPTRBehaviour : MonoBehaviour
 					}
 					else
 					{
-						if (switchExpressionValue0 == CompanionState.DEAD_WAITING_TO_DISSAPEAR)
+						if (stateBeforeDeathChecks == CompanionState.DEAD_WAITING_TO_DISSAPEAR)
 						{
 							if (UpdateStateTime())
 							{
@@ -601,7 +601,7 @@ public class NEPTRBehaviour : MonoBehaviour
 						}
 						else
 						{
-							if (switchExpressionValue0 == CompanionState.DISSAPEAR_WAITING_TO_RESPAWN)
+							if (stateBeforeDeathChecks == CompanionState.DISSAPEAR_WAITING_TO_RESPAWN)
 							{
 								// Respawn waits both for the timer and for a living player; while
 								// the player is dead the timer does not advance because the
@@ -716,8 +716,8 @@ public class NEPTRBehaviour : MonoBehaviour
 							restingTimeToTalkEnd = timeToTalkWhenResting.GetRandomVal();
 						}
 						updateDone = false;
-						switchExpressionValue = state;
-						if (switchExpressionValue == CompanionState.CLOSE_TO_PLAYER_GROUP_WAIT)
+						stateBeforeGroupChecks = state;
+						if (stateBeforeGroupChecks == CompanionState.CLOSE_TO_PLAYER_GROUP_WAIT)
 						{
 							if (UpdateStateTime())
 							{
@@ -727,7 +727,7 @@ public class NEPTRBehaviour : MonoBehaviour
 						}
 						else
 						{
-							if (switchExpressionValue == CompanionState.CLOSE_TO_PLAYER_GROUP)
+							if (stateBeforeGroupChecks == CompanionState.CLOSE_TO_PLAYER_GROUP)
 							{
 								if (!entityMain.IsInCloseEntityArea(playerReference))
 								{
@@ -804,8 +804,8 @@ public class NEPTRBehaviour : MonoBehaviour
 					}
 					else
 					{
-						switchExpressionValue2 = state;
-						if (switchExpressionValue2 == CompanionState.WAIT)
+						stateBeforeActionChecks = state;
+						if (stateBeforeActionChecks == CompanionState.WAIT)
 						{
 							if (UpdateStateTime())
 							{
@@ -814,7 +814,7 @@ public class NEPTRBehaviour : MonoBehaviour
 						}
 						else
 						{
-							if (switchExpressionValue2 == CompanionState.FOLLOW_PLAYER)
+							if (stateBeforeActionChecks == CompanionState.FOLLOW_PLAYER)
 							{
 								// Attacks during follow are limited to one per attackCooldownTime
 								// seconds (1 by default); the timer only grows in this state.
@@ -838,7 +838,7 @@ public class NEPTRBehaviour : MonoBehaviour
 							}
 							else
 							{
-								if (switchExpressionValue2 == CompanionState.GO_TO_ENEMY_TARGET)
+								if (stateBeforeActionChecks == CompanionState.GO_TO_ENEMY_TARGET)
 								{
 									if (!entityMain.IsInCompanionsAttackArea(playerReference))
 									{
@@ -865,7 +865,7 @@ public class NEPTRBehaviour : MonoBehaviour
 								}
 								else
 								{
-									if (switchExpressionValue2 == CompanionState.ATTACK_ENEMY_TARGET)
+									if (stateBeforeActionChecks == CompanionState.ATTACK_ENEMY_TARGET)
 									{
 										// Damage is applied once per swing, when the animation
 										// time passes hitAnimationsTimeToDamage (0.55 by default);
@@ -882,7 +882,7 @@ public class NEPTRBehaviour : MonoBehaviour
 									}
 									else
 									{
-										if (switchExpressionValue2 == CompanionState.FREE_ATTACK)
+										if (stateBeforeActionChecks == CompanionState.FREE_ATTACK)
 										{
 											if (!tempHitImpacts && entityMain.GetCurrentAnimTime() > hitAnimationsTimeToDamage)
 											{
@@ -898,7 +898,7 @@ public class NEPTRBehaviour : MonoBehaviour
 										}
 										else
 										{
-											if (switchExpressionValue2 == CompanionState.ATTACK_FRUSTRATION)
+											if (stateBeforeActionChecks == CompanionState.ATTACK_FRUSTRATION)
 											{
 												if (entityMain.IsInCompanionsAttackArea(playerReference))
 												{
@@ -1308,25 +1308,25 @@ public class NEPTRBehaviour : MonoBehaviour
 				}
 			}
 		}
-		eStats switchExpressionValue0;
+		eStats mainAttributesType;
 		int lifeInc = default(int);
 		int attInc = default(int);
-		switchExpressionValue0 = components.mainAttributesType;
-		if (switchExpressionValue0 == eStats.STRENGTH)
+		mainAttributesType = components.mainAttributesType;
+		if (mainAttributesType == eStats.STRENGTH)
 		{
 			lifeInc = 150;
 			attInc = 5;
 		}
 		else
 		{
-			if (switchExpressionValue0 == eStats.RANGED)
+			if (mainAttributesType == eStats.RANGED)
 			{
 				lifeInc = 130;
 				attInc = 4;
 			}
 			else
 			{
-				if (switchExpressionValue0 == eStats.MAGIC)
+				if (mainAttributesType == eStats.MAGIC)
 				{
 					lifeInc = 125;
 					attInc = 4;
@@ -1415,24 +1415,24 @@ public class NEPTRBehaviour : MonoBehaviour
 			{
 				((ParticleEmitter)teleportDesapparitionPS[i].GetComponent(typeof(ParticleEmitter))).Emit((int)UnityEngine.Random.Range(((ParticleEmitter)teleportDesapparitionPS[i].GetComponent(typeof(ParticleEmitter))).minEmission, ((ParticleEmitter)teleportDesapparitionPS[i].GetComponent(typeof(ParticleEmitter))).maxEmission + 1));
 			}
-			int value;
-			Vector3 position;
-			int value2;
-			Vector3 position2;
+			int rightX;
+			Vector3 rightPosition;
+			int leftX;
+			Vector3 leftPosition;
 			if (debugGotoRight)
 			{
-				value = 119;
-				position = transform.position;
-				position.x = value;
-				transform.position = position;
+				rightX = 119;
+				rightPosition = transform.position;
+				rightPosition.x = rightX;
+				transform.position = rightPosition;
 				debugGotoRight = false;
 			}
 			else
 			{
-				value2 = 112;
-				position2 = transform.position;
-				position2.x = value2;
-				transform.position = position2;
+				leftX = 112;
+				leftPosition = transform.position;
+				leftPosition.x = leftX;
+				transform.position = leftPosition;
 				debugGotoRight = true;
 			}
 			i = 0;
@@ -1489,21 +1489,21 @@ public class NEPTRBehaviour : MonoBehaviour
 				// point.
 				if (transform.position.y > hit.point.y)
 				{
-					float value;
-					Vector3 position;
-					value = transform.position.y - (float)(0.01);
-					position = transform.position;
-					position.y = value;
-					transform.position = position;
+					float sunkY;
+					Vector3 sunkPosition;
+					sunkY = transform.position.y - (float)(0.01);
+					sunkPosition = transform.position;
+					sunkPosition.y = sunkY;
+					transform.position = sunkPosition;
 				}
 				if (transform.position.y < hit.point.y)
 				{
-					float value2;
-					Vector3 position2;
-					value2 = hit.point.y;
-					position2 = transform.position;
-					position2.y = value2;
-					transform.position = position2;
+					float groundY;
+					Vector3 groundPosition;
+					groundY = hit.point.y;
+					groundPosition = transform.position;
+					groundPosition.y = groundY;
+					transform.position = groundPosition;
 				}
 				entityMain.GetCollisionCheckController().Move(new Vector3(Mathf.Sin(angle) * speed, 0, Mathf.Cos(angle) * speed));
 			}
