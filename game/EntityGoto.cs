@@ -79,8 +79,7 @@ public class EntityGoto : UnityEngine.MonoBehaviour
             Character character = ((EntityMain)this.GetComponent(typeof(EntityMain))).GetCharacter();
             float deltaSpeed;
             deltaSpeed = default(float);
-            bool flag = character != null;
-            if (flag)
+            if (character != null)
             {
                 deltaSpeed = character.GetMoveSpeedCurrent();
                 // Under knockback only zero or negative speed is allowed; otherwise only zero or
@@ -147,21 +146,17 @@ public class EntityGoto : UnityEngine.MonoBehaviour
                 // Below the ground, it snaps up to the hit height.
                 if (this.transform.position.y > hit.point.y)
                 {
-                    float deltaHeight = this.transform.position.y - 0.01f;
-                    UnityEngine.Vector3 a1 = this.transform.position;
-                    float heightA1;
-                    a1.y = heightA1 = deltaHeight;
-                    UnityEngine.Vector3 a2;
-                    this.transform.position = a2 = a1;
+                    float loweredHeight = this.transform.position.y - 0.01f;
+                    UnityEngine.Vector3 position = this.transform.position;
+                    position.y = loweredHeight;
+                    this.transform.position = position;
                 }
                 if (this.transform.position.y < hit.point.y)
                 {
-                    float a3 = hit.point.y;
-                    UnityEngine.Vector3 a4 = this.transform.position;
-                    float heightA3;
-                    a4.y = heightA3 = a3;
-                    UnityEngine.Vector3 a5;
-                    this.transform.position = a5 = a4;
+                    float terrainHeight = hit.point.y;
+                    UnityEngine.Vector3 position = this.transform.position;
+                    position.y = terrainHeight;
+                    this.transform.position = position;
                 }
                 entityMain.GetCollisionCheckController().Move(new UnityEngine.Vector3(UnityEngine.Mathf.Sin(finalAngle) * deltaSpeed, 0, UnityEngine.Mathf.Cos(finalAngle) * deltaSpeed));
             }

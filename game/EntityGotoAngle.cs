@@ -36,12 +36,10 @@ public class EntityGotoAngle : UnityEngine.MonoBehaviour
         // searching 10 units down.
         if (UnityEngine.Physics.Raycast(this.transform.position + new UnityEngine.Vector3(0, 8f, 0), -UnityEngine.Vector3.up, out hit, 10, 1 << (UnityEngine.LayerMask.NameToLayer("Terrain") & 31)))
         {
-            float a1 = hit.point.y;
-            UnityEngine.Vector3 a2 = this.transform.position;
-            float heightA1;
-            a2.y = heightA1 = a1;
-            UnityEngine.Vector3 a3;
-            this.transform.position = a3 = a2;
+            float terrainHeight = hit.point.y;
+            UnityEngine.Vector3 position = this.transform.position;
+            position.y = terrainHeight;
+            this.transform.position = position;
         }
     }
 
@@ -138,11 +136,9 @@ public class EntityGotoAngle : UnityEngine.MonoBehaviour
         if (UnityEngine.Physics.Raycast(this.transform.position + new UnityEngine.Vector3((float)(UnityEngine.Mathf.Sin(angle) * force), 3f, (float)(UnityEngine.Mathf.Cos(angle) * force)), -UnityEngine.Vector3.up, out hit, 10, 1 << (UnityEngine.LayerMask.NameToLayer("Terrain") & 31)))
         {
             float height = hit.point.y;
-            UnityEngine.Vector3 a1 = this.transform.position;
-            float heightA1;
-            a1.y = heightA1 = height;
-            UnityEngine.Vector3 a2;
-            this.transform.position = a2 = a1;
+            UnityEngine.Vector3 position = this.transform.position;
+            position.y = height;
+            this.transform.position = position;
             entityMain.GetCollisionCheckController().Move(new UnityEngine.Vector3(UnityEngine.Mathf.Sin(angle) * force, 0, UnityEngine.Mathf.Cos(angle) * force));
         }
     }
