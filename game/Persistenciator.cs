@@ -405,10 +405,10 @@ public class Persistenciator : global::UnityEngine.MonoBehaviour
 		global::UnityScript.Lang.Array links = UUssableLink.getLinks();
 		file.writeInt( links.length );
 		for(int i = 0; i < links.length; i++) {
-			object __object = links[i];
-			if( !(__object is UUssableLink) )
-        __object = RuntimeServices.Coerce(__object, typeof(UUssableLink));
-			UUssableLink link = (UUssableLink)__object;
+			object linkObject = links[i];
+			if( !(linkObject is UUssableLink) )
+        linkObject = RuntimeServices.Coerce(linkObject, typeof(UUssableLink));
+			UUssableLink link = (UUssableLink)linkObject;
 			Ussable reference = link.getReference();
 			file.writeInt( link.getPosition() );
 
@@ -533,11 +533,10 @@ public class Persistenciator : global::UnityEngine.MonoBehaviour
 				Item ussable = new Item();
 				ussable.title = file.readString();
 				ussable.iconID = file.readInt();
-				Item item = ussable;
-				object __object = DropSystemScript.getGUIImage( ussable.iconID );
-				if( !(__object is UnityEngine.Texture2D) )
-				  __object = RuntimeServices.Coerce(__object, typeof(UnityEngine.Texture2D));
-				item.guiImage = (UnityEngine.Texture2D)__object;
+				object iconObject = DropSystemScript.getGUIImage( ussable.iconID );
+				if( !(iconObject is UnityEngine.Texture2D) )
+				  iconObject = RuntimeServices.Coerce(iconObject, typeof(UnityEngine.Texture2D));
+				ussable.guiImage = (UnityEngine.Texture2D)iconObject;
 				slot.ussableReference = ussable;
 			}
 		}
