@@ -15,13 +15,13 @@ public class ManagersCreator : MonoBehaviour
 	{
 		for (int i = 0; prefabs != null && i < Extensions.get_length(prefabs); i++)
 		{
-			GameObject gameObject = prefabs[i];
-			GameObject gameObject2 = gameObject ? GameObject.Find(gameObject.name) : null;
-			if ((bool)gameObject && gameObject2 == null)
+			GameObject prefab = prefabs[i];
+			GameObject instance = prefab ? GameObject.Find(prefab.name) : null;
+			if ((bool)prefab && instance == null)
 			{
-				gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject);
-				gameObject2.name = gameObject.name;
-				gameObject2.transform.parent = null;
+				instance = (GameObject)UnityEngine.Object.Instantiate(prefab);
+				instance.name = prefab.name;
+				instance.transform.parent = null;
 			}
 		}
 	}
