@@ -23,14 +23,14 @@ public class CharacterLevelUpPS
 	/// </summary>
 	public virtual void Initialize(GameObject owner)
 	{
-		GameObject gameObject = null;
+		GameObject instance = null;
 		levelUpVisualPS = new Transform[Extensions.get_length(particleSystemPrefabs)];
 		levelUpVisualPSUsables = new bool[Extensions.get_length(particleSystemPrefabs)];
 		for (int i = 0; i < Extensions.get_length(levelUpVisualPS); i++)
 		{
-			gameObject = (GameObject)UnityEngine.Object.Instantiate(particleSystemPrefabs[i], owner.transform.position, owner.transform.rotation);
-			gameObject.transform.parent = owner.transform;
-			levelUpVisualPS[i] = gameObject.transform;
+			instance = (GameObject)UnityEngine.Object.Instantiate(particleSystemPrefabs[i], owner.transform.position, owner.transform.rotation);
+			instance.transform.parent = owner.transform;
+			levelUpVisualPS[i] = instance.transform;
 			levelUpVisualPSUsables[i] = ((ParticleEmitter)levelUpVisualPS[i].GetComponent(typeof(ParticleEmitter))).emit;
 		}
 		Reset();
@@ -49,24 +49,24 @@ public class CharacterLevelUpPS
 	/// </summary>
 	public virtual void DropParticles(GameObject owner)
 	{
-		Vector3 vector = default(Vector3);
+		Vector3 position = default(Vector3);
 		switch (posType)
 		{
 		case CharacterLevelUpPosType.TOP:
-			vector = ((EntityMain)owner.GetComponent(typeof(EntityMain))).GetCharacterReference(CharacterRefference.TOP).position;
+			position = ((EntityMain)owner.GetComponent(typeof(EntityMain))).GetCharacterReference(CharacterRefference.TOP).position;
 			break;
 		case CharacterLevelUpPosType.CENTER:
-			vector = ((EntityMain)owner.GetComponent(typeof(EntityMain))).GetCharacterReference(CharacterRefference.CENTER).position;
+			position = ((EntityMain)owner.GetComponent(typeof(EntityMain))).GetCharacterReference(CharacterRefference.CENTER).position;
 			break;
 		case CharacterLevelUpPosType.BOTTOM:
-			vector = ((EntityMain)owner.GetComponent(typeof(EntityMain))).GetCharacterReference(CharacterRefference.BOTTOM).position;
+			position = ((EntityMain)owner.GetComponent(typeof(EntityMain))).GetCharacterReference(CharacterRefference.BOTTOM).position;
 			break;
 		}
 		for (int i = 0; i < Extensions.get_length(levelUpVisualPS); i++)
 		{
 			if (levelUpVisualPSUsables[i])
 			{
-				levelUpVisualPS[i].transform.position = vector;
+				levelUpVisualPS[i].transform.position = position;
 				((ParticleEmitter)levelUpVisualPS[i].GetComponent(typeof(ParticleEmitter))).Emit((int)UnityEngine.Random.Range(((ParticleEmitter)levelUpVisualPS[i].GetComponent(typeof(ParticleEmitter))).minEmission, ((ParticleEmitter)levelUpVisualPS[i].GetComponent(typeof(ParticleEmitter))).maxEmission + 1));
 			}
 		}
@@ -149,34 +149,34 @@ public class GlobalEffectManager : MonoBehaviour
 	public virtual void Starting()
 	{
 		int i = 0;
-		CharacterLevelUpPS[] array = levelUpVisualPSGroups;
-		int num = array.Length;
-		for (; i < num; i++)
+		CharacterLevelUpPS[] groups = levelUpVisualPSGroups;
+		int count = groups.Length;
+		for (; i < count; i++)
 		{
-			array[i].Initialize(base.gameObject);
+			groups[i].Initialize(base.gameObject);
 		}
-		GameObject gameObject = null;
+		GameObject instance = null;
 		damageBadVisualPS = new Transform[Extensions.get_length(damageBadVisualPSPrefabs)];
 		damageBadVisualPSUsables = new bool[Extensions.get_length(damageBadVisualPSPrefabs)];
-		int num2 = 0;
-		while (num2 < Extensions.get_length(damageBadVisualPS))
+		int j = 0;
+		while (j < Extensions.get_length(damageBadVisualPS))
 		{
-			gameObject = (GameObject)UnityEngine.Object.Instantiate(damageBadVisualPSPrefabs[num2], transform.position, transform.rotation);
-			gameObject.transform.parent = transform;
-			damageBadVisualPS[num2] = gameObject.transform;
-			damageBadVisualPSUsables[num2] = ((ParticleEmitter)damageBadVisualPS[num2].GetComponent(typeof(ParticleEmitter))).emit;
-			num2++;
+			instance = (GameObject)UnityEngine.Object.Instantiate(damageBadVisualPSPrefabs[j], transform.position, transform.rotation);
+			instance.transform.parent = transform;
+			damageBadVisualPS[j] = instance.transform;
+			damageBadVisualPSUsables[j] = ((ParticleEmitter)damageBadVisualPS[j].GetComponent(typeof(ParticleEmitter))).emit;
+			j++;
 		}
 		damageGoodVisualPS = new Transform[Extensions.get_length(damageGoodVisualPSPrefabs)];
 		damageGoodVisualPSUsables = new bool[Extensions.get_length(damageGoodVisualPSPrefabs)];
-		num2 = 0;
-		while (num2 < Extensions.get_length(damageGoodVisualPS))
+		j = 0;
+		while (j < Extensions.get_length(damageGoodVisualPS))
 		{
-			gameObject = (GameObject)UnityEngine.Object.Instantiate(damageGoodVisualPSPrefabs[num2], transform.position, transform.rotation);
-			gameObject.transform.parent = transform;
-			damageGoodVisualPS[num2] = gameObject.transform;
-			damageGoodVisualPSUsables[num2] = ((ParticleEmitter)damageGoodVisualPS[num2].GetComponent(typeof(ParticleEmitter))).emit;
-			num2++;
+			instance = (GameObject)UnityEngine.Object.Instantiate(damageGoodVisualPSPrefabs[j], transform.position, transform.rotation);
+			instance.transform.parent = transform;
+			damageGoodVisualPS[j] = instance.transform;
+			damageGoodVisualPSUsables[j] = ((ParticleEmitter)damageGoodVisualPS[j].GetComponent(typeof(ParticleEmitter))).emit;
+			j++;
 		}
 		if (!hasBeenStarted)
 		{
@@ -202,11 +202,11 @@ public class GlobalEffectManager : MonoBehaviour
 	public virtual void Initialize()
 	{
 		int i = 0;
-		CharacterLevelUpPS[] array = levelUpVisualPSGroups;
-		int num = array.Length;
-		for (; i < num; i++)
+		CharacterLevelUpPS[] groups = levelUpVisualPSGroups;
+		int count = groups.Length;
+		for (; i < count; i++)
 		{
-			array[i].Reset();
+			groups[i].Reset();
 		}
 		int j = default(int);
 		j = 0;
@@ -230,11 +230,11 @@ public class GlobalEffectManager : MonoBehaviour
 	public virtual void DropLevelUpFeedback(GameObject entity)
 	{
 		int i = 0;
-		CharacterLevelUpPS[] array = levelUpVisualPSGroups;
-		int num = array.Length;
-		for (; i < num; i++)
+		CharacterLevelUpPS[] groups = levelUpVisualPSGroups;
+		int count = groups.Length;
+		for (; i < count; i++)
 		{
-			array[i].DropParticles(entity);
+			groups[i].DropParticles(entity);
 		}
 		((EntityMain)entity.GetComponent(typeof(EntityMain))).PlaySoundAtObject(entity, levelUpSound);
 	}
@@ -245,37 +245,37 @@ public class GlobalEffectManager : MonoBehaviour
 	/// </summary>
 	public virtual void DropDamageVisual(bool goodType, GameObject entity, Effect effect)
 	{
-		Vector3 vector = default(Vector3);
+		Vector3 position = default(Vector3);
 		if (effect.style == EffectStyle.OWN_PLACE)
 		{
-			vector = ((EntityMain)effect.GetOwner().GetComponent(typeof(EntityMain))).GetCharacterReference(CharacterRefference.EFFECTS_START_LOCATION).position;
+			position = ((EntityMain)effect.GetOwner().GetComponent(typeof(EntityMain))).GetCharacterReference(CharacterRefference.EFFECTS_START_LOCATION).position;
 		}
 		else
 		{
-			vector = effect.GetCurrentPos();
+			position = effect.GetCurrentPos();
 		}
-		int num;
+		int i;
 		if (goodType)
 		{
-			num = 0;
-			for (; num < Extensions.get_length(damageGoodVisualPS); num++)
+			i = 0;
+			for (; i < Extensions.get_length(damageGoodVisualPS); i++)
 			{
-				if (damageGoodVisualPSUsables[num])
+				if (damageGoodVisualPSUsables[i])
 				{
-					damageGoodVisualPS[num].transform.position = vector;
-					((ParticleEmitter)damageGoodVisualPS[num].GetComponent(typeof(ParticleEmitter))).Emit((int)UnityEngine.Random.Range(((ParticleEmitter)damageGoodVisualPS[num].GetComponent(typeof(ParticleEmitter))).minEmission, ((ParticleEmitter)damageGoodVisualPS[num].GetComponent(typeof(ParticleEmitter))).maxEmission + 1));
+					damageGoodVisualPS[i].transform.position = position;
+					((ParticleEmitter)damageGoodVisualPS[i].GetComponent(typeof(ParticleEmitter))).Emit((int)UnityEngine.Random.Range(((ParticleEmitter)damageGoodVisualPS[i].GetComponent(typeof(ParticleEmitter))).minEmission, ((ParticleEmitter)damageGoodVisualPS[i].GetComponent(typeof(ParticleEmitter))).maxEmission + 1));
 				}
 			}
 			((EntityMain)entity.GetComponent(typeof(EntityMain))).PlaySoundAtObject(entity, damageGoodSound);
 			return;
 		}
-		num = 0;
-		for (; num < Extensions.get_length(damageBadVisualPS); num++)
+		i = 0;
+		for (; i < Extensions.get_length(damageBadVisualPS); i++)
 		{
-			if (damageBadVisualPSUsables[num])
+			if (damageBadVisualPSUsables[i])
 			{
-				damageBadVisualPS[num].transform.position = vector;
-				((ParticleEmitter)damageBadVisualPS[num].GetComponent(typeof(ParticleEmitter))).Emit((int)UnityEngine.Random.Range(((ParticleEmitter)damageBadVisualPS[num].GetComponent(typeof(ParticleEmitter))).minEmission, ((ParticleEmitter)damageBadVisualPS[num].GetComponent(typeof(ParticleEmitter))).maxEmission + 1));
+				damageBadVisualPS[i].transform.position = position;
+				((ParticleEmitter)damageBadVisualPS[i].GetComponent(typeof(ParticleEmitter))).Emit((int)UnityEngine.Random.Range(((ParticleEmitter)damageBadVisualPS[i].GetComponent(typeof(ParticleEmitter))).minEmission, ((ParticleEmitter)damageBadVisualPS[i].GetComponent(typeof(ParticleEmitter))).maxEmission + 1));
 			}
 		}
 		((EntityMain)entity.GetComponent(typeof(EntityMain))).PlaySoundAtObject(entity, damageBadSound);
@@ -286,18 +286,18 @@ public class GlobalEffectManager : MonoBehaviour
 	/// </summary>
 	public virtual GameObject DropCommonEffect(CommonEffectsEnum effectType, Quaternion rotation, Vector3 offset, Vector3 reference, bool autoDestroy)
 	{
-		Vector3 b = offset;
+		Vector3 position = offset;
 		if (reference != null)
 		{
-			b += new Vector3(reference.x, 0f, reference.z);
+			position += new Vector3(reference.x, 0f, reference.z);
 		}
 		// commonEffectsPrefabs must be ordered to match CommonEffectsEnum.
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(commonEffectsPrefabs[0 + (int)effectType], b, rotation);
+		GameObject effectObject = (GameObject)UnityEngine.Object.Instantiate(commonEffectsPrefabs[0 + (int)effectType], position, rotation);
 		if (autoDestroy)
 		{
-			gameObject.AddComponent(typeof(ParticleSystemDestroy));
+			effectObject.AddComponent(typeof(ParticleSystemDestroy));
 		}
-		return gameObject;
+		return effectObject;
 	}
 
 	/// <summary>
@@ -313,18 +313,18 @@ public class GlobalEffectManager : MonoBehaviour
 	/// </summary>
 	public virtual GameObject AttachCommonEffect(CommonEffectsEnum effectType, Vector3 offset, Transform owner)
 	{
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(commonEffectsPrefabs[0 + (int)effectType]);
-		gameObject.transform.parent = owner;
-		gameObject.transform.localPosition = offset;
-		return gameObject;
+		GameObject effectObject = (GameObject)UnityEngine.Object.Instantiate(commonEffectsPrefabs[0 + (int)effectType]);
+		effectObject.transform.parent = owner;
+		effectObject.transform.localPosition = offset;
+		return effectObject;
 	}
 
 	public virtual GameObject AttachCommonEffect2(CommonEffectsEnum effectType, Vector3 offsetPos, Quaternion offsetRot, Transform owner)
 	{
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(commonEffectsPrefabs[0 + (int)effectType]);
-		gameObject.transform.parent = owner;
-		gameObject.transform.localPosition = offsetPos;
-		gameObject.transform.localRotation = offsetRot;
-		return gameObject;
+		GameObject effectObject = (GameObject)UnityEngine.Object.Instantiate(commonEffectsPrefabs[0 + (int)effectType]);
+		effectObject.transform.parent = owner;
+		effectObject.transform.localPosition = offsetPos;
+		effectObject.transform.localRotation = offsetRot;
+		return effectObject;
 	}
 }
