@@ -98,18 +98,18 @@ public class LocalicedEffect : UnityEngine.MonoBehaviour
 		manager = man;
 		weapon = newWeapon;
 		int i = 0;
-		LocalicedEffectAnimation[] array = animations;
-		int num = array.Length;
-		for (; i < num; i++)
+		LocalicedEffectAnimation[] anims = animations;
+		int animCount = anims.Length;
+		for (; i < animCount; i++)
 		{
-			array[i].Initialize(gameObject);
+			anims[i].Initialize(gameObject);
 		}
 		int j = 0;
-		LocalicedEffectParticleSystem[] array2 = particleSystems;
-		int num2 = array2.Length;
-		for (; j < num2; j++)
+		LocalicedEffectParticleSystem[] systems = particleSystems;
+		int systemCount = systems.Length;
+		for (; j < systemCount; j++)
 		{
-			array2[j].Initialize(gameObject);
+			systems[j].Initialize(gameObject);
 		}
 		alive = true;
 		timePrev = 0f;
@@ -119,38 +119,38 @@ public class LocalicedEffect : UnityEngine.MonoBehaviour
 	public virtual void StartProcess()
 	{
 		int i = 0;
-		LocalicedEffectAnimation[] array = animations;
-		int num = array.Length;
-		for (; i < num; i++)
+		LocalicedEffectAnimation[] anims = animations;
+		int animCount = anims.Length;
+		for (; i < animCount; i++)
 		{
-			array[i].PlayAnimation();
+			anims[i].PlayAnimation();
 		}
 		int j = 0;
-		LocalicedEffectParticleSystem[] array2 = particleSystems;
-		int num2 = array2.Length;
-		for (; j < num2; j++)
+		LocalicedEffectParticleSystem[] systems = particleSystems;
+		int systemCount = systems.Length;
+		for (; j < systemCount; j++)
 		{
-			array2[j].StartEmittingParticles();
+			systems[j].StartEmittingParticles();
 		}
 	}
 
 	public virtual void StopProcess()
 	{
 		int i = 0;
-		LocalicedEffectAnimation[] array = animations;
-		int num = array.Length;
-		for (; i < num; i++)
+		LocalicedEffectAnimation[] anims = animations;
+		int animCount = anims.Length;
+		for (; i < animCount; i++)
 		{
 			// Animation objects are destroyed at once, while particle systems only stop emitting
 			// so existing particles can fade out.
-			UnityEngine.Object.Destroy(array[i].GetObject());
+			UnityEngine.Object.Destroy(anims[i].GetObject());
 		}
 		int j = 0;
-		LocalicedEffectParticleSystem[] array2 = particleSystems;
-		int num2 = array2.Length;
-		for (; j < num2; j++)
+		LocalicedEffectParticleSystem[] systems = particleSystems;
+		int systemCount = systems.Length;
+		for (; j < systemCount; j++)
 		{
-			array2[j].StopEmittingParticles();
+			systems[j].StopEmittingParticles();
 		}
 		alive = false;
 	}
@@ -178,27 +178,27 @@ public class LocalicedEffect : UnityEngine.MonoBehaviour
 				return;
 			}
 		}
-		// Despite its name, this flag is true when at least one system still has particles.
-		bool allParticleSystemsDead = false;
-		LocalicedEffectParticleSystem[] array = particleSystems;
-		int num = array.Length;
-		for (int i = 0; i < num; i++)
+		// This flag is true when at least one system still has particles.
+		bool anySystemAlive = false;
+		LocalicedEffectParticleSystem[] systems = particleSystems;
+		int count = systems.Length;
+		for (int i = 0; i < count; i++)
 		{
-			if (array[i].SystemStillsAlive())
+			if (systems[i].SystemStillsAlive())
 			{
-				if (!allParticleSystemsDead)
+				if (!anySystemAlive)
 				{
-					allParticleSystemsDead = true;
+					anySystemAlive = true;
 				}
 			}
 			else
 			{
 				// Dead systems are destroyed one by one; the whole effect object goes only when
 				// none remain alive.
-				UnityEngine.Object.Destroy(array[i].GetObject());
+				UnityEngine.Object.Destroy(systems[i].GetObject());
 			}
 		}
-		if (!allParticleSystemsDead)
+		if (!anySystemAlive)
 		{
 			UnityEngine.Object.Destroy(gameObject);
 		}
