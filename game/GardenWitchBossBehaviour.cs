@@ -62,14 +62,13 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 	public override void SetState(int newState)
 	{
 		bool passToBase = true;
-		int num = newState;
-		if (num == EnemyBehaviour.ENEMY_STATE_HIT)
+		if (newState == EnemyBehaviour.ENEMY_STATE_HIT)
 		{
 			entityMain.StopGoto();
 			entityMain.PlayAnim((UnityEngine.Random.Range(0, 2) == 0) ? "Hit_A" : "Hit_B", true);
 			passToBase = false;
 		}
-		else if (num == EnemyBehaviour.ENEMY_STATE_BACK_TO_PATROL_AREA)
+		else if (newState == EnemyBehaviour.ENEMY_STATE_BACK_TO_PATROL_AREA)
 		{
 			backToPatrolAreaCurrentTime = 0;
 			if (entityMain.GetCurrentAnim() != moveAnim)
@@ -79,7 +78,7 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 			SearchFor(GetAngleFromTarget(patrolAreaCenter.x, patrolAreaCenter.z));
 			passToBase = false;
 		}
-		else if (num == EnemyBehaviour.ENEMY_STATE_ATTACKING)
+		else if (newState == EnemyBehaviour.ENEMY_STATE_ATTACKING)
 		{
 			entityMain.StopGoto();
 			TurntoCurrentOponent();
@@ -292,10 +291,10 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 		{
 			// Every frame in DIE, every other enemy within 30 units takes 10000 damage, until the
 			// death animation ends.
-			Collider[] array = Physics.OverlapSphere(transform.position, 30);
-			for (int i = 0; i < array.Length; i++)
+			Collider[] nearbyColliders = Physics.OverlapSphere(transform.position, 30);
+			for (int i = 0; i < nearbyColliders.Length; i++)
 			{
-				EnemyBehaviour enemyBehaviour = (EnemyBehaviour)array[i].gameObject.GetComponent(typeof(EnemyBehaviour));
+				EnemyBehaviour enemyBehaviour = (EnemyBehaviour)nearbyColliders[i].gameObject.GetComponent(typeof(EnemyBehaviour));
 				if (enemyBehaviour != null && enemyBehaviour != (EnemyBehaviour)GetComponent(typeof(EnemyBehaviour)))
 				{
 					enemyBehaviour.DoDamage(10000);
@@ -317,8 +316,7 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 		{
 			return;
 		}
-		bool flag = LateUpdateCommon();
-		if (flag)
+		if (LateUpdateCommon())
 		{
 			IncrementAttackAndDropIdleSoundTimes();
 			return;
@@ -477,32 +475,32 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 				// counting once it is nonzero, so each step takes about 0.8 s.
 				if (!(entityMain.GetCurrentAnimTime() <= 0.65f) && effect1TimeCurrent == 0)
 				{
-					bool flag = false;
-					int num = 0;
-					while (!flag)
+					bool placeFound = false;
+					int tries = 0;
+					while (!placeFound)
 					{
 						// Picks a random point within 1.6 units of the opponent.
-						Vector2 vector = UnityEngine.Random.insideUnitCircle * 1.6f;
-						this.nextPosition = currentOponent.transform.position - new Vector3(vector.x, entityMain.transform.position.y, vector.y);
+						Vector2 offset = UnityEngine.Random.insideUnitCircle * 1.6f;
+						this.nextPosition = currentOponent.transform.position - new Vector3(offset.x, entityMain.transform.position.y, offset.y);
 						// The y from the previous line is discarded; the height always matches the
 						// witch's current height.
 						this.nextPosition.y = entityMain.transform.position.y;
 						// A candidate is kept only if a sphere 10% wider than the controller
 						// overlaps exactly one collider, and that collider is one of the named
 						// floor objects.
-						float num2 = ((CharacterController)transform.GetComponent(typeof(CharacterController))).radius * 1.1f;
-						Collider[] array = Physics.OverlapSphere(this.nextPosition, num2);
-						if (array.Length == 1 && (array[0].gameObject.name.Equals("garden_room_col") || array[0].gameObject.name.Equals("floor_col") || array[0].gameObject.name.Equals("floor") || array[0].gameObject.name.Equals("col_floor")))
+						float checkRadius = ((CharacterController)transform.GetComponent(typeof(CharacterController))).radius * 1.1f;
+						Collider[] colliders = Physics.OverlapSphere(this.nextPosition, checkRadius);
+						if (colliders.Length == 1 && (colliders[0].gameObject.name.Equals("garden_room_col") || colliders[0].gameObject.name.Equals("floor_col") || colliders[0].gameObject.name.Equals("floor") || colliders[0].gameObject.name.Equals("col_floor")))
 						{
-							flag = true;
+							placeFound = true;
 						}
-						num++;
+						tries++;
 						// After 11 failed tries, the witch lands on the companion's position
 						// instead.
-						if (num > 10)
+						if (tries > 10)
 						{
-							flag = true;
-							num = 0;
+							placeFound = true;
+							tries = 0;
 							this.nextPosition = PlayerController.GetPlayerRef().directCompanion.transform.position;
 						}
 					}
@@ -621,10 +619,10 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 				// Keeps the companion's offset from the player. With the player at (4,0,0), the
 				// companion at (3,0,0) and the witch at (0,0,5), the player moves to (0,0,5) and
 				// the companion to (-1,0,5).
-				Vector3 vector2 = PlayerController.GetPlayerEntity().transform.position - PlayerController.GetPlayerRef().directCompanion.entityMain.transform.position;
+				Vector3 companionOffset = PlayerController.GetPlayerEntity().transform.position - PlayerController.GetPlayerRef().directCompanion.entityMain.transform.position;
 				entityMain.transform.position = PlayerController.GetPlayerEntity().transform.position;
 				PlayerController.GetPlayerEntity().transform.position = position;
-				PlayerController.GetPlayerRef().directCompanion.entityMain.transform.position = position + vector2;
+				PlayerController.GetPlayerRef().directCompanion.entityMain.transform.position = position + companionOffset;
 				UnityEngine.Object.Destroy(GlobalEffectManager.Get().DropCommonEffect(CommonEffectsEnum.GARDEN_WITCH_TELEPORT, Quaternion.identity, new Vector3(0, 0.7f, 0), entityMain.transform.position, false), 1);
 				UnityEngine.Object.Destroy(GlobalEffectManager.Get().DropCommonEffect(CommonEffectsEnum.GARDEN_WITCH_TELEPORT, Quaternion.identity, new Vector3(0, 0.7f, 0), PlayerController.GetPlayerEntity().transform.position, false), 1);
 				effect1TimeCurrent = 0;
@@ -632,35 +630,35 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 			}
 			if (!(effect2TimeCurrent <= 0.8f))
 			{
-				Transform animator = ((CharacterAnimator)PlayerController.GetPlayerRef().GetComponent(typeof(CharacterAnimator))).animator;
-				Transform animator2 = ((CharacterAnimator)PlayerController.GetPlayerRef().directCompanion.GetComponent(typeof(CharacterAnimator))).animator;
+				Transform playerAnimator = ((CharacterAnimator)PlayerController.GetPlayerRef().GetComponent(typeof(CharacterAnimator))).animator;
+				Transform companionAnimator = ((CharacterAnimator)PlayerController.GetPlayerRef().directCompanion.GetComponent(typeof(CharacterAnimator))).animator;
 				((CharacterAnimator)GetComponent(typeof(CharacterAnimator))).animator.gameObject.SetActiveRecursively(true);
 				canBeHit = true;
-				animator.gameObject.SetActiveRecursively(true);
+				playerAnimator.gameObject.SetActiveRecursively(true);
 				// An armored player's companion model stays hidden.
 				if (!PlayerController.GetPlayerRef().IsArmored())
 				{
-					animator2.gameObject.SetActiveRecursively(true);
+					companionAnimator.gameObject.SetActiveRecursively(true);
 				}
 				// Reactivating the model turns every child back on, so optional gear is switched
 				// off again and the equipped items are re-applied.
 				if (!PlayerController.GetPlayerRef().IsManBoobsOn() && !PlayerController.GetPlayerRef().IsArmored())
 				{
-					animator.transform.Find("Mask_1").active = false;
-					animator.transform.Find("LifeGuard").active = false;
-					animator2.transform.Find("Mask_1").active = false;
-					animator2.transform.Find("LifeGuard").active = false;
+					playerAnimator.transform.Find("Mask_1").active = false;
+					playerAnimator.transform.Find("LifeGuard").active = false;
+					companionAnimator.transform.Find("Mask_1").active = false;
+					companionAnimator.transform.Find("LifeGuard").active = false;
 					SwordEquipper.Get().SetSword(PlayerController.GetPlayerRef().GetActiveWeapon());
 					HandEquipper.Get().SetHand(PlayerController.GetPlayerRef().GetActiveHand());
 					if (PlayerController.GetPlayerRef().IsFinn())
 					{
-						animator.transform.Find("b_LeftArm_00/b_LeftArm_01/b_LeftArm_02/b_LeftArm_03/b_LeftArm_04/b_LeftArm_05/b_LeftArm_06/Ninja_star").active = false;
-						animator2.transform.Find("Ninja_star").active = false;
+						playerAnimator.transform.Find("b_LeftArm_00/b_LeftArm_01/b_LeftArm_02/b_LeftArm_03/b_LeftArm_04/b_LeftArm_05/b_LeftArm_06/Ninja_star").active = false;
+						companionAnimator.transform.Find("Ninja_star").active = false;
 					}
 					else
 					{
-						animator.transform.Find("Ninja_star").active = false;
-						animator2.transform.Find("b_LeftArm_00/b_LeftArm_01/b_LeftArm_02/b_LeftArm_03/b_LeftArm_04/b_LeftArm_05/b_LeftArm_06/Ninja_star").active = false;
+						playerAnimator.transform.Find("Ninja_star").active = false;
+						companionAnimator.transform.Find("b_LeftArm_00/b_LeftArm_01/b_LeftArm_02/b_LeftArm_03/b_LeftArm_04/b_LeftArm_05/b_LeftArm_06/Ninja_star").active = false;
 					}
 				}
 				TurntoCurrentOponent();
@@ -730,9 +728,9 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 		{
 			// The knockback distance uses Finn's factor when playing Finn, otherwise the
 			// companion's.
-			float num = ((!PlayerController.GetPlayerRef().IsFinn()) ? PlayerController.GetPlayerRef().directCompanion.knockBackFactor : PlayerController.GetPlayerRef().knockBackFactor);
-			this.knockBackX = transform.position.x + direction.x * num;
-			this.knockBackZ = transform.position.z + direction.z * num;
+			float factor = ((!PlayerController.GetPlayerRef().IsFinn()) ? PlayerController.GetPlayerRef().directCompanion.knockBackFactor : PlayerController.GetPlayerRef().knockBackFactor);
+			this.knockBackX = transform.position.x + direction.x * factor;
+			this.knockBackZ = transform.position.z + direction.z * factor;
 			SetState(EnemyBehaviour.ENEMY_STATE_KNOCKBACK);
 		}
 	}
@@ -763,44 +761,43 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 	/// </summary>
 	private Vector3 DirectionPlus45(Vector3 direction)
 	{
-		GardenWitchBossBehaviour gardenWitchBossBehaviour = this;
-		Vector3 vector = default(Vector3);
-		if (gardenWitchBossBehaviour.IsSimilar(direction.x) && direction.z > 0)
+		Vector3 shifted = default(Vector3);
+		if (IsSimilar(direction.x) && direction.z > 0)
 		{
-			vector = new Vector3(direction.x + 0.5f, direction.y, direction.z);
+			shifted = new Vector3(direction.x + 0.5f, direction.y, direction.z);
 		}
-		else if (gardenWitchBossBehaviour.IsSimilar(direction.x) && direction.z < 0)
+		else if (IsSimilar(direction.x) && direction.z < 0)
 		{
-			vector = new Vector3(direction.x - 0.5f, direction.y, direction.z);
+			shifted = new Vector3(direction.x - 0.5f, direction.y, direction.z);
 		}
-		else if (gardenWitchBossBehaviour.IsSimilar(direction.z) && direction.x > 0)
+		else if (IsSimilar(direction.z) && direction.x > 0)
 		{
-			vector = new Vector3(direction.x, direction.y, direction.z - 0.5f);
+			shifted = new Vector3(direction.x, direction.y, direction.z - 0.5f);
 		}
-		else if (gardenWitchBossBehaviour.IsSimilar(direction.z) && direction.x < 0)
+		else if (IsSimilar(direction.z) && direction.x < 0)
 		{
-			vector = new Vector3(direction.x, direction.y, direction.z + 0.5f);
+			shifted = new Vector3(direction.x, direction.y, direction.z + 0.5f);
 		}
 		else
 		{
 			if (direction.x > 0 && direction.z > 0)
 			{
-				vector = new Vector3(direction.x + 0.25f, direction.y, direction.z - 0.25f);
+				shifted = new Vector3(direction.x + 0.25f, direction.y, direction.z - 0.25f);
 			}
 			if (direction.x > 0 && direction.z < 0)
 			{
-				vector = new Vector3(direction.x - 0.25f, direction.y, direction.z - 0.25f);
+				shifted = new Vector3(direction.x - 0.25f, direction.y, direction.z - 0.25f);
 			}
 			if (direction.x < 0 && direction.z < 0)
 			{
-				vector = new Vector3(direction.x - 0.25f, direction.y, direction.z + 0.25f);
+				shifted = new Vector3(direction.x - 0.25f, direction.y, direction.z + 0.25f);
 			}
 			if (direction.x < 0 && direction.z > 0)
 			{
-				vector = new Vector3(direction.x + 0.25f, direction.y, direction.z + 0.25f);
+				shifted = new Vector3(direction.x + 0.25f, direction.y, direction.z + 0.25f);
 			}
 		}
-		return new Vector3(vector.x, 0.0f, vector.z);
+		return new Vector3(shifted.x, 0.0f, shifted.z);
 	}
 
 	/// <summary>
@@ -808,44 +805,43 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 	/// </summary>
 	private Vector3 DirectionMinus45(Vector3 direction)
 	{
-		GardenWitchBossBehaviour gardenWitchBossBehaviour = this;
-		Vector3 vector = default(Vector3);
-		if (gardenWitchBossBehaviour.IsSimilar(direction.x) && direction.z > 0)
+		Vector3 shifted = default(Vector3);
+		if (IsSimilar(direction.x) && direction.z > 0)
 		{
-			vector = new Vector3(direction.x - 0.5f, direction.y, direction.z);
+			shifted = new Vector3(direction.x - 0.5f, direction.y, direction.z);
 		}
-		else if (gardenWitchBossBehaviour.IsSimilar(direction.x) && direction.z < 0)
+		else if (IsSimilar(direction.x) && direction.z < 0)
 		{
-			vector = new Vector3(direction.x + 0.5f, direction.y, direction.z);
+			shifted = new Vector3(direction.x + 0.5f, direction.y, direction.z);
 		}
-		else if (gardenWitchBossBehaviour.IsSimilar(direction.z) && direction.x > 0)
+		else if (IsSimilar(direction.z) && direction.x > 0)
 		{
-			vector = new Vector3(direction.x, direction.y, direction.z + 0.5f);
+			shifted = new Vector3(direction.x, direction.y, direction.z + 0.5f);
 		}
-		else if (gardenWitchBossBehaviour.IsSimilar(direction.z) && direction.x < 0)
+		else if (IsSimilar(direction.z) && direction.x < 0)
 		{
-			vector = new Vector3(direction.x, direction.y, direction.z - 0.5f);
+			shifted = new Vector3(direction.x, direction.y, direction.z - 0.5f);
 		}
 		else
 		{
 			if (direction.x > 0 && direction.z > 0)
 			{
-				vector = new Vector3(direction.x - 0.25f, direction.y, direction.z + 0.25f);
+				shifted = new Vector3(direction.x - 0.25f, direction.y, direction.z + 0.25f);
 			}
 			if (direction.x > 0 && direction.z < 0)
 			{
-				vector = new Vector3(direction.x + 0.25f, direction.y, direction.z + 0.25f);
+				shifted = new Vector3(direction.x + 0.25f, direction.y, direction.z + 0.25f);
 			}
 			if (direction.x < 0 && direction.z < 0)
 			{
-				vector = new Vector3(direction.x + 0.25f, direction.y, direction.z - 0.25f);
+				shifted = new Vector3(direction.x + 0.25f, direction.y, direction.z - 0.25f);
 			}
 			if (direction.x < 0 && direction.z > 0)
 			{
-				vector = new Vector3(direction.x - 0.25f, direction.y, direction.z - 0.25f);
+				shifted = new Vector3(direction.x - 0.25f, direction.y, direction.z - 0.25f);
 			}
 		}
-		return new Vector3(vector.x, 0.0f, vector.z);
+		return new Vector3(shifted.x, 0.0f, shifted.z);
 	}
 
 	/// <summary>
@@ -853,12 +849,12 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 	/// </summary>
 	private bool IsSimilar(float axeValue)
 	{
-		bool flag = axeValue < 0.001f;
+		bool similar = axeValue < 0.001f;
 		if (axeValue < 0.001f)
 		{
-			flag = axeValue > -0.001f;
+			similar = axeValue > -0.001f;
 		}
-		return flag;
+		return similar;
 	}
 
 	/// <summary>
@@ -866,11 +862,11 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 	/// </summary>
 	public virtual bool Below30()
 	{
-		float num = components.GetLife() / components.GetMaxHealth() * 100;
-		bool result = below30;
-		below30 = num < 30;
+		float healthPercent = components.GetLife() / components.GetMaxHealth() * 100;
+		bool wasBelow30 = below30;
+		below30 = healthPercent < 30;
 		// Crossing the threshold in either direction restarts the sequence from its first attack.
-		if (below30 != result)
+		if (below30 != wasBelow30)
 		{
 			attackIndex = 0;
 		}
@@ -881,11 +877,10 @@ public class GardenWitchBossBehaviour : EnemyBehaviour
 	{
 		// Rebuilt from scratch each call, so duplicate positions don't pile up.
 		this.teleportingPlaces = new Array();
-		GameObject[] array = GameObject.FindGameObjectsWithTag("TELEPORTING");
-		GameObject[] array2 = array;
-		foreach (GameObject gameObject in array2)
+		GameObject[] places = GameObject.FindGameObjectsWithTag("TELEPORTING");
+		foreach (GameObject place in places)
 		{
-			teleportingPlaces.Add(gameObject.transform.position);
+			teleportingPlaces.Add(place.transform.position);
 		}
 	}
 
