@@ -47,11 +47,11 @@ public class KeyPerNPC : Interactuable
         GameObject proto = PrefabSndSet.Get().GetProto(this.gameObject);
         if ((bool)proto)
         {
-            KeyPerNPC component = (KeyPerNPC)proto.GetComponent(typeof(KeyPerNPC));
-            this.soundOnQuestGive = component.soundOnQuestGive;
-            this.soundOnQuestComplete = component.soundOnQuestComplete;
-            this.Finn_voiceOnQuestComplete = component.Finn_voiceOnQuestComplete;
-            this.Jake_voiceOnQuestComplete = component.Jake_voiceOnQuestComplete;
+            KeyPerNPC protoNpc = (KeyPerNPC)proto.GetComponent(typeof(KeyPerNPC));
+            this.soundOnQuestGive = protoNpc.soundOnQuestGive;
+            this.soundOnQuestComplete = protoNpc.soundOnQuestComplete;
+            this.Finn_voiceOnQuestComplete = protoNpc.Finn_voiceOnQuestComplete;
+            this.Jake_voiceOnQuestComplete = protoNpc.Jake_voiceOnQuestComplete;
         }
         // Only the most recently started instance is returned by Get().
         KeyPerNPC.self = this;
@@ -65,11 +65,10 @@ public class KeyPerNPC : Interactuable
             this.questState = QuestState.NOT_STARTED;
         }
         // Adds a collider at runtime, with its center raised to 0.46 on y.
-        CapsuleCollider component1 = (CapsuleCollider)this.gameObject.AddComponent(typeof(CapsuleCollider));
-        float num = 0.46f;
-        Vector3 center = component1.center;
-        center.y = num;
-        component1.center = center;
+        CapsuleCollider capsule = (CapsuleCollider)this.gameObject.AddComponent(typeof(CapsuleCollider));
+        Vector3 center = capsule.center;
+        center.y = 0.46f;
+        capsule.center = center;
     }
 
     public override void Update()
@@ -90,16 +89,16 @@ public class KeyPerNPC : Interactuable
             return;
         for (int index = 0; index < this.scrollTraveling.Length; ++index)
         {
-            GameObject gameObject = this.scrollTraveling[index];
-            if (gameObject != null)
+            GameObject page = this.scrollTraveling[index];
+            if (page != null)
             {
                 // Lerping by deltaTime*6 each frame closes a fixed fraction of the remaining gap,
                 // so pages ease toward their targets and slow as they arrive.
-                gameObject.transform.position = UnityEngine.Vector3.Lerp(gameObject.transform.position, this.scrollTravelingPosition[index], Time.deltaTime * 6f);
+                page.transform.position = UnityEngine.Vector3.Lerp(page.transform.position, this.scrollTravelingPosition[index], Time.deltaTime * 6f);
                 // Only horizontal distance is checked. A page becomes pickable once it is within
                 // 0.1 on x and z, whatever its height.
-                if ((new Vector2(gameObject.transform.position.x, gameObject.transform.position.z) - new Vector2(this.scrollTravelingPosition[index].x, this.scrollTravelingPosition[index].z)).magnitude < 0.1f)
-                    gameObject.GetComponent<WorldItem>().pickUpDisabled = false;
+                if ((new Vector2(page.transform.position.x, page.transform.position.z) - new Vector2(this.scrollTravelingPosition[index].x, this.scrollTravelingPosition[index].z)).magnitude < 0.1f)
+                    page.GetComponent<WorldItem>().pickUpDisabled = false;
             }
         }
     }
@@ -117,16 +116,16 @@ public class KeyPerNPC : Interactuable
         {
             if (this.objectiveTypeOfEnemies == QuestObjectiveSubType.ALL)
             {
-                int num1 = 0;
-                int num2 = 0;
+                int total = 0;
+                int killed = 0;
                 // The ALL objective sums every named enemy slot (2 to 14) and compares kills
                 // against the totals reported for the level, not against objectiveAmmount.
                 for (int index = 2; index < 15; ++index)
                 {
-                    num2 += this.enemiesKilledOf[index];
-                    num1 += this.enemiesTotalOf[index];
+                    killed += this.enemiesKilledOf[index];
+                    total += this.enemiesTotalOf[index];
                 }
-                str = "(" + num2 + "/" + num1 + ")";
+                str = "(" + killed + "/" + total + ")";
             }
             else
                 str = "(" + this.enemiesKilledOf[0 + (int)this.objectiveTypeOfEnemies] + "/" + objectiveAmmount + ")";
@@ -187,8 +186,8 @@ public class KeyPerNPC : Interactuable
         {
             // Unity's integer Random.Range excludes the maximum. With ammountMin 2 and ammountMax
             // 5, the count is 2, 3 or 4.
-            int num = UnityEngine.Random.Range(this.treasureReward[index].ammountMin, this.treasureReward[index].ammountMax);
-            for (int i = 0; i < num; ++i)
+            int count = UnityEngine.Random.Range(this.treasureReward[index].ammountMin, this.treasureReward[index].ammountMax);
+            for (int i = 0; i < count; ++i)
                 UnityEngine.Object.Instantiate(EntityManager.getManager().treasurePrefabs[0 + (int)this.treasureReward[index].treasureType], PlayerController.GetPlayerEntity().transform.position, Quaternion.identity);
         }
     }
@@ -204,25 +203,18 @@ public class KeyPerNPC : Interactuable
             // Pages fan out in 25-degree steps, starting 130 degrees offset and turned against the
             // player's yaw. With yaw 0, page 0 sits at -130 degrees and page 1 at -105 degrees,
             // each on a unit circle.
-            Vector3 rhs = new Vector3(Mathf.Cos((float)(index * 25.0 - 130.0 - PlayerController.GetPlayerEntity().transform.eulerAngles.y) * (Mathf.PI / 180f)), 0, Mathf.Sin((float)(index * 25.0 - 130.0 - PlayerController.GetPlayerEntity().transform.eulerAngles.y) * (Mathf.PI / 180f)));
+            Vector3 direction = new Vector3(Mathf.Cos((float)(index * 25.0 - 130.0 - PlayerController.GetPlayerEntity().transform.eulerAngles.y) * (Mathf.PI / 180f)), 0, Mathf.Sin((float)(index * 25.0 - 130.0 - PlayerController.GetPlayerEntity().transform.eulerAngles.y) * (Mathf.PI / 180f)));
             this.scrollTraveling[index] = (GameObject)UnityEngine.Object.Instantiate(this.pagesReward[index], PlayerController.GetPlayerEntity().transform.position, Quaternion.identity);
             this.scrollTraveling[index].GetComponent<WorldItem>().item = this.pagesReward[index].GetComponent<WorldItem>().item;
-            Transform transform1 = this.scrollTraveling[index].transform;
-            Vector3 position1 = this.scrollTraveling[index].transform.position;
-            int num2;
-            float num3 = num2 = 1;
+            Transform pageTransform = this.scrollTraveling[index].transform;
+            Vector3 position = this.scrollTraveling[index].transform.position;
             // Each page spawns at the player's x and z, lifted to a height of 1.
-            position1.y = num3;
-            Vector3 vector3;
-            Vector3 vector = transform1.position = vector3 = position1;
-            Vector3[] local = this.scrollTravelingPosition;
-            int index1 = index;
-            Vector3 position2 = PlayerController.GetPlayerEntity().transform.position;
-            Vector3 vector3_1 = rhs * (num2 = 1);
-            Vector3 vector1 = position2 + vector3_1;
+            position.y = 1f;
+            pageTransform.position = position;
+            Vector3 target = PlayerController.GetPlayerEntity().transform.position + direction;
             // The target point is one unit from the player at the page's angle, at the player's
             // own height.
-            local[index1] = vector1;
+            this.scrollTravelingPosition[index] = target;
         }
     }
 
@@ -247,7 +239,6 @@ public class KeyPerNPC : Interactuable
 
     public virtual bool CheckObjective()
     {
-        bool flag = false;
         // Progress is only judged while the quest is STARTED. Counts recorded earlier still apply
         // once it starts.
         if (this.questState == QuestState.STARTED)
@@ -283,7 +274,7 @@ public class KeyPerNPC : Interactuable
                 return true;
             }
         }
-        return flag;
+        return false;
     }
 
     public virtual void DidSomething(QuestObjectiveType what)
@@ -319,10 +310,8 @@ public class KeyPerNPC : Interactuable
         // Unrecognized enemies are not counted toward the level totals used by the ALL objective.
         if (subType == QuestObjectiveSubType.NONE)
             return;
-        int[] local = this.enemiesTotalOf;
         int index = 0 + (int)subType;
-        int num = local[index] + 1;
-        local[index] = num;
+        this.enemiesTotalOf[index] = this.enemiesTotalOf[index] + 1;
     }
 
     private sealed class CallableAction : Boo.Lang.ICallable
