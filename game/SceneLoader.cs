@@ -32,29 +32,29 @@ public class SceneLoader : MonoBehaviour
 	public virtual void Start()
 	{
 		done = true;
-		int num = 0;
+		int backgroundIndex = 0;
 		string nextSceneName = (WebAssetsManager.Get() != null ? WebAssetsManager.Get().GetNextSceneName() : null) ?? string.Empty;
 		if (nextSceneName.Contains("Garden"))
 		{
-			num = 0;
+			backgroundIndex = 0;
 		}
 		else if (nextSceneName.Contains("Fire"))
 		{
-			num = 1;
+			backgroundIndex = 1;
 		}
 		else if (nextSceneName.Contains("Dead"))
 		{
-			num = 2;
+			backgroundIndex = 2;
 		}
-		backgroundImageRef.setTexture(backTextureList[num]);
+		backgroundImageRef.setTexture(backTextureList[backgroundIndex]);
 		if (Extensions.get_length(tips) != 0)
 		{
 			// Multiplying by length - 1 makes the last tip almost never chosen; with one tip the
 			// index is always 0.
-			int num2 = (int)(UnityEngine.Random.value * (Extensions.get_length(tips) - 1));
+			int tipIndex = (int)(UnityEngine.Random.value * (Extensions.get_length(tips) - 1));
 			if (Extensions.get_length(tips) > 0)
 			{
-				tipLabel.setText(TextManager.Get().Text(tips[num2]));
+				tipLabel.setText(TextManager.Get().Text(tips[tipIndex]));
 			}
 		}
 		if (WebAssetsManager.Get() != null)
@@ -84,9 +84,9 @@ public class SceneLoader : MonoBehaviour
 			loaderGui.enabled = true;
 			// Example: on a 1800-pixel screen with rootScale.x 1, x scale becomes 2, relative to a
 			// 900-pixel width.
-			float num = 1 / loaderGui.rootScale.x * (Screen.width / 900f);
+			float scaleX = 1 / loaderGui.rootScale.x * (Screen.width / 900f);
 			Vector3 localScale = loaderGui.transform.localScale;
-			localScale.x = num;
+			localScale.x = scaleX;
 			loaderGui.transform.localScale = localScale;
 		}
 		if (!done)
