@@ -113,23 +113,22 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
 
     public virtual void Start()
     {
-        CharacterAnimator self_ = this;
         // Without a prefab, animator has to be set in the inspector, otherwise CreateAnimations
         // fails on a null animator.
         if (!(bool) prefab)
             return;
 
-        UnityEngine.GameObject went = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(prefab, this.transform.position, this.transform.rotation);
-        animator = went.transform;
+        UnityEngine.GameObject instance = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(prefab, this.transform.position, this.transform.rotation);
+        animator = instance.transform;
         // The path must exist; if it does not, the parent becomes null and reading the parent's
         // rotation below throws.
         animator.parent = this.transform.Find("EntityCommonAtts/Character");
 
         // Enforce same rotation as parent
         float yr = animator.parent.transform.eulerAngles.y;
-        UnityEngine.Vector3 temp = animator.transform.eulerAngles;
-        temp.y = yr;
-        animator.transform.eulerAngles = temp;
+        UnityEngine.Vector3 angles = animator.transform.eulerAngles;
+        angles.y = yr;
+        animator.transform.eulerAngles = angles;
 
         // Override animator scale and rotation settings to match prefab
         animator.localScale = prefab.transform.localScale;
@@ -138,15 +137,15 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
         // Setting the prefab's rotation above overwrote the parent yaw, so the yaw is copied again
         // while the prefab's pitch and roll stay.
         float yr2 = animator.parent.transform.eulerAngles.y;
-        UnityEngine.Vector3 temp2 = animator.transform.eulerAngles;
-        temp2.y = yr2;
-        animator.transform.eulerAngles = temp2;
+        UnityEngine.Vector3 prefabAngles = animator.transform.eulerAngles;
+        prefabAngles.y = yr2;
+        animator.transform.eulerAngles = prefabAngles;
 
         anim = string.Empty;
         tempAnim = string.Empty;
         SetSpeed(1);
         prevShock = ShockOn.NONE;
-        self_.UpdateAnimSpeed();
+        UpdateAnimSpeed();
         // Calls Update once so the animation is set up on the same frame as the spawn.
         Update();
     }
@@ -175,7 +174,6 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
     /// </summary>
     public virtual void LateUpdate()
     {
-        CharacterAnimator self_ = this;
         Character character = ((EntityMain)this.GetComponent(typeof (EntityMain))).GetCharacter();
 
         if (RuntimeServices.EqualityOperator(character, null))
@@ -316,29 +314,25 @@ public class CharacterAnimator : UnityEngine.MonoBehaviour
             }
         }
 
-        self_.UpdateAnimSpeed();
+        UpdateAnimSpeed();
     }
 
     public virtual void PlayAnimBasic(string newAnim)
     {
-        CharacterAnimator self_ = this;
-
         if (GetAnimations() == null || GetAnimations().animation.GetClip(newAnim) == null)
             return;
         GetAnimations().Play(newAnim);
         anim = newAnim;
-        self_.UpdateAnimSpeed();
+        UpdateAnimSpeed();
     }
 
     public virtual void PlayAnimFadeDefault(string newAnim)
     {
-        CharacterAnimator self_ = this;
-
         if (GetAnimations() == null || GetAnimations().animation == null || GetAnimations().animation.GetClip(newAnim) == null)
             return;
         GetAnimations().CrossFade(newAnim);
         anim = newAnim;
-        self_.UpdateAnimSpeed();
+        UpdateAnimSpeed();
     }
 
     public virtual void PayTempAnimBasic(string newTempAnim)
