@@ -1674,10 +1674,10 @@ public class EntityMain : MonoBehaviour
 	{
 		if( dropGroups != null )
 		{
-			DropGroupIdData [] tmp = dropGroups;
-			dropGroups = new DropGroupIdData[tmp.Length+1];
-			for(int i=0; i<tmp.Length; i++)
-				dropGroups[i] = tmp[i];
+			DropGroupIdData [] oldGroups = dropGroups;
+			dropGroups = new DropGroupIdData[oldGroups.Length+1];
+			for(int i=0; i<oldGroups.Length; i++)
+				dropGroups[i] = oldGroups[i];
 		}
 		else
 		{
@@ -1690,10 +1690,10 @@ public class EntityMain : MonoBehaviour
 	{
 		if( goldGroups != null )
 		{
-			DropGroupIdData [] tmp = goldGroups;
-			goldGroups = new DropGroupIdData[tmp.Length+1];
-			for(int i=0; i<tmp.Length; i++)
-				goldGroups[i] = tmp[i];
+			DropGroupIdData [] oldGroups = goldGroups;
+			goldGroups = new DropGroupIdData[oldGroups.Length+1];
+			for(int i=0; i<oldGroups.Length; i++)
+				goldGroups[i] = oldGroups[i];
 		}
 		else
 		{

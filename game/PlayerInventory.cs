@@ -181,21 +181,21 @@ public class PlayerInventory
 	//Fiddling with this damn small API to avoid unused ids
 	public void ShuffleItems()
 	{
-		// Copies into tmp and then moves random picks back, so each item appears exactly once. For
+		// Copies into remaining, then moves random picks back, so each item appears exactly once. For
 		// example, with 3 items the picks come from 3, then 2, then 1 remaining.
-		var tmp = new Array();
+		var remaining = new Array();
 		var itemsCount = items.Count;
 		
 		foreach(var i in items)
-			tmp.Push(i);
+			remaining.Push(i);
 		
 		items.Clear();
 		
 		for (var i = 0; i < itemsCount; ++i)
 		{
-			var randomInt = Random.Range(0, tmp.Count);
-			items.Push(tmp[randomInt]);
-			tmp.RemoveAt(randomInt);
+			var randomInt = Random.Range(0, remaining.Count);
+			items.Push(remaining[randomInt]);
+			remaining.RemoveAt(randomInt);
 		}
 		
 		RefreshInventory();
