@@ -32,15 +32,9 @@ public class Base64
         // On empty input the loop never runs and null is returned rather than an empty string.
         while (i < UnityScript.Lang.Extensions.get_length(input))
         {
-            string source1 = input;
-            int pos1 = i++;
-            chr1 = global::System.Convert.ToInt32(source1[pos1]);
-            string source2 = input;
-            int pos2 = i++;
-            chr2 = global::System.Convert.ToInt32(source2[pos2]);
-            string source3 = input;
-            int pos3 = i++;
-            chr3 = global::System.Convert.ToInt32(source3[pos3]);
+            chr1 = global::System.Convert.ToInt32(input[i++]);
+            chr2 = global::System.Convert.ToInt32(input[i++]);
+            chr3 = global::System.Convert.ToInt32(input[i++]);
 
             // Example "Man" (77,97,110) gives 19,22,5,46, which is "TWFu".
             enc1 = chr1 >> 2;
@@ -78,23 +72,11 @@ public class Base64
 
         while (i < UnityScript.Lang.Extensions.get_length(input))
         {
-            string key1 = keyStr;
-            string source1 = input;
-            int pos1 = i++;
             // A character outside keyStr gives -1, which produces wrong bits without any error.
-            enc1 = key1.IndexOf(source1[pos1]);
-            string key2 = keyStr;
-            string source2 = input;
-            int pos2 = i++;
-            enc2 = key2.IndexOf(source2[pos2]);
-            string key3 = keyStr;
-            string source3 = input;
-            int pos3 = i++;
-            enc3 = key3.IndexOf(source3[pos3]);
-            string key4 = keyStr;
-            string source4 = input;
-            int pos4 = i++;
-            enc4 = key4.IndexOf(source4[pos4]);
+            enc1 = keyStr.IndexOf(input[i++]);
+            enc2 = keyStr.IndexOf(input[i++]);
+            enc3 = keyStr.IndexOf(input[i++]);
+            enc4 = keyStr.IndexOf(input[i++]);
 
             chr1 = (enc1 << 2) | (enc2 >> 4);
             chr2 = ((enc2 & 15) << 4) | (enc3 >> 2);
