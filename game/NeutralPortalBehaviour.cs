@@ -60,15 +60,13 @@ public class NeutralPortalBehaviour : Interactuable
 
         CapsuleCollider locCC = (CapsuleCollider)this.gameObject.GetComponent(typeof(CapsuleCollider));
 
-        float temp = 1.8f;
         Vector3 locCenter = locCC.center;
-        locCenter.y = temp;
+        locCenter.y = 1.8f;
         locCC.center = locCenter;
 
-        float heightC = -0.18f;
-        Vector3 tempc = locCC.center;
-        tempc.z = heightC;
-        locCC.center = tempc;
+        Vector3 shiftedCenter = locCC.center;
+        shiftedCenter.z = -0.18f;
+        locCC.center = shiftedCenter;
 
         locCC.radius = 0.65f;
         locCC.height = 4f;
