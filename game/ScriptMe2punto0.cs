@@ -7,7 +7,7 @@ using UnityEngine;
 class ScriptMe2punto0
 {
     public enum eComparationType { EQUAL, NOT, LESS_THAN, MORE_THAN, };
-    public enum eMapTypeASD { VILLAGE = 0, CRYPT, LAVA, ICE, SWAMP, NOSE, NEWPORT, };
+    public enum ScriptMapType { VILLAGE = 0, CRYPT, LAVA, ICE, SWAMP, NOSE, NEWPORT, };
 
     public class nCondition
     {
@@ -139,7 +139,7 @@ class ScriptMe2punto0
 
     public class nConditionCurrentMap : nCondition
     {
-        public nConditionCurrentMap(eMapTypeASD mapType, int mapId)
+        public nConditionCurrentMap(ScriptMapType mapType, int mapId)
         {
 
         }
@@ -344,7 +344,7 @@ class ScriptMe2punto0
                     new nTrigger(
                         new nCondition[] { 
                             new nConditionCompareVariable ( 0, eComparationType.LESS_THAN, 2.0f ), 
-                            new nConditionCurrentMap ( eMapTypeASD.SWAMP, 1)
+                            new nConditionCurrentMap ( ScriptMapType.SWAMP, 1)
                         }, 
                         new nEvent[] { 
                             new nEventSetVar ( 0, 161 ),
@@ -352,7 +352,7 @@ class ScriptMe2punto0
                         } ),
                     new nTrigger(
                         new nCondition[]{
-                            new nConditionCurrentMap( eMapTypeASD.NEWPORT, 0),
+                            new nConditionCurrentMap( ScriptMapType.NEWPORT, 0),
                             new nConditionCompareVariable( 0, eComparationType.EQUAL, 0 )
                         },
                         new nEvent[]{
@@ -381,7 +381,7 @@ class ScriptMe2punto0
                     new nTrigger(
                         new nCondition[] {
                             new nConditionCompareVariable ( 0, eComparationType.EQUAL, 0 ), 
-                            new nConditionCurrentMap ( eMapTypeASD.SWAMP, 1) 
+                            new nConditionCurrentMap ( ScriptMapType.SWAMP, 1) 
                         },
                         new nEvent[]{
                             new nEventSpawnEntityToDifficulty ( 90, 2 ),
