@@ -145,10 +145,9 @@ public class Chest : Interactuable
 			// Item i fans out at i*dropAngleIncrement-130 degrees, offset by the chest's yaw; with
 			// 15 degrees, items 0 and 1 land at -130 and -115.
 			float x = Mathf.Cos((float)(i * dropAngleIncrement - 130f - transform.eulerAngles.y) * (float)Math.PI / 180f);
-			float num = 0f;
-			float num2 = i * dropAngleIncrement - 130f;
+			float angle = i * dropAngleIncrement - 130f;
 			Vector3 eulerAngles = transform.eulerAngles;
-			Vector3 vector = new Vector3(x, num, Mathf.Sin((float)(num2 - eulerAngles.y) * (float)Math.PI / 180f));
+			Vector3 direction = new Vector3(x, 0f, Mathf.Sin((float)(angle - eulerAngles.y) * (float)Math.PI / 180f));
 			scrollTraveling[i] = (GameObject)UnityEngine.Object.Instantiate(worldItemPrefab, transform.position, Quaternion.identity);
 			scrollTraveling[i].name = itemsToDrop[i].name;
 			((WorldItem)scrollTraveling[i].GetComponent(typeof(WorldItem))).item = ((WorldItem)itemsToDrop[i].GetComponent(typeof(WorldItem))).item;
@@ -158,7 +157,7 @@ public class Chest : Interactuable
 			scrollTraveling[i].transform.position = position;
 			// Target is dropDistance (0.8) units from the chest centre along the fan direction, at
 			// the chest's height.
-			scrollTravelingPosition[i] = transform.position + vector * dropDistance;
+			scrollTravelingPosition[i] = transform.position + direction * dropDistance;
 		}
 	}
 }
