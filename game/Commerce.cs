@@ -77,16 +77,16 @@ public class Commerce : Interactuable
 	{
 		// Builds a copy of the stock without the slot at index; an empty stock would make this
 		// length -1.
-		GameObject[] array = new GameObject[itemStock.Length - 1];
-		int num = 0;
+		GameObject[] newStock = new GameObject[itemStock.Length - 1];
+		int count = 0;
 		for (int i = 0; i < itemStock.Length; i++)
 		{
 			if (index == i)
 			{
 				continue;
 			}
-			array[num] = itemStock[i];
-			num++;
+			newStock[count] = itemStock[i];
+			count++;
 		}
 		// Removing the last entry marks the highest still-available slot of four taken; otherwise
 		// the first available slot at or after index.
@@ -105,8 +105,8 @@ public class Commerce : Interactuable
 			}
 		}
 		availables[index] = false;
-		itemStock = array;
-		UCommerce.Get().SetStock(array, this);
+		itemStock = newStock;
+		UCommerce.Get().SetStock(newStock, this);
 	}
 
 	public virtual void ShowCommerce()
@@ -140,11 +140,11 @@ public class Commerce : Interactuable
 	public virtual void RefreshAvailables(bool[] stock)
 	{
 		// Walks from 3 down so each removal does not shift the indices still to be checked.
-		for (int num = 3; num >= 0; num--)
+		for (int slot = 3; slot >= 0; slot--)
 		{
-			if (!stock[num])
+			if (!stock[slot])
 			{
-				RemoveItemFromStock(num);
+				RemoveItemFromStock(slot);
 			}
 		}
 	}
