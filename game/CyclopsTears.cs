@@ -9,17 +9,17 @@ public class CyclopsTears : IEatable
 
     public virtual bool Consume()
     {
-        bool flag;
+        bool consumed;
         // Returning false means the item was not used.
         if (PlayerController.GetPlayerEntity().GetCharacter().HealthIsFull())
         {
-            flag = false;
+            consumed = false;
         }
         else
         {
             PlayerController.GetPlayerRef().components.ReplenishLife();
-            flag = true;
+            consumed = true;
         }
-        return flag;
+        return consumed;
     }
 }

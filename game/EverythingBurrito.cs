@@ -9,16 +9,16 @@ public class EverythingBurrito : IEatable
 
     public virtual bool Consume()
     {
-        bool flag;
+        bool consumed;
         if (PlayerController.GetPlayerEntity().GetCharacter().HealthIsFull())
         {
-            flag = false;
+            consumed = false;
         }
         else
         {
             PlayerController.GetPlayerRef().components.AddOrSustractHPByPercentage(75);
-            flag = true;
+            consumed = true;
         }
-        return flag;
+        return consumed;
     }
 }

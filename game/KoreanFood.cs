@@ -9,21 +9,21 @@ public class KoreanFood : IEatable
 
     public virtual bool Consume()
     {
-        bool flag;
+        bool consumed;
         if (PlayerController.GetPlayerRef().IsFinn())
         {
             PlayerController.GetPlayerRef().components.AddOrSustractHPByPercentage(-25);
-            flag = true;
+            consumed = true;
         }
         else if (PlayerController.GetPlayerEntity().GetCharacter().HealthIsFull())
         {
-            flag = false;
+            consumed = false;
         }
         else
         {
             PlayerController.GetPlayerRef().components.AddOrSustractHPByPercentage(25);
-            flag = true;
+            consumed = true;
         }
-        return flag;
+        return consumed;
     }
 }
