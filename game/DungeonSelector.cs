@@ -33,25 +33,25 @@ public class DungeonSelector : MonoBehaviour
 		}
 		INIT_LEVEL = false;
 		// Example: nextLevel 2 in world 1 builds "scenes/Fire_03".
-		string obj = RuntimeServices.op_Addition("_0", nextLevel + 1);
-		string text = null;
-		// Worlds other than 0, 1 or 2 leave text null.
+		string levelSuffix = RuntimeServices.op_Addition("_0", nextLevel + 1);
+		string worldName = null;
+		// Worlds other than 0, 1 or 2 leave worldName null.
 		if (world == 0)
 		{
-			text = "Garden";
+			worldName = "Garden";
 		}
 		else if (world == 1)
 		{
-			text = "Fire";
+			worldName = "Fire";
 		}
 		else if (world == 2)
 		{
-			text = "Dead";
+			worldName = "Dead";
 		}
-		string objectPath = RuntimeServices.op_Addition(RuntimeServices.op_Addition("scenes/", text), obj);
+		string objectPath = RuntimeServices.op_Addition(RuntimeServices.op_Addition("scenes/", worldName), levelSuffix);
 		Debug.Log(RuntimeServices.op_Addition("Loading from resources: ", objectPath));
-		UnityEngine.Object original = Resources.Load(objectPath);
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(original);
-		gameObject.transform.parent = base.transform;
+		UnityEngine.Object levelPrefab = Resources.Load(objectPath);
+		GameObject level = (GameObject)UnityEngine.Object.Instantiate(levelPrefab);
+		level.transform.parent = base.transform;
 	}
 }
