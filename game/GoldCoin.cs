@@ -81,15 +81,15 @@ public class GoldCoin : MonoBehaviour
 		if (stationary)
 		{
 			PlayerController playerRef = PlayerController.GetPlayerRef();
-			Vector3 position2 = playerRef.transform.position;
-			Vector3 vector2 = new Vector3(position2.x, 0f, position2.z) - new Vector3(transform.position.x, 0f, transform.position.z);
-			float magnitude = vector2.magnitude;
-			if (!(magnitude >= magnetSize) && !playerRef.AmIDead())
+			Vector3 playerPosition = playerRef.transform.position;
+			Vector3 toPlayer = new Vector3(playerPosition.x, 0f, playerPosition.z) - new Vector3(transform.position.x, 0f, transform.position.z);
+			float distance = toPlayer.magnitude;
+			if (!(distance >= magnetSize) && !playerRef.AmIDead())
 			{
 				// Pull grows as the player gets closer: at half of magnetSize (1.25) it moves 0.1
 				// per frame with force 0.2.
-				transform.position += vector2.normalized * (1f - magnitude / magnetSize) * magnetForce;
-				if (!(magnitude >= pickupDistance))
+				transform.position += toPlayer.normalized * (1f - distance / magnetSize) * magnetForce;
+				if (!(distance >= pickupDistance))
 				{
 					AudioManager.Get().playSound3D(PlayerController.getPlayer(), soundOnPick);
 					PlayerInventory.getInventory().giveGold(value);
@@ -116,10 +116,10 @@ public class GoldCoin : MonoBehaviour
 				UnityEngine.Object.Destroy(gameObject);
 			}
 		}
-		float y2 = animator.rotation.eulerAngles.y + rotationSpeed;
+		float yaw = animator.rotation.eulerAngles.y + rotationSpeed;
 		Quaternion rotation = animator.rotation;
 		Vector3 eulerAngles = rotation.eulerAngles;
-		eulerAngles.y = y2;
+		eulerAngles.y = yaw;
 		rotation.eulerAngles = eulerAngles;
 		animator.rotation = rotation;
 		if (!stationary)
@@ -132,9 +132,9 @@ public class GoldCoin : MonoBehaviour
 			// can pass it.
 			if (!(transform.position.y >= 0.1f) && !(transform.position.y <= -0.1f))
 			{
-				Vector3 position3 = transform.position;
-				position3.y = 0.1f;
-				transform.position = position3;
+				Vector3 position = transform.position;
+				position.y = 0.1f;
+				transform.position = position;
 				currentSpeed.y = (0f - currentSpeed.y) * bouncePower;
 				// Once the rebound speed falls below one frame of gravity the coin stops bouncing
 				// and rests.
