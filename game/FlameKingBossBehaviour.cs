@@ -354,10 +354,10 @@ public class FlameKingBossBehaviour : EnemyBehaviour {
 		// Summons one minion per frame until creaturesCount are out.
 		if (currentAttack == FlameAttackState.FLAME_ATTACK_SUMMON_CREATURES && creaturesCountCurrent < creaturesCount) {
 			creaturesCountCurrent++;
-			bool flag = false;
+			bool spotChosen = false;
 			int verify = 0;
 			UnityEngine.Vector3 targetPosition = new UnityEngine.Vector3();
-			while (!flag) {
+			while (!spotChosen) {
 				// Random spot up to 4 units away, accepted only if a 0.4 radius sphere there
 				// touches the floor alone.
 				UnityEngine.Vector2 aux = (UnityEngine.Random.insideUnitCircle * 4);
@@ -366,12 +366,12 @@ public class FlameKingBossBehaviour : EnemyBehaviour {
 				float checkSphereRadius = 0.4f;
 				UnityEngine.Collider[] gameObjectsInChecker = UnityEngine.Physics.OverlapSphere (targetPosition, checkSphereRadius);
 				if (gameObjectsInChecker.Length == 1 && gameObjectsInChecker [0].gameObject.name.Equals ("floor") )
-					flag = true;
+					spotChosen = true;
 				verify++;
 				// After 21 failed tries the minion spawns on the boss position.
 				if (verify > 20) {
 					targetPosition = this.transform.position;
-					flag = true;
+					spotChosen = true;
 				}
 			}
 			UnityEngine.Object.Destroy(GlobalEffectManager.Get().DropCommonEffect(CommonEffectsEnum.FLAMIN_SPAWN, UnityEngine.Quaternion.identity,
