@@ -299,12 +299,11 @@ public class DeathBossBehaviour : EnemyBehaviour
 				// On death, every EnemyBehaviour within 30 units takes 10000 damage, which kills
 				// the minions left around the arena.
 				Collider[] collidersHit = Physics.OverlapSphere(transform.position, 30);
-				var collider3_iterator = collidersHit;
-				foreach (Collider collider3 in collider3_iterator) {
-					EnemyBehaviour boss = ((EnemyBehaviour) collider3.gameObject.GetComponent(typeof(EnemyBehaviour)));
-					if (boss != null)
+				foreach (Collider colliderHit in collidersHit) {
+					EnemyBehaviour enemy = ((EnemyBehaviour) colliderHit.gameObject.GetComponent(typeof(EnemyBehaviour)));
+					if (enemy != null)
 					{
-						boss.DoDamage(10000);
+						enemy.DoDamage(10000);
 					}
 				}
 				if (patrolAreaDisplay != null)
@@ -549,9 +548,8 @@ public class DeathBossBehaviour : EnemyBehaviour
 			} else {
 				// Any entry that does not compare equal to null means a minion remains, so the
 				// heal goes on. It ends only when every entry is gone.
-				UnityScript.Lang.Array iterator = skeletonsAlive;
-				foreach (object item in iterator) {
-					if (!(RuntimeServices.EqualityOperator(item, null)))
+				foreach (object skeleton in skeletonsAlive) {
+					if (!(RuntimeServices.EqualityOperator(skeleton, null)))
 					{
 						return;
 					}
@@ -651,9 +649,8 @@ public class DeathBossBehaviour : EnemyBehaviour
 			// is gone.
 			if (entityMain.GetCurrentAnim() == "Playing_Drums")
 			{
-				UnityScript.Lang.Array iterator2 = skeletonsAlive;
-				foreach (object item2 in iterator2) {
-					if (!(RuntimeServices.EqualityOperator(item2, null)))
+				foreach (object skeleton in skeletonsAlive) {
+					if (!(RuntimeServices.EqualityOperator(skeleton, null)))
 					{
 						return;
 					}
