@@ -1398,10 +1398,10 @@ public class QuestSystem : IScriptable
 				BLookAtNearest bla = (PlayerController.getPlayer().GetComponentInChildren(typeof(BLookAtNearest)) as BLookAtNearest);
 				// The value is a percentage in hundredths: 5000 gives 50. Anything above 101
 				// (params over 10100) restores the player's stored percentage.
-				float anotherOne = @params[1] / 100.0f;
-				if (anotherOne <= 101)
+				float percentage = @params[1] / 100.0f;
+				if (percentage <= 101)
 				{
-					BLookAtNearest.setPercentage(anotherOne);
+					BLookAtNearest.setPercentage(percentage);
 				}
 				else
 				{
@@ -1627,10 +1627,10 @@ public class QuestSystem : IScriptable
 				// (soundId < 0).
 				foreach (object O in script.dialogsToShow)
 				{
-					DialogData ma = O as DialogData;
-					if (ma.soundId < 0)
+					DialogData dialog = O as DialogData;
+					if (dialog.soundId < 0)
 					{
-						ma.soundId = @params[1];
+						dialog.soundId = @params[1];
 						break;
 					}
 					last++;
@@ -1776,8 +1776,8 @@ public class QuestSystem : IScriptable
 			}
 			case 83:
 			{
-				int ma = @params[1];
-				int min = @params[2];
+				int world = @params[1];
+				int level = @params[2];
 				eRoomType toRoomId = eRoomType.NONE_ROOM;
 				float toX = default(float);
 				float toZ = default(float);
@@ -1792,8 +1792,8 @@ public class QuestSystem : IScriptable
 				}
 				// Event 83 sets where this script's quest portal appears and event 84 where it
 				// leads, using the same room or tenths layout as event 57 without the log id.
-				script.questSpawnPortals.at.world = ma;
-				script.questSpawnPortals.at.level = min;
+				script.questSpawnPortals.at.world = world;
+				script.questSpawnPortals.at.level = level;
 				script.questSpawnPortals.at.toRoomId = (int)toRoomId;
 				script.questSpawnPortals.at.toX = toX;
 				script.questSpawnPortals.at.toZ = toZ;
@@ -1801,8 +1801,8 @@ public class QuestSystem : IScriptable
 			}
 			case 84:
 			{
-				int ma = @params[1];
-				int min = @params[2];
+				int world = @params[1];
+				int level = @params[2];
 				eRoomType toRoomId = eRoomType.NONE_ROOM;
 				float toX = default(float);
 				float toZ = default(float);
@@ -1815,8 +1815,8 @@ public class QuestSystem : IScriptable
 					toX = (@params[3]) / 10.0f;
 					toZ = (@params[4]) / 10.0f;
 				}
-				script.questSpawnPortals.to.world = ma;
-				script.questSpawnPortals.to.level = min;
+				script.questSpawnPortals.to.world = world;
+				script.questSpawnPortals.to.level = level;
 				script.questSpawnPortals.to.toRoomId = (int)toRoomId;
 				script.questSpawnPortals.to.toX = toX;
 				script.questSpawnPortals.to.toZ = toZ;
@@ -1860,17 +1860,17 @@ public class QuestSystem : IScriptable
 			}
 			case 88:
 			{
-				GameObject mflex7 = PlayerController.getPlayer();
+				GameObject player = PlayerController.getPlayer();
 				// The optional value defaults to 0; nothing happens without a player.
-				if (mflex7 != null) UnityScript.Lang.UnityRuntimeServices.Invoke(mflex7.GetComponent(typeof(PlayerController)), "TurnOnEndingShield", new object[] {
+				if (player != null) UnityScript.Lang.UnityRuntimeServices.Invoke(player.GetComponent(typeof(PlayerController)), "TurnOnEndingShield", new object[] {
 					@params.Length <= 1 ? 0 : @params[1]
 				}, typeof(MonoBehaviour));
 				break;
 			}
 			case 89:
 			{
-				GameObject mflex7_ = PlayerController.getPlayer();
-				if (mflex7_ != null) UnityScript.Lang.UnityRuntimeServices.Invoke(mflex7_.GetComponent(typeof(PlayerController)), "TurnOffEndingShield", new object[] {
+				GameObject player = PlayerController.getPlayer();
+				if (player != null) UnityScript.Lang.UnityRuntimeServices.Invoke(player.GetComponent(typeof(PlayerController)), "TurnOffEndingShield", new object[] {
 					@params.Length <= 1 ? 0 : @params[1]
 				}, typeof(MonoBehaviour));
 				break;
@@ -1893,21 +1893,21 @@ public class QuestSystem : IScriptable
 			}
 			case 92:
 			{
-				EntityMain deathTargeteitor1000 = this.getEntityByTag(@params[1]);
-				if ((bool)deathTargeteitor1000)
+				EntityMain target = this.getEntityByTag(@params[1]);
+				if ((bool)target)
 				{
-					deathTargeteitor1000.PlayAnim("death", false);
-					deathTargeteitor1000.NPCBehaviourOff();
+					target.PlayAnim("death", false);
+					target.NPCBehaviourOff();
 				}
 				break;
 			}
 			case 93:
 			{
-				EntityMain targetPapiux = this.getEntityByTag(@params[1]);
-				if ((bool)targetPapiux)
+				EntityMain target = this.getEntityByTag(@params[1]);
+				if ((bool)target)
 				{
-					NPCBehaviour caricaturitaDelJ = (targetPapiux.GetComponent(typeof(NPCBehaviour)) as NPCBehaviour);
-					if ((bool)caricaturitaDelJ) caricaturitaDelJ.DropTeleportApparition();
+					NPCBehaviour npc = (target.GetComponent(typeof(NPCBehaviour)) as NPCBehaviour);
+					if ((bool)npc) npc.DropTeleportApparition();
 				}
 				break;
 			}
@@ -1938,10 +1938,10 @@ public class QuestSystem : IScriptable
 				{
 					if (D.Value != null && D.Value is UnityScript.Lang.Array)
 					{
-						UnityScript.Lang.Array _aux = D.Value as UnityScript.Lang.Array;
-						if (_aux != null)
+						UnityScript.Lang.Array portals = D.Value as UnityScript.Lang.Array;
+						if (portals != null)
 						{
-							foreach (object po in _aux)
+							foreach (object po in portals)
 							{
 								PortalData p = po as PortalData;
 								if (p.tag == tag)
@@ -2060,10 +2060,10 @@ public class QuestSystem : IScriptable
 				}
 				else
 				{
-					EntityMain ho = this.getEntityByTag(po.tag);
-					if ((bool)ho)
+					EntityMain portalEntity = this.getEntityByTag(po.tag);
+					if ((bool)portalEntity)
 					{
-						NeutralPortalBehaviour portalBehaviour = (ho.GetComponent(typeof(NeutralPortalBehaviour)) as NeutralPortalBehaviour);
+						NeutralPortalBehaviour portalBehaviour = (portalEntity.GetComponent(typeof(NeutralPortalBehaviour)) as NeutralPortalBehaviour);
 						portalBehaviour.goToPlace.world = po.toMapType;
 						portalBehaviour.goToPlace.level = po.toMapId;
 						portalBehaviour.goToPlace.toRoomId = (int)po.toRoomId;
@@ -2121,7 +2121,7 @@ public class QuestSystem : IScriptable
 		}
 		if (this.playerNeedTelep)
 		{
-			bool bst = false;
+			bool placed = false;
 			// Tag placement comes first: the player is put 1 unit from the entity, at its yaw
 			// minus 30 degrees. At yaw 90 the angle is 60 degrees, so x drops by 0.5 and z by
 			// 0.866.
@@ -2133,24 +2133,24 @@ public class QuestSystem : IScriptable
 				if (enteratorEntity)
 				{
 					float angleTurn = enteratorEntity.transform.eulerAngles.y * Mathf.PI / 180;
-					Vector3 desParap = enteratorEntity.transform.position;
+					Vector3 desiredPosition = enteratorEntity.transform.position;
 					angleTurn -= (Mathf.PI / 6);
-					desParap.x -= Mathf.Cos(angleTurn);
-					desParap.z -= Mathf.Sin(angleTurn);
-					Vector3 calulatedPosition = AreaScript.getLocation(desParap, playerEM.GetCollisionAreaRadius(), playerEM.GetCollisionAreaHeight(), playerEM.GetCollisionAreaStepOffset(), playerEM.GetCollisionAreaCenter());
+					desiredPosition.x -= Mathf.Cos(angleTurn);
+					desiredPosition.z -= Mathf.Sin(angleTurn);
+					Vector3 calulatedPosition = AreaScript.getLocation(desiredPosition, playerEM.GetCollisionAreaRadius(), playerEM.GetCollisionAreaHeight(), playerEM.GetCollisionAreaStepOffset(), playerEM.GetCollisionAreaCenter());
 					// A zero result means no free spot; the room or coordinate fallback is used
 					// instead.
 					if (calulatedPosition != Vector3.zero)
 					{
 						playerGo.transform.localPosition = new Vector3(calulatedPosition.x, calulatedPosition.y + EntityManager.posYHardcodedOffWhenAppear, calulatedPosition.z);
 						CompanionManager.respawnCompanions();
-						bst = true;
+						placed = true;
 					}
 				}
 			}
 			// Coordinate placement applies only when no room is given. A room type stored here is
 			// not acted on in this method.
-			if (!bst && this.playerToRoomId == eRoomType.NONE_ROOM)
+			if (!placed && this.playerToRoomId == eRoomType.NONE_ROOM)
 			{
 				GameObject playerGo = PlayerController.getPlayer().gameObject;
 				EntityMain playerEM = ((EntityMain)playerGo.GetComponent(typeof(EntityMain)));
