@@ -110,17 +110,17 @@ public class FirstLaunch : MonoBehaviour
 			configFileName =  "file://" + Application.dataPath + "/paths.txt";
 		}
 		
-		WWW texte = new WWW (configFileName);
-		yield return texte;
+		WWW configRequest = new WWW (configFileName);
+		yield return configRequest;
 		
-		if (texte != null)
+		if (configRequest != null)
 		{
-			if (texte.error == null)
+			if (configRequest.error == null)
 			{
-				string strPaths = texte.text;
+				string strPaths = configRequest.text;
 				// Splits on newline only; processLine removes any leftover carriage return.
-				string[] arrayString = (strPaths.Length)==0 ? new string[0] : strPaths.Split("\n"[0]);
-				foreach(string line in arrayString)
+				string[] lines = (strPaths.Length)==0 ? new string[0] : strPaths.Split("\n"[0]);
+				foreach(string line in lines)
 				{
 					processLine(line);
 				}
