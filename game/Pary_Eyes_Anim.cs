@@ -27,8 +27,8 @@ public class Pary_Eyes_Anim : MonoBehaviour {
         // The fraction t runs 0 to 1 and back every two durations, so the tint swings between the
         // current pair of colours.
         float t = Mathf.PingPong(Time.time, duration) / duration;
-        Color test=Color.Lerp(colorStart, colorEnd, t);
-        renderer.material.SetColor("_Tint", test);
+        Color tint=Color.Lerp(colorStart, colorEnd, t);
+        renderer.material.SetColor("_Tint", tint);
 	}
     }
     	
