@@ -474,18 +474,18 @@ public class Persistance : MonoBehaviour
 				string[] FOURTH_parts = THIRD_parts[k].Split(";"[0]);
 
 				/* QUESTSTATE */
-				int ii = (int)float.Parse(FOURTH_parts[0]);
-				levelData[k].questState = (QuestState) (0 + ii);
+				int questState = (int)float.Parse(FOURTH_parts[0]);
+				levelData[k].questState = (QuestState) (0 + questState);
 
 				/* OBJECTS IN THE MAP */
 				string[] FIFTH_parts = FOURTH_parts[1].Split(","[0]);
 				levelData[k].objects = new Hashtable();
-				Hashtable _H = levelData[k].objects;
+				Hashtable objects = levelData[k].objects;
 				for ( i = 0; i < FIFTH_parts.Length - 1 ; i++ ) 
 				{
 					// Object keys are the "XxZ" strings made by FlagEntity, so ReportEntity finds
 					// them again after a load.
-					_H.Add(FIFTH_parts[i], true);
+					objects.Add(FIFTH_parts[i], true);
 				}
 
 				/* ENEMIES KILLED DISTINGUIDOS */
@@ -576,8 +576,8 @@ public class Persistance : MonoBehaviour
 		{
 			var d = levelData[j];
 
-			int ja = (int)d.questState;
-			content += ja + ";";
+			int questState = (int)d.questState;
+			content += questState + ";";
 
 			foreach ( DictionaryEntry objectRecord in d.objects ) 
 			{
@@ -619,13 +619,13 @@ public class Persistance : MonoBehaviour
 		Hashtable headers = new Hashtable();
 		headers.Add("Content-Type", "application/json");
 		var endpointURL = (hostURL + "?version=" + pAPI_VERSION + "&" + fakeTeg);
-		var hh = new WWW(endpointURL, encoder.GetBytes(data), headers);
-		yield return hh;
+		var request = new WWW(endpointURL, encoder.GetBytes(data), headers);
+		yield return request;
 		// Counted up after each save whatever the response, so the next save sends the next
 		// version number.
 		pAPI_VERSION = pAPI_VERSION+1;
 
-		Debug.Log("response data: " + hh.text);
-		Debug.Log("response err: " + hh.error);
+		Debug.Log("response data: " + request.text);
+		Debug.Log("response err: " + request.error);
 	}
 }
