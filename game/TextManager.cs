@@ -285,7 +285,7 @@ public class TextManager : MonoBehaviour
     /// Builds an item phrase: the marks *, @ and # in any translated word pick which variant is
     /// used from every word, then the language's order sets the sequence.
     /// </summary>
-    public virtual string ReArrangeItemWords(Hashtable obj, string itemQuality, string itemName, string itemType)
+    public virtual string ReArrangeItemWords(Hashtable wordOrders, string itemQuality, string itemName, string itemType)
     {
         var m = this;
         string returnVal = string.Empty;
@@ -341,7 +341,7 @@ public class TextManager : MonoBehaviour
         }
 
         // Looked up by the selected language, so the entry must exist, including for language 0.
-        var tSetup = (ItemWordsOrder)obj[selected_language];
+        var tSetup = (ItemWordsOrder)wordOrders[selected_language];
 
         for (int i = 0; i < tSetup.order.Length; i++)
         {
