@@ -63,9 +63,9 @@ public class UGUIObject : MonoBehaviour
 	public virtual UGUIObject createObject(string objName, Type type)
 	{
 		GameObject go = new GameObject(objName);
-		UGUIObject obj = (UGUIObject)go.AddComponent(type);
-		addChild(obj);
-		return obj;
+		UGUIObject child = (UGUIObject)go.AddComponent(type);
+		addChild(child);
+		return child;
 	}
 
 	public virtual void destroy()
