@@ -493,8 +493,7 @@ public class QuestSystem : IScriptable
 		this.curScript = scriptNumber;
 		QuestScript script = (this.scripts[this.curScript] as QuestScript);
 		bool result = false;
-		int opt = @params[0];
-		switch (opt)
+		switch (@params[0])
 		{
 			case 8:
 			{
@@ -764,8 +763,7 @@ public class QuestSystem : IScriptable
 	public override bool  tutorialTodo(int tutoId)
 	{
 		bool result = true;
-		int opt = tutoId;
-		switch (opt)
+		switch (tutoId)
 		{
 			case 1:
 			{
@@ -819,8 +817,7 @@ public class QuestSystem : IScriptable
 	{
 		this.curScript = scriptNumber;
 		QuestScript script = (this.scripts[this.curScript] as QuestScript);
-		int opt = @params[0];
-		switch (opt)
+		switch (@params[0])
 		{
 			case 8:
 			{
@@ -2191,8 +2188,7 @@ public class QuestSystem : IScriptable
 	
 	public override void  setEntityProperty(EntityMain entity, int[] @params)
 	{
-		int opt = @params[0];
-		switch (opt)
+		switch (@params[0])
 		{
 			case 0:
 			{
@@ -2334,10 +2330,9 @@ public class QuestSystem : IScriptable
 	
 	public override bool  checkEntityState(EntityMain e, eEntityState sType)
 	{
-		eEntityState opt = sType;
 		if ((bool)e && (e.GetCharacter() != null))
 		{
-			switch (opt)
+			switch (sType)
 			{
 				case eEntityState.STATE_DEAD:
 				{
