@@ -493,20 +493,20 @@ public class QuestSystem : IScriptable
 		this.curScript = scriptNumber;
 		QuestScript script = (this.scripts[this.curScript] as QuestScript);
 		bool result = false;
-		switch (@params[0])
+		switch ((eCondition)@params[0])
 		{
-			case 8:
+			case eCondition.GET_CURRENT_MAP:
 			{
 				// Condition 8: true only on the exact map given as type and id.
 				result = (QuestSystem.mapType == @params[1] && QuestSystem.mapID == @params[2]);
 				break;
 			}
-			case 9:
+			case eCondition.PLAYER_TALKING:
 			{
 				result = QuestSystem.playerTalking;
 				break;
 			}
-			case 10:
+			case eCondition.PLAYER_TALKING_TO:
 			{
 				EntityMain entity = this.getEntityByTag(@params[1]);
 				// Condition 10: false when the tag is unknown, so an absent entity never counts as
@@ -514,12 +514,12 @@ public class QuestSystem : IScriptable
 				result = (bool)entity && entity == QuestSystem.playerTalkingTo;
 				break;
 			}
-			case 11:
+			case eCondition.ENTITY_STATE:
 			{
 				result = this.checkEntityState(this.getEntityByTag(@params[1]), (eEntityState)@params[2]);
 				break;
 			}
-			case 13:
+			case eCondition.KILLCOUNT_SPECIFIC:
 			{
 				// Condition 13, kill count. With 2 or 3 values only the total kill count is
 				// checked against params[1]. With 4 values, kills of type params[2] and subtype
@@ -553,7 +553,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 14:
+			case eCondition.ITEM_PICKED_UP:
 			{
 				if (@params.Length == 2)
 				{
@@ -567,7 +567,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 15:
+			case eCondition.ITEM_USED:
 			{
 				int UId = @params[1];
 				// Condition 15: true only if this script saw the item with that unique id used
@@ -575,7 +575,7 @@ public class QuestSystem : IScriptable
 				result = script != null && script.itemUsed != null && script.itemUsed.ContainsKey(UId) && (bool)script.itemUsed[UId];
 				break;
 			}
-			case 16:
+			case eCondition.ENTITY_ON_RANGE:
 			{
 				int d = @params[1];
 				int orig = @params[2];
@@ -589,17 +589,17 @@ public class QuestSystem : IScriptable
 				result = Mathf.Abs(rPos.y) < 5 && rPos.x * rPos.x + rPos.z * rPos.z < d * d;
 				break;
 			}
-			case 17:
+			case eCondition.PLAYER_LEVEL_UPS:
 			{
 				result = script.lvlUpsCount >= @params[1];
 				break;
 			}
-			case 18:
+			case eCondition.PLAYER_DEADS:
 			{
 				result = script.deadCount >= @params[1];
 				break;
 			}
-			case 19:
+			case eCondition.CHECK_ENTIY_TYPE:
 			{
 				EntityMain entity = this.getEntityByTag(@params[1]);
 				if (@params.Length == 3)
@@ -618,79 +618,79 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 20:
+			case eCondition.DIALOG_FINISH:
 			{
 				// Condition 20: true once the dialogue box is hidden and this script has no queued
 				// dialogues.
 				result = (!questDialog.gameObject.active && script.dialogsToShow.Count == 0);
 				break;
 			}
-			case 21:
+			case eCondition.QUEST_TEXT_FINISH:
 			{
 				result = !guiRefresher.getGuiRefresher().questText.parent.gameObject.active;
 				break;
 			}
-			case 22:
+			case eCondition.STARTING_QUEST:
 			{
 				// Condition 22: strictly greater, so passing n is true from quest n + 1 onward.
 				result = script.startingQuest > @params[1];
 				break;
 			}
-			case 23:
+			case eCondition.MOVE_END:
 			{
 				EntityMain e = this.getEntityByTag(@params[1]);
 				result = e.ArrivesToDestiny();
 				break;
 			}
-			case 24:
+			case eCondition.PLAYER_SUBTYPE:
 			{
 				EntityMain e = (PlayerController.getPlayer().GetComponent(typeof(EntityMain)) as EntityMain);
 				result = e.entitySubType == @params[1];
 				break;
 			}
-			case 25:
+			case eCondition.PLAYER_SUBSUBTYPE:
 			{
 				EntityMain e = (PlayerController.getPlayer().GetComponent(typeof(EntityMain)) as EntityMain);
 				result = e.entitySubSubType == @params[1];
 				break;
 			}
-			case 26:
+			case eCondition.TUTORIAL_TODO:
 			{
 				int id = @params[1];
 				result = this.tutorialTodo(id);
 				break;
 			}
-			case 27:
+			case eCondition.TUTORIAL_TEXT_FINISH:
 			{
 				result = !guiRefresher.getGuiRefresher().tutorialContainer.gameObject.active;
 				break;
 			}
-			case 28:
+			case eCondition.FIRST_COMBAT:
 			{
 				result = QuestSystem.firstCombat;
 				break;
 			}
-			case 29:
+			case eCondition.FIRST_HIT:
 			{
 				result = QuestSystem.firstHit;
 				break;
 			}
-			case 30:
+			case eCondition.FIRST_ITEM:
 			{
 				result = QuestSystem.firstItem;
 				break;
 			}
-			case 31:
+			case eCondition.FIRST_QUICKBAR:
 			{
 				result = QuestSystem.firstQuickbar;
 				break;
 			}
-			case 32:
+			case eCondition.FIRST_LEVELUP:
 			{
 				result = QuestSystem.firstLevelup;
 				break;
 			}
-			case 33:
+			case eCondition.DISTANCE_TO_PLAYER:
 			{
 				EntityMain pointTarget = this.getEntityByTag(@params[1]);
 				result = false;
@@ -710,26 +710,26 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 34:
+			case eCondition.GUEST_PLAYER:
 			{
 				result = Persistenciator.IsGuestPlayer();
 				break;
 			}
-			case 35:
+			case eCondition.REGISTERED:
 			{
 				// Condition 35: true when a guest player has declined signing in, or when the
 				// player is not a guest.
 				result = QuestSystem.dontwanttosignin || !Persistenciator.IsGuestPlayer();
 				break;
 			}
-			case 36:
+			case eCondition.EXPANSIONQUEST:
 			{
 				// Condition 36: any value other than 1 passes; 1 requires the first expansion
 				// quest flag.
 				result = @params[1] != 1 || ProjectManager.Get().expansionQuest1;
 				break;
 			}
-			case 37:
+			case eCondition.PLAYERLEVEL:
 			{
 				PlayerController pc = (PlayerController.getPlayer().GetComponent(typeof(PlayerController)) as PlayerController);
 				// Condition 37: player level of at least params[1]; false when there is no player
@@ -737,7 +737,7 @@ public class QuestSystem : IScriptable
 				result = (bool)pc && @params[1] <= pc.components.level;
 				break;
 			}
-			case 38:
+			case eCondition.HACK_QUEST_EXP2:
 			{
 				int should = @params[1];
 				if (should == 0)
@@ -817,9 +817,9 @@ public class QuestSystem : IScriptable
 	{
 		this.curScript = scriptNumber;
 		QuestScript script = (this.scripts[this.curScript] as QuestScript);
-		switch (@params[0])
+		switch ((eEvent)@params[0])
 		{
-			case 8:
+			case eEvent.SPAWN_ENTITY_ON_POS:
 			{
 				int spawnEid = @params[1];
 				GameObject originator = null;
@@ -867,7 +867,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 9:
+			case eEvent.SPAWN_ENTITY_ON_ROOM:
 			{
 				int spawnEid = @params[1];
 				if (spawnEid == QuestSystem.EID_PLAYER)
@@ -880,7 +880,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 10:
+			case eEvent.SET_PROPERTY_FOR_LAST_ENTITY:
 			{
 				// Event 10 forwards params[1..] as a property command to the entity this script
 				// spawned last; the script must already have spawned one.
@@ -894,21 +894,21 @@ public class QuestSystem : IScriptable
 				this.setEntityProperty((script.lastSpawnEntity.GetComponent(typeof(EntityMain)) as EntityMain), nParams);
 				break;
 			}
-			case 11:
+			case eEvent.RESET_TRIGGER_ON_EXIT:
 			{
 				// Marks the current trigger for reset, packed as script_current << 8 |
 				// currentTrigger; trigger numbers must stay below 256 to keep keys apart.
 				script.resetTriggerList.Add(script.scriptMe.script_current << 8 | script.scriptMe.currentTrigger);
 				break;
 			}
-			case 12:
+			case eEvent.SET_QUEST_TEXT:
 			{
 				// Text lookup goes by script, then by group params[1], then by entry params[2];
 				// the result is passed through the text manager for localisation.
 				guiRefresher.showQuestText(TextManager.Get().Text(this.texts[this.curScript].texts[@params[1]].texts[@params[2]]));
 				break;
 			}
-			case 13:
+			case eEvent.SPAWN_ENTITY_TO_ENTITY:
 			{
 				int positionEid = @params[2];
 				EntityMain guide = null;
@@ -966,7 +966,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 14:
+			case eEvent.LOOK_AT_ENTITY:
 			{
 				int targetEid = @params[1];
 				if (targetEid != 0)
@@ -988,7 +988,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 15:
+			case eEvent.LOOK_AT_LAST_ENTITY:
 			{
 				BLookAtNearest bla = (PlayerController.getPlayer().GetComponentInChildren(typeof(BLookAtNearest)) as BLookAtNearest);
 				if ((bool)script.lastSpawnEntity)
@@ -1004,20 +1004,20 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 16:
+			case eEvent.LOOK_END:
 			{
 				BLookAtNearest bla = (PlayerController.getPlayer().GetComponentInChildren(typeof(BLookAtNearest)) as BLookAtNearest);
 				bla.endScript();
 				break;
 			}
-			case 17:
+			case eEvent.RESTART_KILLCOUNT:
 			{
 				// Event 17 resets both the total and the per-type kill counters for this script.
 				script.killCount = 0;
 				script.killCountSpecific = new Hashtable();
 				break;
 			}
-			case 18:
+			case eEvent.SET_DIALOG:
 			{
 				EntityMain passive = this.getEntityByTag(@params[1]);
 				script.dialogsToShow.Add(new DialogData(this.curScript, @params[2], @params[3], passive != null ? passive.gameObject : null));
@@ -1029,7 +1029,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 19:
+			case eEvent.SET_DIALOG_LAST_ENTITY:
 			{
 				script.dialogsToShow.Add(new DialogData(this.curScript, @params[1], @params[2], script.lastSpawnEntity));
 				if (Input.GetKey(KeyCode.Mouse0) && script.dialogsToShow.Count == 1)
@@ -1038,7 +1038,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 20:
+			case eEvent.SPAWN_ENTITY_TO_DIFICULTY:
 			{
 				// Event 20 places the entity in a random room of difficulty params[2]; nothing
 				// happens when no such room exists.
@@ -1084,12 +1084,12 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 21:
+			case eEvent.RESTART_ITEMS_USED:
 			{
 				script.itemUsed.Clear();
 				break;
 			}
-			case 22:
+			case eEvent.REWARD:
 			{
 				int gold = @params[1];
 				int groupId = @params[2];
@@ -1119,30 +1119,30 @@ public class QuestSystem : IScriptable
 				PlayerInventory.getInventory().giveGold(gold);
 				break;
 			}
-			case 23:
+			case eEvent.ITEM_REMOVE:
 			{
 				int iid = @params[1];
 				int val = @params[2];
 				PlayerInventory.getInventory().removeItem(iid, val);
 				break;
 			}
-			case 24:
+			case eEvent.ITEM_ADD_TO_ENTITY:
 			{
 				EntityMain target = this.getEntityByTag(@params[1]);
 				target.addDropGroup(@params[2]);
 				break;
 			}
-			case 25:
+			case eEvent.ITEM_ADD_TO_LAST_ENTITY:
 			{
 				(script.lastSpawnEntity.GetComponent(typeof(EntityMain)) as EntityMain).addDropGroup(@params[1]);
 				break;
 			}
-			case 26:
+			case eEvent.WAIT:
 			{
 				script.waitingCounter = @params[1];
 				break;
 			}
-			case 27:
+			case eEvent.MOVE_ENTITY_TO:
 			{
 				EntityMain scriptTarget = this.getEntityByTag(@params[1]);
 				// params[3] is not read; only x (params[2]) and z (params[4]) are used.
@@ -1163,7 +1163,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 28:
+			case eEvent.MOVE_LAST_ENTITY_TO:
 			{
 				EntityMain scriptTarget = this.getEntityByTag(@params[1]);
 				EntityMain scriptTargetPoint = this.getEntityByTag(@params[2]);
@@ -1187,15 +1187,15 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 31:
+			case eEvent.RESTART_LEVEL_UPS_COUNT:
 			{
 				break;
 			}
-			case 32:
+			case eEvent.RESTART_DEADS_COUNT:
 			{
 				break;
 			}
-			case 33:
+			case eEvent.GOLD_ADD_TO_ENTITY:
 			{
 				EntityMain earned = this.getEntityByTag(@params[1]);
 				UnityScript.Lang.UnityRuntimeServices.Invoke(earned, "addGoldGroup", new object[] {
@@ -1203,52 +1203,52 @@ public class QuestSystem : IScriptable
 				}, typeof(MonoBehaviour));
 				break;
 			}
-			case 34:
+			case eEvent.GOLD_ADD_TO_LAST_ENTITY:
 			{
 				UnityScript.Lang.UnityRuntimeServices.Invoke((script.lastSpawnEntity.GetComponent(typeof(EntityMain)) as EntityMain), "addGoldGroup", new object[] {
 					@params[1]
 				}, typeof(MonoBehaviour));
 				break;
 			}
-			case 35:
+			case eEvent.SIGN_ON_TO_ENTITY:
 			{
 				EntityMain signedEntity = this.getEntityByTag(@params[1]);
 				signedEntity.turnOnSign(@params[2], this.signPrefab[@params[2]].gameObject);
 				break;
 			}
-			case 36:
+			case eEvent.SIGN_ON_TO_LAST_ENTITY:
 			{
 				((script.lastSpawnEntity.GetComponent(typeof(EntityMain))) as EntityMain).turnOnSign(@params[1], this.signPrefab[@params[1]].gameObject);
 				break;
 			}
-			case 37:
+			case eEvent.SIGN_OFF_TO_ENTITY:
 			{
 				EntityMain unsignedEntity = this.getEntityByTag(@params[1]);
 				unsignedEntity.turnOffSign(@params[2]);
 				break;
 			}
-			case 38:
+			case eEvent.SIGN_OFF_TO_LAST_ENTITY:
 			{
 				((script.lastSpawnEntity.GetComponent(typeof(EntityMain))) as EntityMain).turnOffSign(@params[1]);
 				break;
 			}
-			case 39:
+			case eEvent.LOCK_PLAYER:
 			{
 				((PlayerController.getPlayer().GetComponent(typeof(PlayerController))) as PlayerController).SetControllerOn(false);
 				CompanionManager.lockCompanions(true);
 				break;
 			}
-			case 40:
+			case eEvent.UNLOCK_PLAYER:
 			{
 				(PlayerController.getPlayer().GetComponent(typeof(PlayerController)) as PlayerController).SetControllerOn(true);
 				CompanionManager.lockCompanions(false);
 				break;
 			}
-			case 41:
+			case eEvent.REWARD_EXP:
 			{
 				break;
 			}
-			case 42:
+			case eEvent.PORTAL_CREATE:
 			{
 				int tag = @params[1];
 				int group = @params[2];
@@ -1285,7 +1285,7 @@ public class QuestSystem : IScriptable
 				((this.activePortals[group] as Hashtable)[world] as UnityScript.Lang.Array).Add(new PortalData(tag, group, world, toRoomId, toX, toZ, false));
 				break;
 			}
-			case 43:
+			case eEvent.PORTAL_DESTINATION:
 			{
 				int tag = @params[1];
 				int toMaType = @params[2];
@@ -1310,7 +1310,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 44:
+			case eEvent.PORTAL_LINK:
 			{
 				PortalData portal1 = this.getPortalDataByTag(@params[1]);
 				PortalData portal2 = this.getPortalDataByTag(@params[2]);
@@ -1323,7 +1323,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 45:
+			case eEvent.PORTAL_REMOVE:
 			{
 				PortalData po = this.getPortalDataByTag(@params[1]);
 				if (po != null)
@@ -1346,13 +1346,13 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 46:
+			case eEvent.PORTAL_RESPAWN:
 			{
 				// Portals are spawned only for the current map; see spawnPortals.
 				this.spawnPortals(script);
 				break;
 			}
-			case 47:
+			case eEvent.SET_PROPERTY_TO_ENTITY:
 			{
 				// Event 47 sends params[2..] as a property command to the entity tagged params[1].
 				int[] mArgs = new int[@params.Length - 2];
@@ -1366,19 +1366,19 @@ public class QuestSystem : IScriptable
 				this.setEntityProperty(target, mArgs);
 				break;
 			}
-			case 48:
+			case eEvent.ENTITY_PRESERVE:
 			{
 				EntityMain target = this.getEntityByTag(@params[1]);
 				target.gameObject.transform.parent = null;
 				break;
 			}
-			case 49:
+			case eEvent.ENTITY_UNPRESERVE:
 			{
 				EntityMain target = this.getEntityByTag(@params[1]);
 				target.gameObject.transform.parent = EntityManager.getManager().gameObject.transform;
 				break;
 			}
-			case 50:
+			case eEvent.DISAPPEAR_ENTITY:
 			{
 				EntityMain target = this.getEntityByTag(@params[1]);
 				if ((bool)target)
@@ -1390,7 +1390,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 51:
+			case eEvent.CAMERA_ZOOM:
 			{
 				BLookAtNearest bla = (PlayerController.getPlayer().GetComponentInChildren(typeof(BLookAtNearest)) as BLookAtNearest);
 				// The value is a percentage in hundredths: 5000 gives 50. Anything above 101
@@ -1406,7 +1406,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 52:
+			case eEvent.PORTAL_LINK_ONE:
 			{
 				PortalData portal1 = this.getPortalDataByTag(@params[1]);
 				PortalData portal2 = this.getPortalDataByTag(@params[2]);
@@ -1416,7 +1416,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 53:
+			case eEvent.SCRIPT_LOAD:
 			{
 				// Event 53 starts another script with id params[1] and starting quest params[2] (0
 				// if absent). The debug override applies only while a single script is running.
@@ -1428,13 +1428,13 @@ public class QuestSystem : IScriptable
 				this.scripts.Add(new QuestScript(@params[1], qtcompanion));
 				break;
 			}
-			case 54:
+			case eEvent.SCRIPT_END:
 			{
 				// Ends the script that raised this event.
 				script.end();
 				break;
 			}
-			case 55:
+			case eEvent.LOG_NAME:
 			{
 				QuestLogData log = this.questLogs.getQuestLog(@params[1]);
 				// Quest-log texts use the same three-level lookup as dialogue texts, but from
@@ -1443,14 +1443,14 @@ public class QuestSystem : IScriptable
 				this.questLogsChanged = true;
 				break;
 			}
-			case 56:
+			case eEvent.LOG_DESC:
 			{
 				QuestLogData log = this.questLogs.getQuestLog(@params[1]);
 				log.desc = TextManager.Get().Text(this.logtexts[this.curScript].texts[@params[2]].texts[@params[3]]);
 				this.questLogsChanged = true;
 				break;
 			}
-			case 57:
+			case eEvent.LOG_PORTAL_DEST:
 			{
 				QuestLogData log = this.questLogs.getQuestLog(@params[1]);
 				log.portal.world = @params[2];
@@ -1473,7 +1473,7 @@ public class QuestSystem : IScriptable
 				this.questLogsChanged = true;
 				break;
 			}
-			case 58:
+			case eEvent.LOG_PORTAL_LINK:
 			{
 				QuestLogData log = this.questLogs.getQuestLog(@params[1]);
 				PortalData p = this.getPortalDataByTag(@params[2]);
@@ -1489,24 +1489,24 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 59:
+			case eEvent.ENTITY_SHOP_ON:
 			{
 				EntityMain entity = this.getEntityByTag(@params[1]);
 				entity.enableToShop(true);
 				break;
 			}
-			case 60:
+			case eEvent.ENTITY_SHOP_OFF:
 			{
 				EntityMain entity = this.getEntityByTag(@params[1]);
 				entity.enableToShop(false);
 				break;
 			}
-			case 61:
+			case eEvent.VILLAGE_DESTROY:
 			{
 				QuestSystem.destroyVillage = @params[1];
 				break;
 			}
-			case 62:
+			case eEvent.LOG_ENDQUEST:
 			{
 				this.questLogs.endQuest(@params[1]);
 				// Ending a quest also detaches this script's item log, so item counts stop going
@@ -1515,11 +1515,11 @@ public class QuestSystem : IScriptable
 				this.questLogsChanged = true;
 				break;
 			}
-			case 63:
+			case eEvent.SET_QUEST_TIP:
 			{
 				break;
 			}
-			case 64:
+			case eEvent.LOG_KILLCOUNT:
 			{
 				QuestLogData log = this.questLogs.getQuestLog(@params[1]);
 				log.killsScriptRef = script;
@@ -1547,23 +1547,23 @@ public class QuestSystem : IScriptable
 				this.questLogsChanged = true;
 				break;
 			}
-			case 65:
+			case eEvent.SAVEGAME:
 			{
 				break;
 			}
-			case 66:
+			case eEvent.NPC_START_TALKING:
 			{
 				EntityMain target = this.getEntityByTag(@params[1]);
 				target.NPCTalkToEntity(PlayerController.getPlayer().gameObject);
 				break;
 			}
-			case 67:
+			case eEvent.NPC_STOP_TALKING:
 			{
 				EntityMain target = this.getEntityByTag(@params[1]);
 				target.NPCStopTalking();
 				break;
 			}
-			case 68:
+			case eEvent.SPAWN_QUEST_PORTAL:
 			{
 				// Event 68 uses the same layout as event 57 shifted down by one, since no log id
 				// is given; the log gets id -1.
@@ -1587,7 +1587,7 @@ public class QuestSystem : IScriptable
 				this.questLogs.spawnPortal(log);
 				break;
 			}
-			case 69:
+			case eEvent.SPAWN_QUEST_PORTAL_LINK:
 			{
 				PortalData p = this.getPortalDataByTag(@params[1]);
 				if (p != null)
@@ -1603,12 +1603,12 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 70:
+			case eEvent.PLAY_SOUND:
 			{
 				EntityManager.getManager().PlaySound((SoundLibrary)@params[1]);
 				break;
 			}
-			case 71:
+			case eEvent.SPAWN_QUEST_PORTAL_SET_PLACE:
 			{
 				// The next quest portal is placed at this x and z (tenths) instead of the default
 				// spot.
@@ -1617,7 +1617,7 @@ public class QuestSystem : IScriptable
 				QuestSystem.SpawnQuestPortal_Z = (@params[2]) / 10.0f;
 				break;
 			}
-			case 72:
+			case eEvent.PLAY_DIALOG_SOUND:
 			{
 				int last = 0;
 				// Event 72 gives the sound params[1] to the first queued dialogue that has none
@@ -1634,13 +1634,13 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 73:
+			case eEvent.CAMERA_SHAKE:
 			{
 				AudioManager.Get().playSound(SoundLibrary.sfx_character_teleport);
 				(PlayerController.getPlayer().GetComponent(typeof(PlayerController)) as PlayerController).GetCameraScript().ShakeCamera(1.25f);
 				break;
 			}
-			case 74:
+			case eEvent.MUSIC_PAUSE:
 			{
 				if (@params.Length > 1)
 				{
@@ -1653,7 +1653,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 75:
+			case eEvent.MUSIC_CONTINUE:
 			{
 				if (@params.Length > 1)
 				{
@@ -1665,24 +1665,24 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 76:
+			case eEvent.GAME_ENDS:
 			{
 				break;
 			}
-			case 77:
+			case eEvent.TALK_STATE_ON:
 			{
 				NeutralBehaviour nI = (this.getEntityByTag(@params[1]).GetComponent(typeof(NeutralBehaviour)) as NeutralBehaviour);
 				nI.SetState(NeutralBehaviour.NEUTRAL_STATE_CLOSE_ON);
 				break;
 			}
-			case 78:
+			case eEvent.FINISH_HIM:
 			{
 				EndingManager.Get().StartCinematicTransition();
 				AchievementController.GetInstance().TriggerGenderNeutral(((PlayerController.getPlayer().GetComponent(typeof(EntityMain))) as EntityMain).entitySubType);
 				AchievementController.GetInstance().TriggerClassAct(((PlayerController.getPlayer().GetComponent(typeof(EntityMain))) as EntityMain).entitySubSubType);
 				break;
 			}
-			case 79:
+			case eEvent.TUTORIAL_SHOW:
 			{
 				int tutoId = @params[1];
 				// Tutorial images are indexed from tutoId - 1, so id 1 uses tutorials[0].
@@ -1736,7 +1736,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 80:
+			case eEvent.LOG_ITEMCOUNT:
 			{
 				QuestLogData log = this.questLogs.getQuestLog(@params[1]);
 				log.itemsScriptRef = script;
@@ -1748,7 +1748,7 @@ public class QuestSystem : IScriptable
 				this.questLogsChanged = true;
 				break;
 			}
-			case 81:
+			case eEvent.MOVE_STOP:
 			{
 				EntityMain hostile = this.getEntityByTag(@params[1]);
 				if ((bool)hostile)
@@ -1757,7 +1757,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 82:
+			case eEvent.ENEMY_BEHAVIOR:
 			{
 				EntityMain bossEntity = this.getEntityByTag(@params[1]);
 				if ((bool)bossEntity)
@@ -1771,7 +1771,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 83:
+			case eEvent.PORTALQ_CREATE:
 			{
 				int world = @params[1];
 				int level = @params[2];
@@ -1796,7 +1796,7 @@ public class QuestSystem : IScriptable
 				script.questSpawnPortals.at.toZ = toZ;
 				break;
 			}
-			case 84:
+			case eEvent.PORTALQ_DESTINATION:
 			{
 				int world = @params[1];
 				int level = @params[2];
@@ -1819,7 +1819,7 @@ public class QuestSystem : IScriptable
 				script.questSpawnPortals.to.toZ = toZ;
 				break;
 			}
-			case 85:
+			case eEvent.PORTALQ_LINK:
 			{
 				PortalData p = this.getPortalDataByTag(@params[1]);
 				if (p != null)
@@ -1834,13 +1834,13 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 86:
+			case eEvent.PORTALQ_RESPAWN:
 			{
 				QuestSystem.QS.questLogs.spawnQuestPortal(script.questSpawnPortals);
 				QuestSystem.QS.spawnPortals(null);
 				break;
 			}
-			case 87:
+			case eEvent.PORTALQ_NEXTTOPLAYER:
 			{
 				GameObject player = PlayerController.getPlayer();
 				if ((bool)player)
@@ -1855,7 +1855,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 88:
+			case eEvent.TURN_ON_ENDING_SHIELD:
 			{
 				GameObject player = PlayerController.getPlayer();
 				// The optional value defaults to 0; nothing happens without a player.
@@ -1864,7 +1864,7 @@ public class QuestSystem : IScriptable
 				}, typeof(MonoBehaviour));
 				break;
 			}
-			case 89:
+			case eEvent.TURN_OFF_ENDING_SHIELD:
 			{
 				GameObject player = PlayerController.getPlayer();
 				if (player != null) UnityScript.Lang.UnityRuntimeServices.Invoke(player.GetComponent(typeof(PlayerController)), "TurnOffEndingShield", new object[] {
@@ -1872,7 +1872,7 @@ public class QuestSystem : IScriptable
 				}, typeof(MonoBehaviour));
 				break;
 			}
-			case 90:
+			case eEvent.CREATEACCOUNT:
 			{
 				QuestSystem.dontwanttosignin = false;
 				// Opens the sign-in panel and locks the player and companions, as event 39 does.
@@ -1881,14 +1881,14 @@ public class QuestSystem : IScriptable
 				CompanionManager.lockCompanions(true);
 				break;
 			}
-			case 91:
+			case eEvent.LOG_NAMEMAP:
 			{
 				QuestLogData log = this.questLogs.getQuestLog(@params[1]);
 				log.nameMap = TextManager.Get().Text(this.logtextsMaps[this.curScript].texts[@params[2]].texts[@params[3]]);
 				this.questLogsChanged = true;
 				break;
 			}
-			case 92:
+			case eEvent.ANIMATIONDEATH:
 			{
 				EntityMain target = this.getEntityByTag(@params[1]);
 				if ((bool)target)
@@ -1898,7 +1898,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 93:
+			case eEvent.ENTITY_TELEPFX:
 			{
 				EntityMain target = this.getEntityByTag(@params[1]);
 				if ((bool)target)
@@ -1908,7 +1908,7 @@ public class QuestSystem : IScriptable
 				}
 				break;
 			}
-			case 94:
+			case eEvent.REFRESH_SPAWNED_PORTALS:
 			{
 				// Event 94 forgets which portals were spawned so that every portal of the current
 				// map is spawned again.
