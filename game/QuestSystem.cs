@@ -1329,8 +1329,8 @@ public class QuestSystem : IScriptable
 				if (po != null)
 				{
 					// The portal's own map type and id locate its list; the list must exist.
-					object visor = (this.activePortals[po.inMapType] as Hashtable)[po.inMapId];
-					UnityScript.Lang.Array portList = (UnityScript.Lang.Array)visor;
+					object mapPortals = (this.activePortals[po.inMapType] as Hashtable)[po.inMapId];
+					UnityScript.Lang.Array portList = (UnityScript.Lang.Array)mapPortals;
 					int j = 0;
 					for (; j < portList.length; )
 					{
@@ -1973,9 +1973,9 @@ public class QuestSystem : IScriptable
 	/// </summary>
 	public override void  resetSpawnedPortals()
 	{
-		foreach (object visor in this.spawnedPortals)
+		foreach (object spawnedPortal in this.spawnedPortals)
 		{
-			PortalData data = visor as PortalData;
+			PortalData data = spawnedPortal as PortalData;
 			data.spawned = false;
 		}
 		this.spawnedPortals.Clear();
@@ -1992,8 +1992,8 @@ public class QuestSystem : IScriptable
 		GameObject originator = null;
 		if (this.activePortals.ContainsKey(QuestSystem.mapType) && (this.activePortals[QuestSystem.mapType] as Hashtable).ContainsKey(QuestSystem.mapID))
 		{
-			object visor = (this.activePortals[QuestSystem.mapType] as Hashtable)[QuestSystem.mapID];
-			UnityScript.Lang.Array portList = (UnityScript.Lang.Array)visor;
+			object mapPortals = (this.activePortals[QuestSystem.mapType] as Hashtable)[QuestSystem.mapID];
+			UnityScript.Lang.Array portList = (UnityScript.Lang.Array)mapPortals;
 			foreach (object go in portList)
 			{
 				PortalData po = go as PortalData;
@@ -2126,11 +2126,11 @@ public class QuestSystem : IScriptable
 			{
 				GameObject playerGo = PlayerController.getPlayer().gameObject;
 				EntityMain playerEM = ((EntityMain)playerGo.GetComponent(typeof(EntityMain)));
-				EntityMain enteratorEntity = this.getEntityByTag(this.playerToTag);
-				if (enteratorEntity)
+				EntityMain tagEntity = this.getEntityByTag(this.playerToTag);
+				if (tagEntity)
 				{
-					float angleTurn = enteratorEntity.transform.eulerAngles.y * Mathf.PI / 180;
-					Vector3 desiredPosition = enteratorEntity.transform.position;
+					float angleTurn = tagEntity.transform.eulerAngles.y * Mathf.PI / 180;
+					Vector3 desiredPosition = tagEntity.transform.position;
 					angleTurn -= (Mathf.PI / 6);
 					desiredPosition.x -= Mathf.Cos(angleTurn);
 					desiredPosition.z -= Mathf.Sin(angleTurn);
