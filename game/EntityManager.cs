@@ -935,8 +935,8 @@ public class EntityManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Applies every modifier of an effect to one entity. Damage and healing add up into num, which
-	/// is the net HP change (negative means harm). Mana goes into num2, shock modifiers are
+	/// Applies every modifier of an effect to one entity. Damage and healing add up into hpChange, which
+	/// is the net HP change (negative means harm). Mana goes into manaChange, shock modifiers are
 	/// collected so one can be picked at random, and attribute modifiers are applied right away.
 	/// </summary>
 	public virtual void ApplyEffectToEntity(Effect effect, object weapon, GameObject entity, float entDist, float rangeQuad)
@@ -944,44 +944,43 @@ public class EntityManager : MonoBehaviour
 		Modifier[] modifiers = effect.modifiers;
 		EntityMain entityMain = (EntityMain)entity.GetComponent(typeof(EntityMain));
 		Character character = entityMain.GetCharacter();
-		bool flag = character is Enemy;
-		bool flag2 = character is Player;
-		float num = 0f;
-		int num2 = 0;
-		int num3 = 0;
-		float num4 = 0f;
-		float num5 = 0f;
-		float num6 = 0f;
-		float num7 = 0f;
+		bool targetIsEnemy = character is Enemy;
+		bool targetIsPlayer = character is Player;
+		float hpChange = 0f;
+		int manaChange = 0;
+		int points = 0;
+		float duration = 0f;
+		float totalDamage = 0f;
+		float modifierDamage = 0f;
+		float damageFactor = 0f;
 		// The critical roll happens once per call, not once per modifier, and is used only when a
 		// DAMAGE_BASE modifier is present.
-		bool flag4 = SymeriaUtils.PercentChancesAcert(effect.GetCriticalChances());
-		bool flag5 = false;
-		Modifier[] array = null;
+		bool criticalRolled = SymeriaUtils.PercentChancesAcert(effect.GetCriticalChances());
+		bool isCritical = false;
+		Modifier[] shockModifiers = null;
 		CharStats charStats = null;
 		// Enemies that refuse hits right now take nothing at all from the effect, not even buffs.
-		if (flag && !((EnemyBehaviour)entityMain.GetComponent(typeof(EnemyBehaviour))).CanBeHit())
+		if (targetIsEnemy && !((EnemyBehaviour)entityMain.GetComponent(typeof(EnemyBehaviour))).CanBeHit())
 		{
 			return;
 		}
-		Modifier[] array2 = modifiers;
-		foreach (Modifier modifier in array2)
+		foreach (Modifier modifier in modifiers)
 		{
 			if (!SymeriaUtils.PercentChancesAcert(modifier.chances))
 			{
 				continue;
 			}
-			num3 = modifier.points;
-			num4 = modifier.duration;
+			points = modifier.points;
+			duration = modifier.duration;
 			// Cone falloff: points, and durations that are not permanent, shrink linearly with
 			// entDist / rangeQuad. Example: 100 points at entDist 2 with rangeQuad 8 gives 100 -
 			// 100*2/8 = 75. The cast to int truncates the result.
 			if (effect.areaUseCone && !(entDist <= 0f) && !(rangeQuad <= 0f))
 			{
-				num3 = (int)(num3 - num3 * entDist / rangeQuad);
-				if (num4 != Modifier.DURATION_ALWAYS)
+				points = (int)(points - points * entDist / rangeQuad);
+				if (duration != Modifier.DURATION_ALWAYS)
 				{
-					num4 -= num4 * entDist / rangeQuad;
+					duration -= duration * entDist / rangeQuad;
 				}
 			}
 			if ((int)modifier.modifierType >= Modifier.TYPE_REF_DAMAGE_FIRST && (int)modifier.modifierType <= Modifier.TYPE_REF_DAMAGE_LAST)
@@ -990,72 +989,71 @@ public class EntityManager : MonoBehaviour
 				{
 				case ModifierType.DAMAGE_BASE:
 				{
-					if (flag4 && !flag5)
+					if (criticalRolled && !isCritical)
 					{
-						flag5 = true;
+						isCritical = true;
 					}
-					num7 = 1f;
+					damageFactor = 1f;
 					// Only the player's own character gets the player damage reduction. Every
 					// other target uses a factor of 1.
 					if (RuntimeServices.EqualityOperator(character, PlayerController.GetPlayerEntity().GetCharacter()))
 					{
-						num7 = PlayerController.GetPlayerRef().GetDamageReduction();
+						damageFactor = PlayerController.GetPlayerRef().GetDamageReduction();
 					}
 					// Knife projectiles hitting the player are cut to 1% of their damage. Example:
 					// 50 base damage becomes 0.5 before being added to HP.
-					if (effect.collidedType == CollidingType.KNIVES && flag2)
+					if (effect.collidedType == CollidingType.KNIVES && targetIsPlayer)
 					{
-						num7 *= 0.01f;
+						damageFactor *= 0.01f;
 					}
-					float num9 = (num3 + (float)effect.GetAdditionalBaseDamage()) * num7;
-					num6 = num9;
+					modifierDamage = (points + (float)effect.GetAdditionalBaseDamage()) * damageFactor;
 					break;
 				}
 				case ModifierType.DAMAGE_FIRE:
 					// Elemental damage rolls both the damage and the resistance through RangeHalf
 					// and then clamps at zero. A high resistance can cancel a hit completely.
-					num6 = GetDamageResultFromMax(num3, character.GetFinalStats().resistances.fire);
+					modifierDamage = GetDamageResultFromMax(points, character.GetFinalStats().resistances.fire);
 					break;
 				case ModifierType.DAMAGE_ICE:
-					num6 = GetDamageResultFromMax(num3, character.GetFinalStats().resistances.ice);
+					modifierDamage = GetDamageResultFromMax(points, character.GetFinalStats().resistances.ice);
 					break;
 				case ModifierType.DAMAGE_LIGHTNING:
-					num6 = GetDamageResultFromMax(num3, character.GetFinalStats().resistances.lightning);
+					modifierDamage = GetDamageResultFromMax(points, character.GetFinalStats().resistances.lightning);
 					break;
 				case ModifierType.DAMAGE_ACID:
-					num6 = GetDamageResultFromMax(num3, character.GetFinalStats().resistances.acid);
+					modifierDamage = GetDamageResultFromMax(points, character.GetFinalStats().resistances.acid);
 					break;
 				default:
-					num6 = 0f;
+					modifierDamage = 0f;
 					break;
 				}
-				// Damage lowers the net HP change, while num5 gathers the total damage dealt so it
+				// Damage lowers the net HP change, while totalDamage gathers the total damage dealt so it
 				// can be logged in the game report.
-				num -= num6;
-				num5 += num6;
+				hpChange -= modifierDamage;
+				totalDamage += modifierDamage;
 			}
 			else if ((int)modifier.modifierType >= Modifier.TYPE_REF_TEMPORARY_SHOCK_FIRST && (int)modifier.modifierType <= Modifier.TYPE_REF_TEMPORARY_SHOCK_LAST)
 			{
 				// Grows the shock list by one slot for each shock modifier. The copy through
-				// array3 keeps the earlier entries.
-				if (array == null)
+				// oldShocks keeps the earlier entries.
+				if (shockModifiers == null)
 				{
-					array = new Modifier[1];
+					shockModifiers = new Modifier[1];
 				}
 				else
 				{
-					Modifier[] array3 = new Modifier[array.Length];
-					for (int j = 0; j < array3.Length; j++)
+					Modifier[] oldShocks = new Modifier[shockModifiers.Length];
+					for (int j = 0; j < oldShocks.Length; j++)
 					{
-						array3[j] = array[j];
+						oldShocks[j] = shockModifiers[j];
 					}
-					array = new Modifier[array3.Length + 1];
-					for (int k = 0; k < array.Length - 1; k++)
+					shockModifiers = new Modifier[oldShocks.Length + 1];
+					for (int k = 0; k < shockModifiers.Length - 1; k++)
 					{
-						array[k] = array3[k];
+						shockModifiers[k] = oldShocks[k];
 					}
 				}
-				array[array.Length - 1] = modifier;
+				shockModifiers[shockModifiers.Length - 1] = modifier;
 			}
 			else if ((int)modifier.modifierType >= Modifier.TYPE_REF_TEMPORARY_ATTRIBUTE_FIRST && (int)modifier.modifierType <= Modifier.TYPE_REF_TEMPORARY_ATTRIBUTE_LAST)
 			{
@@ -1064,13 +1062,13 @@ public class EntityManager : MonoBehaviour
 				// Permanent attribute modifiers raise base stats. Timed ones become a package that
 				// expires, and durations of 0 or less do nothing. The package is tagged with
 				// entityEffectAppliedID.
-				if (num4 == Modifier.DURATION_ALWAYS)
+				if (duration == Modifier.DURATION_ALWAYS)
 				{
 					character.IncreaseBaseStats(charStats);
 				}
-				else if (!(num4 <= 0f))
+				else if (!(duration <= 0f))
 				{
-					character.AddAdditionalStatsPackage(entity, charStats, num4, modifier.auraType, entityEffectAppliedID);
+					character.AddAdditionalStatsPackage(entity, charStats, duration, modifier.auraType, entityEffectAppliedID);
 				}
 			}
 			else if ((int)modifier.modifierType >= Modifier.TYPE_REF_HPMPINCR_FIRST && (int)modifier.modifierType <= Modifier.TYPE_REF_HPMPINCR_LAST)
@@ -1078,10 +1076,10 @@ public class EntityManager : MonoBehaviour
 				switch (modifier.modifierType)
 				{
 				case ModifierType.HEALTH_INCREASE:
-					num += num3;
+					hpChange += points;
 					break;
 				case ModifierType.MANA_INCREASE:
-					num2 += num3;
+					manaChange += points;
 					break;
 				}
 			}
@@ -1089,27 +1087,26 @@ public class EntityManager : MonoBehaviour
 		GameObject owner = effect.GetOwner();
 		// Only damage that the player deals to enemies is written to the game report. Companion
 		// hits and damage to the player are not.
-		if (flag && owner != null)
+		if (targetIsEnemy && owner != null)
 		{
-			EntityMain entityMain2 = (EntityMain)owner.GetComponent(typeof(EntityMain));
-			if (entityMain2.GetCharacter() is Player && num5 != 0f)
+			EntityMain ownerMain = (EntityMain)owner.GetComponent(typeof(EntityMain));
+			if (ownerMain.GetCharacter() is Player && totalDamage != 0f)
 			{
 				GameReport gameReport = ((PlayerController)PlayerController.getPlayer().GetComponent(typeof(PlayerController))).gameReport;
-				int entitySubSubType = entityMain2.entitySubSubType;
-				int damage = Mathf.FloorToInt(num5);
-				Weapon weapon2 = weapon as Weapon;
-				gameReport.DoDamage(entitySubSubType, damage, weapon2);
+				int entitySubSubType = ownerMain.entitySubSubType;
+				int damage = Mathf.FloorToInt(totalDamage);
+				gameReport.DoDamage(entitySubSubType, damage, weapon as Weapon);
 			}
 		}
-		if (num != 0f)
+		if (hpChange != 0f)
 		{
-			bool flag6 = true;
+			bool canChangeHp = true;
 			// Invulnerability blocks only harm. Healing still goes through.
-			if (!(num >= 0f) && entityMain.IsInvulnerable())
+			if (!(hpChange >= 0f) && entityMain.IsInvulnerable())
 			{
-				flag6 = false;
+				canChangeHp = false;
 			}
-			if (flag2)
+			if (targetIsPlayer)
 			{
 				// The shield works when the reversed effect angle lies strictly within 90 degrees
 				// of the player's facing. Example: facing 0 and effect angle -170 gives 10, which
@@ -1118,7 +1115,7 @@ public class EntityManager : MonoBehaviour
 				if (PlayerController.GetPlayerRef().IsShielding() && !(effect.GetCurrentAngle() + 180f >= PlayerController.GetPlayerRef().GetAngleLooking() + 90f) && !(effect.GetCurrentAngle() + 180f <= PlayerController.GetPlayerRef().GetAngleLooking() - 90f))
 				{
 					PlayerController.GetPlayerRef().PlayShieldSound();
-					num *= 0.25f;
+					hpChange *= 0.25f;
 				}
 				// God mode returns before HP, mana and shocks are touched, and before the effect
 				// id is advanced.
@@ -1127,40 +1124,40 @@ public class EntityManager : MonoBehaviour
 					return;
 				}
 			}
-			if (flag6)
+			if (canChangeHp)
 			{
 				// The return value is false once the character is out of HP, and the kill
 				// bookkeeping runs only for enemies.
-				bool flag7 = character.AddOrSustractHP(num);
-				if (!flag7 && flag)
+				bool stillAlive = character.AddOrSustractHP(hpChange);
+				if (!stillAlive && targetIsEnemy)
 				{
 					KillEnemyResult(owner, entity, character as Enemy);
 				}
-				string text = null;
-				float num8 = 0f;
-				float num9 = 0f;
-				float num10 = 0f;
+				string feedbackText = null;
+				float colorRed = 0f;
+				float colorGreen = 0f;
+				float colorBlue = 0f;
 				// Positive net values show a green heal number. Enemies hurt show orange text, and
 				// others hurt show red.
-				if (num > 0f)
+				if (hpChange > 0f)
 				{
-					text = string.Empty + num;
-					num8 = 0f;
-					num9 = 1f;
-					num10 = 0f;
+					feedbackText = string.Empty + hpChange;
+					colorRed = 0f;
+					colorGreen = 1f;
+					colorBlue = 0f;
 				}
 				else
 				{
-					DropDamageVisual(flag, entity, effect);
-					if (flag5)
+					DropDamageVisual(targetIsEnemy, entity, effect);
+					if (isCritical)
 					{
 						ShakeCamera();
-						text = RuntimeServices.op_Addition(text, "Critical!\n");
+						feedbackText = RuntimeServices.op_Addition(feedbackText, "Critical!\n");
 					}
-					text = RuntimeServices.op_Addition(text, "" + -num);
-					if (flag)
+					feedbackText = RuntimeServices.op_Addition(feedbackText, "" + -hpChange);
+					if (targetIsEnemy)
 					{
-						if (flag7)
+						if (stillAlive)
 						{
 							EnemyBehaviour enemyBehaviour = (EnemyBehaviour)entityMain.GetComponent(typeof(EnemyBehaviour));
 							enemyBehaviour.ReceiveHit();
@@ -1170,13 +1167,13 @@ public class EntityManager : MonoBehaviour
 								ironOwlEnemyBehaviour.StartCoroutine(ironOwlEnemyBehaviour.PlaySparks(0.3f));
 							}
 						}
-						num8 = 1f;
-						num9 = 0.75f;
-						num10 = 0f;
+						colorRed = 1f;
+						colorGreen = 0.75f;
+						colorBlue = 0f;
 					}
 					else
 					{
-						if (flag2)
+						if (targetIsPlayer)
 						{
 							QuestSystem.firstHit = true;
 							if (PlayerController.GetPlayerRef().IsLadyOn())
@@ -1185,15 +1182,15 @@ public class EntityManager : MonoBehaviour
 							}
 							PlayerController.GetPlayerRef().ReceiveHit();
 						}
-						num8 = 1f;
-						num9 = 0f;
-						num10 = 0f;
+						colorRed = 1f;
+						colorGreen = 0f;
+						colorBlue = 0f;
 					}
 				}
 				// No floating text appears when either the owner or the target is a companion.
 				if (effect.GetOwner() != null && ((EntityMain)effect.GetOwner().GetComponent(typeof(EntityMain))).entityType != EntityTypes.TYPE_COMPANION && entityMain.entityType != EntityTypes.TYPE_COMPANION)
 				{
-					DropFeedbackText(text, FeedbackTextType.GAME_RESULT, entityMain.GetCharacterReference(CharacterRefference.FEEDBACK_START_LOCATION).position, 1f, 1.5f, 1f, num8, num9, num10);
+					DropFeedbackText(feedbackText, FeedbackTextType.GAME_RESULT, entityMain.GetCharacterReference(CharacterRefference.FEEDBACK_START_LOCATION).position, 1f, 1.5f, 1f, colorRed, colorGreen, colorBlue);
 				}
 			}
 		}
@@ -1203,27 +1200,27 @@ public class EntityManager : MonoBehaviour
 		{
 			return;
 		}
-		if (num2 != 0)
+		if (manaChange != 0)
 		{
-			character.AddOrSustractMP(num2);
+			character.AddOrSustractMP(manaChange);
 		}
-		if (array != null)
+		if (shockModifiers != null)
 		{
 			ShockOn currentShock = character.GetCurrentShock();
 			// A new shock starts only when none is running. With several shock modifiers one is
 			// picked at random, since Random.Range with ints never returns the upper bound.
 			if (currentShock == ShockOn.NONE)
 			{
-				Modifier modifier2 = array[UnityEngine.Random.Range(0, array.Length)];
+				Modifier chosenShock = shockModifiers[UnityEngine.Random.Range(0, shockModifiers.Length)];
 				charStats = new CharStats();
-				charStats.SetValsFromModifier(character, modifier2);
-				if (modifier2.duration == Modifier.DURATION_ALWAYS)
+				charStats.SetValsFromModifier(character, chosenShock);
+				if (chosenShock.duration == Modifier.DURATION_ALWAYS)
 				{
 					character.IncreaseBaseStats(charStats);
 				}
-				else if (!(modifier2.duration <= 0f))
+				else if (!(chosenShock.duration <= 0f))
 				{
-					character.AddAdditionalStatsPackage(entity, charStats, modifier2.duration, modifier2.auraType, entityEffectAppliedID);
+					character.AddAdditionalStatsPackage(entity, charStats, chosenShock.duration, chosenShock.auraType, entityEffectAppliedID);
 				}
 				if (currentShock != character.GetCurrentShock())
 				{
@@ -1238,19 +1235,19 @@ public class EntityManager : MonoBehaviour
 					{
 						// Knock-back turns the target to face the effect's source and then moves
 						// it along that angle. The sign of the movement is left to GotoAngle.
-						float num11 = Mathf.Atan2(effect.GetCurrentPos().x - entity.transform.position.x, effect.GetCurrentPos().z - entity.transform.position.z);
-						entityMain.Turn(num11 * 180f / (float)Math.PI, true);
-						entityMain.GotoAngle(num11);
+						float knockBackAngle = Mathf.Atan2(effect.GetCurrentPos().x - entity.transform.position.x, effect.GetCurrentPos().z - entity.transform.position.z);
+						entityMain.Turn(knockBackAngle * 180f / (float)Math.PI, true);
+						entityMain.GotoAngle(knockBackAngle);
 						break;
 					}
 					case ShockOn.STUN:
 						// The stun bird effect is shown only when a player who is not armored and
 						// not in god mode actually took harm. It is destroyed after the shock's
 						// duration.
-						if (flag2 && !(num >= 0f) && !PlayerController.GetPlayerRef().IsArmored() && !PlayerController.GetPlayerRef().IsGodModeOn())
+						if (targetIsPlayer && !(hpChange >= 0f) && !PlayerController.GetPlayerRef().IsArmored() && !PlayerController.GetPlayerRef().IsGodModeOn())
 						{
 							GameObject gameObject = GlobalEffectManager.Get().AttachCommonEffect(CommonEffectsEnum.CONFUSED_BIRDS, new Vector3(0f, 0.2f, -0.13f), PlayerController.GetPlayerRef().transform.Find("EntityCommonAtts/Character/References/MaskEffectStart"));
-							UnityEngine.Object.Destroy(gameObject, modifier2.duration);
+							UnityEngine.Object.Destroy(gameObject, chosenShock.duration);
 						}
 						break;
 					}
