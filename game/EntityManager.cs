@@ -681,40 +681,40 @@ public class EntityManager : MonoBehaviour
 		{
 			return currentAffectedEntities;
 		}
-		int num = 0;
+		int index = 0;
 		// Capped mode: the caller sized the array to the cap, so it stays full-size and is kept
 		// sorted by ascending distance. Slots still null count as free. Example with cap 2 holding
 		// distances [3, 7]: a new entry at 5 gives [3, 5], and 7 drops off the end.
 		if (maxAffectedEntitiesAccepted > 0 && maxAffectedEntitiesAccepted <= currentAffectedEntities.Length)
 		{
-			for (num = 0; num < currentAffectedEntities.Length; num++)
+			for (index = 0; index < currentAffectedEntities.Length; index++)
 			{
 				// Walks past filled slots that are at least as close as the newcomer, so on equal
 				// distance the older entry keeps its place.
-				if (!RuntimeServices.EqualityOperator(currentAffectedEntities[num], null) && !(newAffectedEntity.distance < currentAffectedEntities[num].distance))
+				if (!RuntimeServices.EqualityOperator(currentAffectedEntities[index], null) && !(newAffectedEntity.distance < currentAffectedEntities[index].distance))
 				{
 					continue;
 				}
 				// Shifts every later entry down one slot, starting from the tail, to open slot
-				// num. Whatever was in the last slot is overwritten.
-				for (int num2 = currentAffectedEntities.Length - 1; num2 > num; num2--)
+				// index. Whatever was in the last slot is overwritten.
+				for (int shiftIndex = currentAffectedEntities.Length - 1; shiftIndex > index; shiftIndex--)
 				{
-					currentAffectedEntities[num2] = EntityToApplyEffect.SetOrCreate(currentAffectedEntities[num2 - 1], currentAffectedEntities[num2]);
+					currentAffectedEntities[shiftIndex] = EntityToApplyEffect.SetOrCreate(currentAffectedEntities[shiftIndex - 1], currentAffectedEntities[shiftIndex]);
 				}
-				currentAffectedEntities[num] = EntityToApplyEffect.SetOrCreate(newAffectedEntity);
+				currentAffectedEntities[index] = EntityToApplyEffect.SetOrCreate(newAffectedEntity);
 				break;
 			}
 			return currentAffectedEntities;
 		}
 		// Uncapped mode, used when the cap is 0 (ENTS_QUANTITY_ALL): the array grows by one on
 		// every approved candidate and keeps insertion order, not distance order.
-		EntityToApplyEffect[] array = new EntityToApplyEffect[currentAffectedEntities.Length + 1];
-		for (num = 0; num < currentAffectedEntities.Length; num++)
+		EntityToApplyEffect[] grownEntities = new EntityToApplyEffect[currentAffectedEntities.Length + 1];
+		for (index = 0; index < currentAffectedEntities.Length; index++)
 		{
-			array[num] = EntityToApplyEffect.SetOrCreate(currentAffectedEntities[num], array[num]);
+			grownEntities[index] = EntityToApplyEffect.SetOrCreate(currentAffectedEntities[index], grownEntities[index]);
 		}
-		array[num] = EntityToApplyEffect.SetOrCreate(newAffectedEntity);
-		return array;
+		grownEntities[index] = EntityToApplyEffect.SetOrCreate(newAffectedEntity);
+		return grownEntities;
 	}
 
 	public virtual void ReceiveEffect(Effect effect)
@@ -741,23 +741,23 @@ public class EntityManager : MonoBehaviour
 		// ENTS_QUANTITY_ALL maps to 0. That gives a zero-length array, which makes
 		// AddAndGetEntitiesToAffect take its growing path, so there is no limit on how many
 		// entities are hit.
-		int num = ((effect.entsQuant != Effect.ENTS_QUANTITY_ALL) ? effect.entsQuant : 0);
-		EntityToApplyEffect[] array = new EntityToApplyEffect[num];
+		int maxAffected = ((effect.entsQuant != Effect.ENTS_QUANTITY_ALL) ? effect.entsQuant : 0);
+		EntityToApplyEffect[] affectedEntities = new EntityToApplyEffect[maxAffected];
 		// Candidates are gathered in a fixed order: player, companions, enemies, then containers.
 		// In capped mode ties on distance favour whoever was added first. Containers are always
 		// considered, whatever the effect targets.
 		if (effect.TargetPlayer())
 		{
-			array = AddAndGetEntitiesToAffect(num, array, CheckAndGetEffectOnEntity(effect, player, EntityToApplyEffectType.Player));
+			affectedEntities = AddAndGetEntitiesToAffect(maxAffected, affectedEntities, CheckAndGetEffectOnEntity(effect, player, EntityToApplyEffectType.Player));
 		}
 		if (effect.TargetCompanions() && !RuntimeServices.EqualityOperator(companions, null))
 		{
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(companions);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				array = AddAndGetEntitiesToAffect(num, array, CheckAndGetEffectOnEntity(effect, (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject)), EntityToApplyEffectType.Companion));
-				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, obj);
+				object companion = enumerator.Current;
+				affectedEntities = AddAndGetEntitiesToAffect(maxAffected, affectedEntities, CheckAndGetEffectOnEntity(effect, (GameObject)RuntimeServices.Coerce(companion, typeof(GameObject)), EntityToApplyEffectType.Companion));
+				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, companion);
 			}
 		}
 		if (effect.TargetEnemies() && !RuntimeServices.EqualityOperator(enemies, null))
@@ -765,9 +765,9 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(enemies);
 			while (enumerator2.MoveNext())
 			{
-				object obj = enumerator2.Current;
-				array = AddAndGetEntitiesToAffect(num, array, CheckAndGetEffectOnEntity(effect, (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject)), EntityToApplyEffectType.Enemy));
-				UnityScript.Lang.UnityRuntimeServices.Update(enumerator2, obj);
+				object enemy = enumerator2.Current;
+				affectedEntities = AddAndGetEntitiesToAffect(maxAffected, affectedEntities, CheckAndGetEffectOnEntity(effect, (GameObject)RuntimeServices.Coerce(enemy, typeof(GameObject)), EntityToApplyEffectType.Enemy));
+				UnityScript.Lang.UnityRuntimeServices.Update(enumerator2, enemy);
 			}
 		}
 		if (!RuntimeServices.EqualityOperator(containers, null))
@@ -775,19 +775,18 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(containers);
 			while (enumerator3.MoveNext())
 			{
-				object obj = enumerator3.Current;
-				array = AddAndGetEntitiesToAffect(num, array, CheckAndGetEffectOnEntity(effect, (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject)), EntityToApplyEffectType.Container));
-				UnityScript.Lang.UnityRuntimeServices.Update(enumerator3, obj);
+				object container = enumerator3.Current;
+				affectedEntities = AddAndGetEntitiesToAffect(maxAffected, affectedEntities, CheckAndGetEffectOnEntity(effect, (GameObject)RuntimeServices.Coerce(container, typeof(GameObject)), EntityToApplyEffectType.Container));
+				UnityScript.Lang.UnityRuntimeServices.Update(enumerator3, container);
 			}
 		}
 		// Nothing qualified, so no damage, wake-up or achievement work happens.
-		if (array.Length <= 0)
+		if (affectedEntities.Length <= 0)
 		{
 			return;
 		}
-		int num2 = 0;
-		EntityToApplyEffect[] array2 = array;
-		foreach (EntityToApplyEffect entityToApplyEffect in array2)
+		int kills = 0;
+		foreach (EntityToApplyEffect entityToApplyEffect in affectedEntities)
 		{
 			// In capped mode, slots that never got a candidate stay null.
 			if (RuntimeServices.EqualityOperator(entityToApplyEffect, null))
@@ -802,7 +801,7 @@ public class EntityManager : MonoBehaviour
 			}
 			// Alive state is read before the damage so that a kill caused by this very effect can
 			// be spotted afterwards.
-			bool flag = ((EntityMain)entityToApplyEffect.entity.GetComponent(typeof(EntityMain))).IsAlive();
+			bool wasAlive = ((EntityMain)entityToApplyEffect.entity.GetComponent(typeof(EntityMain))).IsAlive();
 			ApplyEffectToEntity(effect, weapon, entityToApplyEffect.entity, entityToApplyEffect.distance, entityToApplyEffect.rangeQuad);
 			switch (entityToApplyEffect.entityType)
 			{
@@ -813,9 +812,9 @@ public class EntityManager : MonoBehaviour
 					// knock-back effect on the player assumes an enemy owns it. The push vector
 					// runs from the effect's position to the player and grows with their distance.
 					float knockBackFactor = ((EnemyBehaviour)effect.GetOwner().GetComponent(typeof(EnemyBehaviour))).knockBackFactor;
-					Vector3 vector = entityToApplyEffect.entity.transform.position - effect.GetCurrentPos();
-					vector *= knockBackFactor;
-					PlayerController.GetPlayerRef().KnockBack(vector);
+					Vector3 push = entityToApplyEffect.entity.transform.position - effect.GetCurrentPos();
+					push *= knockBackFactor;
+					PlayerController.GetPlayerRef().KnockBack(push);
 				}
 				if (!RuntimeServices.EqualityOperator(callback, null) && !PlayerController.GetPlayerRef().IsGodModeOn())
 				{
@@ -830,16 +829,16 @@ public class EntityManager : MonoBehaviour
 				ApplyCommonEffectOnEnemy(entityToApplyEffect.entity);
 				if (knockBack)
 				{
-					Vector3 vector = entityToApplyEffect.entity.transform.position - effect.GetCurrentPos();
-					((EnemyBehaviour)entityToApplyEffect.entity.GetComponent(typeof(EnemyBehaviour))).KnockBack(vector);
+					Vector3 push = entityToApplyEffect.entity.transform.position - effect.GetCurrentPos();
+					((EnemyBehaviour)entityToApplyEffect.entity.GetComponent(typeof(EnemyBehaviour))).KnockBack(push);
 				}
 				// Counts only enemies that went from alive to dead during this one effect. The
 				// running count goes to the achievement, so several kills in one hit raise it step
 				// by step: 1, 2, 3.
-				if (flag && ((EntityMain)entityToApplyEffect.entity.GetComponent(typeof(EntityMain))).IsDead())
+				if (wasAlive && ((EntityMain)entityToApplyEffect.entity.GetComponent(typeof(EntityMain))).IsDead())
 				{
-					num2++;
-					AchievementController.GetInstance().TriggerAndThenThereWereNone(num2);
+					kills++;
+					AchievementController.GetInstance().TriggerAndThenThereWereNone(kills);
 				}
 				break;
 			}
@@ -1268,8 +1267,8 @@ public class EntityManager : MonoBehaviour
 	/// </summary>
 	public virtual int GetDamageResult(int damage, int resistance)
 	{
-		int num = damage - resistance;
-		return (num > 0) ? num : 0;
+		int netDamage = damage - resistance;
+		return (netDamage > 0) ? netDamage : 0;
 	}
 
 	/// <summary>
