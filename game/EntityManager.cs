@@ -300,17 +300,17 @@ public class EntityManager : MonoBehaviour
 				int length = CompanionManager.getCompanions().length;
 				for (int i = 0; i < length; i++)
 				{
-					object obj = CompanionManager.getCompanions()[i];
-					if (!(obj is Symeria))
+					object companionEntry = CompanionManager.getCompanions()[i];
+					if (!(companionEntry is Symeria))
 					{
-						obj = RuntimeServices.Coerce(obj, typeof(Symeria));
+						companionEntry = RuntimeServices.Coerce(companionEntry, typeof(Symeria));
 					}
-					Symeria bo = (Symeria)obj;
-					if (bo.transform.parent == null)
+					Symeria companion = (Symeria)companionEntry;
+					if (companion.transform.parent == null)
 					{
-						companions.Push(bo.gameObject);
+						companions.Push(companion.gameObject);
 					}
-					((Symeria)bo.GetComponent(typeof(Symeria))).enabled = true;
+					((Symeria)companion.GetComponent(typeof(Symeria))).enabled = true;
 				}
 			}
 			if (!RuntimeServices.EqualityOperator(enemies, null))
@@ -373,11 +373,11 @@ public class EntityManager : MonoBehaviour
 				// just below.
 				if ((bool)startLocation)
 				{
-					float num = startLocation.transform.position.x;
-					float num2 = startLocation.transform.position.y;
+					float startX = startLocation.transform.position.x;
+					float startY = startLocation.transform.position.y;
 					Vector3 position = startLocation.transform.position;
-					Vector3 position2 = new Vector3(num, num2, position.z);
-					player.transform.position = position2;
+					Vector3 startPosition = new Vector3(startX, startY, position.z);
+					player.transform.position = startPosition;
 				}
 				cam = (Camera)player.GetComponentInChildren(typeof(Camera));
 				// The stage is marked done before the drop-in offset, so isInitialized is true
@@ -387,10 +387,10 @@ public class EntityManager : MonoBehaviour
 				{
 					// The player appears 1.125 units above the spot and falls onto it because
 					// gravity is switched on.
-					float num3 = player.transform.position.y + posYHardcodedOffWhenAppear;
-					Vector3 position3 = player.transform.position;
-					position3.y = num3;
-					player.transform.position = position3;
+					float raisedY = player.transform.position.y + posYHardcodedOffWhenAppear;
+					Vector3 playerPosition = player.transform.position;
+					playerPosition.y = raisedY;
+					player.transform.position = playerPosition;
 					((EntityMain)player.GetComponent(typeof(EntityMain))).TurnOnGravity();
 				}
 			}
@@ -409,10 +409,10 @@ public class EntityManager : MonoBehaviour
 		}
 		if (companions != null && player)
 		{
-			int num;
-			for (num = 0; num < companions.length; num++)
+			int index;
+			for (index = 0; index < companions.length; index++)
 			{
-				object companion = companions[num];
+				object companion = companions[index];
 				// Companions always copy the player's gravity setting, so they freeze and fall
 				// together with the player.
 				UnityScript.Lang.UnityRuntimeServices.Invoke(RuntimeServices.Invoke(companion, "GetComponent", new object[1] { typeof(EntityMain) }), "SetGravity", new object[1] { ((EntityMain)player.GetComponent(typeof(EntityMain))).GetGravity() }, typeof(MonoBehaviour));
@@ -423,26 +423,26 @@ public class EntityManager : MonoBehaviour
 		enemiesRemaining = ((!RuntimeServices.EqualityOperator(enemies, null)) ? enemies.length : 255);
 		if (automaticDisabler && !RuntimeServices.EqualityOperator(enemies, null))
 		{
-			GameObject result = null;
+			GameObject enemy = null;
 			EntityMain entityMain = null;
-			int num = enemies.length;
+			int index = enemies.length;
 			// Walks backwards so RemoveAt does not skip the next entry.
-			while (--num >= 0)
+			while (--index >= 0)
 			{
-				result = enemies[num] as GameObject;
-				entityMain = (EntityMain)result.GetComponent(typeof(EntityMain));
+				enemy = enemies[index] as GameObject;
+				entityMain = (EntityMain)enemy.GetComponent(typeof(EntityMain));
 				// enemiesRemaining becomes the number of living enemies. KillEnemyResult reads it
 				// to decide whether a kill was the last one.
 				if (!entityMain.IsAlive())
 				{
 					enemiesRemaining--;
 				}
-				if (EntityIsVisible(result))
+				if (EntityIsVisible(enemy))
 				{
 					entityMain.TurnOnGravity();
-					if (!result.active)
+					if (!enemy.active)
 					{
-						result.SetActiveRecursively(true);
+						enemy.SetActiveRecursively(true);
 					}
 				}
 				else
@@ -457,16 +457,16 @@ public class EntityManager : MonoBehaviour
 						{
 							entityMain.EnemyWait();
 						}
-						if (result.active)
+						if (enemy.active)
 						{
-							result.SetActiveRecursively(false);
+							enemy.SetActiveRecursively(false);
 							entityMain.ActivateRenderArea();
 						}
 					}
 					else
 					{
-						enemies.RemoveAt(num);
-						UnityEngine.Object.Destroy(result);
+						enemies.RemoveAt(index);
+						UnityEngine.Object.Destroy(enemy);
 					}
 				}
 			}
@@ -504,24 +504,24 @@ public class EntityManager : MonoBehaviour
 
 	public virtual void UpdateNoLifeEntitiesVisibility(Array entities)
 	{
-		GameObject result = null;
+		GameObject entity = null;
 		if (!RuntimeServices.EqualityOperator(entities, null))
 		{
-			int num = entities.length;
-			while (--num >= 0)
+			int index = entities.length;
+			while (--index >= 0)
 			{
-				result = entities[num] as GameObject;
-				if (EntityIsVisible(result))
+				entity = entities[index] as GameObject;
+				if (EntityIsVisible(entity))
 				{
-					if (!result.active)
+					if (!entity.active)
 					{
-						result.SetActiveRecursively(true);
+						entity.SetActiveRecursively(true);
 					}
 				}
-				else if (result.active)
+				else if (entity.active)
 				{
-					result.SetActiveRecursively(false);
-					((EntityMain)result.GetComponent(typeof(EntityMain))).ActivateRenderArea();
+					entity.SetActiveRecursively(false);
+					((EntityMain)entity.GetComponent(typeof(EntityMain))).ActivateRenderArea();
 				}
 			}
 		}
@@ -586,32 +586,32 @@ public class EntityManager : MonoBehaviour
 	{
 		if (!(entity == null))
 		{
-			int num = 0;
-			GameObject gameObject = null;
-			bool flag = false;
+			int index = 0;
+			GameObject candidate = null;
+			bool found = false;
 			if (companions != null)
 			{
-				num = companions.length;
-				while (!flag && --num >= 0)
+				index = companions.length;
+				while (!found && --index >= 0)
 				{
-					gameObject = companions[num] as GameObject;
-					if (gameObject == entity.gameObject)
+					candidate = companions[index] as GameObject;
+					if (candidate == entity.gameObject)
 					{
-						companions.RemoveAt(num);
-						UnityEngine.Object.Destroy(gameObject);
-						flag = true;
+						companions.RemoveAt(index);
+						UnityEngine.Object.Destroy(candidate);
+						found = true;
 					}
 				}
 			}
 			if (neutrals != null)
 			{
-				num = neutrals.length;
-				while (!flag && --num >= 0)
+				index = neutrals.length;
+				while (!found && --index >= 0)
 				{
-					gameObject = neutrals[num] as GameObject;
-					if (gameObject == entity.gameObject)
+					candidate = neutrals[index] as GameObject;
+					if (candidate == entity.gameObject)
 					{
-						neutrals.RemoveAt(num);
+						neutrals.RemoveAt(index);
 						NeutralPortalBehaviour neutralPortalBehaviour = (NeutralPortalBehaviour)entity.GetComponent(typeof(NeutralPortalBehaviour));
 						if ((bool)neutralPortalBehaviour)
 						{
@@ -619,36 +619,36 @@ public class EntityManager : MonoBehaviour
 							// again.
 							neutralPortalBehaviour.aparitionAreaRef.used = false;
 						}
-						UnityEngine.Object.Destroy(gameObject);
-						flag = true;
+						UnityEngine.Object.Destroy(candidate);
+						found = true;
 					}
 				}
 			}
 			if (items != null)
 			{
-				num = items.length;
-				while (!flag && --num >= 0)
+				index = items.length;
+				while (!found && --index >= 0)
 				{
-					gameObject = items[num] as GameObject;
-					if (gameObject == entity.gameObject)
+					candidate = items[index] as GameObject;
+					if (candidate == entity.gameObject)
 					{
-						items.RemoveAt(num);
-						UnityEngine.Object.Destroy(gameObject);
-						flag = true;
+						items.RemoveAt(index);
+						UnityEngine.Object.Destroy(candidate);
+						found = true;
 					}
 				}
 			}
 			if (enemies != null)
 			{
-				num = enemies.length;
-				while (!flag && --num >= 0)
+				index = enemies.length;
+				while (!found && --index >= 0)
 				{
-					gameObject = enemies[num] as GameObject;
-					if (gameObject == entity.gameObject)
+					candidate = enemies[index] as GameObject;
+					if (candidate == entity.gameObject)
 					{
-						enemies.RemoveAt(num);
-						UnityEngine.Object.Destroy(gameObject);
-						flag = true;
+						enemies.RemoveAt(index);
+						UnityEngine.Object.Destroy(candidate);
+						found = true;
 					}
 				}
 			}
@@ -656,15 +656,15 @@ public class EntityManager : MonoBehaviour
 			{
 				return;
 			}
-			num = containers.length;
-			while (!flag && --num >= 0)
+			index = containers.length;
+			while (!found && --index >= 0)
 			{
-				gameObject = containers[num] as GameObject;
-				if (gameObject == entity.gameObject)
+				candidate = containers[index] as GameObject;
+				if (candidate == entity.gameObject)
 				{
-					containers.RemoveAt(num);
-					UnityEngine.Object.Destroy(gameObject);
-					flag = true;
+					containers.RemoveAt(index);
+					UnityEngine.Object.Destroy(candidate);
+					found = true;
 				}
 			}
 		}
@@ -1337,11 +1337,11 @@ public class EntityManager : MonoBehaviour
 			AchievementController.GetInstance().TriggerBossman();
 		}
 		AchievementController.GetInstance().TriggerSpeedyMcSpeeder();
-		int num = enemy.experienceGived;
+		int experience = enemy.experienceGived;
 		if (killer != null && ((EntityMain)killer.GetComponent(typeof(EntityMain))).entityType == EntityTypes.TYPE_COMPANION)
 		{
 			// Kills by a companion are worth half, truncated. Example: 45 becomes 22.
-			num = (int)(num * 0.5f);
+			experience = (int)(experience * 0.5f);
 		}
 		if ((bool)entityMain && (bool)QuestSystem.getQuestSystem())
 		{
@@ -1360,10 +1360,10 @@ public class EntityManager : MonoBehaviour
 	{
 		for (int i = 0; i < entity.treasureOnDeath.Length; i++)
 		{
-			int num = UnityEngine.Random.Range(entity.treasureOnDeath[i].ammountMin, entity.treasureOnDeath[i].ammountMax);
-			for (int j = 0; j < num; j++)
+			int amount = UnityEngine.Random.Range(entity.treasureOnDeath[i].ammountMin, entity.treasureOnDeath[i].ammountMax);
+			for (int j = 0; j < amount; j++)
 			{
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(treasurePrefabs[0 + (int)entity.treasureOnDeath[i].treasureType], entity.transform.position, Quaternion.identity);
+				GameObject treasure = (GameObject)UnityEngine.Object.Instantiate(treasurePrefabs[0 + (int)entity.treasureOnDeath[i].treasureType], entity.transform.position, Quaternion.identity);
 			}
 		}
 	}
