@@ -1379,29 +1379,29 @@ public class EntityManager : MonoBehaviour
 	/// </summary>
 	public virtual GameObject CollidesWithEntity2D(bool checkingMovements, GameObject entity, float posX, float posZ, float range)
 	{
-		GameObject gameObject = null;
-		gameObject = CollidesWithPlayer2D(checkingMovements, entity, posX, posZ, range);
-		if (gameObject != null)
+		GameObject collided = null;
+		collided = CollidesWithPlayer2D(checkingMovements, entity, posX, posZ, range);
+		if (collided != null)
 		{
-			return gameObject;
+			return collided;
 		}
-		gameObject = CollidesWithCompanions2D(checkingMovements, entity, posX, posZ, range);
-		if (gameObject != null)
+		collided = CollidesWithCompanions2D(checkingMovements, entity, posX, posZ, range);
+		if (collided != null)
 		{
-			return gameObject;
+			return collided;
 		}
-		gameObject = CollidesWithEnemies2D(checkingMovements, entity, posX, posZ, range);
-		if (gameObject != null)
+		collided = CollidesWithEnemies2D(checkingMovements, entity, posX, posZ, range);
+		if (collided != null)
 		{
-			return gameObject;
+			return collided;
 		}
-		gameObject = CollidesWithNeutrals2D(checkingMovements, entity, posX, posZ, range);
-		if (gameObject != null)
+		collided = CollidesWithNeutrals2D(checkingMovements, entity, posX, posZ, range);
+		if (collided != null)
 		{
-			return gameObject;
+			return collided;
 		}
-		gameObject = CollidesWithContainers2D(checkingMovements, entity, posX, posZ, range);
-		return gameObject;
+		collided = CollidesWithContainers2D(checkingMovements, entity, posX, posZ, range);
+		return collided;
 	}
 
 	public virtual GameObject CollidesWithPlayer2D(bool checkingMovements, GameObject entity, float posX, float posZ, float range)
@@ -1420,12 +1420,12 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(companions);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (RuntimeServices.EqualityOperator(entity, obj) || !CharacterIsCheckable((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))) || !SymeriaUtils.CheckRange2D(RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), "x")), RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), "z")), posX, posZ, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", range, RuntimeServices.Invoke(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityCollisionAreaCheck) }), "GetRadius", new object[0])))))
+				object companion = enumerator.Current;
+				if (RuntimeServices.EqualityOperator(entity, companion) || !CharacterIsCheckable((GameObject)RuntimeServices.Coerce(companion, typeof(GameObject))) || !SymeriaUtils.CheckRange2D(RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(companion, "transform"), "position"), "x")), RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(companion, "transform"), "position"), "z")), posX, posZ, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", range, RuntimeServices.Invoke(RuntimeServices.Invoke(companion, "GetComponent", new object[1] { typeof(EntityCollisionAreaCheck) }), "GetRadius", new object[0])))))
 				{
 					continue;
 				}
-				return (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject));
+				return (GameObject)RuntimeServices.Coerce(companion, typeof(GameObject));
 			}
 		}
 		return null;
@@ -1438,12 +1438,12 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(enemies);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (RuntimeServices.EqualityOperator(entity, obj) || !CharacterIsCheckable((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))) || !SymeriaUtils.CheckRange2D(RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), "x")), RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), "z")), posX, posZ, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", range, RuntimeServices.Invoke(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityCollisionAreaCheck) }), "GetRadius", new object[0])))))
+				object enemy = enumerator.Current;
+				if (RuntimeServices.EqualityOperator(entity, enemy) || !CharacterIsCheckable((GameObject)RuntimeServices.Coerce(enemy, typeof(GameObject))) || !SymeriaUtils.CheckRange2D(RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(enemy, "transform"), "position"), "x")), RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(enemy, "transform"), "position"), "z")), posX, posZ, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", range, RuntimeServices.Invoke(RuntimeServices.Invoke(enemy, "GetComponent", new object[1] { typeof(EntityCollisionAreaCheck) }), "GetRadius", new object[0])))))
 				{
 					continue;
 				}
-				return (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject));
+				return (GameObject)RuntimeServices.Coerce(enemy, typeof(GameObject));
 			}
 		}
 		return null;
@@ -1456,17 +1456,17 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(neutrals);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (RuntimeServices.EqualityOperator(entity, obj))
+				object neutral = enumerator.Current;
+				if (RuntimeServices.EqualityOperator(entity, neutral))
 				{
 					continue;
 				}
 				// While checking movement, portals do not block, so entities can walk onto them.
-				if (checkingMovements && RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityMain) }), "entityType"), EntityTypes.TYPE_NEUTRAL) && RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityMain) }), "entitySubType"), EntityTypes.NEUTRAL_SUBTYPE_PORTAL) || !EntityIsVisible((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))) || !SymeriaUtils.CheckRange2D(RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), "x")), RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), "z")), posX, posZ, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", range, RuntimeServices.Invoke(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityCollisionAreaCheck) }), "GetRadius", new object[0])))))
+				if (checkingMovements && RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(neutral, "GetComponent", new object[1] { typeof(EntityMain) }), "entityType"), EntityTypes.TYPE_NEUTRAL) && RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(neutral, "GetComponent", new object[1] { typeof(EntityMain) }), "entitySubType"), EntityTypes.NEUTRAL_SUBTYPE_PORTAL) || !EntityIsVisible((GameObject)RuntimeServices.Coerce(neutral, typeof(GameObject))) || !SymeriaUtils.CheckRange2D(RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(neutral, "transform"), "position"), "x")), RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(neutral, "transform"), "position"), "z")), posX, posZ, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", range, RuntimeServices.Invoke(RuntimeServices.Invoke(neutral, "GetComponent", new object[1] { typeof(EntityCollisionAreaCheck) }), "GetRadius", new object[0])))))
 				{
 					continue;
 				}
-				return (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject));
+				return (GameObject)RuntimeServices.Coerce(neutral, typeof(GameObject));
 			}
 		}
 		return null;
@@ -1479,12 +1479,12 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(items);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (RuntimeServices.EqualityOperator(entity, obj) || !EntityIsVisible((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))) || !SymeriaUtils.CheckRange2D(RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), "x")), RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), "z")), posX, posZ, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", range, RuntimeServices.Invoke(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityCollisionAreaCheck) }), "GetRadius", new object[0])))))
+				object item = enumerator.Current;
+				if (RuntimeServices.EqualityOperator(entity, item) || !EntityIsVisible((GameObject)RuntimeServices.Coerce(item, typeof(GameObject))) || !SymeriaUtils.CheckRange2D(RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(item, "transform"), "position"), "x")), RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(item, "transform"), "position"), "z")), posX, posZ, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", range, RuntimeServices.Invoke(RuntimeServices.Invoke(item, "GetComponent", new object[1] { typeof(EntityCollisionAreaCheck) }), "GetRadius", new object[0])))))
 				{
 					continue;
 				}
-				return (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject));
+				return (GameObject)RuntimeServices.Coerce(item, typeof(GameObject));
 			}
 		}
 		return null;
@@ -1497,12 +1497,12 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(containers);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (RuntimeServices.EqualityOperator(entity, obj) || !EntityIsVisible((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))) || !SymeriaUtils.CheckRange2D(RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), "x")), RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), "z")), posX, posZ, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", range, RuntimeServices.Invoke(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityCollisionAreaCheck) }), "GetRadius", new object[0])))))
+				object container = enumerator.Current;
+				if (RuntimeServices.EqualityOperator(entity, container) || !EntityIsVisible((GameObject)RuntimeServices.Coerce(container, typeof(GameObject))) || !SymeriaUtils.CheckRange2D(RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(container, "transform"), "position"), "x")), RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(container, "transform"), "position"), "z")), posX, posZ, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", range, RuntimeServices.Invoke(RuntimeServices.Invoke(container, "GetComponent", new object[1] { typeof(EntityCollisionAreaCheck) }), "GetRadius", new object[0])))))
 				{
 					continue;
 				}
-				return (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject));
+				return (GameObject)RuntimeServices.Coerce(container, typeof(GameObject));
 			}
 		}
 		return null;
@@ -1515,29 +1515,29 @@ public class EntityManager : MonoBehaviour
 
 	public virtual GameObject CollidesWithEntity3D(bool checkingMovements, GameObject entity, Vector3 position, float range)
 	{
-		GameObject gameObject = null;
-		gameObject = CollidesWithPlayer3D(checkingMovements, entity, position, range);
-		if (gameObject != null)
+		GameObject collided = null;
+		collided = CollidesWithPlayer3D(checkingMovements, entity, position, range);
+		if (collided != null)
 		{
-			return gameObject;
+			return collided;
 		}
-		gameObject = CollidesWithCompanions3D(checkingMovements, entity, position, range);
-		if (gameObject != null)
+		collided = CollidesWithCompanions3D(checkingMovements, entity, position, range);
+		if (collided != null)
 		{
-			return gameObject;
+			return collided;
 		}
-		gameObject = CollidesWithEnemies3D(checkingMovements, entity, position, range);
-		if (gameObject != null)
+		collided = CollidesWithEnemies3D(checkingMovements, entity, position, range);
+		if (collided != null)
 		{
-			return gameObject;
+			return collided;
 		}
-		gameObject = CollidesWithNeutrals3D(checkingMovements, entity, position, range);
-		if (gameObject != null)
+		collided = CollidesWithNeutrals3D(checkingMovements, entity, position, range);
+		if (collided != null)
 		{
-			return gameObject;
+			return collided;
 		}
-		gameObject = CollidesWithContainers3D(checkingMovements, entity, position, range);
-		return gameObject;
+		collided = CollidesWithContainers3D(checkingMovements, entity, position, range);
+		return collided;
 	}
 
 	public virtual GameObject CollidesWithPlayer3D(bool checkingMovements, GameObject entity, Vector3 position, float range)
@@ -1556,12 +1556,12 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(companions);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (RuntimeServices.EqualityOperator(entity, obj) || !CharacterIsCheckable((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))) || !SymeriaUtils.CheckRange3D((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), position, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", range, RuntimeServices.Invoke(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityCollisionAreaCheck) }), "GetRadius", new object[0])))))
+				object companion = enumerator.Current;
+				if (RuntimeServices.EqualityOperator(entity, companion) || !CharacterIsCheckable((GameObject)RuntimeServices.Coerce(companion, typeof(GameObject))) || !SymeriaUtils.CheckRange3D((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(companion, "transform"), "position"), position, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", range, RuntimeServices.Invoke(RuntimeServices.Invoke(companion, "GetComponent", new object[1] { typeof(EntityCollisionAreaCheck) }), "GetRadius", new object[0])))))
 				{
 					continue;
 				}
-				return (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject));
+				return (GameObject)RuntimeServices.Coerce(companion, typeof(GameObject));
 			}
 		}
 		return null;
@@ -1574,12 +1574,12 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(enemies);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (RuntimeServices.EqualityOperator(entity, obj) || !CharacterIsCheckable((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))) || !SymeriaUtils.CheckRange3D((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), position, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", range, RuntimeServices.Invoke(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityCollisionAreaCheck) }), "GetRadius", new object[0])))))
+				object enemy = enumerator.Current;
+				if (RuntimeServices.EqualityOperator(entity, enemy) || !CharacterIsCheckable((GameObject)RuntimeServices.Coerce(enemy, typeof(GameObject))) || !SymeriaUtils.CheckRange3D((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(enemy, "transform"), "position"), position, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", range, RuntimeServices.Invoke(RuntimeServices.Invoke(enemy, "GetComponent", new object[1] { typeof(EntityCollisionAreaCheck) }), "GetRadius", new object[0])))))
 				{
 					continue;
 				}
-				return (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject));
+				return (GameObject)RuntimeServices.Coerce(enemy, typeof(GameObject));
 			}
 		}
 		return null;
@@ -1592,16 +1592,16 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(neutrals);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (RuntimeServices.EqualityOperator(entity, obj))
+				object neutral = enumerator.Current;
+				if (RuntimeServices.EqualityOperator(entity, neutral))
 				{
 					continue;
 				}
-				if (checkingMovements && RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityMain) }), "entityType"), EntityTypes.TYPE_NEUTRAL) && RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityMain) }), "entitySubType"), EntityTypes.NEUTRAL_SUBTYPE_PORTAL) || !EntityIsVisible((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))) || !SymeriaUtils.CheckRange3D((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), position, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", range, RuntimeServices.Invoke(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityCollisionAreaCheck) }), "GetRadius", new object[0])))))
+				if (checkingMovements && RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(neutral, "GetComponent", new object[1] { typeof(EntityMain) }), "entityType"), EntityTypes.TYPE_NEUTRAL) && RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(neutral, "GetComponent", new object[1] { typeof(EntityMain) }), "entitySubType"), EntityTypes.NEUTRAL_SUBTYPE_PORTAL) || !EntityIsVisible((GameObject)RuntimeServices.Coerce(neutral, typeof(GameObject))) || !SymeriaUtils.CheckRange3D((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(neutral, "transform"), "position"), position, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", range, RuntimeServices.Invoke(RuntimeServices.Invoke(neutral, "GetComponent", new object[1] { typeof(EntityCollisionAreaCheck) }), "GetRadius", new object[0])))))
 				{
 					continue;
 				}
-				return (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject));
+				return (GameObject)RuntimeServices.Coerce(neutral, typeof(GameObject));
 			}
 		}
 		return null;
@@ -1614,17 +1614,17 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(items);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (RuntimeServices.EqualityOperator(entity, obj))
+				object item = enumerator.Current;
+				if (RuntimeServices.EqualityOperator(entity, item))
 				{
 					continue;
 				}
 				// Only items that can be picked up count as hits.
-				if (!RuntimeServices.ToBool(RuntimeServices.Invoke(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(ItemBehaviour) }), "IsPickupable", new object[0])) || !EntityIsVisible((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))) || !SymeriaUtils.CheckRange3D((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), position, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", range, RuntimeServices.Invoke(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityCollisionAreaCheck) }), "GetRadius", new object[0])))))
+				if (!RuntimeServices.ToBool(RuntimeServices.Invoke(RuntimeServices.Invoke(item, "GetComponent", new object[1] { typeof(ItemBehaviour) }), "IsPickupable", new object[0])) || !EntityIsVisible((GameObject)RuntimeServices.Coerce(item, typeof(GameObject))) || !SymeriaUtils.CheckRange3D((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(item, "transform"), "position"), position, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", range, RuntimeServices.Invoke(RuntimeServices.Invoke(item, "GetComponent", new object[1] { typeof(EntityCollisionAreaCheck) }), "GetRadius", new object[0])))))
 				{
 					continue;
 				}
-				return (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject));
+				return (GameObject)RuntimeServices.Coerce(item, typeof(GameObject));
 			}
 		}
 		return null;
@@ -1637,12 +1637,12 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(containers);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (RuntimeServices.EqualityOperator(entity, obj) || !EntityIsVisible((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))) || !SymeriaUtils.CheckRange3D((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), position, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", range, RuntimeServices.Invoke(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityCollisionAreaCheck) }), "GetRadius", new object[0])))))
+				object container = enumerator.Current;
+				if (RuntimeServices.EqualityOperator(entity, container) || !EntityIsVisible((GameObject)RuntimeServices.Coerce(container, typeof(GameObject))) || !SymeriaUtils.CheckRange3D((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(container, "transform"), "position"), position, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", range, RuntimeServices.Invoke(RuntimeServices.Invoke(container, "GetComponent", new object[1] { typeof(EntityCollisionAreaCheck) }), "GetRadius", new object[0])))))
 				{
 					continue;
 				}
-				return (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject));
+				return (GameObject)RuntimeServices.Coerce(container, typeof(GameObject));
 			}
 		}
 		return null;
@@ -1658,40 +1658,39 @@ public class EntityManager : MonoBehaviour
 		{
 			return;
 		}
-		bool flag = default(bool);
+		bool avoided = default(bool);
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(enemies);
 		while (enumerator.MoveNext())
 		{
-			object obj = enumerator.Current;
-			if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "active")) || RuntimeServices.ToBool(RuntimeServices.Invoke(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityMain) }), "TriggerAreaIsOff", new object[0])) || !SymeriaUtils.CheckRange3D((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), pos, range) || RuntimeServices.EqualityOperator(obj, focedEntityToAvoid))
+			object enemy = enumerator.Current;
+			if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(enemy, "active")) || RuntimeServices.ToBool(RuntimeServices.Invoke(RuntimeServices.Invoke(enemy, "GetComponent", new object[1] { typeof(EntityMain) }), "TriggerAreaIsOff", new object[0])) || !SymeriaUtils.CheckRange3D((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(enemy, "transform"), "position"), pos, range) || RuntimeServices.EqualityOperator(enemy, focedEntityToAvoid))
 			{
 				continue;
 			}
 			if (!RuntimeServices.EqualityOperator(enemiesToAvoid, null))
 			{
-				flag = false;
-				EntityTriggerSubType[] array = enemiesToAvoid;
-				foreach (EntityTriggerSubType entityTriggerSubType in array)
+				avoided = false;
+				foreach (EntityTriggerSubType entityTriggerSubType in enemiesToAvoid)
 				{
-					if (!RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityMain) }), "entitySubType"), entityTriggerSubType.subType) || !RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityMain) }), "entitySubSubType"), entityTriggerSubType.subSubType))
+					if (!RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(enemy, "GetComponent", new object[1] { typeof(EntityMain) }), "entitySubType"), entityTriggerSubType.subType) || !RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(enemy, "GetComponent", new object[1] { typeof(EntityMain) }), "entitySubSubType"), entityTriggerSubType.subSubType))
 					{
 						continue;
 					}
-					flag = true;
+					avoided = true;
 					break;
 				}
-				if (flag)
+				if (avoided)
 				{
 					continue;
 				}
 			}
-			object obj2 = obj;
-			if (!(obj is GameObject))
+			object enemyObject = enemy;
+			if (!(enemy is GameObject))
 			{
-				obj2 = RuntimeServices.Coerce(obj, typeof(GameObject));
+				enemyObject = RuntimeServices.Coerce(enemy, typeof(GameObject));
 			}
-			WakeUpEnemyFromTrigger((GameObject)obj2);
-			UnityScript.Lang.UnityRuntimeServices.Update(enumerator, obj);
+			WakeUpEnemyFromTrigger((GameObject)enemyObject);
+			UnityScript.Lang.UnityRuntimeServices.Update(enumerator, enemy);
 		}
 	}
 
@@ -1728,8 +1727,8 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(companions);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (!CharacterIsCheckable((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))) || !RuntimeServices.ToBool(RuntimeServices.Invoke(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityMain) }), "CompanionIsWorkingWithPlayer", new object[0])) || !SymeriaUtils.CheckRange2D(RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), "x")), RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), "z")), posX, posZ, range))
+				object companion = enumerator.Current;
+				if (!CharacterIsCheckable((GameObject)RuntimeServices.Coerce(companion, typeof(GameObject))) || !RuntimeServices.ToBool(RuntimeServices.Invoke(RuntimeServices.Invoke(companion, "GetComponent", new object[1] { typeof(EntityMain) }), "CompanionIsWorkingWithPlayer", new object[0])) || !SymeriaUtils.CheckRange2D(RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(companion, "transform"), "position"), "x")), RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(companion, "transform"), "position"), "z")), posX, posZ, range))
 				{
 					continue;
 				}
@@ -1746,8 +1745,8 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(companions);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (!CharacterIsCheckable((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))) || !RuntimeServices.ToBool(RuntimeServices.Invoke(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityMain) }), "CompanionIsWorkingWithPlayer", new object[0])) || !SymeriaUtils.CheckRange3D((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), pos, range))
+				object companion = enumerator.Current;
+				if (!CharacterIsCheckable((GameObject)RuntimeServices.Coerce(companion, typeof(GameObject))) || !RuntimeServices.ToBool(RuntimeServices.Invoke(RuntimeServices.Invoke(companion, "GetComponent", new object[1] { typeof(EntityMain) }), "CompanionIsWorkingWithPlayer", new object[0])) || !SymeriaUtils.CheckRange3D((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(companion, "transform"), "position"), pos, range))
 				{
 					continue;
 				}
@@ -1764,8 +1763,8 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(enemies);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (CharacterIsCheckable((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))) && SymeriaUtils.CheckRange2D(RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), "x")), RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), "z")), posX, posZ, range))
+				object enemy = enumerator.Current;
+				if (CharacterIsCheckable((GameObject)RuntimeServices.Coerce(enemy, typeof(GameObject))) && SymeriaUtils.CheckRange2D(RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(enemy, "transform"), "position"), "x")), RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(enemy, "transform"), "position"), "z")), posX, posZ, range))
 				{
 					return true;
 				}
@@ -1781,8 +1780,8 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(enemies);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (CharacterIsCheckable((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))) && SymeriaUtils.CheckRange3D((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), pos, range))
+				object enemy = enumerator.Current;
+				if (CharacterIsCheckable((GameObject)RuntimeServices.Coerce(enemy, typeof(GameObject))) && SymeriaUtils.CheckRange3D((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(enemy, "transform"), "position"), pos, range))
 				{
 					return true;
 				}
@@ -1835,39 +1834,39 @@ public class EntityManager : MonoBehaviour
 	{
 		if (!RuntimeServices.EqualityOperator(companions, null) && companions.length > 0)
 		{
-			float num = ((EntityMain)entity.GetComponent(typeof(EntityMain))).GetCollisionAreaRadius();
-			float num2 = num * 0.25f;
-			float num3 = num + num2;
+			float entityRadius = ((EntityMain)entity.GetComponent(typeof(EntityMain))).GetCollisionAreaRadius();
+			float padding = entityRadius * 0.25f;
+			float paddedRadius = entityRadius + padding;
 			float x = entity.transform.position.x;
 			float z = entity.transform.position.z;
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(companions);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (!CharacterIsCheckable((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))))
+				object companion = enumerator.Current;
+				if (!CharacterIsCheckable((GameObject)RuntimeServices.Coerce(companion, typeof(GameObject))))
 				{
 					continue;
 				}
-				float num4 = RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), "x"));
-				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, obj);
-				float num5 = RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "transform"), "position"), "z"));
-				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, obj);
-				object obj2 = UnityScript.Lang.UnityRuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityMain) }, typeof(MonoBehaviour));
-				if (!(obj2 is EntityMain))
+				float companionX = RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(companion, "transform"), "position"), "x"));
+				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, companion);
+				float companionZ = RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(companion, "transform"), "position"), "z"));
+				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, companion);
+				object mainComponent = UnityScript.Lang.UnityRuntimeServices.Invoke(companion, "GetComponent", new object[1] { typeof(EntityMain) }, typeof(MonoBehaviour));
+				if (!(mainComponent is EntityMain))
 				{
-					obj2 = RuntimeServices.Coerce(obj2, typeof(EntityMain));
+					mainComponent = RuntimeServices.Coerce(mainComponent, typeof(EntityMain));
 				}
-				EntityMain entityMain = (EntityMain)obj2;
-				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, obj);
-				float dist2D = SymeriaUtils.GetDist2D(x, z, num4, num5);
-				float rangeQuad = SymeriaUtils.GetRangeQuad(num3 + entityMain.GetCollisionAreaRadius());
+				EntityMain entityMain = (EntityMain)mainComponent;
+				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, companion);
+				float dist2D = SymeriaUtils.GetDist2D(x, z, companionX, companionZ);
+				float rangeQuad = SymeriaUtils.GetRangeQuad(paddedRadius + entityMain.GetCollisionAreaRadius());
 				if (!(dist2D < rangeQuad))
 				{
 					continue;
 				}
 				// Moves the companion away from the entity by the amount of overlap. The negative
 				// advance points away from the angle that faces the entity.
-				entityMain.AdvanceInAngle(Mathf.Atan2(x - num4, z - num5), 0f - (rangeQuad - dist2D));
+				entityMain.AdvanceInAngle(Mathf.Atan2(x - companionX, z - companionZ), 0f - (rangeQuad - dist2D));
 			}
 		}
 	}
@@ -1973,50 +1972,50 @@ public class EntityManager : MonoBehaviour
 	public virtual bool CheckAngleArc(GameObject gameObj, float posX, object posZ, float angle, float angleArc)
 	{
 		Vector3 position = gameObj.transform.position;
-		float num = Mathf.Atan2(position.x - posX, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Subtraction", gameObj.transform.position.z, posZ))) * 180f / (float)Math.PI;
-		if (!(num > -180f))
+		float targetAngle = Mathf.Atan2(position.x - posX, RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Subtraction", gameObj.transform.position.z, posZ))) * 180f / (float)Math.PI;
+		if (!(targetAngle > -180f))
 		{
-			num += 360f;
+			targetAngle += 360f;
 		}
-		else if (!(num <= 180f))
+		else if (!(targetAngle <= 180f))
 		{
-			num -= 360f;
+			targetAngle -= 360f;
 		}
 		// The arc is split into start = angle - arc/2 and end = start + arc. Both are wrapped, so
 		// end may come out smaller than start.
-		float num2 = angle - angleArc * 0.5f;
-		if (!(num2 > -180f))
+		float arcStart = angle - angleArc * 0.5f;
+		if (!(arcStart > -180f))
 		{
-			num2 += 360f;
+			arcStart += 360f;
 		}
-		else if (!(num2 <= 180f))
+		else if (!(arcStart <= 180f))
 		{
-			num2 -= 360f;
+			arcStart -= 360f;
 		}
-		float num3 = num2 + angleArc;
-		if (!(num3 > -180f))
+		float arcEnd = arcStart + angleArc;
+		if (!(arcEnd > -180f))
 		{
-			num3 += 360f;
+			arcEnd += 360f;
 		}
-		else if (!(num3 <= 180f))
+		else if (!(arcEnd <= 180f))
 		{
-			num3 -= 360f;
+			arcEnd -= 360f;
 		}
 		// When start > end the arc crosses ±180, and a point passes if it is past start or before
 		// end. Example: angle 170 and arc 40 give start 150 and end -170, so a target at 175
 		// passes and one at 0 fails.
-		if (!(num2 > num3))
+		if (!(arcStart > arcEnd))
 		{
-			if (!(num >= num2))
+			if (!(targetAngle >= arcStart))
 			{
 				return false;
 			}
-			if (!(num <= num3))
+			if (!(targetAngle <= arcEnd))
 			{
 				return false;
 			}
 		}
-		else if (!(num <= num3) && !(num >= num2))
+		else if (!(targetAngle <= arcEnd) && !(targetAngle >= arcStart))
 		{
 			return false;
 		}
@@ -2391,11 +2390,11 @@ public class EntityManager : MonoBehaviour
 		{
 			return null;
 		}
-		bool flag = default(bool);
-		float num = default(float);
-		float num2 = default(float);
+		bool isFirst = default(bool);
+		float score = default(float);
+		float bestScore = default(float);
 		GameObject result = null;
-		flag = true;
+		isFirst = true;
 		Vector3 position = default(Vector3);
 		for (int i = 0; i < enemies.length; i++)
 		{
@@ -2404,22 +2403,22 @@ public class EntityManager : MonoBehaviour
 			{
 				continue;
 			}
-			num = RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", SymeriaUtils.GetDist3D(originalPos, position), RuntimeServices.Invoke(RuntimeServices.Invoke(enemies[i], "GetComponent", new object[1] { typeof(EntityMain) }), "GetCollisionAreaRadius", new object[0])));
-			if (!flag && !(num < num2))
+			score = RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", SymeriaUtils.GetDist3D(originalPos, position), RuntimeServices.Invoke(RuntimeServices.Invoke(enemies[i], "GetComponent", new object[1] { typeof(EntityMain) }), "GetCollisionAreaRadius", new object[0])));
+			if (!isFirst && !(score < bestScore))
 			{
 				continue;
 			}
-			if (flag)
+			if (isFirst)
 			{
-				flag = false;
+				isFirst = false;
 			}
-			num2 = num;
-			object obj = enemies[i];
-			if (!(obj is GameObject))
+			bestScore = score;
+			object enemy = enemies[i];
+			if (!(enemy is GameObject))
 			{
-				obj = RuntimeServices.Coerce(obj, typeof(GameObject));
+				enemy = RuntimeServices.Coerce(enemy, typeof(GameObject));
 			}
-			result = (GameObject)obj;
+			result = (GameObject)enemy;
 		}
 		return result;
 	}
