@@ -2029,33 +2029,33 @@ public class EntityManager : MonoBehaviour
 			return null;
 		}
 		Ray ray = cam.ScreenPointToRay(Input.mousePosition);
-		GameObject gameObject = null;
+		GameObject enemy = null;
 		if (!RuntimeServices.EqualityOperator(enemies, null))
 		{
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(enemies);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (!(obj is GameObject))
+				object enemyEntry = enumerator.Current;
+				if (!(enemyEntry is GameObject))
 				{
-					obj = RuntimeServices.Coerce(obj, typeof(GameObject));
+					enemyEntry = RuntimeServices.Coerce(enemyEntry, typeof(GameObject));
 				}
-				gameObject = (GameObject)obj;
-				if (!gameObject.active)
-				{
-					continue;
-				}
-				if (!CharacterIsMouseCheckable(gameObject))
+				enemy = (GameObject)enemyEntry;
+				if (!enemy.active)
 				{
 					continue;
 				}
-				EntityMain entityMain = (EntityMain)gameObject.GetComponent(typeof(EntityMain));
-				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, gameObject);
+				if (!CharacterIsMouseCheckable(enemy))
+				{
+					continue;
+				}
+				EntityMain entityMain = (EntityMain)enemy.GetComponent(typeof(EntityMain));
+				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, enemy);
 				if (!RaySphereIntersect(ray, entityMain.GetMouseCollWorldPos(), entityMain.GetMouseCollAreaRadius()))
 				{
 					continue;
 				}
-				return gameObject;
+				return enemy;
 			}
 		}
 		return null;
@@ -2074,23 +2074,23 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(enemies);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (RuntimeServices.EqualityOperator(obj, null))
+				object enemy = enumerator.Current;
+				if (RuntimeServices.EqualityOperator(enemy, null))
 				{
 					continue;
 				}
-				if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "active")))
+				if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(enemy, "active")))
 				{
 					continue;
 				}
-				if (!CharacterIsMouseCheckable((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))) || !CheckRaySphereIntersect(ray, (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))))
+				if (!CharacterIsMouseCheckable((GameObject)RuntimeServices.Coerce(enemy, typeof(GameObject))) || !CheckRaySphereIntersect(ray, (GameObject)RuntimeServices.Coerce(enemy, typeof(GameObject))))
 				{
 					continue;
 				}
-				if (!RuntimeServices.EqualityOperator(selectedEntity, obj))
+				if (!RuntimeServices.EqualityOperator(selectedEntity, enemy))
 				{
-					selectedEntity = (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject));
-					UnityScript.Lang.UnityRuntimeServices.Update(enumerator, obj);
+					selectedEntity = (GameObject)RuntimeServices.Coerce(enemy, typeof(GameObject));
+					UnityScript.Lang.UnityRuntimeServices.Update(enumerator, enemy);
 				}
 				((EntityMain)selectedEntity.GetComponent(typeof(EntityMain))).TurnOnSelection();
 				return selectedEntity;
@@ -2101,23 +2101,23 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(neutrals);
 			while (enumerator2.MoveNext())
 			{
-				object obj = enumerator2.Current;
-				if (RuntimeServices.EqualityOperator(obj, null))
+				object neutral = enumerator2.Current;
+				if (RuntimeServices.EqualityOperator(neutral, null))
 				{
 					continue;
 				}
-				if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "active")))
+				if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(neutral, "active")))
 				{
 					continue;
 				}
-				if (!NeutralIsMouseCheckAble((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))) || !CheckRaySphereIntersect(ray, (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))))
+				if (!NeutralIsMouseCheckAble((GameObject)RuntimeServices.Coerce(neutral, typeof(GameObject))) || !CheckRaySphereIntersect(ray, (GameObject)RuntimeServices.Coerce(neutral, typeof(GameObject))))
 				{
 					continue;
 				}
-				if (!RuntimeServices.EqualityOperator(selectedEntity, obj))
+				if (!RuntimeServices.EqualityOperator(selectedEntity, neutral))
 				{
-					selectedEntity = (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject));
-					UnityScript.Lang.UnityRuntimeServices.Update(enumerator2, obj);
+					selectedEntity = (GameObject)RuntimeServices.Coerce(neutral, typeof(GameObject));
+					UnityScript.Lang.UnityRuntimeServices.Update(enumerator2, neutral);
 				}
 				((EntityMain)selectedEntity.GetComponent(typeof(EntityMain))).TurnOnSelection();
 				return selectedEntity;
@@ -2128,23 +2128,23 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(companions);
 			while (enumerator3.MoveNext())
 			{
-				object obj = enumerator3.Current;
-				if (RuntimeServices.EqualityOperator(obj, null))
+				object companion = enumerator3.Current;
+				if (RuntimeServices.EqualityOperator(companion, null))
 				{
 					continue;
 				}
-				if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "active")))
+				if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(companion, "active")))
 				{
 					continue;
 				}
-				if (!CompanionIsMouseCheckAble((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))) || !CheckRaySphereIntersect(ray, (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))))
+				if (!CompanionIsMouseCheckAble((GameObject)RuntimeServices.Coerce(companion, typeof(GameObject))) || !CheckRaySphereIntersect(ray, (GameObject)RuntimeServices.Coerce(companion, typeof(GameObject))))
 				{
 					continue;
 				}
-				if (!RuntimeServices.EqualityOperator(selectedEntity, obj))
+				if (!RuntimeServices.EqualityOperator(selectedEntity, companion))
 				{
-					selectedEntity = (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject));
-					UnityScript.Lang.UnityRuntimeServices.Update(enumerator3, obj);
+					selectedEntity = (GameObject)RuntimeServices.Coerce(companion, typeof(GameObject));
+					UnityScript.Lang.UnityRuntimeServices.Update(enumerator3, companion);
 				}
 				((EntityMain)selectedEntity.GetComponent(typeof(EntityMain))).TurnOnSelection();
 				return selectedEntity;
@@ -2155,23 +2155,23 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator4 = UnityRuntimeServices.GetEnumerator(items);
 			while (enumerator4.MoveNext())
 			{
-				object obj = enumerator4.Current;
-				if (RuntimeServices.EqualityOperator(obj, null))
+				object item = enumerator4.Current;
+				if (RuntimeServices.EqualityOperator(item, null))
 				{
 					continue;
 				}
-				if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "active")))
+				if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(item, "active")))
 				{
 					continue;
 				}
-				if (!ItemlIsMouseCheckAble((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))) || !CheckRaySphereIntersect(ray, (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))))
+				if (!ItemlIsMouseCheckAble((GameObject)RuntimeServices.Coerce(item, typeof(GameObject))) || !CheckRaySphereIntersect(ray, (GameObject)RuntimeServices.Coerce(item, typeof(GameObject))))
 				{
 					continue;
 				}
-				if (!RuntimeServices.EqualityOperator(selectedEntity, obj))
+				if (!RuntimeServices.EqualityOperator(selectedEntity, item))
 				{
-					selectedEntity = (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject));
-					UnityScript.Lang.UnityRuntimeServices.Update(enumerator4, obj);
+					selectedEntity = (GameObject)RuntimeServices.Coerce(item, typeof(GameObject));
+					UnityScript.Lang.UnityRuntimeServices.Update(enumerator4, item);
 				}
 				((EntityMain)selectedEntity.GetComponent(typeof(EntityMain))).TurnOnSelection();
 				return selectedEntity;
@@ -2182,23 +2182,23 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator5 = UnityRuntimeServices.GetEnumerator(containers);
 			while (enumerator5.MoveNext())
 			{
-				object obj = enumerator5.Current;
-				if (RuntimeServices.EqualityOperator(obj, null))
+				object container = enumerator5.Current;
+				if (RuntimeServices.EqualityOperator(container, null))
 				{
 					continue;
 				}
-				if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(obj, "active")))
+				if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(container, "active")))
 				{
 					continue;
 				}
-				if (!ContainerIsMouseCheckAble((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))) || !CheckRaySphereIntersect(ray, (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))))
+				if (!ContainerIsMouseCheckAble((GameObject)RuntimeServices.Coerce(container, typeof(GameObject))) || !CheckRaySphereIntersect(ray, (GameObject)RuntimeServices.Coerce(container, typeof(GameObject))))
 				{
 					continue;
 				}
-				if (!RuntimeServices.EqualityOperator(selectedEntity, obj))
+				if (!RuntimeServices.EqualityOperator(selectedEntity, container))
 				{
-					selectedEntity = (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject));
-					UnityScript.Lang.UnityRuntimeServices.Update(enumerator5, obj);
+					selectedEntity = (GameObject)RuntimeServices.Coerce(container, typeof(GameObject));
+					UnityScript.Lang.UnityRuntimeServices.Update(enumerator5, container);
 				}
 				((EntityMain)selectedEntity.GetComponent(typeof(EntityMain))).TurnOnSelection();
 				return selectedEntity;
@@ -2230,32 +2230,32 @@ public class EntityManager : MonoBehaviour
 	public virtual bool RaySphereIntersect(Ray ray, Vector3 pos, float radius)
 	{
 		ray.origin = ray.origin - pos;
-		float num = dot(ray.direction, ray.direction);
-		float num2 = 2f * dot(ray.direction, ray.origin);
-		float num3 = dot(ray.origin, ray.origin) - radius * radius;
-		float num4 = num2 * num2 - 4f * num * num3;
+		float a = dot(ray.direction, ray.direction);
+		float b = 2f * dot(ray.direction, ray.origin);
+		float c = dot(ray.origin, ray.origin) - radius * radius;
+		float discriminant = b * b - 4f * a * c;
 		int result;
 		// A negative discriminant means the line misses the sphere.
-		if (!(num4 >= 0f))
+		if (!(discriminant >= 0f))
 		{
 			result = 0;
 		}
 		else
 		{
-			float num5 = Mathf.Sqrt(num4);
-			float num6 = default(float);
-			num6 = ((!(num2 >= 0f)) ? ((0f - num2 - num5) / 2f) : ((0f - num2 + num5) / 2f));
-			float num7 = num6 / num;
-			float num8 = num3 / num6;
-			if (!(num7 <= num8))
+			float sqrtDiscriminant = Mathf.Sqrt(discriminant);
+			float q = default(float);
+			q = ((!(b >= 0f)) ? ((0f - b - sqrtDiscriminant) / 2f) : ((0f - b + sqrtDiscriminant) / 2f));
+			float t0 = q / a;
+			float t1 = c / q;
+			if (!(t0 <= t1))
 			{
-				float num9 = num7;
-				num7 = num8;
-				num8 = num9;
+				float swap = t0;
+				t0 = t1;
+				t1 = swap;
 			}
 			// A hit is reported when the far intersection is not behind the origin, which covers
 			// spheres ahead of the ray and an origin inside the sphere.
-			if (!(num8 >= 0f))
+			if (!(t1 >= 0f))
 			{
 				result = 0;
 			}
@@ -2438,10 +2438,10 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(companions);
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityMain) }), "entityTag"), entityTag))
+				object companion = enumerator.Current;
+				if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(companion, "GetComponent", new object[1] { typeof(EntityMain) }), "entityTag"), entityTag))
 				{
-					return (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject));
+					return (GameObject)RuntimeServices.Coerce(companion, typeof(GameObject));
 				}
 			}
 		}
@@ -2450,10 +2450,10 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(enemies);
 			while (enumerator2.MoveNext())
 			{
-				object obj = enumerator2.Current;
-				if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityMain) }), "entityTag"), entityTag))
+				object enemy = enumerator2.Current;
+				if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(enemy, "GetComponent", new object[1] { typeof(EntityMain) }), "entityTag"), entityTag))
 				{
-					return (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject));
+					return (GameObject)RuntimeServices.Coerce(enemy, typeof(GameObject));
 				}
 			}
 		}
@@ -2462,10 +2462,10 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(neutrals);
 			while (enumerator3.MoveNext())
 			{
-				object obj = enumerator3.Current;
-				if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityMain) }), "entityTag"), entityTag))
+				object neutral = enumerator3.Current;
+				if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(neutral, "GetComponent", new object[1] { typeof(EntityMain) }), "entityTag"), entityTag))
 				{
-					return (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject));
+					return (GameObject)RuntimeServices.Coerce(neutral, typeof(GameObject));
 				}
 			}
 		}
@@ -2474,10 +2474,10 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator4 = UnityRuntimeServices.GetEnumerator(items);
 			while (enumerator4.MoveNext())
 			{
-				object obj = enumerator4.Current;
-				if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityMain) }), "entityTag"), entityTag))
+				object item = enumerator4.Current;
+				if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(item, "GetComponent", new object[1] { typeof(EntityMain) }), "entityTag"), entityTag))
 				{
-					return (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject));
+					return (GameObject)RuntimeServices.Coerce(item, typeof(GameObject));
 				}
 			}
 		}
@@ -2486,10 +2486,10 @@ public class EntityManager : MonoBehaviour
 			IEnumerator enumerator5 = UnityRuntimeServices.GetEnumerator(containers);
 			while (enumerator5.MoveNext())
 			{
-				object obj = enumerator5.Current;
-				if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntityMain) }), "entityTag"), entityTag))
+				object container = enumerator5.Current;
+				if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(RuntimeServices.Invoke(container, "GetComponent", new object[1] { typeof(EntityMain) }), "entityTag"), entityTag))
 				{
-					return (GameObject)RuntimeServices.Coerce(obj, typeof(GameObject));
+					return (GameObject)RuntimeServices.Coerce(container, typeof(GameObject));
 				}
 			}
 		}
@@ -2685,16 +2685,16 @@ public class EntityManager : MonoBehaviour
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(containers);
 		while (enumerator.MoveNext())
 		{
-			object obj = enumerator.Current;
-			if (!RuntimeServices.EqualityOperator(obj, null) && ContainerIsCheckable((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))))
+			object container = enumerator.Current;
+			if (!RuntimeServices.EqualityOperator(container, null) && ContainerIsCheckable((GameObject)RuntimeServices.Coerce(container, typeof(GameObject))))
 			{
-				object obj2 = UnityScript.Lang.UnityRuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntitySelection) }, typeof(MonoBehaviour));
-				if (!(obj2 is EntitySelection))
+				object selectionComponent = UnityScript.Lang.UnityRuntimeServices.Invoke(container, "GetComponent", new object[1] { typeof(EntitySelection) }, typeof(MonoBehaviour));
+				if (!(selectionComponent is EntitySelection))
 				{
-					obj2 = RuntimeServices.Coerce(obj2, typeof(EntitySelection));
+					selectionComponent = RuntimeServices.Coerce(selectionComponent, typeof(EntitySelection));
 				}
-				EntitySelection entitySelection = (EntitySelection)obj2;
-				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, obj);
+				EntitySelection entitySelection = (EntitySelection)selectionComponent;
+				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, container);
 				entitySelection.TurnOn();
 			}
 		}
@@ -2709,16 +2709,16 @@ public class EntityManager : MonoBehaviour
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(containers);
 		while (enumerator.MoveNext())
 		{
-			object obj = enumerator.Current;
-			if (!RuntimeServices.EqualityOperator(obj, null) && ContainerIsCheckable((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject))))
+			object container = enumerator.Current;
+			if (!RuntimeServices.EqualityOperator(container, null) && ContainerIsCheckable((GameObject)RuntimeServices.Coerce(container, typeof(GameObject))))
 			{
-				object obj2 = UnityScript.Lang.UnityRuntimeServices.Invoke(obj, "GetComponent", new object[1] { typeof(EntitySelection) }, typeof(MonoBehaviour));
-				if (!(obj2 is EntitySelection))
+				object selectionComponent = UnityScript.Lang.UnityRuntimeServices.Invoke(container, "GetComponent", new object[1] { typeof(EntitySelection) }, typeof(MonoBehaviour));
+				if (!(selectionComponent is EntitySelection))
 				{
-					obj2 = RuntimeServices.Coerce(obj2, typeof(EntitySelection));
+					selectionComponent = RuntimeServices.Coerce(selectionComponent, typeof(EntitySelection));
 				}
-				EntitySelection entitySelection = (EntitySelection)obj2;
-				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, obj);
+				EntitySelection entitySelection = (EntitySelection)selectionComponent;
+				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, container);
 				entitySelection.TurnOff();
 			}
 		}
