@@ -1245,8 +1245,8 @@ public class EntityManager : MonoBehaviour
 						// duration.
 						if (targetIsPlayer && !(hpChange >= 0f) && !PlayerController.GetPlayerRef().IsArmored() && !PlayerController.GetPlayerRef().IsGodModeOn())
 						{
-							GameObject gameObject = GlobalEffectManager.Get().AttachCommonEffect(CommonEffectsEnum.CONFUSED_BIRDS, new Vector3(0f, 0.2f, -0.13f), PlayerController.GetPlayerRef().transform.Find("EntityCommonAtts/Character/References/MaskEffectStart"));
-							UnityEngine.Object.Destroy(gameObject, chosenShock.duration);
+							GameObject confusedBirds = GlobalEffectManager.Get().AttachCommonEffect(CommonEffectsEnum.CONFUSED_BIRDS, new Vector3(0f, 0.2f, -0.13f), PlayerController.GetPlayerRef().transform.Find("EntityCommonAtts/Character/References/MaskEffectStart"));
+							UnityEngine.Object.Destroy(confusedBirds, chosenShock.duration);
 						}
 						break;
 					}
