@@ -237,7 +237,7 @@ public class Persistenciator : global::UnityEngine.MonoBehaviour
 				global::UnityEngine.WWWForm form = new global::UnityEngine.WWWForm();
 				form.AddField("id", RuntimeServices.op_Addition(string.Empty, characterID));
 				form.AddField("userId", RuntimeServices.op_Addition(string.Empty, USER_NAME));
-				form.AddField("data_count", RuntimeServices.op_Addition(string.Empty, ((data).Length / 999 + 1)));
+				form.AddField("data_count", RuntimeServices.op_Addition(string.Empty, ((data).Length / CHUNK_LIMIT + 1)));
 				form.AddField( "data"+postfix, chunk );
 				global::UnityEngine.Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Sending chunk: data", postfix), " = "), chunk));
 				global::UnityEngine.Debug.Log(RuntimeServices.op_Addition(string.Empty, ((object)form.data) as string));
