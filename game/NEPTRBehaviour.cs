@@ -628,8 +628,9 @@ public class NEPTRBehaviour : MonoBehaviour
 						if (fallingTime > fallingTotalTime)
 						{
 							// Once the fall lasts longer than fallingTotalTime seconds the entity
-							// is placed at the teleport position for the previous map index.
-							entityMain.FallBelow(PlayerController.GetPlayerRef().GetTeleportPosition(QuestSystem.mapID - 1));
+							// is placed at the teleport position for the previous map index, or
+							// for level 0 on level 0, where FallBelow keeps it.
+							entityMain.FallBelow(PlayerController.GetPlayerRef().GetTeleportPosition(Mathf.Max(QuestSystem.mapID - 1, 0)));
 						}
 						return;
 					}

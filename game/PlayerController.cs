@@ -1289,9 +1289,9 @@ public class PlayerController : MonoBehaviour
                     // state is still FALL.
                     fallingTime = -9999;
 
-                    // mapID is used here as 1-based into the 9 saved positions, while
-                    // SetTeleportPosition writes at mapID unshifted.
-                    entityMain.FallBelow(teleportPosition[QuestSystem.mapID-1]);
+                    // FallBelow takes the player back to the level before, or keeps him on
+                    // level 0, so the spot saved for that level is read.
+                    entityMain.FallBelow(teleportPosition[Mathf.Max(QuestSystem.mapID-1, 0)]);
                 }
 
             }else if(state == PLAYER_STATE_ARMOR){

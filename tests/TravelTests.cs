@@ -65,11 +65,14 @@ public class TravelTests : EngineTest
 	}
 
 	// At the end of a fall off the edge the player goes back a level, where he drops from
-	// the sky onto the spot kept for it.
-	[Fact]
-	public void FallingOffTheEdgeTakesThePlayerBackALevel()
+	// the sky onto the spot kept for it; on the first level he drops onto that level again.
+	[Theory]
+	[InlineData(1)]
+	[InlineData(0)]
+	public void FallingOffTheEdgeTakesThePlayerBackALevel(int level)
 	{
 		PlayerController pc = Scene(Travel);
+		QuestSystem.mapID = level;
 		pc.fallingTotalTime = 1;
 		pc.transform.position = new Vector3(110, 0, 0);
 		Assert.True(RunUntil(() => GetState(pc) == PlayerController.PLAYER_STATE_FELL, 200));
