@@ -53,8 +53,6 @@ class ScriptMe2punto0
             {
                 for (i = 0; i < events.Length;i++ )
                 {
-                    // The subclasses declare justDoIt with new instead of override, so this call
-                    // always runs the empty nEvent.justDoIt.
                     events[i].justDoIt();
                 }
             }
@@ -102,7 +100,7 @@ class ScriptMe2punto0
         /// Returns false without using varId, comparation or value, which the constructor does not
         /// store.
         /// </summary>
-        public new bool check()
+        public override bool check()
         {
             return (false);
         }
@@ -116,9 +114,9 @@ class ScriptMe2punto0
         }
 
         /// <summary>
-        /// Returns true, so when called directly it never blocks a trigger.
+        /// Returns true, so it never blocks a trigger.
         /// </summary>
-        public new bool check()
+        public override bool check()
         {
             return (true);
         }
@@ -131,7 +129,7 @@ class ScriptMe2punto0
 
         }
 
-        public new bool check()
+        public override bool check()
         {
             return (false);
         }
@@ -144,7 +142,7 @@ class ScriptMe2punto0
 
         }
 
-        public new bool check()
+        public override bool check()
         {
             return (false);
         }
@@ -157,7 +155,7 @@ class ScriptMe2punto0
 
         }
 
-        public new bool check()
+        public override bool check()
         {
             return false;
         }
@@ -170,7 +168,7 @@ class ScriptMe2punto0
 
         }
 
-        public new bool check()
+        public override bool check()
         {
             return false;
         }
@@ -183,7 +181,7 @@ class ScriptMe2punto0
 
         }
 
-        public new bool check()
+        public override bool check()
         {
             return false;
         }
@@ -199,7 +197,7 @@ class ScriptMe2punto0
 
         }
 
-        public new bool check()
+        public override bool check()
         {
             return (false);
         }
@@ -212,7 +210,7 @@ class ScriptMe2punto0
 
         }
 
-        public new void justDoIt()
+        public override void justDoIt()
         {
 
         }
@@ -225,7 +223,7 @@ class ScriptMe2punto0
 
         }
 
-        public new void justDoIt()
+        public override void justDoIt()
         {
         }
     };
@@ -237,7 +235,7 @@ class ScriptMe2punto0
 
         }
 
-        public new void justDoIt()
+        public override void justDoIt()
         {
         }
     };
@@ -249,7 +247,7 @@ class ScriptMe2punto0
 
         }
 
-        public new void justDoIt()
+        public override void justDoIt()
         {
         }
     };
@@ -261,7 +259,7 @@ class ScriptMe2punto0
 
         }
 
-        public new void justDoIt()
+        public override void justDoIt()
         {
         }
     };
@@ -273,7 +271,7 @@ class ScriptMe2punto0
 
         }
 
-        public new void justDoIt()
+        public override void justDoIt()
         {
         }
     };
@@ -285,7 +283,7 @@ class ScriptMe2punto0
 
         }
 
-        public new void justDoIt()
+        public override void justDoIt()
         {
         }
     };
@@ -297,7 +295,7 @@ class ScriptMe2punto0
 
         }
 
-        public new void justDoIt()
+        public override void justDoIt()
         {
         }
     };
@@ -309,7 +307,7 @@ class ScriptMe2punto0
 
         }
 
-        public new void justDoIt()
+        public override void justDoIt()
         {
         }
     };
@@ -321,7 +319,7 @@ class ScriptMe2punto0
 
         }
 
-        public new void justDoIt()
+        public override void justDoIt()
         {
         }
     };

@@ -34,10 +34,13 @@ public class TriggerPrototypeTests
 			new ScriptMe2punto0.nCondition[] { new Cond("4", true, log) },
 			new ScriptMe2punto0.nEvent[] { new Ev("a", log), new Ev("b", log) });
 		var always = new ScriptMe2punto0.nTrigger(new ScriptMe2punto0.nCondition[0], new ScriptMe2punto0.nEvent[] { new Ev("z", log) });
+		var afterLast = new ScriptMe2punto0.nTrigger(
+			new ScriptMe2punto0.nCondition[] { new ScriptMe2punto0.nConditionLastTrigger() },
+			new ScriptMe2punto0.nEvent[] { new Ev("l", log) });
 
-		new Level(blocked, open, always).process();
+		new Level(blocked, open, always, afterLast).process();
 
-		Assert.Equal(new[] { "c1", "c2", "c4", "ea", "eb", "ez" }, log);
+		Assert.Equal(new[] { "c1", "c2", "c4", "ea", "eb", "ez", "el" }, log);
 	}
 
 }
